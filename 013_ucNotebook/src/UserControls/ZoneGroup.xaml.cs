@@ -1,0 +1,38 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using ucNotebook.Service;
+using ucNotebook.ViewModels;
+
+namespace ucNotebook.UserControls
+{
+    /// <summary>
+    /// Interaction logic for ZoneGroup.xaml
+    /// </summary>
+    public partial class ZoneGroup : UserControl
+    {
+        public ZoneGroupViewModel myZoneViewModel { get; set; }
+
+        public ZoneGroup()
+        {            
+            InitializeComponent();
+            myZoneViewModel = new ZoneGroupViewModel();
+            this.DataContext = myZoneViewModel;
+            FusionEventAggregator.OnMessageTransmitted += OnMessageReceived;
+        }
+        
+        private void OnMessageReceived(string message, string data, string data2)
+        {
+            // Only message 18 refreshes the captions. Non-numeric text makes Convert.ToInt32
+            // throw, and null becomes 0.
+            if (Convert.ToInt32(message) == 18)
+            {
+                // Titles 17, 18 and 19 go to left, centre and right, so rgbTitles needs at least
+                // 20 entries.
+                btnLeft.FuncText = FusionService.rgbTitles[17];
+                btnCenter.FuncText = FusionService.rgbTitles[18];
+                btnRight.FuncText = FusionService.rgbTitles[19];
+            }
+        } 
+    }
+}
