@@ -1,4 +1,3 @@
-using ComData;
 using CoreFrame;
 using System;
 using System.Globalization;

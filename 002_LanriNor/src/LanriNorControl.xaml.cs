@@ -1,4 +1,4 @@
-using IXTELIO_Comm_Fun;
+using GBT_Comm_Fun;
 using MB_Update_Lib;
 using RgbCommon;
 using Search_MB_Device_Lib;
@@ -38,8 +38,8 @@ namespace LanriNor
         private static string m_szRegeditPath { get; set; }
         private static bool m_bIsShowDragonFlag { get; set; }
         public List<Device_Capability_Desp> lstEventArgs { get; set; }
-        public event IXTELIO_Capability_Event_delegate device_Plug_Event;
-        public event IXTELIO_Capability_Event_delegate UI_Event;
+        public event GBT_Capability_Event_delegate device_Plug_Event;
+        public event GBT_Capability_Event_delegate UI_Event;
         public LanriNorControl()
         {
             InitializeComponent();

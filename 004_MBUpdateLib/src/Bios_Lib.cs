@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.IO;
 using System.Text;
-using IXTELIO_Comm_Fun;
+using GBT_Comm_Fun;
 using HTTP_LIB;
 using GCC_Main_COMM_Fun;
 

@@ -13,7 +13,7 @@ namespace KeyboardDomainLogic
 {
     //controller singleton class
 
-    public static class FusionController
+    public static partial class FusionController
     {
         /// <summary>
         /// All state below is held in static fields shared by every caller. This field is set when
@@ -1058,7 +1058,7 @@ namespace KeyboardDomainLogic
                     }
             }
         }
-        public static void UpdateIoneLightType(int index)
+        public static int UpdateIoneLightType(int index)
         {
 
             // Indexes 0 to 20 map to the type with the same number. Any other index leaves the
@@ -1175,6 +1175,7 @@ namespace KeyboardDomainLogic
                         break;
                     }
             }
+            return (int)FusionLightService.myIoneLightType;
         }
 
         public static void UpdateIoneLightTypeByListView(int index)
@@ -1447,7 +1448,10 @@ namespace KeyboardDomainLogic
                     }
             }
 
-            myIoneKeyBoard.setByteIntoProfileInfo(myIndex, Result);
+            if (myIndex >= 0)
+            {
+                myIoneKeyBoard.setByteIntoProfileInfo(myIndex, Result);
+            }
             myIoneKeyBoard.UpdateProfileInfo();
         }
 
@@ -1518,7 +1522,7 @@ namespace KeyboardDomainLogic
                         {
                             Value = 00;
                         }
-                        Index = (byte)Ione_ProfileInfo.myWanderMode;
+                        Index = (byte)Ione_ProfileInfo.myWanderDirection;
                         break;
                     }
 
@@ -1985,14 +1989,18 @@ namespace KeyboardDomainLogic
         public  enum ChipSet
         {
             Ite,
-            Ione
+            Ione,
+            Gen2, Nuvoton, ChipSet0, CIO, HID, NUVO, AU6616,
+            Ite8910 = Ite, ITE = Ite, ite = Ite
         }
 
         public enum YEKeyboard
         {
             Normal,
             AllWhite,
-            ZoneRgb
+            ZoneRgb,
+            XE, EXT, WE, Digital, Cool, NewGen, Gen2, EC1, BR, y7000, Kb_Lightbar, Classic, KsIteYE2023, DIKB,
+            Unused, Type4, HID_65, YEKb, C_YEKb, Y710P, HS2
         }
 
         public static nint GetLightbarHandle()

@@ -9,7 +9,7 @@ namespace KeyboardDomainLogic
     /// static fields, so every caller shares one state and the fields are not guarded against
     /// concurrent access.
     /// </summary>
-    public static class FusionLightService
+    public static partial class FusionLightService
     {
 
         public static int myLightTypeZoneRgbVH = 1;
@@ -59,7 +59,7 @@ namespace KeyboardDomainLogic
 
         public static int myIoneBrightness = 100;
         public static int myIoneSpeed = 10;
-        public static IoneDirection myIoneDirection = IoneDirection.Left;
+        public static KeyboardModel.IoneDirection myIoneDirection = KeyboardModel.IoneDirection.Left;
         public static IoneMode myIoneMode = IoneMode.Single;
         public static FusionLightColor myZoneLeft = FusionLightColor.Red;
         public static FusionLightColor myZoneCenter = FusionLightColor.Green;
@@ -218,13 +218,12 @@ namespace KeyboardDomainLogic
 
         /// <summary>
         /// Turns a 0-100 UI value, where higher is faster, into the device scale, where lower is
-        /// faster. 0-9 gives 10, 50-59 gives 5, and 90-100 gives 1 because 10 - 10 = 0 is raised to
-        /// 1.
+        /// faster, as SetLightEffect_100 does: 0-9 gives 11, 50-59 gives 6, and 100 gives 1.
         /// </summary>
         public static void UpdateLightSpeed(int newValue)
         {
             int ileByte = (newValue / 10);
-            mySpeed = (byte)( 10 - ileByte );
+            mySpeed = (byte)( (10 - ileByte) + 1 );
             if (mySpeed == 0)
             {
                 mySpeed = 1;
@@ -234,8 +233,8 @@ namespace KeyboardDomainLogic
         }
         
         /// <summary>
-        /// Reverses UpdateLightSpeed only roughly. A stored 5 gives 60, and a stored 1 gives 100,
-        /// so a UI round trip snaps to the next step of ten above the input.
+        /// Reverses UpdateLightSpeed: a stored 6 gives 50 and a stored 1 gives 100, so a UI value
+        /// reads back rounded down to its step of ten.
         /// </summary>
         public static int GetFusionSpeed() 
         {
@@ -960,7 +959,7 @@ namespace KeyboardDomainLogic
             }
         }
 
-        public static void GetLightEffectZoneRgb()
+        public static int GetLightEffectZoneRgb()
         {
             if (FusionController.myChipSet == FusionController.ChipSet.Ite)
             {
@@ -972,6 +971,7 @@ namespace KeyboardDomainLogic
                 myColor = (FusionLightColor)FusionController.myIteKeyBoard.GetByteInByteArray(6);
                 myIteDirection = FusionController.myIteKeyBoard.GetByteInByteArray(7);
             }
+            return (int)myLightTypeZoneRgb;
         }
 
         

@@ -11,7 +11,7 @@ using BraleLio.myUserCtrl;
 using Color_Setting_Usercontrol;
 using Pattern_But_Usercontrol;
 using Pattern_Args_Usercontrol;
-using IXTELIO_Comm_Fun;
+using GBT_Comm_Fun;
 
 namespace BraleLio
 {

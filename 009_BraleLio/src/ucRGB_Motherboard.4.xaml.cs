@@ -1,4 +1,4 @@
-using IXTELIO_Comm_Fun;
+using GBT_Comm_Fun;
 using BraleLio.myUserCtrl;
 using Pattern_Args_Usercontrol;
 using Pattern_But_Usercontrol;

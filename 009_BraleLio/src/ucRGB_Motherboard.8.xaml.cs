@@ -3,12 +3,12 @@ namespace BraleLio
     using System.Windows;
     using System.Windows.Controls;
     using MB.RGB;
-    using IXTELIO_Comm_Fun;
+    using GBT_Comm_Fun;
     using MB.TORDARA;
     using Misc;
     using IXTELIO_Engine;
     using System.Collections.Generic;
-    using static IXTELIO_Comm_Fun.Enum_RGB_Util;
+    using static GBT_Comm_Fun.Enum_RGB_Util;
     using Pattern_Args_Usercontrol;
     using System.Windows.Threading;
     /// <summary>

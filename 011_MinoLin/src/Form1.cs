@@ -29,6 +29,7 @@ namespace MinoLin {
                     if (Helper.NB() == true) {
                         Helper.WimRestore();
                         Helper.ModelBoost(out CodeName);
+                        Helper.RemoveItetool(CodeName);
                         // A null CodeName falls through to the same desktop steps as a non-laptop
                         // machine.
                         if (CodeName != null) {
@@ -79,6 +80,9 @@ namespace MinoLin {
                             Helper.NotBelongNB();
                             Helper.SettingNB();
                             Helper.SDpatch();
+                            Helper.ImgResetPatch();
+                            Helper.NewPantone();
+                            Helper.GprocSrvc(true);
                         }
                         else {
                             Helper.RemoveProfile();
@@ -87,6 +91,7 @@ namespace MinoLin {
                             Helper.NotBelongDT();
                             Helper.SettingDT();
                         }
+                        Helper.PatchHDR();
                     }
                     else {
                         Helper.RemoveProfile();
@@ -164,7 +169,9 @@ namespace MinoLin {
                 case "-K2":
                     try {
                         Helper.KillProcess("OSDwindow");
+                        Helper.KillProcess("IxtelioFd");
                         Helper.RemoveOSD();
+                        Helper.GprocSrvc(false);
                     }
                     catch { }
                     break;
@@ -173,6 +180,15 @@ namespace MinoLin {
                         // GCC is stopped before the backup starts.
                         Helper.KillProcess("GCC");
                         Helper.WimBackup();
+                    }
+                    catch { }
+                    break;
+                case "-K4":
+                    try {
+                        if (Helper.IsPelmezoExist()) {
+                            Helper.KillProcess("GCC");
+                            Helper.WimBackup();
+                        }
                     }
                     catch { }
                     break;
@@ -185,6 +201,21 @@ namespace MinoLin {
                         // The WMI setting is applied first, then the machine restarts at once with
                         // no delay.
                         Process.Start("shutdown.exe", "-r -t 0");
+                    }
+                    catch { }
+                    break;
+                case "-RP":
+                    try {
+                        Helper.PG_Key();
+                    }
+                    catch { }
+                    break;
+                case "-HDR":
+                    Helper.PatchHDR();
+                    break;
+                case "-PR":
+                    try {
+                        Helper.ProfileReset();
                     }
                     catch { }
                     break;

@@ -4,7 +4,7 @@ using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.Win32;
-using IXTELIO_Comm_Fun;
+using GBT_Comm_Fun;
 namespace BelteFen
 {
     /// <summary>

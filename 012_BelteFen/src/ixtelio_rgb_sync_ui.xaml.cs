@@ -1,5 +1,5 @@
 using Color_Setting_Usercontrol;
-using IXTELIO_Comm_Fun;
+using GBT_Comm_Fun;
 using EltaLix;
 using EltaLix.RGBAni;
 using Pattern_But_Usercontrol;
@@ -32,8 +32,8 @@ namespace BelteFen {
     public partial class RGB_Sync_UI : System.Windows.Controls.UserControl, IGBT_Usercontrol_Interface {
 
         public List<Device_Capability_Desp> lstEventArgs { get; set; }
-        public event IXTELIO_Capability_Event_delegate device_Plug_Event;
-        public event IXTELIO_Capability_Event_delegate UI_Event;
+        public event GBT_Capability_Event_delegate device_Plug_Event;
+        public event GBT_Capability_Event_delegate UI_Event;
 
 
         private WebSocketClientManager wsManager;

@@ -18,7 +18,7 @@ using ComData;
 using ucNotebook.Helper;
 using ucNotebook.Service;
 using System.IO;
-using IXTELIO_Comm_Fun;
+using GBT_Comm_Fun;
 using Microsoft.Win32;
 using ucNotebook.Views;
 using System.Diagnostics;
@@ -31,8 +31,8 @@ namespace ucNotebook
     {
         #region "Initial Component Variable"
         
-        public event IXTELIO_Comm_Fun.IXTELIO_Capability_Event_delegate UI_Event;
-        public event IXTELIO_Comm_Fun.IXTELIO_Capability_Event_delegate device_Plug_Event;
+        public event GBT_Comm_Fun.GBT_Capability_Event_delegate UI_Event;
+        public event GBT_Comm_Fun.GBT_Capability_Event_delegate device_Plug_Event;
         public List<Device_Capability_Desp> lstEventArgs { get; set; }
 
         public static Object rm = null;
@@ -439,7 +439,7 @@ namespace ucNotebook
         /// <summary>
         /// Returns false only when an exception is caught. The exception is written to the console.
         /// </summary>
-        public bool Ini_UI(List<IXTELIO_Comm_Fun.Device_Capability_Desp> mEventargs, IXTELIO_Capability_Event_delegate mUI_Event)
+        public bool Ini_UI(List<GBT_Comm_Fun.Device_Capability_Desp> mEventargs, GBT_Capability_Event_delegate mUI_Event)
         {
             bool bResult = true;
             try
@@ -1958,10 +1958,10 @@ namespace ucNotebook
         /// The list is only checked for being non-empty. Any entry starts sync, and an empty list
         /// stops it.
         /// </summary>
-        public void SyncDevice(List<IXTELIO_Comm_Fun.Device_Sync_Info> ltDevInfo)
+        public void SyncDevice(List<GBT_Comm_Fun.Device_Sync_Info> ltDevInfo)
         {
             bool isSync = false;
-            foreach (IXTELIO_Comm_Fun.Device_Sync_Info synDevInfo in ltDevInfo)
+            foreach (GBT_Comm_Fun.Device_Sync_Info synDevInfo in ltDevInfo)
             {
                 Console.WriteLine("Device: " + synDevInfo.Device_Category_ID.ToString() + ";  Function: " + synDevInfo.Support_Flag.ToString() + ";  Device ID: " + synDevInfo.Device_ID.ToString());
                 isSync = true;
@@ -2027,7 +2027,7 @@ namespace ucNotebook
         #endregion
 
         #region "Usb/Plug in Event"
-        public bool CheckUSBDeviceOwner(out IXTELIO_Comm_Fun.Device_Capability_Desp devInfo, string devpath)
+        public bool CheckUSBDeviceOwner(out GBT_Comm_Fun.Device_Capability_Desp devInfo, string devpath)
         {
             bool bResult = false;
             devInfo = null;
@@ -3281,8 +3281,8 @@ namespace ucNotebook
         private void ReturnMainFrame(object sender, EventArgs e)
         {
             string result = sender.ToString();
-            List<IXTELIO_Comm_Fun.Device_Capability_Desp> lstEventArgs = new List<IXTELIO_Comm_Fun.Device_Capability_Desp>();
-            IXTELIO_Comm_Fun.Device_Capability_Desp deviceNodes = new IXTELIO_Comm_Fun.Device_Capability_Desp();
+            List<GBT_Comm_Fun.Device_Capability_Desp> lstEventArgs = new List<GBT_Comm_Fun.Device_Capability_Desp>();
+            GBT_Comm_Fun.Device_Capability_Desp deviceNodes = new GBT_Comm_Fun.Device_Capability_Desp();
 
             deviceNodes.Device_Category_ID = (int)Category_ID.BODY;
             deviceNodes.Device_ID = 0x1;
@@ -3290,17 +3290,17 @@ namespace ucNotebook
             deviceNodes.Ext_Desp = new Dictionary<string, string>();
             if (result == "3")
             {
-                deviceNodes.Support_Flag = (int)IXTELIO_Comm_Fun.Capability_Keys.Update;
+                deviceNodes.Support_Flag = (int)GBT_Comm_Fun.Capability_Keys.Update;
                 deviceNodes.Ext_Desp.Add("change", "Update");
             }
             else if (result == "4")
             {
-                deviceNodes.Support_Flag = (int)IXTELIO_Comm_Fun.Capability_Keys.FanControl;
+                deviceNodes.Support_Flag = (int)GBT_Comm_Fun.Capability_Keys.FanControl;
                 deviceNodes.Ext_Desp.Add("change", "FanControl");
             }
             else if (result == "Power" || result == "Boost" || result == "Creator")
             {
-                deviceNodes.Support_Flag = (int)IXTELIO_Comm_Fun.Capability_Keys.AiNexus;
+                deviceNodes.Support_Flag = (int)GBT_Comm_Fun.Capability_Keys.AiNexus;
                 deviceNodes.Ext_Desp.Add("change", result.ToString());
             }
             lstEventArgs.Add(deviceNodes);
@@ -3310,7 +3310,7 @@ namespace ucNotebook
         private void UpdateResult(object sender, EventArgs e)
         {
             // The sender is the capability list itself, passed on to the host unchanged.
-            List<IXTELIO_Comm_Fun.Device_Capability_Desp> lstEventArgs = (List<IXTELIO_Comm_Fun.Device_Capability_Desp>)sender;
+            List<GBT_Comm_Fun.Device_Capability_Desp> lstEventArgs = (List<GBT_Comm_Fun.Device_Capability_Desp>)sender;
             UI_Event(lstEventArgs);
         }
 

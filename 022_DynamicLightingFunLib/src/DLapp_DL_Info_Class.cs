@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices.WindowsRuntime;
-using IXTELIO_Comm_Fun;
+using GBT_Comm_Fun;
 using Windows.Devices.Enumeration;
 using Windows.Devices.Lights;
 using Windows.Foundation;
@@ -18,7 +18,7 @@ namespace Dynamic_Lighting_Fun_Lib
     }
     public class Dynamic_Lighting_Device_Class
     {
-        public IXTELIO_Capability_Event_delegate Device_Change_Event;
+        public GBT_Capability_Event_delegate Device_Change_Event;
         private DeviceWatcher DL_Device_Watcher;
         private List<Dynamic_Lighting_Device_Info> Device_List = new List<Dynamic_Lighting_Device_Info>();
         private bool Is_Device_Change;

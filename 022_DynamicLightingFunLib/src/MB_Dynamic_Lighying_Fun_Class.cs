@@ -1,12 +1,12 @@
 using System;
 using System.Collections.Generic;
-using IXTELIO_Comm_Fun;
+using GBT_Comm_Fun;
 
 namespace Dynamic_Lighting_Fun_Lib
 {
     public class MB_Dynamic_Lighying_Fun_Class
     {
-        public IXTELIO_Capability_Event_delegate mUI_Event;
+        public GBT_Capability_Event_delegate mUI_Event;
         public bool is_MB_Support_DL { get; private set; }
         private Dynamic_Lighting_Device_Class Dynamic_Device_Obj = new Dynamic_Lighting_Device_Class();
 

@@ -4,7 +4,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
-using IXTELIO_Comm_Fun;
+using GBT_Comm_Fun;
 using System.Threading;
 using Windows.System;
 using GCC_Main_COMM_Fun;
@@ -15,15 +15,15 @@ namespace TalnoRel
     /// <summary>
     /// dynamic_lighting_control.xaml 的交互逻辑
     /// </summary>
-    public partial class IXTELIO_Dynamic_Lighting_Control : System.Windows.Controls.UserControl, IXTELIO_Comm_Fun.IGBT_Usercontrol_Interface
+    public partial class IXTELIO_Dynamic_Lighting_Control : System.Windows.Controls.UserControl, GBT_Comm_Fun.IGBT_Usercontrol_Interface
     {
         private Thread Ini_UC_Thread;
         private Thread Pipe_Thread;
         private Device_Capability_Desp Show_Device_info;
-        public event IXTELIO_Capability_Event_delegate device_Plug_Event;
-        public event IXTELIO_Capability_Event_delegate UI_Event;
-        private IXTELIO_Capability_Event_delegate m_device_Plug_Event;
-        private IXTELIO_Capability_Event_delegate m_UI_Event;
+        public event GBT_Capability_Event_delegate device_Plug_Event;
+        public event GBT_Capability_Event_delegate UI_Event;
+        private GBT_Capability_Event_delegate m_device_Plug_Event;
+        private GBT_Capability_Event_delegate m_UI_Event;
         Dynamic_Lighting_Lib_Class dynamic_Lighting_Lib_Obj = new Dynamic_Lighting_Lib_Class();
         public List<Device_Capability_Desp> lstEventArgs { get; set; }
 
@@ -41,7 +41,7 @@ namespace TalnoRel
             Ini_UC_Thread.IsBackground = true;
             Ini_UC_Thread.Start();
         }
-        public bool CheckUSBDeviceOwner(out IXTELIO_Comm_Fun.Device_Capability_Desp devInfo, string devpath)
+        public bool CheckUSBDeviceOwner(out GBT_Comm_Fun.Device_Capability_Desp devInfo, string devpath)
         {
             bool ret = false;
             devInfo = new Device_Capability_Desp();

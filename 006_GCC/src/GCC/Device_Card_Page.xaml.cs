@@ -4,7 +4,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
-using IXTELIO_Comm_Fun;
+using GBT_Comm_Fun;
 using static GCC_Main_COMM_Fun.Delegate_Fun_Class;
 using static GCC_Main_COMM_Fun.Log_Fun;
 
@@ -105,7 +105,7 @@ namespace GCC
                 // The background is added first and the divider last, so the divider draws over
                 // the buttons and the picture.
                 ret.Children.Add(Get_Card_BG());
-                ret.Children.Add(Get_Device_Pic((IXTELIO_Comm_Fun.Category_ID_Enum)Info.Device_Cap.Device_Category_ID));
+                ret.Children.Add(Get_Device_Pic((GBT_Comm_Fun.Category_ID_Enum)Info.Device_Cap.Device_Category_ID));
                 int But_Count = 0;
                 for (int i = 0; i < Capability_Keys.Count; i++)
                 {
@@ -167,7 +167,7 @@ namespace GCC
             }
             return ret;
         }
-        private Button Get_Fun_But(IXTELIO_Comm_Fun.Device_Capability_Desp Device_Cap, Capability_Keys Function_ID, int Col_index)
+        private Button Get_Fun_But(GBT_Comm_Fun.Device_Capability_Desp Device_Cap, Capability_Keys Function_ID, int Col_index)
         {
             Button button = new Button();
             // Placement is set outside the try, so the button keeps its cell even if the style
@@ -206,7 +206,7 @@ namespace GCC
             {
                 int Function_ID = 0;
                 Button Sel_but = (Button)sender;
-                IXTELIO_Comm_Fun.Device_Capability_Desp Device_Cap = (IXTELIO_Comm_Fun.Device_Capability_Desp)Sel_but.Tag;
+                GBT_Comm_Fun.Device_Capability_Desp Device_Cap = (GBT_Comm_Fun.Device_Capability_Desp)Sel_but.Tag;
                 if (int.TryParse(Sel_but.Uid, out Function_ID))
                 {
                     if (Card_Event != null)
@@ -225,7 +225,7 @@ namespace GCC
         /// Several categories share one image, and any unlisted value, including a cast number with
         /// no named member, gets Card_007.
         /// </summary>
-        private Border Get_Device_Pic(IXTELIO_Comm_Fun.Category_ID_Enum Device_ID)
+        private Border Get_Device_Pic(GBT_Comm_Fun.Category_ID_Enum Device_ID)
         {
             Border border = new Border();
             Grid.SetRow(border, 0);
@@ -237,74 +237,74 @@ namespace GCC
             {
                 switch (Device_ID)
                 {
-                    case IXTELIO_Comm_Fun.Category_ID_Enum.Network_Command_center:
+                    case GBT_Comm_Fun.Category_ID_Enum.Network_Command_center:
                         border.Background = this.FindResource("Card_001") as ImageBrush;
                         break;
-                    case IXTELIO_Comm_Fun.Category_ID_Enum.Computer:
+                    case GBT_Comm_Fun.Category_ID_Enum.Computer:
                         border.Background = this.FindResource("Card_002") as ImageBrush;
                         break;
-                    case IXTELIO_Comm_Fun.Category_ID_Enum.Mouse:
-                    case IXTELIO_Comm_Fun.Category_ID_Enum.Mouse_Pads:
+                    case GBT_Comm_Fun.Category_ID_Enum.Mouse:
+                    case GBT_Comm_Fun.Category_ID_Enum.Mouse_Pads:
                         border.Background = this.FindResource("Card_003") as ImageBrush;
                         break;
-                    case IXTELIO_Comm_Fun.Category_ID_Enum.Keyboard:
+                    case GBT_Comm_Fun.Category_ID_Enum.Keyboard:
                         border.Background = this.FindResource("Card_003") as ImageBrush;
                         break;
-                    case IXTELIO_Comm_Fun.Category_ID_Enum.Mouse_Splice:
+                    case GBT_Comm_Fun.Category_ID_Enum.Mouse_Splice:
                         border.Background = this.FindResource("Card_003") as ImageBrush;
                         break;
-                    case IXTELIO_Comm_Fun.Category_ID_Enum.Switches:
+                    case GBT_Comm_Fun.Category_ID_Enum.Switches:
                         border.Background = this.FindResource("Card_004") as ImageBrush;
                         break;
-                    case IXTELIO_Comm_Fun.Category_ID_Enum.Monitor:
+                    case GBT_Comm_Fun.Category_ID_Enum.Monitor:
                         border.Background = this.FindResource("Card_005") as ImageBrush;
                         break;
-                    case IXTELIO_Comm_Fun.Category_ID_Enum.Applicance:
+                    case GBT_Comm_Fun.Category_ID_Enum.Applicance:
                         border.Background = this.FindResource("Card_005") as ImageBrush;
                         break;
-                    case IXTELIO_Comm_Fun.Category_ID_Enum.Storage:
+                    case GBT_Comm_Fun.Category_ID_Enum.Storage:
                         border.Background = this.FindResource("Card_007") as ImageBrush;
                         break;
-                    case IXTELIO_Comm_Fun.Category_ID_Enum.AC:
+                    case GBT_Comm_Fun.Category_ID_Enum.AC:
                         border.Background = this.FindResource("Card_012") as ImageBrush;
                         break;
-                    case IXTELIO_Comm_Fun.Category_ID_Enum.Steering_Wheel:
+                    case GBT_Comm_Fun.Category_ID_Enum.Steering_Wheel:
                         border.Background = this.FindResource("Card_006") as ImageBrush;
                         break;
-                    case IXTELIO_Comm_Fun.Category_ID_Enum.Gamepad:
+                    case GBT_Comm_Fun.Category_ID_Enum.Gamepad:
                         border.Background = this.FindResource("Card_008") as ImageBrush;
                         break;
-                    case IXTELIO_Comm_Fun.Category_ID_Enum.Headset_Stand:
+                    case GBT_Comm_Fun.Category_ID_Enum.Headset_Stand:
                         border.Background = this.FindResource("Card_009") as ImageBrush;
                         break;
-                    case IXTELIO_Comm_Fun.Category_ID_Enum.Desk:
+                    case GBT_Comm_Fun.Category_ID_Enum.Desk:
                         border.Background = this.FindResource("Card_015") as ImageBrush;
                         break;
-                    case IXTELIO_Comm_Fun.Category_ID_Enum.Sound_card:
+                    case GBT_Comm_Fun.Category_ID_Enum.Sound_card:
                         border.Background = this.FindResource("Card_010") as ImageBrush;
                         break;
-                    case IXTELIO_Comm_Fun.Category_ID_Enum.Docking:
+                    case GBT_Comm_Fun.Category_ID_Enum.Docking:
                         border.Background = this.FindResource("Card_011") as ImageBrush;
                         break;
-                    case IXTELIO_Comm_Fun.Category_ID_Enum.Ventilation_fan:
+                    case GBT_Comm_Fun.Category_ID_Enum.Ventilation_fan:
                         border.Background = this.FindResource("Card_012") as ImageBrush;
                         break;
-                    case IXTELIO_Comm_Fun.Category_ID_Enum.Desktop:
-                    case IXTELIO_Comm_Fun.Category_ID_Enum.Laptop:
-                    case IXTELIO_Comm_Fun.Category_ID_Enum.Tablet:
+                    case GBT_Comm_Fun.Category_ID_Enum.Desktop:
+                    case GBT_Comm_Fun.Category_ID_Enum.Laptop:
+                    case GBT_Comm_Fun.Category_ID_Enum.Tablet:
                         border.Background = this.FindResource("Card_013") as ImageBrush;
                         break;
-                    case IXTELIO_Comm_Fun.Category_ID_Enum.Desk_Lamp:
+                    case GBT_Comm_Fun.Category_ID_Enum.Desk_Lamp:
                         border.Background = this.FindResource("Card_014") as ImageBrush;
                         break;
 
-                    case IXTELIO_Comm_Fun.Category_ID_Enum.Laptop_Stand:
+                    case GBT_Comm_Fun.Category_ID_Enum.Laptop_Stand:
                         border.Background = this.FindResource("Card_016") as ImageBrush;
                         break;
-                    case IXTELIO_Comm_Fun.Category_ID_Enum.Headset:
+                    case GBT_Comm_Fun.Category_ID_Enum.Headset:
                         border.Background = this.FindResource("Card_017") as ImageBrush;
                         break;
-                    case IXTELIO_Comm_Fun.Category_ID_Enum.Controller:
+                    case GBT_Comm_Fun.Category_ID_Enum.Controller:
                         ImageBrush ref_Ctrl = this.FindResource("Card_018") as ImageBrush;
                         ref_Ctrl.Stretch = Stretch.Uniform; // 或 Fill、None、Uniform
                         border.Background = ref_Ctrl;

@@ -10,7 +10,7 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Media;
 using ExtLIB_Loader_Lib;
-using IXTELIO_Comm_Fun;
+using GBT_Comm_Fun;
 using GCC_Main_COMM_Fun;
 using GCC_USB_Comm_Class;
 using GGC_UI_Loader_Class;

@@ -10,7 +10,7 @@ using System.Windows.Media.Animation;
 using System.Windows.Interop;
 
 //
-using IXTELIO_Comm_Fun;
+using GBT_Comm_Fun;
 using ExtLIB_Loader_Lib;
 using GCC_Main_COMM_Fun;
 

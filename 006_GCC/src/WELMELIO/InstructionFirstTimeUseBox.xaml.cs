@@ -1,6 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
-using WELMELIO_Main_COMM_Fun;
+using GCC_Main_COMM_Fun;
 
 namespace WELMELIO
 {
@@ -31,8 +31,8 @@ namespace WELMELIO
         //'''''''''''''''
         //Normal Property
         //'''''''''''''''
-        private WELMELIO_Main_COMM_Fun.Lang m_languageReader;
-        public WELMELIO_Main_COMM_Fun.Lang LanguageReader
+        private GCC_Main_COMM_Fun.Lang m_languageReader;
+        public GCC_Main_COMM_Fun.Lang LanguageReader
         {
             get { return m_languageReader; }
             set { m_languageReader = value; }
@@ -238,8 +238,8 @@ namespace WELMELIO
             // unless LanguageReader was assigned first.
             if (this.m_languageReader == null)
             {
-                systemLanguage = WELMELIO_Main_COMM_Fun.Tool_Fun.Get_System_Lang();
-                this.m_languageReader = new WELMELIO_Main_COMM_Fun.Lang();
+                systemLanguage = GCC_Main_COMM_Fun.Tool_Fun.Get_System_Lang();
+                this.m_languageReader = new GCC_Main_COMM_Fun.Lang();
                 this.m_languageReader.Set_Lang_File_Resource(systemLanguage, "WELMELIO");
             }
 

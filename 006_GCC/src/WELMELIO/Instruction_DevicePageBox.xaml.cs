@@ -28,12 +28,12 @@ namespace WELMELIO
         //'''''''''''''''
         //Normal Property
         //'''''''''''''''
-        private WELMELIO_Main_COMM_Fun.Lang m_languageReader;
+        private GCC_Main_COMM_Fun.Lang m_languageReader;
         /// <summary>
         /// If set before the first text lookup, this reader is used as is. Otherwise
         /// TryFindLanguageText builds one for the system language on first use.
         /// </summary>
-        public WELMELIO_Main_COMM_Fun.Lang LanguageReader
+        public GCC_Main_COMM_Fun.Lang LanguageReader
         {
             get { return m_languageReader; }
             set { m_languageReader = value; }
@@ -384,8 +384,8 @@ namespace WELMELIO
             // Created once per control from the system language and the "WELMELIO" resource set.
             // Later lookups reuse it.
             if (this.m_languageReader == null) {
-                systemLanguage = WELMELIO_Main_COMM_Fun.Tool_Fun.Get_System_Lang();
-                this.m_languageReader = new WELMELIO_Main_COMM_Fun.Lang();
+                systemLanguage = GCC_Main_COMM_Fun.Tool_Fun.Get_System_Lang();
+                this.m_languageReader = new GCC_Main_COMM_Fun.Lang();
                 this.m_languageReader.Set_Lang_File_Resource(systemLanguage, "WELMELIO");
             }
 

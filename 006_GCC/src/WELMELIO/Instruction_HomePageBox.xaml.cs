@@ -27,12 +27,12 @@ namespace WELMELIO
         //'''''''''''''''
         //Normal Property
         //'''''''''''''''
-        private WELMELIO_Main_COMM_Fun.Lang m_languageReader;
+        private GCC_Main_COMM_Fun.Lang m_languageReader;
         /// <summary>
         /// If assigned before the first lookup, this reader is used. Otherwise one is built lazily
         /// for the system language.
         /// </summary>
-        public WELMELIO_Main_COMM_Fun.Lang LanguageReader
+        public GCC_Main_COMM_Fun.Lang LanguageReader
         {
             get { return m_languageReader; }
             set { m_languageReader = value; }
@@ -314,8 +314,8 @@ namespace WELMELIO
             // Reader created once per control from the system language and the "WELMELIO" resource
             // set. Later lookups reuse it.
             if (this.m_languageReader == null) {
-                systemLanguage = WELMELIO_Main_COMM_Fun.Tool_Fun.Get_System_Lang();
-                this.m_languageReader = new WELMELIO_Main_COMM_Fun.Lang();
+                systemLanguage = GCC_Main_COMM_Fun.Tool_Fun.Get_System_Lang();
+                this.m_languageReader = new GCC_Main_COMM_Fun.Lang();
                 this.m_languageReader.Set_Lang_File_Resource(systemLanguage, "WELMELIO");
             }
 

@@ -1,6 +1,6 @@
 using ExtLIB_Loader_Lib;
-using IXTELIO_Comm_Fun;
-using WELMELIO_Main_COMM_Fun;
+using GBT_Comm_Fun;
+using GCC_Main_COMM_Fun;
 using Microsoft.Web.WebView2.Core;
 using Microsoft.Web.WebView2.Wpf;
 using Newtonsoft.Json;
@@ -17,9 +17,9 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Interop;
 using System.Windows.Threading;
-using static WELMELIO_Main_COMM_Fun.Delegate_Fun_Class;
+using static GCC_Main_COMM_Fun.Delegate_Fun_Class;
 using static WELMELIO.FD_HID_Button_ucControl;
-using static WELMELIO_Main_COMM_Fun.Tool_Fun;
+using static GCC_Main_COMM_Fun.Tool_Fun;
 
 namespace WELMELIO
 {
@@ -582,7 +582,7 @@ namespace WELMELIO
                         }
                         catch (Exception ex)
                         {
-                            WELMELIO_Main_COMM_Fun.Log_Fun.Save_to_Log("Send_Windows_Message_To_User_Control 1", ex.Message + ":" + mUserControl_Obj.Class_Name + ":" + message);
+                            GCC_Main_COMM_Fun.Log_Fun.Save_to_Log("Send_Windows_Message_To_User_Control 1", ex.Message + ":" + mUserControl_Obj.Class_Name + ":" + message);
                         }
 
 
@@ -659,7 +659,7 @@ namespace WELMELIO
                 if (Setup_Obj_Page.Setup_info_obj.Log_Flag)
                     Log_Fun.Create_Log_File();
                 if (Screen_info == null)
-                    Screen_info = new WELMELIO_Main_COMM_Fun.Screen_info_Class();
+                    Screen_info = new GCC_Main_COMM_Fun.Screen_info_Class();
                 // -1 means no saved scale, so the value derived from the screen is stored in its
                 // place.
                 if (Setup_Obj_Page.Setup_info_obj.Scale_Flag == -1)

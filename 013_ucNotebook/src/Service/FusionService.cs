@@ -1,4 +1,4 @@
-using IXTELIO_Comm_Fun;
+using GBT_Comm_Fun;
 using nbGlobal = ucNotebook.Global;
 using System.Collections.Generic;
 

@@ -3,7 +3,7 @@ using IXTELIO.Gcs.Base.enums;
 using IXTELIO.Gcs.Base.model;
 using IXTELIO.Gcs.Service;
 using IXTELIO.Gcs.View;
-using IXTELIO_Comm_Fun;
+using GBT_Comm_Fun;
 using KeyboardDomainLogic.Utils;
 using KeyboardModel.Data;
 using Keyboard.Controls.domain.lightbar;

@@ -23,7 +23,7 @@ using System.Linq;
 using System.Management;
 using System.Threading;
 using System.Windows.Automation;
-using IXTELIO_Comm_Fun;
+using GBT_Comm_Fun;
 using KeyboardDomainLogic2023;
 using KeyboardModel2023;
 using Microsoft.Win32;

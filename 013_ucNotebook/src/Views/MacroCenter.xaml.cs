@@ -1,6 +1,6 @@
 using ucNotebook.Global;
 using CoreFrame;
-using IXTELIO_Comm_Fun;
+using GBT_Comm_Fun;
 using System;
 using System.ServiceProcess;
 using System.Windows;

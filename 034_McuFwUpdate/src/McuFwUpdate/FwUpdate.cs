@@ -87,7 +87,14 @@ namespace McuFwUpdate
             //
             // Step 3. Find FW Code from Dongle
             //
-            this.m_Dongle_5702_Flag = ConnectDongle_5702();
+            try
+            {
+                this.m_Dongle_5702_Flag = ConnectDongle_5702();
+            }
+            catch (DllNotFoundException)
+            {
+                // Without GHidApi.dll there is no dongle to read.
+            }
 
             return ret;
         }
@@ -339,18 +346,17 @@ namespace McuFwUpdate
                             {
                                 this.m_McuFwUpdateGAS1.MemReadDword(0xFF000000 + OffsetAddress + Addr + 20, out (Addr_NextHeaderNibble));
                                 // Masks to 24 bits and rounds up to a multiple of 8. For example,
-                                // 0x13 becomes 0x18. A size of 0 leaves Addr unchanged, so the
-                                // loop repeats until another exit is reached.
+                                // 0x13 becomes 0x18. A size of 0 ends the walk of this block.
                                 Addr_NextHeaderNibble = ((Addr_NextHeaderNibble & 0xFFFFFF) + 7) & (~7u);
+                                if (Addr_NextHeaderNibble == 0) break;
                                 Addr += Addr_NextHeaderNibble;
                             }
 
                         } while ((Addr + 3) < Ver);
 
                     } // end if(Data == NORRANO_FW_HEADER_SIGNATURE)
-                    // If Ver reads as 0 here, OffsetAddress does not advance. The outer loop still
-                    // ends, because the header signature matched.
-                    OffsetAddress += Ver;
+                    // A block length of 0 steps on by 0x1000, as for a block without the signature.
+                    OffsetAddress += (Ver == 0) ? 0x1000u : Ver;
                 }
                 else//if(Data == INFOBLOCK_SIGNATURE)
                 {
