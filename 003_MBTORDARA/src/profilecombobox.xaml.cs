@@ -99,6 +99,11 @@ namespace MB.TORDARA
         public static readonly DependencyProperty BindOnLostKeyboardFocusProperty = DependencyProperty.Register("BindOnLostKeyboardFocus", typeof(bool), typeof(ProfileComboBox), new PropertyMetadata(false, OnBindOnLostKeyboardFocusChanged));
 
         /// <summary>
+        /// Identifies the <see cref="Configurations"/> dependency property.
+        /// </summary>
+        public static readonly DependencyProperty ConfigurationsProperty = DependencyProperty.Register("Configurations", typeof(ObservableCollection<ICFileInfoIndex>), typeof(ProfileComboBox), new PropertyMetadata(null, OnConfigurationsChanged));
+
+        /// <summary>
         /// Identifies the <see cref="LocaleNameProperty"/> dependency property.
         /// </summary>
         public static readonly DependencyProperty LocaleNameProperty = DependencyProperty.Register("LocaleName", typeof(string), typeof(ProfileComboBox), new PropertyMetadata("en-US", OnLocaleNameChanged));
@@ -271,14 +276,13 @@ namespace MB.TORDARA
         {
             get
             {
-                // The setter only replaces the field; it does not reassign
-                // SelectionComboBox.ItemsSource, so the combo box keeps showing the collection
-                // given in the constructor.
                 return m_fileInfoIndexTable;
             }
             set
             {
                 m_fileInfoIndexTable = value;
+                this.SelectionComboBox.ItemsSource = value;
+                this.SetValue(ProfileComboBox.ConfigurationsProperty, value);
             }
         }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.ObjectModel;
 using System.IO;
 using System.Management;
 using System.Xml;
@@ -99,7 +100,7 @@ namespace KeyboardDomainLogic
         }
 
         /// <summary>Fills a list with the entries (Id, Name) in file order and returns the profile cap.</summary>
-        private static int Setup(string file, System.Collections.ObjectModel.ObservableCollection<HotkeyMacroDateTime> list)
+        private static int Setup(string file, ObservableCollection<HotkeyMacroDateTime> list)
         {
             list.Clear();
             if (File.Exists(file))

@@ -25,7 +25,7 @@ namespace KeyboardDomainLogic
         {
             using (RegistryKey key = Registry.CurrentUser.OpenSubKey(KeyPath))
             {
-                return Convert.ToString(key?.GetValue(name)) ?? string.Empty;
+                return Convert.ToString(key?.GetValue(name));
             }
         }
 

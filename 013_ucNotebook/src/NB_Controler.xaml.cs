@@ -14,7 +14,6 @@ using System.Windows.Threading;
 using System.Runtime.InteropServices;
 using System.Management;
 using CrossSolution;
-using ComData;
 using ucNotebook.Helper;
 using ucNotebook.Service;
 using System.IO;

@@ -13,6 +13,7 @@ using System.Windows.Media;
 using System.Windows.Shapes;
 using System.IO;
 using System.Diagnostics;
+using System.Xml.Linq;
 using System.Xml.XPath;
 using System.Net;
 using System.ComponentModel;
@@ -583,8 +584,7 @@ namespace RENNORIO
                                     {
                                         UpdateObj = Detect.UpdateGroup.ToList().Find(f => f.Name.Contains(_name));
                                     }
-                                    // The else of this check ends the whole scan, so items after
-                                    // an unmatched combo card are never checked.
+                                    // An absent combo card skips only this item, like every other item.
                                     if (UpdateObj != null)
                                     {
                                         if (Compare.Common(UpdateObj.Drv, savapath, forcedskip, isrun))
@@ -599,7 +599,7 @@ namespace RENNORIO
                                         }
                                     }
                                     else
-                                        break;
+                                        continue;
                                 }
                                 catch { }
                             }
@@ -1006,6 +1006,9 @@ namespace RENNORIO
                                                 break;
                                             }
                                         }
+                                        // The offer is made: end the outer scan too, so no later item overwrites it.
+                                        if (w0.Visibility == Visibility.Visible)
+                                            break;
                                     }
                                 }
                                 catch { }
@@ -1066,7 +1069,7 @@ namespace RENNORIO
             w0.Left = SystemParameters.WorkArea.Width - w0.Width;
             w0.Top = SystemParameters.WorkArea.Height - w0.Height;
             w1.Width = (w1.Width * srw) / 3840;
-            w1.Height = (w1.Height * srw) / 3840;
+            w1.Height = (w1.Height * srh) / 2160;
             w1.temp.Width = (w1.temp.Width * srw) / 3840;
             w1.temp.Height = (w1.temp.Height * srh) / 2160;
             w1.Left = SystemParameters.WorkArea.Width - w1.Width;

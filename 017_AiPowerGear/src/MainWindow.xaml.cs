@@ -38,6 +38,7 @@ namespace Ai_Power_Gear
                 Console.WriteLine(args[0]);
             }
             
+            doToastAction();
             _timer.Start();
         }
 
@@ -219,11 +220,12 @@ namespace Ai_Power_Gear
 
         public void resetCurrentDataOfRegistry( ) {
             try {
-                RegistryKey rk = Registry.CurrentUser;
-                // If Software\GCC is absent, OpenSubKey returns null and the call throws. If
-                // AiPowerGearToast is absent, DeleteSubKey throws. Both cases are swallowed, so
-                // reset does nothing when there is nothing to remove.
-                rk.OpenSubKey("Software\\GCC",true ).DeleteSubKey("AiPowerGearToast");
+                RegistryKey rk = Registry.LocalMachine;
+                // Removes the value the toast button writes. If Software\GccRGBFusion is absent,
+                // OpenSubKey returns null and the call throws. If AiPowerGearToast is absent,
+                // DeleteValue throws. Both cases are swallowed, so reset does nothing when there
+                // is nothing to remove.
+                rk.OpenSubKey("Software\\GccRGBFusion",true ).DeleteValue("AiPowerGearToast");
             } catch {
             }
         }

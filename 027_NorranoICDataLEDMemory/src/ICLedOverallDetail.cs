@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Linq;
 
 namespace Norrano.IC.Data.LED.Memory
 {
@@ -120,6 +121,8 @@ namespace Norrano.IC.Data.LED.Memory
             int leftLedCount = this.MemoryInfo.LedCount.Count;
             int rightLedCount = other.MemoryInfo.LedCount.Count;
 
+            isResult = this.Vendor == other.Vendor && this.DeviceType == other.DeviceType && this.SupportMode == other.SupportMode
+                       && leftLedCount == rightLedCount && this.MemoryInfo.LedCount.SequenceEqual(other.MemoryInfo.LedCount);
             return isResult;
         }
 

@@ -1,4 +1,4 @@
-using Microsoft.Extensions.Logging;
+using DisableDevice;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -402,6 +402,10 @@ if ( msg == WM_COPYDATA)
         {
             _timerGpuEnable.Stop();
 
+            if (myNvidiaName == string.Empty)
+            {
+                getDisplayAdapters();
+            }
             DevDisEnClicked(myNvidiaName, true);
 
             _timerPlatformOn.Start();

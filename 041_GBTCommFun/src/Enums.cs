@@ -11,7 +11,7 @@ namespace GBT_Comm_Fun
         GENERAL = 0x1, General = GENERAL,
         DASHBOARD = 0x2, Dashboard = DASHBOARD,
         COOLER = 0x4,
-        FAN_CONTROL = 0x8, FanControl = FAN_CONTROL, Cap_Key_Fan = FAN_CONTROL,
+        FAN_CONTROL = 0x8, FanControl = FAN_CONTROL,
         RGB = 0x10, RGB_Fusion = RGB, Cap_Key_RGB = RGB, CAP_KEY_RGB_SYNC = RGB, Page_LEDSTRIP = RGB,
         RECOVERY = 0x20, Recovery = RECOVERY,
         UPDATE_CENTER = 0x40, Update_Center = UPDATE_CENTER, Update = UPDATE_CENTER, Page_ID_IXTELIO_Update = UPDATE_CENTER,
@@ -28,11 +28,12 @@ namespace GBT_Comm_Fun
         WI_FI = 0x20000,
         Cap_Key_RGB_Mixed = 0x40000,
         Cap_Key_NC = 0x80000,
-        Cap_Key_Volume = 0x100000,
-        Cap_Key_Profile = 0x200000,
-        GCap_IXTELIO_CAPABILITY_DATA_LOGGING_CONTROL = 0x400000,
-        GCap_IXTELIO_CAPABILITY_DEVICE_STATE = 0x800000,
-        Gaming_GIMATE_ENABLE = 0x1000000,
+        Cap_Key_Fan = 0x100000,
+        Cap_Key_Volume = 0x200000,
+        Cap_Key_Profile = 0x400000,
+        GCap_IXTELIO_CAPABILITY_DATA_LOGGING_CONTROL = 0x800000,
+        GCap_IXTELIO_CAPABILITY_DEVICE_STATE = 0x1000000,
+        Gaming_GIMATE_ENABLE = 0x2000000,
     }
 
     // Device categories (Device_Capability_Desp.Device_Category_ID). Members spelled several ways

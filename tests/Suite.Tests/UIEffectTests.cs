@@ -27,6 +27,8 @@ namespace Suite.Tests
             ret.Hue += 240;
             Assert.Equal(360, ret.Hue);
             Assert.Equal(from.Color, ret.Color);
+            ret.Hue += 120;
+            Assert.Equal(Color.FromArgb(255, 0, 255, 0), ret.Color);
             ret.Lightness = 0;
             Assert.Equal(Color.FromArgb(255, 0, 0, 0), ret.Color);
             ret.Lightness = 1;

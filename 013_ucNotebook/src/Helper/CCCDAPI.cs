@@ -7,7 +7,6 @@ using System.Management;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
-using IXTELIOLib;
 
 using Microsoft.Win32;
 

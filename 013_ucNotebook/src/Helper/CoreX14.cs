@@ -1,6 +1,4 @@
 using ComHeader;
-using ComHeader.Common.Files;
-using ComHeader.Language;
 using CoreFrame;
 using Newtonsoft.Json;
 using System;
@@ -18,10 +16,6 @@ using System.Threading.Tasks;
 using System.Windows.Forms;
 using System.Windows.Threading;
 using ucNotebook.Service;
-using Windows.Devices.Geolocation;
-using static ComHeader.Comfunction;
-using static ucNotebook.Notebook;
-using static ucNotebook.Service.YtWeather;
 using static CoreFrame.Component;
 using System.ComponentModel.Design;
 

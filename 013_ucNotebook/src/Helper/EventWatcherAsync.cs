@@ -4,7 +4,6 @@ using System.Runtime.InteropServices;
 using System.Windows;
 using Microsoft.Win32;
 using System.Windows.Threading;
-using ProductProperties;
 using System.Threading;
 using System.Windows.Automation;
 

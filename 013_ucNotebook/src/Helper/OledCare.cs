@@ -5,9 +5,6 @@ using System.IO;
 using System.Runtime.ConstrainedExecution;
 using System.Runtime.InteropServices;
 using Microsoft.Win32;
-using static ComHeader.Comfunction;
-using static ucNotebook.TaskBarTransBg;
-using static ucNotebook.Notebook;
 
 
 namespace ucNotebook.Helper
