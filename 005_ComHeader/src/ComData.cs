@@ -184,6 +184,16 @@ namespace ComHeader
 
         public static dGPUinfo dGpuInfo = new dGPUinfo();
 
+        /// <summary>
+        /// The power source as the notebook plug-in hands it on: 0 mains, 1 battery, the same
+        /// numbers as the ACDC power-setting notification.
+        /// </summary>
+        public static class linePowerStatus
+        {
+            public const int AC = 0;
+            public const int DC = 1;
+        }
+
     }
     public class dGPUinfo
     {

@@ -22,6 +22,9 @@ namespace ComHeader
     {
         GEN1 = 0x0000,
         GEN2 = 0x0001,
+        Auto = 0x0002,
+        hiai = 0x0003,
+        normal = 0x0004,
         NULL = 0x7FA5
     }
 
@@ -211,9 +214,146 @@ namespace ComHeader
         MODEL_AM88YJ = 0x00a8,
         MODEL_AM88XJ = 0x00a9,
 
+        // The notebook plug-in's (013) names, from 0x00aa on.
+        P563 = 0x00aa,
+        P963 = 0x00ab,
+        P370 = 0x00ac,
+        P170 = 0x00ad,
+        P375 = 0x00ae,
+        P375v2 = 0x00af,
+        N871 = 0x00b0,
+        Hybrid = 0x00b1,
+        AORUS_15K_SE3 = 0x00b2,
+        Scorpio2 = 0x00b3,
+        Scorpio2Pro = 0x00b4,
+        X16_BKF = 0x00b5,
+        X16_BSF = 0x00b6,
+        X16_SAF = 0x00b7,
+        AERO_5_YE = 0x00b8,
+        AERO_5_WE = 0x00b9,
+        AERO_5_XE = 0x00ba,
+        AERO_5_SE = 0x00bb,
+        AERO_5_KE = 0x00bc,
+        AORUS_5_YE = 0x00bd,
+        AORUS_5_WE = 0x00be,
+        AORUS_5_XE = 0x00bf,
+        AORUS_5_SE = 0x00c0,
+        AORUS_5_KE = 0x00c1,
+        AORUS_5_ME = 0x00c2,
+        AORUS_5_GE = 0x00c3,
+        AERO_17_YE5 = 0x00c4,
+        AERO_17_XE5 = 0x00c5,
+        AERO_17_KE5 = 0x00c6,
+        AERO_16_YE5 = 0x00c7,
+        AERO_16_XE5 = 0x00c8,
+        AERO_16_KE5 = 0x00c9,
+        AERO_16_YE4 = 0x00ca,
+        AERO_16_XE4 = 0x00cb,
+        AERO_16_KE4 = 0x00cc,
+        AORUS_17_YE5 = 0x00cd,
+        AORUS_17_XE5 = 0x00ce,
+        AORUS_17_KE5 = 0x00cf,
+        AORUS_17_YE4 = 0x00d0,
+        AORUS_17_XE4 = 0x00d1,
+        AORUS_17_KE4 = 0x00d2,
+        AORUS_17_YES = 0x00d3,
+        AORUS_17_XES = 0x00d4,
+        AORUS_15_YE5 = 0x00d5,
+        AORUS_15_WE5 = 0x00d6,
+        AORUS_15_XE5 = 0x00d7,
+        AORUS_15_SE5 = 0x00d8,
+        AORUS_15_KE5 = 0x00d9,
+        AORUS_15_YE4 = 0x00da,
+        AORUS_15_WE4 = 0x00db,
+        AORUS_15_XE4 = 0x00dc,
+        AORUS_15_SE4 = 0x00dd,
+        AORUS_15_KE4 = 0x00de,
+        AORUS_17X_AZF = 0x00df,
+        AORUS_17X_AXF = 0x00e0,
+        AORUS_17X_ASF = 0x00e1,
+        AORUS_17X_AKF = 0x00e2,
+        AORUS_17H_BXF = 0x00e3,
+        AORUS_15X_ASF = 0x00e4,
+        AORUS_15X_AKF = 0x00e5,
+        AORUS_15_9SF = 0x00e6,
+        AORUS_15_BSF = 0x00e7,
+        AORUS_15_9KF = 0x00e8,
+        AORUS_15_BKF = 0x00e9,
+        AORUS_15_9MF = 0x00ea,
+        AORUS_15_BMF = 0x00eb,
+        AORUS_17_9SF = 0x00ec,
+        AORUS_17_BSF = 0x00ed,
+        AORUS_17_9KF = 0x00ee,
+        AORUS_17_BKF = 0x00ef,
+        AORUS_17_9MF = 0x00f0,
+        AORUS_17_BMF = 0x00f1,
+        AERO_14_OLED_BGF = 0x00f2,
+        AERO_14_OLED_9GF = 0x00f3,
+        AERO_14_OLED_BMF = 0x00f4,
+        AERO_14_OLED_9MF = 0x00f5,
+        AERO_14_OLED_BKF = 0x00f6,
+        AERO_14_OLED_BSF = 0x00f7,
+        AERO_16_OLED_BMF = 0x00f8,
+        AERO_16_OLED_BKF = 0x00f9,
+        AERO_16_OLED_BSF = 0x00fa,
+        AORUS_16_BSF = 0x00fb,
+        AORUS_16_BKF = 0x00fc,
+        AORUS_16_BMF = 0x00fd,
+        AORUS_7_9KF = 0x00fe,
+        AORUS_7_BKF = 0x00ff,
+        AORUS_7_9MF = 0x0100,
+        AORUS_7_BMF = 0x0101,
+        AORUS_7_9GF = 0x0102,
+        AORUS_7_BGF = 0x0103,
+        AORUS_17X_AZG = 0x0104,
+        AORUS_17X_AXG = 0x0105,
+        AORUS_15X_ASG = 0x0106,
+        AORUS_15X_AKG = 0x0107,
+        AORUS_17_BSG = 0x0108,
+        AORUS_17_BKG = 0x0109,
+        AORUS_15_BSG = 0x010a,
+        AORUS_15_BKG = 0x010b,
+        AORUS_15_BMG = 0x010c,
+        AORUS_16X_ASG = 0x010d,
+        AORUS_16X_AKG = 0x010e,
+        AORUS_16X_9SG = 0x010f,
+        AORUS_16X_9KG = 0x0110,
+        AORUS_16X_2SG = 0x0111,
+        AORUS_16X_2KG = 0x0112,
+        S96 = 0x0113,
+        S966 = 0x0114,
+        ML51_52 = 0x0115,
+        VG_SELTEVIA_17_9KF = 0x0116,
+        VG_SELTEVIA_17_9KF_RS = 0x0117,
+        VG_SELTEVIA_16_9KG = 0x0118,
+        VG_SELTEVIA_16_9KG_RS = 0x0119,
+        VG_SELTEVIA_16_9KG_A7_P = 0x011a,
+        VG_SELTEVIA_16_9KG_A7_S = 0x011b,
+        VG_SELTEVIA_16_9KG_A7_P_Vtuber = 0x011c,
+        VG_SELTEVIA_16_9KG_A7_S_Vtuber = 0x011d,
+        VF_GENERAL = 0x011e,
+        VF_A7 = 0x011f,
+        X573FL = 0x0120,
+        X581FL = 0x0121,
+        X582FL = 0x0122,
+        X583FL = 0x0123,
+        X591FL = 0x0124,
+        X592FL = 0x0125,
+        X593FL = 0x0126,
+        X651FL = 0x0127,
+        X663FL = 0x0128,
+        X671FL = 0x0129,
+        X681FL = 0x012a,
+        X691FL = 0x012b,
+
+
         /// <summary>
         /// Special entries stay well above the model range, with MODEL_MAX as the highest value.
         /// </summary>
+        /// <summary>
+        /// The notebook plug-in's answer for a model it does not drive.
+        /// </summary>
+        ModelnotSupport = 0x7FAA,
         MODEL_COMPUTEX_LUNAR14 = 0x7FAB,
         MODEL_P65XVA = 0x7FAC,
         MODEL_UNKNOW = 0x7FAD,
@@ -230,7 +370,8 @@ namespace ComHeader
         NORRANO = 0,
         QUANTA = 1,
         CLEVO = 2,
-        COMPAL = 3
+        COMPAL = 3,
+        Default = NORRANO
     }
 
     public enum ENUM_FAMILY : int
@@ -243,7 +384,10 @@ namespace ComHeader
         FAMILY_AORUS                    = 1,           
         FAMILY_AERO                     = 2,
         FAMILY_NORRANO_AERO            = 3,
-        FAMILY_NORRANO_GAMING          = 4
+        FAMILY_NORRANO_GAMING          = 4,
+        SELTEVIA                       = 5,
+        AORUS                          = FAMILY_AORUS,
+        AERO                           = FAMILY_AERO
     }
 
     /// <summary>
@@ -269,7 +413,14 @@ namespace ComHeader
     {
         EC      = 0,  //  Brightness Control in EC
         SUNREX  = 1,
-        IONE    = 2
+        IONE    = 2,
+        ELE     = 3,
+        /// <summary>
+        /// The notebook plug-in registers an ITE-type keyboard as ELE and an iOne keyboard as
+        /// IONE, and decodes their hotkey reports as KB_ITE and KB_CHICONY.
+        /// </summary>
+        KB_ITE      = ELE,
+        KB_CHICONY  = IONE
     }
 
     public enum ENUM_PANEL :int
@@ -278,13 +429,24 @@ namespace ComHeader
         Inch16 = 1,
         Inch17 = 2,
         Inch14 = 3,
-        Inch18 = 4
+        Inch18 = 4,
+        VE = 5,
+        IT = 6,
+        Panel14 = Inch14, _14inch = Inch14, p14inch = Inch14,
+        Panel15 = Inch15, ENU_15 = Inch15, ENUM_TYPE15 = Inch15,
+        Panel16 = Inch16, _16inch = Inch16, ENU_16 = Inch16, ENUM_TYPE16 = Inch16, PANEL_16_NORMAL = Inch16,
+        Panel17 = Inch17, ENUM_TYPE17 = Inch17
     }
 
     public enum FUNCTION_FN_F6 : int
     {
         MonitorOnOff        = 0,
-        LockWorkstation     = 1
+        LockWorkstation     = 1,
+        /// <summary>
+        /// Fn+F6 locks the workstation where the model supports it, else it turns the panel off.
+        /// </summary>
+        Support             = LockWorkstation,
+        NotSupport          = MonitorOnOff
     }
 
     public enum ENUM_FAN_DUTY : int
@@ -293,7 +455,13 @@ namespace ComHeader
         Fan1Duty = 1,
         Fan2Duty = 2,
         Fan3Duty = 3,
-        Fan4Duty = 4
+        Fan4Duty = 4,
+        // The duty source of a fan as the notebook plug-in names it: CPU, GPU, fan 3, fan 4.
+        NONE = NoFan,
+        Duty1 = Fan1Duty, CPU = Fan1Duty,
+        Duty2 = Fan2Duty, GPU = Fan2Duty,
+        Duty3 = Fan3Duty, FAN3 = Fan3Duty,
+        Duty4 = Fan4Duty, FAN4 = Fan4Duty
     }
 
     // FactoryAuto

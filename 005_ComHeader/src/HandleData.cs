@@ -31,6 +31,8 @@ namespace ComHeader
         public KeyboardType Type;
         public bool Macro { get; set; } = true;
         public bool CapsLight { get; set; } = true;
+        public bool OnlyWhite { get; set; }
+        public bool ThreeZoneKb { get; set; }
     }
 
     public class FAN_ASSIGN
@@ -74,6 +76,10 @@ namespace ComHeader
         public bool SystemAnimate { get; set; } = false;
         public bool Calculator { get; set; } = false;
         public bool DolbyFunction { get; set; } = false;
+        /// <summary>
+        /// The model ships the Dolby Access app, which the General page opens.
+        /// </summary>
+        public bool DolbyAccess { get; set; } = false;
         public bool DragonTool { get; set; } = false;
         public bool FunctionKeyLock { get; set; } = false;
         public bool MuxSwitch { get; set; } = false;

@@ -74,6 +74,9 @@ namespace Dynamic_Lighting_Fun_Lib
                     Temp_Device.Device_Category_ID = 0;
                     newInfo.device_Capability = Temp_Device;
                     Device_List.Add(newInfo);
+                    newInfo.lampArray = await LampArray.FromIdAsync(Temp_Device.Ext_Desp["Device_ID"]);
+                    if (newInfo.lampArray != null)
+                        newInfo.lampArray.AvailabilityChanged += LampArray_AvailabilityChanged;
                     // The event receives only the newly added device, not the whole list.
                     if (Device_Change_Event != null)
                         Device_Change_Event(UI_Event_List);
@@ -101,9 +104,8 @@ namespace Dynamic_Lighting_Fun_Lib
 
                     foreach (Dynamic_Lighting_Device_Info temp_Device in Device_List)
                     {
-                        // lampArray is never assigned when a device is added, so this reads a null
-                        // field for listed devices; any exception is swallowed by the empty catch
-                        // below.
+                        // A device that has gone away leaves a null lampArray; the exception is
+                        // swallowed by the empty catch below.
                         if (temp_Device.lampArray.IsAvailable)
                             temp_Device.lampArray.SetColor(Windows.UI.Color.FromArgb(0xFF, (byte)R, (byte)G, (byte)B));
                     }

@@ -88,7 +88,7 @@ namespace ExtLIB_Loader_Lib
                 string GVDS_IP = Download_Lib_Class.Get_DL_Server_Addr();
                 string FullPath;
                 int size;
-                HTTP_DL_LIB.Get_File_Header_VIA_HTTP("https://google.com", out size, out FullPath);
+                HTTP_DL_LIB.Get_File_Header_VIA_HTTP(Tool_Fun.Get_From_Key("Internet_Check_Addr", "https://google.com"), out size, out FullPath);
                 if (FullPath.Length == 0)
                 {
                     HTTP_DL_LIB.Get_File_Header_VIA_HTTP(GVDS_IP + "GCC/ver2.ini", out size, out FullPath);

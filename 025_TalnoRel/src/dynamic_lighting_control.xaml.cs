@@ -25,7 +25,7 @@ namespace TalnoRel
         private GBT_Capability_Event_delegate m_device_Plug_Event;
         private GBT_Capability_Event_delegate m_UI_Event;
         Dynamic_Lighting_Lib_Class dynamic_Lighting_Lib_Obj = new Dynamic_Lighting_Lib_Class();
-        public List<Device_Capability_Desp> lstEventArgs { get; set; }
+        public List<Device_Capability_Desp> lstEventArgs { get; set; } = new List<Device_Capability_Desp>();
 
         bool Is_Sync = true;
         private uint Pri_Color = 0;

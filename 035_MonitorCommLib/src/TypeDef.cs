@@ -3,7 +3,7 @@ namespace Monitor_Comm_Lib
     /// <summary>
     /// Unknow is zero so a default or unset value reads as unknown.
     /// </summary>
-    public enum MonitorType { Unknow = 0, USB,HDMI };
+    public enum MonitorType { Unknow = 0, USB,HDMI, MonitorType_Unknow = Unknow, MonitorType_Usb = USB, MonitorType_Hdmi = HDMI };
 
     public class GBT_Item_Name
     {

@@ -1448,144 +1448,144 @@ namespace OSDSidekick
             }
         }
         /// <summary>
-        /// The Aorus location presets do reach index 5, unlike the dashboard location calls above.
+        /// The Seltevia location presets do reach index 5, unlike the dashboard location calls above.
         /// </summary>
-        public static void SetAorusLocationRightBottom(Monitor_Handle m_handle)
+        public static void SetSelteviaLocationRightBottom(Monitor_Handle m_handle)
         {
             if (m_handle.index == 1)
             {
-                RTK_HUB.SetAorusLocationRightBottom(HandleConvertRTK(m_handle));
+                RTK_HUB.SetSelteviaLocationRightBottom(HandleConvertRTK(m_handle));
             }
             else if (m_handle.index == 0)
             {
-                VIA_HUB.SetAorusLocationRightBottom(HandleConvertVIA(m_handle));
+                VIA_HUB.SetSelteviaLocationRightBottom(HandleConvertVIA(m_handle));
             }
             else if (m_handle.index == 2)
             {
-                Gen_HUB.SetAorusLocationRightBottom(HandleConvertGen(m_handle));
+                Gen_HUB.SetSelteviaLocationRightBottom(HandleConvertGen(m_handle));
             }
             else if (m_handle.index == 3 || m_handle.index == 6)
             {
-                VIA_HUB.SetAorusLocationRightBottom(HandleConvertVIA(m_handle));
+                VIA_HUB.SetSelteviaLocationRightBottom(HandleConvertVIA(m_handle));
             }
             else if (m_handle.index == 5)
             {
-                HDMI_LIB.MS_HUB.SetAorusLocationRightBottom(HandleConvertHDMI(m_handle));
+                HDMI_LIB.MS_HUB.SetSelteviaLocationRightBottom(HandleConvertHDMI(m_handle));
             }
         }
-        public static void SetAorusLocationRightCenter(Monitor_Handle m_handle)
+        public static void SetSelteviaLocationRightCenter(Monitor_Handle m_handle)
         {
             if (m_handle.index == 1)
             {
-                RTK_HUB.SetAorusLocationRightCenter(HandleConvertRTK(m_handle));
+                RTK_HUB.SetSelteviaLocationRightCenter(HandleConvertRTK(m_handle));
             }
             else if (m_handle.index == 0)
             {
-                VIA_HUB.SetAorusLocationRightCenter(HandleConvertVIA(m_handle));
+                VIA_HUB.SetSelteviaLocationRightCenter(HandleConvertVIA(m_handle));
             }
             else if (m_handle.index == 2)
             {
-                Gen_HUB.SetAorusLocationRightCenter(HandleConvertGen(m_handle));
+                Gen_HUB.SetSelteviaLocationRightCenter(HandleConvertGen(m_handle));
             }
             else if (m_handle.index == 3 || m_handle.index == 6)
             {
-                VIA_HUB.SetAorusLocationRightCenter(HandleConvertVIA(m_handle));
+                VIA_HUB.SetSelteviaLocationRightCenter(HandleConvertVIA(m_handle));
             }
             else if (m_handle.index == 5)
             {
-                HDMI_LIB.MS_HUB.SetAorusLocationRightCenter(HandleConvertHDMI(m_handle));
+                HDMI_LIB.MS_HUB.SetSelteviaLocationRightCenter(HandleConvertHDMI(m_handle));
             }
         }
-        public static void SetAorusLocationRightTop(Monitor_Handle m_handle)
+        public static void SetSelteviaLocationRightTop(Monitor_Handle m_handle)
         {
             if (m_handle.index == 1)
             {
-                RTK_HUB.SetAorusLocationRightTop(HandleConvertRTK(m_handle));
+                RTK_HUB.SetSelteviaLocationRightTop(HandleConvertRTK(m_handle));
             }
             else if (m_handle.index == 0)
             {
-                VIA_HUB.SetAorusLocationRightTop(HandleConvertVIA(m_handle));
+                VIA_HUB.SetSelteviaLocationRightTop(HandleConvertVIA(m_handle));
             }
             else if (m_handle.index == 2)
             {
-                Gen_HUB.SetAorusLocationRightTop(HandleConvertGen(m_handle));
+                Gen_HUB.SetSelteviaLocationRightTop(HandleConvertGen(m_handle));
             }
             else if (m_handle.index == 3 || m_handle.index == 6)
             {
-                VIA_HUB.SetAorusLocationRightTop(HandleConvertVIA(m_handle));
+                VIA_HUB.SetSelteviaLocationRightTop(HandleConvertVIA(m_handle));
             }
             else if (m_handle.index == 5)
             {
-                HDMI_LIB.MS_HUB.SetAorusLocationRightTop(HandleConvertHDMI(m_handle));
+                HDMI_LIB.MS_HUB.SetSelteviaLocationRightTop(HandleConvertHDMI(m_handle));
             }
         }
-        public static void SetAorusLocationLeftBottom(Monitor_Handle m_handle)
+        public static void SetSelteviaLocationLeftBottom(Monitor_Handle m_handle)
         {
             if (m_handle.index == 1)
             {
-                RTK_HUB.SetAorusLocationLeftBottom(HandleConvertRTK(m_handle));
+                RTK_HUB.SetSelteviaLocationLeftBottom(HandleConvertRTK(m_handle));
             }
             else if (m_handle.index == 0)
             {
-                VIA_HUB.SetAorusLocationLeftBottom(HandleConvertVIA(m_handle));
+                VIA_HUB.SetSelteviaLocationLeftBottom(HandleConvertVIA(m_handle));
             }
             else if (m_handle.index == 2)
             {
-                Gen_HUB.SetAorusLocationLeftBottom(HandleConvertGen(m_handle));
+                Gen_HUB.SetSelteviaLocationLeftBottom(HandleConvertGen(m_handle));
             }
             else if (m_handle.index == 3 || m_handle.index == 6)
             {
-                VIA_HUB.SetAorusLocationLeftBottom(HandleConvertVIA(m_handle));
+                VIA_HUB.SetSelteviaLocationLeftBottom(HandleConvertVIA(m_handle));
             }
             else if (m_handle.index == 5)
             {
-                HDMI_LIB.MS_HUB.SetAorusLocationLeftBottom(HandleConvertHDMI(m_handle));
+                HDMI_LIB.MS_HUB.SetSelteviaLocationLeftBottom(HandleConvertHDMI(m_handle));
             }
         }
-        public static void SetAorusLocationLeftCenter(Monitor_Handle m_handle)
+        public static void SetSelteviaLocationLeftCenter(Monitor_Handle m_handle)
         {
             if (m_handle.index == 1)
             {
-                RTK_HUB.SetAorusLocationLeftCenter(HandleConvertRTK(m_handle));
+                RTK_HUB.SetSelteviaLocationLeftCenter(HandleConvertRTK(m_handle));
             }
             else if (m_handle.index == 0)
             {
-                VIA_HUB.SetAorusLocationLeftCenter(HandleConvertVIA(m_handle));
+                VIA_HUB.SetSelteviaLocationLeftCenter(HandleConvertVIA(m_handle));
             }
             else if (m_handle.index == 2)
             {
-                Gen_HUB.SetAorusLocationLeftCenter(HandleConvertGen(m_handle));
+                Gen_HUB.SetSelteviaLocationLeftCenter(HandleConvertGen(m_handle));
             }
             else if (m_handle.index == 3 || m_handle.index == 6)
             {
-                VIA_HUB.SetAorusLocationLeftCenter(HandleConvertVIA(m_handle));
+                VIA_HUB.SetSelteviaLocationLeftCenter(HandleConvertVIA(m_handle));
             }
             else if (m_handle.index == 5)
             {
-                HDMI_LIB.MS_HUB.SetAorusLocationLeftCenter(HandleConvertHDMI(m_handle));
+                HDMI_LIB.MS_HUB.SetSelteviaLocationLeftCenter(HandleConvertHDMI(m_handle));
             }
         }
-        public static void SetAorusLocationLeftTop(Monitor_Handle m_handle)
+        public static void SetSelteviaLocationLeftTop(Monitor_Handle m_handle)
         {
             if (m_handle.index == 1)
             {
-                RTK_HUB.SetAorusLocationLeftTop(HandleConvertRTK(m_handle));
+                RTK_HUB.SetSelteviaLocationLeftTop(HandleConvertRTK(m_handle));
             }
             else if (m_handle.index == 0)
             {
-                VIA_HUB.SetAorusLocationLeftTop(HandleConvertVIA(m_handle));
+                VIA_HUB.SetSelteviaLocationLeftTop(HandleConvertVIA(m_handle));
             }
             else if (m_handle.index == 2)
             {
-                Gen_HUB.SetAorusLocationLeftTop(HandleConvertGen(m_handle));
+                Gen_HUB.SetSelteviaLocationLeftTop(HandleConvertGen(m_handle));
             }
             else if (m_handle.index == 3 || m_handle.index == 6)
             {
-                VIA_HUB.SetAorusLocationLeftTop(HandleConvertVIA(m_handle));
+                VIA_HUB.SetSelteviaLocationLeftTop(HandleConvertVIA(m_handle));
             }
             else if (m_handle.index == 5)
             {
-                HDMI_LIB.MS_HUB.SetAorusLocationLeftTop(HandleConvertHDMI(m_handle));
+                HDMI_LIB.MS_HUB.SetSelteviaLocationLeftTop(HandleConvertHDMI(m_handle));
             }
         }
         public static void SetContrast(Monitor_Handle m_handle, byte x)
@@ -2649,27 +2649,27 @@ namespace OSDSidekick
                 HDMI_LIB.MS_HUB.SetFPS_PRISATRO(HandleConvertHDMI(m_handle));
             }
         }
-        public static void SetAORUS_PRISATRO(Monitor_Handle m_handle)
+        public static void SetSELTEVIA_PRISATRO(Monitor_Handle m_handle)
         {
             if (m_handle.index == 1)
             {
-                RTK_HUB.SetAORUS_PRISATRO(HandleConvertRTK(m_handle));
+                RTK_HUB.SetSELTEVIA_PRISATRO(HandleConvertRTK(m_handle));
             }
             else if (m_handle.index == 0)
             {
-                VIA_HUB.SetAORUS_PRISATRO(HandleConvertVIA(m_handle));
+                VIA_HUB.SetSELTEVIA_PRISATRO(HandleConvertVIA(m_handle));
             }
             else if (m_handle.index == 2)
             {
-                Gen_HUB.SetAORUS_PRISATRO(HandleConvertGen(m_handle));
+                Gen_HUB.SetSELTEVIA_PRISATRO(HandleConvertGen(m_handle));
             }
             else if (m_handle.index == 3 || m_handle.index == 6)
             {
-                VIA_HUB.SetAORUS_PRISATRO(HandleConvertVIA(m_handle));
+                VIA_HUB.SetSELTEVIA_PRISATRO(HandleConvertVIA(m_handle));
             }
             else if (m_handle.index == 5)
             {
-                HDMI_LIB.MS_HUB.SetAORUS_PRISATRO(HandleConvertHDMI(m_handle));
+                HDMI_LIB.MS_HUB.SetSELTEVIA_PRISATRO(HandleConvertHDMI(m_handle));
             }
         }
         public static void SetCustom1_PRISATRO(Monitor_Handle m_handle)
@@ -4665,7 +4665,7 @@ namespace OSDSidekick
             System.Threading.Thread.Sleep(200);
             obj.CurrentCounter_OnOff = HDMI_LIB.MS_HUB.GetCounter_OnOff(HandleConvertHDMI(m_handle), type);
             System.Threading.Thread.Sleep(200);
-            obj.CurrentAorusLocation = HDMI_LIB.MS_HUB.GetAorusLocation(HandleConvertHDMI(m_handle), type);
+            obj.CurrentSelteviaLocation = HDMI_LIB.MS_HUB.GetSelteviaLocation(HandleConvertHDMI(m_handle), type);
             System.Threading.Thread.Sleep(200);
             obj.CurrentTrans = HDMI_LIB.MS_HUB.GetTrans(HandleConvertHDMI(m_handle), type);
             System.Threading.Thread.Sleep(200);
@@ -4916,7 +4916,7 @@ namespace OSDSidekick
             public UInt16 CurrentRefreshOn;
             public UInt16 CurrentCounter_OnOff;
             public UInt16 CurrentGameTimer_On;
-            public UInt16 CurrentAorusLocation;
+            public UInt16 CurrentSelteviaLocation;
             public UInt16 CurrentAudioInput;
             public UInt16 CurrentBlackEQ;
             public UInt16 CurrentBrightness;

@@ -422,7 +422,7 @@ namespace OSDSidekick
             List<DdcCiFeature> monitorHotkeyDDC = new List<DdcCiFeature>();
             DdcCiFeature monitorHotkeyDDC_one = new DdcCiFeature();
             // The entries are compared by exact title text, spacing included. Examples are the
-            // double space in "Game Timer  O/U/D" and the trailing space in "Aorus Location ". Any
+            // double space in "Game Timer  O/U/D" and the trailing space in "Seltevia Location ". Any
             // entry whose title matches none of the checks is added with the current value it
             // already had in DDCBase.
             for (; i < len; i++)
@@ -451,9 +451,9 @@ namespace OSDSidekick
                 {
                     monitorHotkeyDDC_one.current = UIValue.CurrentGameTimer_On;
                 }
-                if (monitorHotkeyDDC_one.title == "Aorus Location ")
+                if (monitorHotkeyDDC_one.title == "Seltevia Location ")
                 {
-                    monitorHotkeyDDC_one.current = UIValue.CurrentAorusLocation;
+                    monitorHotkeyDDC_one.current = UIValue.CurrentSelteviaLocation;
                 }
                 if (monitorHotkeyDDC_one.title == "Audio")
                 {

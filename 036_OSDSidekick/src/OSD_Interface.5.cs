@@ -380,7 +380,7 @@ namespace OSDSidekick
         {
             string result = null;
             int contentLen = 0;
-            HTTP_DL_LIB.Get_File_Header_VIA_HTTP(URL, ref contentLen, ref result);
+            HTTP_DL_LIB.Get_File_Header_VIA_HTTP(URL, out contentLen, out result);
             mFHeader = result;
             return contentLen;
 

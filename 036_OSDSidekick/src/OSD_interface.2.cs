@@ -286,7 +286,7 @@ namespace OSDSidekick
 					break;
 
 				case 30:        // Dashboard
-					DdcNative.SetCPU_Temp(m_handle, dvalue);
+					DdcNative.SetGPU_Temp(m_handle, dvalue);
 					break;
 				case 31:       // Dashboard
 					DdcNative.SetGPU_Freq(m_handle, dvalue);
@@ -517,8 +517,8 @@ namespace OSDSidekick
 					}
 					if (value == 1)
 					{
-						DdcNative.SetMouseDPITitleOFF(m_handle);
-						mouse_dpi_title = 0;
+						DdcNative.SetMouseDPITitleON(m_handle);
+						mouse_dpi_title = 1;
 						
 					}
 					break;

@@ -317,9 +317,10 @@ namespace OSDSidekick
                                                 if (DdcInterface.Check_WEB_Exists(update_target, out result) != 0)
                                                 {
                                                     this.report_downloading_event(get_mon_index, get_webfw_index, SetupStatus.SETUP_DOING);
-                                                    if (HTTP_LIB.HTTP_DL_LIB.Get_File_By_HTTP_Request_2(update_target, file_name) != 0)
-                                                    {
+                                                    if (HTTP_LIB.HTTP_DL_LIB.Get_File_By_HTTP_Request_2(update_target, file_name) == 0)
                                                         this.report_downloading_event(get_mon_index, get_webfw_index, SetupStatus.SETUP_FAIL);
+                                                    else
+                                                    {
                                                         Update_args file_args = new Update_args();
 
                                                         System.ComponentModel.BackgroundWorker UpadateFile = new System.ComponentModel.BackgroundWorker();

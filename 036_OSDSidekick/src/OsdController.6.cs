@@ -33,14 +33,14 @@ namespace OSDSidekick
                     item_name.Add(new GBT_Item_Name() { Name = LangArray[16], Id = 2 });
                     // The item's current value is always sent, but it is enabled only while
                     // monitor_ddc[15] reads 1, and otherwise it is sent disabled.
-                    if (OSD_DDCCI.MonitorDev[Monitor_Index].monitor_ddc[15].current == 1)
+                    if (DdcInterface.MonitorDev[Monitor_Index].monitor_ddc[15].current == 1)
                     {
-                        new_item = new MonitorItem() { ItemID = 20, ItemValue = OSD_DDCCI.MonitorDev[Monitor_Index].monitor_ddc[19].current, ItemDateOrTemplate = JsonFunc.Serialize(item_name), ItemEnabled = event_sw.init_en };
+                        new_item = new MonitorItem() { ItemID = 20, ItemValue = DdcInterface.MonitorDev[Monitor_Index].monitor_ddc[19].current, ItemDateOrTemplate = JsonFunc.Serialize(item_name), ItemEnabled = event_sw.init_en };
                         item.Add(new_item);
                     }
                     else
                     {
-                        new_item = new MonitorItem() { ItemID = 20, ItemValue = OSD_DDCCI.MonitorDev[Monitor_Index].monitor_ddc[19].current, ItemDateOrTemplate = JsonFunc.Serialize(item_name), ItemEnabled = 0 };
+                        new_item = new MonitorItem() { ItemID = 20, ItemValue = DdcInterface.MonitorDev[Monitor_Index].monitor_ddc[19].current, ItemDateOrTemplate = JsonFunc.Serialize(item_name), ItemEnabled = 0 };
                         item.Add(new_item);
                     }
 
@@ -51,21 +51,21 @@ namespace OSDSidekick
                     item_name.Add(new GBT_Item_Name() { Name = LangArray[13], Id = 1 });
                     item_name.Add(new GBT_Item_Name() { Name = LangArray[14], Id = 2 });
                     item_name.Add(new GBT_Item_Name() { Name = LangArray[15], Id = 3 });
-                    if (OSD_DDCCI.MonitorDev[Monitor_Index].monitor_ddc[15].current == 1)
+                    if (DdcInterface.MonitorDev[Monitor_Index].monitor_ddc[15].current == 1)
                     {
-                        new_item = new MonitorItem() { ItemID = 21, ItemValue = OSD_DDCCI.MonitorDev[Monitor_Index].monitor_ddc[20].current, ItemDateOrTemplate = JsonFunc.Serialize(item_name), ItemEnabled = event_sw.init_en };
+                        new_item = new MonitorItem() { ItemID = 21, ItemValue = DdcInterface.MonitorDev[Monitor_Index].monitor_ddc[20].current, ItemDateOrTemplate = JsonFunc.Serialize(item_name), ItemEnabled = event_sw.init_en };
                         item.Add(new_item);
                     }
                     else
                     {
-                        new_item = new MonitorItem() { ItemID = 21, ItemValue = OSD_DDCCI.MonitorDev[Monitor_Index].monitor_ddc[20].current, ItemDateOrTemplate = JsonFunc.Serialize(item_name), ItemEnabled = 0 };
+                        new_item = new MonitorItem() { ItemID = 21, ItemValue = DdcInterface.MonitorDev[Monitor_Index].monitor_ddc[20].current, ItemDateOrTemplate = JsonFunc.Serialize(item_name), ItemEnabled = 0 };
                         item.Add(new_item);
                     }
 
                     // Only these two models also get item 105, which carries the KVM state.
-                    if (OSD_DDCCI.MonitorDev[Monitor_Index].Soc_model == "FO48U" || OSD_DDCCI.MonitorDev[Monitor_Index].Soc_model == "FV43U")
+                    if (DdcInterface.MonitorDev[Monitor_Index].Soc_model == "FO48U" || DdcInterface.MonitorDev[Monitor_Index].Soc_model == "FV43U")
                     {
-                        MonitorItem FO48U_bc_item = new MonitorItem() { ItemID = 105, ItemEnabled = OSD_DDCCI.MonitorDev[Monitor_Index].KVM_Enable_Flag, ItemValue = (int)OSD_DDCCI.MonitorDev[Monitor_Index].KVM_BC };
+                        MonitorItem FO48U_bc_item = new MonitorItem() { ItemID = 105, ItemEnabled = DdcInterface.MonitorDev[Monitor_Index].KVM_Enable_Flag, ItemValue = (int)DdcInterface.MonitorDev[Monitor_Index].KVM_BC };
                         item.Add(FO48U_bc_item);
                     }
                     break;
@@ -107,7 +107,7 @@ namespace OSDSidekick
             Send_item.Support_Flag = (int)(Capability_flgs.cap_Update);
             Send_item.Device_Category_ID = 11; // monitor
             Send_item.Device_ID = 1;// Default 1
-            Send_item.Device_Desp_Name = OSD_DDCCI.MonitorDev[j].Soc_model;
+            Send_item.Device_Desp_Name = DdcInterface.MonitorDev[j].Soc_model;
             Send_item.Ext_Desp = new Dictionary<string, string>();
             // Each key is added once to a new dictionary, because Add throws on a duplicate key.
             Send_item.Ext_Desp.Add("Cap_Update", "Update_Status");
@@ -116,22 +116,22 @@ namespace OSDSidekick
 
             UpdateItemInfo item = new UpdateItemInfo();
             item.isSelected = false;
-            item.Name = OSD_DDCCI.MonitorDev[j].Soc_model;
+            item.Name = DdcInterface.MonitorDev[j].Soc_model;
             item.ItemType = UpdateType.FW;
             item.Product = Category_ID_Enum.Monitor;
-            item.Version = OSD_DDCCI.MonitorDev[j].fw_version;
-            item.NewVersion = OSD_DDCCI.WebFW_Info[i].FW_Ver;
+            item.Version = DdcInterface.MonitorDev[j].fw_version;
+            item.NewVersion = DdcInterface.WebFW_Info[i].FW_Ver;
 
             DetailInformation item_Description = new DetailInformation();
-            item_Description.Version = OSD_DDCCI.WebFW_Info[i].FW_Ver;
+            item_Description.Version = DdcInterface.WebFW_Info[i].FW_Ver;
             item_Description.Category = UpdateType.FW;
             item_Description.ProductType = Category_ID_Enum.Monitor;
-            item_Description.ReleasedDate = OSD_DDCCI.WebFW_Info[i].Date;
-            item_Description.FileSize = OSD_DDCCI.WebFW_Info[i].size.ToString();
-            item_Description.Descriptions = OSD_DDCCI.MonitorDev[j].Soc_model;
+            item_Description.ReleasedDate = DdcInterface.WebFW_Info[i].Date;
+            item_Description.FileSize = DdcInterface.WebFW_Info[i].size.ToString();
+            item_Description.Descriptions = DdcInterface.MonitorDev[j].Soc_model;
 
             item.ItemDescription = item_Description;
-            item.FileSize = OSD_DDCCI.WebFW_Info[i].size.ToString();
+            item.FileSize = DdcInterface.WebFW_Info[i].size.ToString();
             item.RequireRestart = false;
             StatusInfo status_information = new StatusInfo();
             status_information.StatusMsg = st;
@@ -182,7 +182,7 @@ namespace OSDSidekick
             SetupStatus ldst_status = SetupStatus.INPROGRESS;
 
             // Guards the MonitorDev lookups below.
-            if (update_index >= OSD_DDCCI.MonitorDev.Count) { return; }
+            if (update_index >= DdcInterface.MonitorDev.Count) { return; }
 
             // A value of 100 is set only by After_UpdateProgress, since counting below stops at
             // 90, so this branch runs on the first tick after the worker has finished.
@@ -194,7 +194,7 @@ namespace OSDSidekick
                 // detached here or a later update would run it twice per tick.
                 Update_timer.Tick -= new EventHandler(report_event);
 
-                OSD_DDCCI.Change_Update_Flag(update_index, 0);
+                DdcInterface.Change_Update_Flag(update_index, 0);
                 ldst_status = SetupStatus.COMPLETED;
             }
             else
@@ -213,7 +213,7 @@ namespace OSDSidekick
             Send_item.Support_Flag = (int)(Capability_flgs.cap_Update);
             Send_item.Device_Category_ID = 11; // monitor
             Send_item.Device_ID = 1;// Default 1
-            Send_item.Device_Desp_Name = OSD_DDCCI.MonitorDev[update_index].Soc_model;
+            Send_item.Device_Desp_Name = DdcInterface.MonitorDev[update_index].Soc_model;
             Send_item.Ext_Desp = new Dictionary<string, string>();
             Send_item.Ext_Desp.Add("Cap_Update", "Update_Status");
 
@@ -221,22 +221,22 @@ namespace OSDSidekick
 
             UpdateItemInfo item = new UpdateItemInfo();
             item.isSelected = false;
-            item.Name = OSD_DDCCI.MonitorDev[update_index].Soc_model;
+            item.Name = DdcInterface.MonitorDev[update_index].Soc_model;
             item.ItemType = UpdateType.FW;
             item.Product = Category_ID_Enum.Monitor;
-            item.Version = OSD_DDCCI.MonitorDev[update_index].fw_version;
-            item.NewVersion = OSD_DDCCI.WebFW_Info[MapWeb_idx].FW_Ver;
+            item.Version = DdcInterface.MonitorDev[update_index].fw_version;
+            item.NewVersion = DdcInterface.WebFW_Info[MapWeb_idx].FW_Ver;
 
             DetailInformation item_Description = new DetailInformation();
-            item_Description.Version = OSD_DDCCI.WebFW_Info[MapWeb_idx].FW_Ver;
+            item_Description.Version = DdcInterface.WebFW_Info[MapWeb_idx].FW_Ver;
             item_Description.Category = UpdateType.FW;
             item_Description.ProductType = Category_ID_Enum.Monitor;
-            item_Description.ReleasedDate = OSD_DDCCI.WebFW_Info[MapWeb_idx].Date;
-            item_Description.FileSize = OSD_DDCCI.WebFW_Info[MapWeb_idx].size.ToString();
-            item_Description.Descriptions = OSD_DDCCI.MonitorDev[update_index].Soc_model;
+            item_Description.ReleasedDate = DdcInterface.WebFW_Info[MapWeb_idx].Date;
+            item_Description.FileSize = DdcInterface.WebFW_Info[MapWeb_idx].size.ToString();
+            item_Description.Descriptions = DdcInterface.MonitorDev[update_index].Soc_model;
 
             item.ItemDescription = item_Description;
-            item.FileSize = OSD_DDCCI.WebFW_Info[MapWeb_idx].size.ToString();
+            item.FileSize = DdcInterface.WebFW_Info[MapWeb_idx].size.ToString();
             item.RequireRestart = false;
             StatusInfo status_information = new StatusInfo();
             status_information.StatusMsg = ldst_status;
@@ -281,7 +281,7 @@ namespace OSDSidekick
             Update_timer.Tick += new EventHandler(report_event);
             Update_timer.Interval = TimeSpan.FromSeconds(7);
             Update_timer.Start();
-            global_result = OSD_DDCCI.UpdateMonitorFW(OSD_DDCCI.MonitorDev[args.update_index], args.Update_model, args.Update_file_name);
+            global_result = DdcInterface.UpdateMonitorFW(DdcInterface.MonitorDev[args.update_index], args.Update_model, args.Update_file_name);
         }
 
         public void During_UpdateProgress(object sender, ProgressChangedEventArgs e)

@@ -9,7 +9,6 @@ namespace OSDSidekick
 {
     public partial class OsdController : IGBT_UWP_Capability_interface
     {
-        public delegate void RecivedCommandDelegate(string command);
 
         private readonly int sflag;
         public int monitor_support;

@@ -89,8 +89,9 @@ namespace RgbCommon
     }
 
     /// <summary>
-    /// IT8297 modes. STATIC..CYCLE are the firmware's mode bytes (sent as they are); the other
-    /// modes are sent with their own bytes. The digital modes run from MODE_WAVE to
+    /// IT8297 modes, under the monitor's names (038, MODE_*) and the USB dongle's (032, LE_*).
+    /// STATIC..CYCLE are the firmware's mode bytes (sent as they are); the other modes are sent
+    /// with their own bytes. The monitor's digital modes run from MODE_WAVE to
     /// MODE_COLOR_RAIN_MONO, with one unused code (explode) between SHAKING and RECOVER.
     /// </summary>
     public enum LMode_8297
@@ -101,7 +102,10 @@ namespace RgbCommon
         MODE_COLOR_RAIN = 14, MODE_COLOR_RAIN_MONO = 15,
         MODE_DFLASH = 16, MODE_MONITOR_FX1 = 17, MODE_MONITOR_FX2 = 18, MODE_MONITOR_FX3 = 19,
         MODE_SMOOTH_STATIC = 20, MODE_SEQUENTIAL_SELECTIVE = 21,
-        MODE_LED_CTRL_OFF = 22, MODE_LED_CTRL_ON = 23, MODE_LED_CTRL_KEEP = 24
+        MODE_LED_CTRL_OFF = 22, MODE_LED_CTRL_ON = 23, MODE_LED_CTRL_KEEP = 24,
+        LE_STATIC = MODE_STATIC, LE_BREATH = MODE_BREATH, LE_COLOR_CYCLE = MODE_CYCLE, LE_ARGB_Wave = MODE_WAVE,
+        LE_OFF = 25, LE_MIXER, LE_SPEED_ON_OFF, LE_STARRY, LE_DOUBLE_COMET, LE_2_ARGB_Wave, LE_BUTTERFLIES,
+        LE_COLOR_FLOW, LE_C_COMPOSE, LE_C_BLINK, LE_AURA_TurnOn, LE_AURA_TurnOn_Ani_Displayer, LE_EQUALIZER
     }
 
     /// <summary>Digital strip; the value is the command byte of its HID reports.</summary>

@@ -24,7 +24,7 @@ namespace RgbCommon
         public static extern uint I2C_Word_RW(int channel, byte slaveAddr, byte cmd, ushort wData, ref ushort rData, byte bWrite);
 
         [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)]
-        public static extern uint I2C_Block_RW(int channel, byte slaveAddr, byte cmd, ref byte length, byte[] buffer, int bWrite);
+        public static extern uint I2C_Block_RW(int channel, byte slaveAddr, byte cmd, ref byte length, [In, Out] byte[] buffer, int bWrite);
 
         [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)]
         public static extern uint MCU_Rw(byte slaveAddr, byte cmd, byte wData, ref byte rData, int bRead, int reserved);
@@ -39,10 +39,10 @@ namespace RgbCommon
         public static extern uint SMB_Word_RW2(byte slaveAddr, byte cmd, int bRead, ushort wData, ref ushort rData);
 
         [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)]
-        public static extern uint IT8295_Block_RW(byte slaveAddr, byte cmd, ref byte length, byte[] buffer, int bRead, int reserved);
+        public static extern uint IT8295_Block_RW(byte slaveAddr, byte cmd, ref byte length, [In, Out] byte[] buffer, int bRead, int reserved);
 
         [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)]
-        public static extern uint IT8295_Block_RW2(byte slaveAddr, byte cmd, ref byte length, byte[] buffer, int bRead, int reserved);
+        public static extern uint IT8295_Block_RW2(byte slaveAddr, byte cmd, ref byte length, [In, Out] byte[] buffer, int bRead, int reserved);
 
         /// <summary>SMBus receive byte: the byte the device holds at cmd (a switch answers its channel).</summary>
         [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)]

@@ -197,8 +197,7 @@ namespace GCC
             return button;
         }
         /// <summary>
-        /// The previous and next buttons in the XAML also route here; only a Uid that parses as an
-        /// int raises Card_Event. All exceptions are dropped.
+        /// Only a Uid that parses as an int raises Card_Event. All exceptions are dropped.
         /// </summary>
         private void R_button_Click(object sender, RoutedEventArgs e)
         {
@@ -390,6 +389,15 @@ namespace GCC
                 Save_to_Log("Get_Card_Grid", Ex.Message);
             }
             return ret;
+        }
+
+        /// <summary>
+        /// The next and previous arrows move the cards by one column.
+        /// </summary>
+        private void Arrow_button_Click(object sender, RoutedEventArgs e)
+        {
+            int Step = sender == Fun_Next_but ? Card_width : -Card_width;
+            Card_scroll.ScrollToHorizontalOffset(Card_scroll.HorizontalOffset + Step);
         }
 
         private void ScrollViewer_PreviewMouseWheel(object sender, MouseWheelEventArgs e)

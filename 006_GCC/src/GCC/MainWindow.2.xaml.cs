@@ -12,10 +12,7 @@ using System.Windows.Media;
 using ExtLIB_Loader_Lib;
 using GBT_Comm_Fun;
 using GCC_Main_COMM_Fun;
-using GCC_USB_Comm_Class;
-using GGC_UI_Loader_Class;
 using Microsoft.Win32;
-using Search_Device_Lib;
 
 namespace GCC
 {
@@ -397,7 +394,7 @@ namespace GCC
 					Log_Fun.Save_to_Log("Process_Update_Center_Event", "Load_Lib");
 					Adapter.Invoke(delegate
 					{
-						Show_Wait_Window(Boot: true);
+						Show_Wait_Window(IS_Start: true);
 					}, null);
 					Start_Load_Lib();
 				}
@@ -418,7 +415,7 @@ namespace GCC
 			{
 				Adapter.Invoke(delegate
 				{
-					Show_Wait_Window(Boot: false);
+					Show_Wait_Window(IS_Start: false);
 				}, null);
 			}
 			else if (First_Cap.Ext_Desp.ContainsKey("MSG_OFF"))
@@ -593,8 +590,8 @@ namespace GCC
 						Ext_Device.Device_Cap.Ext_Desp["MB_RGB"] = Temp_Cap.UI_Control_Index.ToString();
 						Ext_Device.Device_Cap.Ext_Desp["MB_RGB_ID"] = Temp_Cap.Cap_Desp.Device_ID.ToString();
 					}
+					Device_List.Remove(Onboard_Device);
 				}
-				Device_List.Remove(Onboard_Device);
 			}
 			catch (Exception ex)
 			{

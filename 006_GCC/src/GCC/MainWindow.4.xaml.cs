@@ -32,7 +32,7 @@ namespace GCC
                     Device_Info_Class temp_info = mDevice_List[i];
                     temp_info.isSync = Status;
                     Device_Sync_Info Temp_sync_info = new Device_Sync_Info();
-                    Temp_sync_info.Device_Category_ID = temp_info.Device_Cap.Device_Category_ID;
+                    Temp_sync_info.Device_Category_ID = (Category_ID_Enum)temp_info.Device_Cap.Device_Category_ID;
                     Temp_sync_info.Device_ID = temp_info.Device_Cap.Device_ID;
                     Temp_sync_info.Support_Flag = Capability_Keys.RGB;
                     Set_Sync_Border_Status(i, Visibility.Visible);

@@ -13,13 +13,9 @@ using System.Reflection;
 using System.Security.Principal;
 using System.IO;
 using Microsoft.Win32;
-using ExtLIB_Loader_Lib.Service;
 
 using System.Threading;
 using System.Windows.Interop;
-using GCC.PAGE;
-using GCC.ASUS;
-using GCC.PAGE.BIOS;
 using ExtLIB_Loader_Lib;
 using GBT_Comm_Fun;
 

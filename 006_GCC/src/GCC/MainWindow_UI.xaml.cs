@@ -20,15 +20,6 @@ namespace GCC
     {
 
 
-        /// <summary>
-        /// Holds the selected feature and the selected device descriptor.
-        /// </summary>
-        Nav_Class Page_Nav;
-
-        /// <summary>
-        /// The first entry is the device selected automatically when a feature button is clicked.
-        /// </summary>
-        List<Device_Info_Class> mDevice_List;
 
 
       
@@ -272,10 +263,10 @@ namespace GCC
                     Tip_String = "Chassis";
                     break;
                 case Category_ID_Enum.Cooler:
-                    Tip_String = "AIO Cooler";
+                    Tip_String = "Cooler";
                     break;
                 case Category_ID_Enum.Headset:
-                    Tip_String = "Hedset";
+                    Tip_String = "Headset";
                     break;
                 case Category_ID_Enum.Keyboard:
                     Tip_String = "Keyboard";

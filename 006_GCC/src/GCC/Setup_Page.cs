@@ -266,7 +266,8 @@ namespace GCC
             }
         }
         /// <summary>
-        /// Same pattern as Set_Restart_action, using a task named "Cloud" with no arguments.
+        /// Same pattern as Set_Restart_action, using a task named "Cloud" with no arguments; turning it
+        /// off only removes the task.
         /// </summary>
         public void Set_Cloud_action()
         {
@@ -282,7 +283,6 @@ namespace GCC
             else
             {
                 TaskScheduler_Fun.Remove_Task(Task_Args.Task_Description);
-                Tool_Fun.Delete_Runonce();
             }
             
         }
@@ -476,12 +476,12 @@ namespace GCC
         {
             try
             {
-                var aa = Directory.GetFiles(Setup_info_obj.Profile_Path);
                 System.Windows.Forms.FolderBrowserDialog dialog = new System.Windows.Forms.FolderBrowserDialog();
                 dialog.RootFolder = Environment.SpecialFolder.Desktop;
                 // The path changes only on OK. Cancel leaves the stored path as it was.
                 if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                 {
+                    var aa = Directory.GetFiles(dialog.SelectedPath);
                     Setup_info_obj.Profile_Path = dialog.SelectedPath;
                     Save_To_Key();
                 }

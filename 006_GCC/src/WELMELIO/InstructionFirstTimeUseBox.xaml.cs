@@ -2,7 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using GCC_Main_COMM_Fun;
 
-namespace WELMELIO
+namespace GCC
 {
     /// <summary>
     /// InstructionFirstTimeUseBox.xaml 的互動邏輯

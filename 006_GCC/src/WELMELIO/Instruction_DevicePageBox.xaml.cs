@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 
-namespace WELMELIO
+namespace GCC
 {
     public partial class InstructionDevicePageBox : UserControl
     {

@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 
-namespace WELMELIO
+namespace GCC
 {
     public partial class InstructionHomePageBox : UserControl
     {

@@ -18,10 +18,10 @@ using System.Windows.Controls;
 using System.Windows.Interop;
 using System.Windows.Threading;
 using static GCC_Main_COMM_Fun.Delegate_Fun_Class;
-using static WELMELIO.FD_HID_Button_ucControl;
+using static GCC.FD_HID_Button_ucControl;
 using static GCC_Main_COMM_Fun.Tool_Fun;
 
-namespace WELMELIO
+namespace GCC
 {
     /// <summary>
     /// MainWindow.xaml 的互動邏輯
@@ -37,7 +37,7 @@ namespace WELMELIO
 
         private RGB_Syn_Object_Class RGB_Sync_Obj;
 
-        private WELMELIO_Lib_Loader_Class Lib_Obj = new WELMELIO_Lib_Loader_Class();
+        private GCC_Lib_Loader_Class Lib_Obj = new GCC_Lib_Loader_Class();
 
         private Search_Device_Class Search_Obj = new Search_Device_Class();
 
@@ -67,7 +67,7 @@ namespace WELMELIO
 
         private List<Device_Info_Class> mDevice_List = new List<Device_Info_Class>();
 
-        private WELMELIO_Tray_Class WELMELIO_Tray = new WELMELIO_Tray_Class();
+        private GCC_Tray_Class GCC_Tray = new GCC_Tray_Class();
 
         private Setup_Page Setup_Obj_Page = new Setup_Page();
 
@@ -167,19 +167,19 @@ namespace WELMELIO
         {
             try
             {
-                if (Tool_Fun.Check_Program("WELMELIO"))
+                if (Tool_Fun.Check_Program("GCC"))
                 {
                     if (Force_Update_Flag)
                     {
-                        Window_Message_Class.Send_to_Process("WELMELIO", 0x00009990, 0, 0);
+                        Window_Message_Class.Send_to_Process("GCC", 0x00009990, 0, 0);
                         Log_Fun.Save_to_Log("MainWindow", "Show WELMELIO");
                         System.Environment.Exit(0);
                     }
                     else
                     {
-                        Window_Message_Class.Send_to_Process("WELMELIO", 0x00009999, 0, 0);
+                        Window_Message_Class.Send_to_Process("GCC", 0x00009999, 0, 0);
                         Log_Fun.Save_to_Log("MainWindow", "Close WELMELIO");
-                        Tool_Fun.Kill_Process("WELMELIO", false);
+                        Tool_Fun.Kill_Process("GCC", false);
                     }
                 }
             }
@@ -291,7 +291,7 @@ namespace WELMELIO
                         }
                         break;
                     case 0x0010:
-                        Close_WELMELIO(false);
+                        Close_GCC(false);
                         break;
                     case 0x0011:
 
@@ -301,7 +301,7 @@ namespace WELMELIO
                         IntPtr ptr = new IntPtr(4);
                         Log_Fun.Save_to_Log("Message", "WM_QUERYENDSESSION:" + ptr.ToInt32());
                         Send_Windows_Message_To_User_Control(0x0218, ptr, lParam, true);
-                        Close_WELMELIO(false);
+                        Close_GCC(false);
                         break;
                     case 0X00FF:
                     case 0x0218:
@@ -325,10 +325,10 @@ namespace WELMELIO
                     case 0x00009999:
 
                         // On this message the tray icon is hidden.
-                        if (WELMELIO_Tray != null)
+                        if (GCC_Tray != null)
                         {
 
-                            WELMELIO_Tray.Show_Try(false);
+                            GCC_Tray.Show_Try(false);
                             Log_Fun.Save_to_Log("HwndSourceHook", "Kill_Try");
                         }
 
@@ -487,7 +487,7 @@ namespace WELMELIO
                                 if (Temp_Map_info.Class_name.IndexOf("ucMonitor.Sidekick") != -1 && Do_Flag == false)
                                 {
                                     temp_Class = new USB_Change_Lib_Class();
-                                    temp_Class.Lib_Class_Name = "IXTELIO_rgbMonitor_UC.ucRGB_Monitor";
+                                    temp_Class.Lib_Class_Name = "GBT_rgbMonitor_UC.ucRGB_Monitor";
                                     temp_Class.USB_Status = Do_Flag;
                                     USB_List.Add(temp_Class);
                                 }
@@ -514,11 +514,11 @@ namespace WELMELIO
 
                     if (device.HARDWAREID.IndexOf(@"USB\VID_048D&PID_8295") != -1)
                     {
-                        if (USB_List.FindIndex(X => X.Lib_Class_Name.CompareTo("IXTELIO_rgbMonitor_UC.ucRGB_Monitor") == 0) == -1)
+                        if (USB_List.FindIndex(X => X.Lib_Class_Name.CompareTo("GBT_rgbMonitor_UC.ucRGB_Monitor") == 0) == -1)
                         {
-                            Log_Fun.Save_to_Log("Check_USB_Change", "Find Device:" + @"USB\VID_048D&PID_8295" + "Class_name" + "IXTELIO_rgbMonitor_UC.ucRGB_Monitor");
+                            Log_Fun.Save_to_Log("Check_USB_Change", "Find Device:" + @"USB\VID_048D&PID_8295" + "Class_name" + "GBT_rgbMonitor_UC.ucRGB_Monitor");
                             temp_Class = new USB_Change_Lib_Class();
-                            temp_Class.Lib_Class_Name = "IXTELIO_rgbMonitor_UC.ucRGB_Monitor";
+                            temp_Class.Lib_Class_Name = "GBT_rgbMonitor_UC.ucRGB_Monitor";
                             temp_Class.USB_Status = Do_Flag;
                             USB_List.Add(temp_Class);
                         }
@@ -660,13 +660,15 @@ namespace WELMELIO
                     Log_Fun.Create_Log_File();
                 if (Screen_info == null)
                     Screen_info = new GCC_Main_COMM_Fun.Screen_info_Class();
-                // -1 means no saved scale, so the value derived from the screen is stored in its
-                // place.
-                if (Setup_Obj_Page.Setup_info_obj.Scale_Flag == -1)
+                // 5 (Auto, the default when no scale is saved) is replaced by the value derived from
+                // this window's screen info, as WM_DISPLAYCHANGE does.
+                if (Setup_Obj_Page.Setup_info_obj.Scale_Flag == 5)
                     Setup_Obj_Page.Setup_info_obj.Scale_Flag = Screen_info.Get_Screen_Value();
                 Change_Window_Size(Setup_Obj_Page.Setup_info_obj.Scale_Flag);
 
                 Start_Up_Setting(1);
+                // The update schedule of the settings decides whether this start is an update run.
+                Force_Update_Flag = Get_Start_Run_Flag();
                 Start_Load_Lib();
                 
 

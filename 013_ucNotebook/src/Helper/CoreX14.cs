@@ -183,7 +183,7 @@ namespace ucNotebook.Helper
         public static int GetPower()
         {
             int power_plugged = 0;
-            if (SystemInformation.PowerStatus.PowerLineStatus != PowerLineStatus.Online)
+            if (SystemInformation.PowerStatus.PowerLineStatus != System.Windows.Forms.PowerLineStatus.Online)
             {
                 power_plugged = 1;
             }

@@ -6,14 +6,14 @@ namespace ucNotebook.Service
     /// Process-wide message relay with three string arguments. Publishers and subscribers only
     /// share this static field.
     /// </summary>
-    public static class FusionEventAggregator
+    public static partial class FusionEventAggregator
     {
         /// <summary>
         /// Public field, so assigning with = instead of += replaces every existing subscriber.
         /// </summary>
         public static Action<string,string,string> OnMessageTransmitted;
 
-        public static void BroadCast(string message,string message2,string message3)
+        public static void BroadCast(string message, string message2 = null, string message3 = null)
         {
             // Null while nobody has subscribed, and then the broadcast is dropped. Subscribers run
             // synchronously on the caller's thread.

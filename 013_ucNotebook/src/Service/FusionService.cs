@@ -8,7 +8,7 @@ namespace ucNotebook.Service
     /// Static state shared by all views for lighting, keyboard, macro and profile editing. Values
     /// persist until the process exits.
     /// </summary>
-    public static class FusionService
+    public static partial class FusionService
     {
         public static string myMacroName = string.Empty;
         /// <summary>
