@@ -1,4 +1,4 @@
-namespace ucNotebook.Helper
+namespace ucNotebook.Service
 {
     public class Item
     {
