@@ -336,8 +336,8 @@ namespace LanriNor
             return updateJson;
         }
         /// <summary>
-        /// Works offline: no HTTP refresh, no new hardware scan and no BIOS items. It requires a
-        /// DriverInstall folder next to the application.
+        /// Works offline: no HTTP refresh and no BIOS items; the hardware is scanned only when no
+        /// earlier query did. It requires a DriverInstall folder next to the application.
         /// </summary>
         private string gettingAllUpdatesList4Local()
         {
@@ -386,7 +386,7 @@ namespace LanriNor
                 //3. Table List
                 Get_Driver_Data_4Local();
 
-                // Pci_Info_Object is filled only by Get_Device_List during an earlier query.
+                // Pci_Info_Object is kept from an earlier query, or filled by the scan above.
                 if (Pci_Info_Object == null || BDR_INFO_Obj == null)
                 {
                     Log_Fun.Save_to_Log("gettingAllUpdatesList4Local", "Pci_Info_Object or BDR_INFO_Obj is EMPTY.");
@@ -708,7 +708,7 @@ namespace LanriNor
         }
         private void Get_Device_List_4Local()
         {
-
+            Get_Device_List(false);
         }
         private void Get_Bdr_Info_fromWMI()
         {

@@ -4,7 +4,7 @@ using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.Win32;
-using GBT_Comm_Fun;
+using GCC_Main_COMM_Fun;
 namespace BelteFen
 {
     /// <summary>
@@ -185,9 +185,10 @@ namespace BelteFen
 
         private async Task ReceiveMessagesAsync()
         {
-            // Each ReceiveAsync result of at most 4096 bytes is raised as its own MessageReceived
-            // event, so a longer message arrives in several pieces.
+            // A message longer than the 4096-byte buffer comes in several ReceiveAsync results; they
+            // are gathered and the whole message is raised once, at its end.
             byte[] buffer = new byte[4096];
+            var received = new System.IO.MemoryStream();
 
             try
             {
@@ -210,7 +211,10 @@ namespace BelteFen
                     }
                     else
                     {
-                        string message = Encoding.UTF8.GetString(buffer, 0, result.Count);
+                        received.Write(buffer, 0, result.Count);
+                        if (!result.EndOfMessage) { continue; }
+                        string message = Encoding.UTF8.GetString(received.ToArray());
+                        received.SetLength(0);
                         MessageReceived?.Invoke(this, message);
                     }
                 }

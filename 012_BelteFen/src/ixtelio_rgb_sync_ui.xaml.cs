@@ -1,7 +1,8 @@
 using Color_Setting_Usercontrol;
 using GBT_Comm_Fun;
 using EltaLix;
-using EltaLix.RGBAni;
+using static EltaLix.RGBAni;
+using GCC_Main_COMM_Fun;
 using Pattern_But_Usercontrol;
 using Pattern_Args_Usercontrol;
 using RgbCommon;
@@ -548,7 +549,7 @@ namespace BelteFen {
 
                         // The preview is blanked first. Modes that show no colour of their own,
                         // such as music, mix and the gradient mode, keep it black.
-                        P_Color.BG_Brush.Color = Ani_Class.Int_To_MColor(0);
+                        P_Color.BG_Brush.Color = RGBAni.Int_To_MColor(0);
                         Ani_Pattern_Class Ani = new Ani_Pattern_Class();
                         Ani.bFromResume = bResume;
 
@@ -563,7 +564,7 @@ namespace BelteFen {
 
                             case (int)PatternType.LED_OFF:
                                 Set_Pattern_ArgsStstus(Visibility.Collapsed, false, false, false);
-                                P_Color.BG_Brush.Color = Ani_Class.Int_To_MColor(0x000000);
+                                P_Color.BG_Brush.Color = RGBAni.Int_To_MColor(0x000000);
                                 Ani.Mode = P_Color.Pattern_Type;
                                 Ani.From_Color = 0x000000;
                                 Ani_Obj.Start_Ani(Ani);
@@ -571,7 +572,7 @@ namespace BelteFen {
 
                             case (int)PatternType.STATIC_MODE:
                                 Set_Pattern_ArgsStstus(Visibility.Collapsed, true, true, false);
-                                P_Color.BG_Brush.Color = Ani_Class.Int_To_MColor(Current_Color);
+                                P_Color.BG_Brush.Color = RGBAni.Int_To_MColor(Current_Color);
                                 Ani.Mode = P_Color.Pattern_Type;
 
                                 // A colour with all RGB bytes zero is sent as plain 0 whatever its
@@ -586,7 +587,7 @@ namespace BelteFen {
 
                             case (int)PatternType.PULSE_MODE:
                                 Set_Pattern_ArgsStstus(Visibility.Collapsed, true, false, true);
-                                P_Color.BG_Brush.Color = Ani_Class.Int_To_MColor(Current_Color);
+                                P_Color.BG_Brush.Color = RGBAni.Int_To_MColor(Current_Color);
                                 Ani.Mode = P_Color.Pattern_Type;
                                 if ((Current_Color & 0x00ffffff) == 0) {
                                     Ani.From_Color = 0x000000;
@@ -618,7 +619,7 @@ namespace BelteFen {
 
                             case (int)PatternType.COLOR_CYCLE_MODE:
                                 Set_Pattern_ArgsStstus(Visibility.Collapsed, false, true, true);
-                                P_Color.BG_Brush.Color = Ani_Class.Int_To_MColor(Ani_Class.mColors[0]);
+                                P_Color.BG_Brush.Color = RGBAni.Int_To_MColor(RGBAni.mColors[0]);
                                 Ani.Mode = P_Color.Pattern_Type;
                                 Ani.From_Color = P_Color.Color_ArgbValue;
                                 Ani.wtBase0 = Ani_Time_Table_Class.CycleTiming[P_Color.Speed];
@@ -649,7 +650,7 @@ namespace BelteFen {
 
                             case (int)PatternType.FLASH_MODE:
                                 Set_Pattern_ArgsStstus(Visibility.Collapsed, true, true, true);
-                                P_Color.BG_Brush.Color = Ani_Class.Int_To_MColor(Current_Color);
+                                P_Color.BG_Brush.Color = RGBAni.Int_To_MColor(Current_Color);
                                 Ani.Mode = P_Color.Pattern_Type;
 
                                 if ((Current_Color & 0x00ffffff) == 0) {
@@ -668,7 +669,7 @@ namespace BelteFen {
 
                             case (int)PatternType.DFLASH_MODE:
                                 Set_Pattern_ArgsStstus(Visibility.Collapsed, true, true, true);
-                                P_Color.BG_Brush.Color = Ani_Class.Int_To_MColor(Current_Color);
+                                P_Color.BG_Brush.Color = RGBAni.Int_To_MColor(Current_Color);
                                 // Double flash reuses the flash animation with 2 steps and its own
                                 // timing table.
                                 Ani.Mode = (int)PatternType.FLASH_MODE;

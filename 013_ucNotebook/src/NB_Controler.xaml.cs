@@ -23,6 +23,7 @@ using ucNotebook.Views;
 using System.Diagnostics;
 using System.ComponentModel;
 using ucNotebook.Service.Lightbar;
+using GCC_Main_COMM_Fun;
 
 namespace ucNotebook
 {
@@ -520,9 +521,8 @@ namespace ucNotebook
                 else
                 {
                     modelName = regModel.Substring(0, comma);
-                    // The family part is not trimmed. For example, "AERO 16 YE5, AORUS" yields "
-                    // AORUS", which maps to AERO below.
-                    family = regModel.Substring(comma + 1, regModel.Length - comma - 1);
+                    // "AERO 16 YE5, AORUS" gives the family "AORUS".
+                    family = regModel.Substring(comma + 1, regModel.Length - comma - 1).Trim();
                 }
             }
             else
@@ -540,7 +540,7 @@ namespace ucNotebook
                     else
                     {
                         modelName = regModel.Substring(0, comma);
-                        family = regModel.Substring(comma + 1, regModel.Length - comma - 1);
+                        family = regModel.Substring(comma + 1, regModel.Length - comma - 1).Trim();
                     }
                 }
             }
@@ -2359,7 +2359,7 @@ namespace ucNotebook
                                 return;
                             }
                         }
-                        else if (vid == "VID_049D")
+                        else if (vid == "VID_04D9")
                         {
                             if (pid != "PID_8008")
                             {
@@ -2702,11 +2702,11 @@ namespace ucNotebook
 
                                 if (sysStatus.PowerLineStatus == ComHeader.PowerLineStatus.Online)
                                 {
-                                    pwrSource = ucNotebook.ComHeader.ComData.linePowerStatus.AC;
+                                    pwrSource = ComHeader.ComData.linePowerStatus.AC;
                                 }
                                 else
                                 {
-                                    pwrSource = ucNotebook.ComHeader.ComData.linePowerStatus.DC;
+                                    pwrSource = ComHeader.ComData.linePowerStatus.DC;
                                 }
                             }
                             pwr = ps.Data;                            
@@ -2741,7 +2741,7 @@ namespace ucNotebook
                             // thread is alive. This loses nothing: each thread re-reads the power
                             // line when it finishes and starts the opposite thread itself if the
                             // line has flipped, so the last real state always gets applied.
-                            if (paraPack.powerSource == ucNotebook.ComHeader.ComData.linePowerStatus.AC)
+                            if (paraPack.powerSource == ComHeader.ComData.linePowerStatus.AC)
                             {
                                 if (powerDCthread == null)
                                 {
@@ -2884,12 +2884,12 @@ namespace ucNotebook
                                     // SetRefresh_Thread relies on that order.
                                     if (sysStatus.PowerLineStatus == ComHeader.PowerLineStatus.Online)
                                     {
-                                        paraPack.powerSource = ucNotebook.ComHeader.ComData.linePowerStatus.AC;
+                                        paraPack.powerSource = ComHeader.ComData.linePowerStatus.AC;
                                         rateThread.Last().Start(paraPack);
                                     }
                                     else
                                     {
-                                        paraPack.powerSource = ucNotebook.ComHeader.ComData.linePowerStatus.DC;
+                                        paraPack.powerSource = ComHeader.ComData.linePowerStatus.DC;
                                         rateThread.Last().Start(paraPack);
                                     }
                                     // This return leaves only the dispatcher lambda, not

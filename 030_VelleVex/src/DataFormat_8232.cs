@@ -31,6 +31,7 @@ namespace VelleVex
     public enum IT8232_LedMode : byte
     {
         Null = 0,
+        Off = Null,       //关闭 (sent as mode 0)
         Static = 1,       //常亮
         Pulse = 2,        //呼吸
         Flash = 3,        //闪烁

@@ -2,7 +2,6 @@ using System;
 using System.Runtime.InteropServices;
 
 using Invk_SMBusInterfaceSample;
-using dllInvokeSMBusCtrl;
 using RgbCommon;
 
 namespace VelleVex
@@ -37,6 +36,7 @@ namespace VelleVex
         private byte pNull = 0;
         private int iUseI2C = 0;
         private bool bDFlash = false;
+        private int spLv = 7;   // the speed level a -1 keeps
         private clsDataFormat8232 cls8232 = new clsDataFormat8232(0, 0x01, 80, 0xFF0000, 0, 0, 0, 0, 0, 0);
         private DataFormat_8232 cfg_8232;
         public IT8232()
@@ -130,12 +130,14 @@ namespace VelleVex
             }
             if (_sp_Lv != -1)
             {
-                // An out-of-range speed falls back to level 7. A speed of -1 is left as it is, yet
-                // the timing tables below still use it as an index.
+                // An out-of-range speed falls back to level 7.
                 if (_sp_Lv < 0 || _sp_Lv > 9) _sp_Lv = 7;
+                spLv = _sp_Lv;
             }
+            else _sp_Lv = spLv;
             switch ((IT8232_LedMode)cfg_8232.Mode_Sel)
             {
+                case IT8232_LedMode.Off:
                 case IT8232_LedMode.Static:
                     cfg_8232.wTime_base0 = 0;
                     cfg_8232.wTime_base1 = 0;

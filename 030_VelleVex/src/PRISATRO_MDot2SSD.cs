@@ -1,4 +1,3 @@
-using dllInvokeSMBusCtrl;
 using Invk_SMBusInterfaceSample;
 using RgbCommon;
 

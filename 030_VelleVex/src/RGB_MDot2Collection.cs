@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using Invk_SMBusInterfaceSample;
-using dllInvokeSMBusCtrl;
 using RgbCommon;
 
 namespace VelleVex

@@ -1,5 +1,4 @@
 using Invk_SMBusInterfaceSample;
-using dllInvokeSMBusCtrl;
 using RgbCommon;
 
 namespace VelleVex

@@ -2,7 +2,6 @@ using System;
 using System.Threading;
 using RgbCommon;
 using Invk_SMBusInterfaceSample;
-using dllInvokeSMBusCtrl;
 
 namespace VelleVex
 {

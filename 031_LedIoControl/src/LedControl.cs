@@ -110,7 +110,7 @@ namespace LedIoControl
 
         /// <summary>
         /// Decodes the board from the two hardware ID values and sets up the lighting controller.
-        /// If ui32LedId is 0, the whole process exits.
+        /// If ui32LedId is 0, nothing is set up (LedVer stays -1).
         /// </summary>
         public LedControl(uint ui32SivId, uint ui32LedId)
         {
@@ -133,11 +133,7 @@ namespace LedIoControl
                 if (File.Exists("yccdrvv3.dll")) { }
                 Initial_v4();
             }
-            else {
-                // Exits with the current exit code. No LedControl is left usable when there is no
-                // v4 LED id.
-                Environment.Exit(Environment.ExitCode);
-            }
+            // Without a v4 LED id LedVer stays -1 and no controller is set up.
         }
 
         /// <summary>
@@ -1065,7 +1061,7 @@ namespace LedIoControl
                                 {
                                     monoPaltform = MonocPlatform.I_Z390_Mono_IT8688;
                                 }
-                                else if ((1 < LedFuncType) || (6 > LedFuncType))
+                                else if ((1 < LedFuncType) && (6 > LedFuncType))
                                 {
                                     monoPaltform = MonocPlatform.I_Z390_Mono_IT8688;
                                 }
@@ -1176,7 +1172,7 @@ namespace LedIoControl
 
 
                             {
-                                if (1 < LedFuncType || LedFuncType < 6)
+                                if (1 < LedFuncType && LedFuncType < 6)
                                 {
                                     ret = LED_CTRL_BY.IT8688;
                                 }

@@ -2,6 +2,7 @@ using RgbCommon;
 using System;
 using System.Collections.Generic;
 using LedUsbDongle.UsbDongleITE8297;
+using McuFwUpdate.IT8297;
 using System.Xml;
 using System.Threading;
 
@@ -73,16 +74,12 @@ namespace LedUsbDongle
         {
             int nDevice = InvkGHidApi.ConnectDevice(m_vid, m_pid, devUp, m_reportId, MyReportLength);
             iDevicesCount = 0;
+            // A new scan starts from no dongles and no saved entries.
+            lstUsbDongleLed.Clear();
+            lstDInfo.Clear();
             
             if(nDevice > 0)
             {
-                // The list is cleared only when the first scan finds a device; otherwise dongles
-                // from an earlier scan stay and the second scan adds to them.
-                if(lstUsbDongleLed.Count > 0)
-                {
-                    lstUsbDongleLed.Clear();
-                }
-                
                 cDevs = new Connected_Devices[nDevice];
 
                 InvkGHidApi.GetConnectedList(m_vid, m_pid, cDevs);

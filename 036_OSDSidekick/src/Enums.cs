@@ -6,7 +6,7 @@ namespace OSDSidekick
     /// <summary>
     /// Item ids of the settings page. An item that shows a monitor setting carries the feature id
     /// of that setting (the ItemID of its DDCBase entry), so the page sets it back under the same id;
-    /// the others have ids of their own (150 and up) that no command uses.
+    /// the others have ids of their own (150 to 159, 163 and 164) that no command uses.
     /// </summary>
     public enum EventID
     {
@@ -16,7 +16,7 @@ namespace OSDSidekick
         Dash_Aspect = 70, Dash_HdrState = 71, Dash_Crosshair = 72, KVM_AutoActiveOpenKVM = 105, PBP_INPUT = 107,
         PBP_PARTNER_INPUT = 108, ACTIVE_NC = 133, ACTIVE_NC_LEVEL = 134, MIC_POSITION = 135,
         KVM_BK = 150, USBC_SPEED_CTRL, USBC_PD_CTRL, USBA_QCHG_CTRL, HighLight_Rate, KVM_SUPPORT, I2_OSD_LOCK_KEY,
-        HOTKEY_SETTING, HOTKEY_AList, HOTKEY_BList, LOW_BLUE_MODE, HOTKEY_CList,
+        HOTKEY_SETTING, HOTKEY_AList, HOTKEY_BList, LOW_BLUE_MODE = 163, HOTKEY_CList,
     }
 
     /// <summary>

@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Runtime.InteropServices;
+using System.Security.Principal;
 using System.Text;
 using Microsoft.Win32;
 
@@ -113,6 +114,13 @@ namespace GCC_Main_COMM_Fun
         {
             using (RegistryKey rk = Registry.CurrentUser.OpenSubKey(Runonce_Path, true))
                 rk?.DeleteValue("GCC", false);
+        }
+
+        /// <summary>SID of the signed-in user running the program ("S-1-5-21-..."), the name of
+        /// that user's branch under HKEY_USERS.</summary>
+        public static string GetActiveUserSid()
+        {
+            return WindowsIdentity.GetCurrent().User.Value;
         }
 
         public static string Get_Size_Str(int Size_Byte)

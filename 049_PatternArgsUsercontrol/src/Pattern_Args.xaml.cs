@@ -7,7 +7,7 @@ using System.Windows.Markup;
 namespace Pattern_Args_Usercontrol
 {
     /// <summary>
-    /// A captioned slider for one effect parameter (levels 1 to 5). ValueChanged is the inner
+    /// A captioned slider for one effect parameter (levels 0 to 4). ValueChanged is the inner
     /// slider's event, so a handler on this control gets it with this control as sender, also
     /// when Value is set from code.
     /// </summary>

@@ -1,13 +1,11 @@
+// Stand-in for the vendor's cloud usage service (CloudMatrix). The consent is the host's
+// "DataCollect" setting under HKCU\SOFTWARE\GCC; the query sends nothing and only notes when it
+// was asked.
 using System;
 using Microsoft.Win32;
 
 namespace CrossSolution
 {
-    /// <summary>
-    /// Stand-in for the vendor's cloud usage service (CloudMatrix). The consent is the host's
-    /// "DataCollect" setting under HKCU\SOFTWARE\GCC; the query sends nothing and only notes when
-    /// it was asked.
-    /// </summary>
     public static class CloudMatrixService
     {
         private const string KeyPath = "SOFTWARE\\GCC";

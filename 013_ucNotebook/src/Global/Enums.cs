@@ -213,13 +213,6 @@ namespace ucNotebook.Global
         MSG_CHECKBOX_ZONERGB_2KB = 870
     }
 
-    public enum FusionEventMessage
-    {
-        ProfileChangeProfile = 900,
-        ProfileCloseAllExpander,
-        ProfileAddProfile
-    }
-
     public static class RgbStaticClass
     {
         public enum FusionEventAction

@@ -116,13 +116,13 @@ namespace ucNotebook.Helper
         /// <summary>
         /// Monitor Wmi Event
         /// </summary>
-        /// <param name="bStart">true-start or false-stop</param>
-        public static void BrightnessMonitor(bool bStart)
+        /// <param name="flag">true-start or false-stop</param>
+        public static void BrightnessMonitor(bool flag)
         {
             // Watcher is null until WmiFunc has connected, and calls made before then do nothing.
             if (Watcher != null)
             {
-                if (bStart) Watcher.Start();
+                if (flag) Watcher.Start();
                 else Watcher.Stop();
             }
         }

@@ -90,8 +90,9 @@ namespace ucNotebook.Helper
         }
 
         //向指定Key&KeyName写入，如果KeyName不存在建立写入，如果KeyValue存在则覆盖
-        // Without a kind, the value's own type decides it (an int is stored as a DWORD).
-        public static void wKey(string KeyPath, string KeyName, object KeyValue, RegistryValueKind KeyKind = RegistryValueKind.Unknown)
+        // Without a kind the value is stored as a DWORD, as the callers that leave it out pass
+        // numbers.
+        public static void wKey(string KeyPath, string KeyName, object KeyValue, RegistryValueKind KeyKind = RegistryValueKind.DWord)
         {
             // Every failure here is swallowed, including a missing subkey or denied access, so the
             // caller gets no sign that nothing was written.

@@ -55,6 +55,16 @@ namespace ucNotebook.Service
     }
 
     /// <summary>
+    /// Between the lighting profile list and its editors.
+    /// </summary>
+    public enum FusionEventMessage
+    {
+        ProfileChangeProfile = 900,
+        ProfileCloseAllExpander,
+        ProfileAddProfile
+    }
+
+    /// <summary>
     /// CPU and memory load as the dashboard shows them, in percent as text.
     /// </summary>
     public static class GPULOADDATA

@@ -9,7 +9,7 @@ namespace LedUsbDongle.UsbDongleITE8297
     /// byte 40.
     /// </summary>
     [StructLayoutAttribute(LayoutKind.Sequential, CharSet = CharSet.Ansi, Pack = 1)]
-    internal struct IT8297_Info
+    public struct IT8297_Info
     {
         public byte ReportId;
         public byte Product;

@@ -85,6 +85,8 @@ namespace McuFwUpdate.IT8297
         Monitor                             = 0x03,
         Others                              = 0x04,
         UsbDongle                           = 0x05,
+        // the same kinds under the names 032_LedUsbDongle uses
+        LM_RSV = Demo, LM_MB = Motherboard, LM_BOX = LEDBox, LM_TV = Monitor, LM_OTHER = Others, LM_USBDONGLE = UsbDongle,
 
         UnknwonDevices                      = 0x64,
     };
