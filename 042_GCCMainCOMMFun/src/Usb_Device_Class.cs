@@ -6,6 +6,8 @@ namespace GCC_Main_COMM_Fun
     /// <summary>Layouts of the WM_DEVICECHANGE broadcasts.</summary>
     public class Usb_Device_Class
     {
+        public enum DBT_DEVTYP { DBT_DEVTYP_OEM = 0, DBT_DEVTYP_VOLUME = 2, DBT_DEVTYP_PORT = 3, DBT_DEVTYP_DEVICEINTERFACE = 5, DBT_DEVTYP_HANDLE = 6 }
+
         [StructLayout(LayoutKind.Sequential)]
         public struct DEV_BROADCAST_HDR
         {

@@ -32,7 +32,7 @@ namespace Suite.Tests
 
         static List<UpdateItemInfo>[] Bios_Lists(string Model, string Part, string Version)
         {
-            Directory.CreateDirectory(AppDomain.CurrentDomain.BaseDirectory + "LIB/Download"); // where Bios_Lib keeps the list
+            Directory.CreateDirectory(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "LIB", "Download")); // where Bios_Lib keeps the list
             List<UpdateItemInfo> Update_List = new List<UpdateItemInfo>(), Full_List = new List<UpdateItemInfo>();
             new Bios_Lib().Get_Bois_Update_ItemS_NewRule(Model, Part, Version, ref Update_List, ref Full_List, false);
             return new[] { Update_List, Full_List };
