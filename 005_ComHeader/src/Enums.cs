@@ -385,7 +385,7 @@ namespace ComHeader
         FAMILY_AERO                     = 2,
         FAMILY_NORRANO_AERO            = 3,
         FAMILY_NORRANO_GAMING          = 4,
-        SELTEVIA                       = 5,
+        SELTEVIA                       = FAMILY_AORUS,
         AORUS                          = FAMILY_AORUS,
         AERO                           = FAMILY_AERO
     }

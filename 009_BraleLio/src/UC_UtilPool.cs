@@ -1,6 +1,4 @@
-using MB.RGB;
 using Microsoft.Win32;
-using Misc;
 using System;
 using System.IO;
 using System.Windows;

@@ -384,7 +384,7 @@ namespace BraleLio
                             // and later commands built from it send ColorCycle too.
                             if ((param.ledMode == (uint)RgbCommon.PatternType.B36) || (param.ledMode == (uint)RgbCommon.PatternType.B37))
                             {
-                                param.ledMode = (uint)RgbCommon.PatternType.ColorCycle;
+                                param.ledMode = (int)RgbCommon.PatternType.ColorCycle;
                                 lstLedParam[i] = param;
                             }
                             bkgBrush = GetBrush(item.iBtnType, (RgbCommon.PatternType)param.ledMode, param.ledColor0);
@@ -398,7 +398,7 @@ namespace BraleLio
                             param = lstLedParam[i];
                             if ((param.ledMode == (uint)RgbCommon.PatternType.B36) || (param.ledMode == (uint)RgbCommon.PatternType.B37))
                             {
-                                param.ledMode = (uint)RgbCommon.PatternType.ColorCycle;
+                                param.ledMode = (int)RgbCommon.PatternType.ColorCycle;
                                 lstLedParam[i] = param;
                             }
                             bkgBrush = GetBrush(item.iBtnType, (RgbCommon.PatternType)param.ledMode, param.ledColor0);
@@ -412,7 +412,7 @@ namespace BraleLio
                             param = lstLedParam[i];
                             if ((param.ledMode == (uint)RgbCommon.PatternType.B36) || (param.ledMode == (uint)RgbCommon.PatternType.B37))
                             {
-                                param.ledMode = (uint)RgbCommon.PatternType.ColorCycle;
+                                param.ledMode = (int)RgbCommon.PatternType.ColorCycle;
                                 lstLedParam[i] = param;
                             }
                             bkgBrush = GetBrush(item.iBtnType, (RgbCommon.PatternType)param.ledMode, param.ledColor0);
@@ -426,7 +426,7 @@ namespace BraleLio
                             param = lstLedParam[i];
                             if ((param.ledMode == (uint)RgbCommon.PatternType.B36) || (param.ledMode == (uint)RgbCommon.PatternType.B37))
                             {
-                                param.ledMode = (uint)RgbCommon.PatternType.ColorCycle;
+                                param.ledMode = (int)RgbCommon.PatternType.ColorCycle;
                                 lstLedParam[i] = param;
                             }
                             bkgBrush = GetBrush(item.iBtnType, (RgbCommon.PatternType)param.ledMode, param.ledColor0);
@@ -440,7 +440,7 @@ namespace BraleLio
                             param = lstLedParam[i];
                             if ((param.ledMode == (uint)RgbCommon.PatternType.B36) || (param.ledMode == (uint)RgbCommon.PatternType.B37))
                             {
-                                param.ledMode = (uint)RgbCommon.PatternType.ColorCycle;
+                                param.ledMode = (int)RgbCommon.PatternType.ColorCycle;
                                 lstLedParam[i] = param;
                             }
                             bkgBrush = GetBrush(item.iBtnType, (RgbCommon.PatternType)param.ledMode, param.ledColor0);
@@ -600,7 +600,7 @@ namespace BraleLio
                                 (lstTmp[i].ledMode == 70) ||
                                 (lstTmp[i].ledMode == 71)))
                             {
-                                lstTmp[i].ledMode = (uint)RgbCommon.PatternType.ColorCycle;
+                                lstTmp[i].ledMode = (int)RgbCommon.PatternType.ColorCycle;
                             }
                             LogFile.wrLog(string.Format("[msg_295]: RestoreAdvLedEffect(), lstTmp[{0}].ledMode = {1}", i, lstTmp[i].ledMode));
                         }

@@ -667,7 +667,7 @@ namespace BraleLio
         //  --------   get RGB capability info
         private void GBT_Capability_Event_Handler(Device_Capability_Desp Eventargs)
         {
-            bool bSupport = Eventargs.Support_Flag;
+            bool bSupport = Eventargs.Support_Flag != 0;
             int iIndex = Eventargs.Device_ID;
             int iCategory = Eventargs.Device_Category_ID;
             string szName = Eventargs.Device_Desp_Name;

@@ -23,12 +23,6 @@ namespace BraleLio
 	public partial class ucRGB_Motherboard : UserControl, IGBT_Usercontrol_Interface
 	{
 		/// <summary>
-		/// Typed delegate so PatterntChangHandler can be queued through Dispatcher.BeginInvoke with
-		/// its pattern argument.
-		/// </summary>
-		private delegate void deleg_PatterntChange(PatternType _patType);
-
-		/// <summary>
 		/// Loads the saved per-LED settings of header 0–3 into its canvas ellipses. Returns false
 		/// for any other header, a missing or unreadable file, or a config with no LED groups.
 		/// </summary>

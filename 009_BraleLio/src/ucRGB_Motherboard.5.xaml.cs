@@ -18,7 +18,6 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
-using msg = LogResMgr;
 using CachedRes = BraleLio.Properties.Resources;
 using schemaCfg = RgbCommon.schemaCfgJson;
 
@@ -75,10 +74,10 @@ public partial class ucRGB_Motherboard : UserControl, IGBT_Usercontrol_Interface
 			Task.Factory.StartNew(() =>
 			{
 				Device_Capability_Desp dcd;
-				SendCmd(@"scan_argb20_ph0", "", out dcd);
-				// Polls every 100 ms. The loop's only exit is the file appearing, so the task
-				// keeps running until the scan writes it.
-				while(!File.Exists(jsFiles.ArgbG2Header0Info))
+				bool bScanned = ScanARGB20();
+				// The scan writes the info file of every header in its last phase; a failed scan
+				// writes none and is not waited for.
+				while(bScanned && !File.Exists(jsFiles.ArgbG2Header0Info))
 				{
 					SpinWait.SpinUntil(() => false, 100);
 					LogFile.wrLog("[msg_4831]: Waiting for jsFiles.ArgbG2Header0Info file.");
@@ -120,8 +119,8 @@ public partial class ucRGB_Motherboard : UserControl, IGBT_Usercontrol_Interface
 			Task.Factory.StartNew(() =>
 			{
 				Device_Capability_Desp dcd;
-				SendCmd(@"scan_argb20_ph1", "", out dcd);
-				while(!File.Exists(jsFiles.ArgbG2Header1Info))
+				bool bScanned = ScanARGB20();
+				while(bScanned && !File.Exists(jsFiles.ArgbG2Header1Info))
 				{
 					SpinWait.SpinUntil(() => false, 100);
 					LogFile.wrLog("[msg_4832]: Waiting for jsFiles.ArgbG2Header1Info file.");
@@ -157,8 +156,8 @@ public partial class ucRGB_Motherboard : UserControl, IGBT_Usercontrol_Interface
 			Task.Factory.StartNew(() =>
 			{
 				Device_Capability_Desp dcd;
-				SendCmd(@"scan_argb20_ph2", "", out dcd);
-				while(!File.Exists(jsFiles.ArgbG2Header2Info))
+				bool bScanned = ScanARGB20();
+				while(bScanned && !File.Exists(jsFiles.ArgbG2Header2Info))
 				{
 					SpinWait.SpinUntil(() => false, 100);
 					LogFile.wrLog("[msg_4841]: Waiting for jsFiles.ArgbG2Header2Info file.");
@@ -194,8 +193,8 @@ public partial class ucRGB_Motherboard : UserControl, IGBT_Usercontrol_Interface
 			Task.Factory.StartNew(() =>
 			{
 				Device_Capability_Desp dcd;
-				SendCmd(@"scan_argb20_ph3", "", out dcd);
-				while(!File.Exists(jsFiles.ArgbG2Header3Info))
+				bool bScanned = ScanARGB20();
+				while(bScanned && !File.Exists(jsFiles.ArgbG2Header3Info))
 				{
 					SpinWait.SpinUntil(() => false, 100);
 					LogFile.wrLog("[msg_4841]: Waiting for jsFiles.ArgbG2Header2Info file.");

@@ -166,6 +166,22 @@ namespace BraleLio
             return;
         }
 
+        /// <summary>
+        /// One ARGB 2.0 scan: the board scans every header in five phases (scan_argb20_ph0 to
+        /// ph4) and writes each header's ArgbG2Header&lt;N&gt;Info.json in the last. False when a
+        /// phase fails.
+        /// </summary>
+        private bool ScanARGB20()
+        {
+            GBT_Comm_Fun.Device_Capability_Desp sink_info;
+            for (int ph = 0; ph <= 4; ph++)
+            {
+                if (!SendCmd("scan_argb20_ph" + ph, "", out sink_info))
+                    return false;
+            }
+            return true;
+        }
+
         private void btnScan_Click(object sender, RoutedEventArgs e)
         {
             // Only headers 0 to 3 are handled; any other value returns without switching panels.
@@ -199,12 +215,11 @@ namespace BraleLio
                         System.Threading.Tasks.Task.Factory.StartNew(() =>
                         {
                             GBT_Comm_Fun.Device_Capability_Desp sink_info;
-                            SendCmd("scan_argb20_ph0", "", out sink_info);
+                            bool bScanned = ScanARGB20();
 
-                            // There is no timeout. If the info file never appears, this loop keeps
-                            // polling, the scanning flag stays set, and later clicks for this
-                            // header only switch the panel.
-                            while (!File.Exists(jsFiles.ArgbG2Header0Info))
+                            // The scan writes the info file in its last phase; a failed scan writes none,
+                            // so the wait ends with it.
+                            while (bScanned && !File.Exists(jsFiles.ArgbG2Header0Info))
                             {
                                 // The predicate is always false, so this is a plain 100 ms wait
                                 // between checks.
@@ -254,9 +269,9 @@ namespace BraleLio
                         System.Threading.Tasks.Task.Factory.StartNew(() =>
                         {
                             GBT_Comm_Fun.Device_Capability_Desp sink_info;
-                            SendCmd("scan_argb20_ph1", "", out sink_info);
+                            bool bScanned = ScanARGB20();
 
-                            while (!File.Exists(jsFiles.ArgbG2Header1Info))
+                            while (bScanned && !File.Exists(jsFiles.ArgbG2Header1Info))
                             {
                                 System.Threading.SpinWait.SpinUntil(() =>
                                 {
@@ -301,9 +316,9 @@ namespace BraleLio
                         System.Threading.Tasks.Task.Factory.StartNew(() =>
                         {
                             GBT_Comm_Fun.Device_Capability_Desp sink_info;
-                            SendCmd("scan_argb20_ph2", "", out sink_info);
+                            bool bScanned = ScanARGB20();
 
-                            while (!File.Exists(jsFiles.ArgbG2Header2Info))
+                            while (bScanned && !File.Exists(jsFiles.ArgbG2Header2Info))
                             {
                                 System.Threading.SpinWait.SpinUntil(() =>
                                 {
@@ -348,9 +363,9 @@ namespace BraleLio
                         System.Threading.Tasks.Task.Factory.StartNew(() =>
                         {
                             GBT_Comm_Fun.Device_Capability_Desp sink_info;
-                            SendCmd("scan_argb20_ph3", "", out sink_info);
+                            bool bScanned = ScanARGB20();
 
-                            while (!File.Exists(jsFiles.ArgbG2Header3Info))
+                            while (bScanned && !File.Exists(jsFiles.ArgbG2Header3Info))
                             {
                                 System.Threading.SpinWait.SpinUntil(() =>
                                 {

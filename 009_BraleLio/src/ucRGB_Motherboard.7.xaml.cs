@@ -16,7 +16,6 @@ using Pattern_Args_Usercontrol;
 using GBT_Comm_Fun;
 using MB.TORDARA;
 using Pattern_But_Usercontrol;
-using Color_Setting;
 
 
 

@@ -2,11 +2,8 @@ namespace BraleLio
 {
     using System.Windows;
     using System.Windows.Controls;
-    using MB.RGB;
     using GBT_Comm_Fun;
     using MB.TORDARA;
-    using Misc;
-    using IXTELIO_Engine;
     using System.Collections.Generic;
     using static GBT_Comm_Fun.Enum_RGB_Util;
     using Pattern_Args_Usercontrol;

@@ -14,7 +14,6 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Windows.Shapes;
 using System.Windows.Threading;
-using Norrano.IC.Common.GbtClassAsm;
 using Norrano.IC.Profile;
 using GBT_Comm_Fun;
 using MB.TORDARA;
@@ -146,56 +145,6 @@ namespace BraleLio
 
         private ICFunctionPreference<ProfileFormat> m_profileManager = new ICFunctionPreference<ProfileFormat>(ICAPPTypes.ARGB_LED);
 
-        internal Canvas root_canv;
-        internal Border left_bg_bdr;
-        internal Canvas uc_main_canvas;
-        internal TextBlock txblk_ModName;
-        internal TextBlock txblk_MousePos;
-        internal ProfileComboBox ucProfCombobox;
-        internal System.Windows.Controls.Image img_ModelPic;
-        internal Border sel_rect_bod;
-        internal Canvas canv_argb20_ph0;
-        internal TextBlock txblk2_ModName;
-        internal TextBlock txblk_NoGen2_1;
-        internal System.Windows.Controls.Image imgBtn_Scan1;
-        internal Border sel_rect_bod2;
-        internal Canvas canv_argb20_ph1;
-        internal TextBlock txblk3_ModName;
-        internal TextBlock txblk_NoGen2_2;
-        internal System.Windows.Controls.Image imgBtn_Scan2;
-        internal Border sel_rect_bod3;
-        internal Canvas canv_argb20_ph2;
-        internal TextBlock txblk4_ModName;
-        internal TextBlock txblk_NoGen2_3;
-        internal System.Windows.Controls.Image imgBtn_Scan3;
-        internal Border sel_rect_bod4;
-        internal Canvas canv_argb20_ph3;
-        internal TextBlock txblk5_ModName;
-        internal TextBlock txblk_NoGen2_4;
-        internal System.Windows.Controls.Image imgBtn_Scan4;
-        internal Border sel_rect_bod5;
-        internal Border bodr_cus_panel;
-        internal Canvas canv_cus;
-        internal TextBlock txblk1_ModName;
-        internal StackPanel stkp_cus;
-        internal ucCustBox box0;
-        internal ucCustBox box1;
-        internal ucCustBox box2;
-        internal ucCustBox box3;
-        internal ucCustBox box4;
-        internal ucCustBox box5;
-        internal SprocketControl sprocketControl1;
-        internal Border right_bg_bdr;
-        internal Grid setting_grid;
-        internal Pattern_ButUserControl Pattern_Obj;
-        internal ucColorPicker ColorPickerObj;
-        internal Grid Args_Grid;
-        internal Pattern_Args B_Args;
-        internal Pattern_Args S_Args;
-        internal System.Windows.Controls.Button btnCalib;
-        internal System.Windows.Controls.Button btnApply;
-        internal System.Windows.Controls.Button btnReturn;
-        internal System.Windows.Controls.Button btnScan;
 
         /// <summary>
         /// Backed by a dependency property, so it can only be read or set on the thread that owns

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 
-using Norrano.OxyPlot;
-
 namespace MB.TORDARA.EZTune
 {
     #region Generic template: Conditional config

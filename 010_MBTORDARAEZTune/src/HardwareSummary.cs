@@ -1,8 +1,6 @@
 using System;
 using System.Windows;
 
-using Norrano.OxyPlot;
-
 namespace MB.TORDARA.EZTune
 {
     /// <summary>

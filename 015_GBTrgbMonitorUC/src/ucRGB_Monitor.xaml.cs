@@ -1,7 +1,5 @@
 using GBT_Comm_Fun;
 using Norrano.IC.Profile;
-using Norrano.IC.Profile.MBFuncIndex;
-using Norrano.IC.Profile.MBFuncKey;
 using MB.TORDARA;
 using Pattern_But_Usercontrol;
 using RgbCommon;
@@ -370,7 +368,7 @@ namespace GBT_rgbMonitor_UC
 				case "gbt2707":
 					szModuleName = "FI27Q-P";
 					break;
-				case "gbt270E":
+				case "gbt270e":
 					szModuleName = "FI27Q-X";
 					break;
 				case "gbt2400":
@@ -400,7 +398,7 @@ namespace GBT_rgbMonitor_UC
 				case "gbt2729":
 					szModuleName = "FO27Q2";
 					break;
-				case "gbt320B":
+				case "gbt320b":
 					szModuleName = "FO32U";
 					break;
 			}
@@ -514,6 +512,7 @@ namespace GBT_rgbMonitor_UC
 			//First Query Cap
 			Device_Capability_Desp capDesp = new Device_Capability_Desp();
 			rgbMon = new MONT_RGB_Capability.MONT_RGB_Cap();
+			rgbMon.Capability_Event += lst => lst.ForEach(GbtMB_Capability_Event_Handler);
 			bSupport = rgbMon.IsSupport();
 			_ = rgbMon.Support_Flag;
 			 

@@ -36,7 +36,7 @@ namespace MB_RGB_Capability
             CurrentPath = objAssembly.Location;
             // Cuts the file name off the assembly path, keeping the folder without its trailing
             // backslash.
-            int iPos = CurrentPath.LastIndexOf('\\');
+            int iPos = CurrentPath.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
             CurrentPath = CurrentPath.Substring(0, iPos);
 
             // Every instance points the shared static log path at this folder, so later log writes

@@ -11,6 +11,10 @@ using System.Security.Policy;
 using System.Text;
 using System.Text.Json;
 using RgbCommon;
+using McuFwUpdate.IT8297;
+using IT8297_Info = LedUsbDongle.UsbDongleITE8297.IT8297_Info;
+using WaveObject = LedUsbDongle.WaveObject;
+using RGBCalibration = LedUsbDongle.RGBCalibration;
 
 namespace RgbMonitor
 {
@@ -1387,8 +1391,10 @@ namespace RgbMonitor
         {
             bool bChanged = false;
             byte[] buf = new byte[64];
-            // This condition can never be true, so any CtrlBit reaches the switches below.
-            if (CtrlBit < 0 && CtrlBit > 2)
+            // Callers pass strip 0 either as 0 or as its id LED_Strip.Strip_0 (its HID command byte).
+            if (CtrlBit == (byte)LED_Strip.Strip_0)
+                CtrlBit = 0;
+            if (CtrlBit < 0 || CtrlBit > 2)
                 return false;
             // The first call always sends report 0x32, so the firmware's strip state is synced
             // once whatever the cached bits are.

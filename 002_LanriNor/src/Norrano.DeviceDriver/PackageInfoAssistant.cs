@@ -8,11 +8,11 @@ namespace Norrano.DeviceDriver
     /// <summary>
     /// Reads a package table (DriverID, DisplayName, PackageType, RegistryKeyView,
     /// RegistryKeyPath, RegistryKeyName). FilePath starts at DrvData\Package.csv beside this
-    /// assembly.
+    /// assembly (where it was loaded from, not a shadow copy).
     /// </summary>
     public class PackageInfoAssistant
     {
-        public string FilePath { get; set; } = Path.Combine(Path.GetDirectoryName(typeof(PackageInfoAssistant).Assembly.Location), "DrvData") + "\\Package.csv";
+        public string FilePath { get; set; } = Path.Combine(Path.GetDirectoryName(new Uri(typeof(PackageInfoAssistant).Assembly.CodeBase).LocalPath), "DrvData") + "\\Package.csv";
 
         /// <summary>Adds the rows of FilePath to the list; a missing file adds none.</summary>
         public void Read(ref List<PackageInfo> lstPackages)

@@ -123,34 +123,34 @@ namespace BraleLio.myUserCtrl
         {
             switch (pt) {
                 case RgbCommon.PatternType.BtnColor_Off: // Indicate off mode
-                    Img_Mode.Source = new BitmapImage(new Uri(@"pack://application:,,,/WpfApp1;component/Images/click/button_OFF.png"));
+                    Img_Mode.Source = new BitmapImage(new Uri(@"pack://application:,,,/BraleLio;component/Images/click/button_OFF.png"));
                     break;
 
                 case RgbCommon.PatternType.BtnColor_Pulse: // Indicate pulse mode
-                    Img_Mode.Source = new BitmapImage(new Uri(@"pack://application:,,,/WpfApp1;component/Images/click/button_PULSE.png"));
+                    Img_Mode.Source = new BitmapImage(new Uri(@"pack://application:,,,/BraleLio;component/Images/click/button_PULSE.png"));
                     break;
 
                 case RgbCommon.PatternType.BtnColor_Flash: // Indicate flash mode
-                    Img_Mode.Source = new BitmapImage(new Uri(@"pack://application:,,,/WpfApp1;component/Images/click/button_FLASH.png"));
+                    Img_Mode.Source = new BitmapImage(new Uri(@"pack://application:,,,/BraleLio;component/Images/click/button_FLASH.png"));
                     break;
 
                 case RgbCommon.PatternType.BtnColor_DuoFlash: // Indicate flash mode
-                    Img_Mode.Source = new BitmapImage(new Uri(@"pack://application:,,,/WpfApp1;component/Images/click/button_DuoFlash.png"));
+                    Img_Mode.Source = new BitmapImage(new Uri(@"pack://application:,,,/BraleLio;component/Images/click/button_DuoFlash.png"));
                     break;
 
                 case RgbCommon.PatternType.BtnColor_Cycling: // Indicate cycle mode
                 case RgbCommon.PatternType.BtnColor_BlendingPulse:
-                    Img_Mode.Source = new BitmapImage(new Uri(@"pack://application:,,,/WpfApp1;component/Images/click/button_CYCLE.png"));
+                    Img_Mode.Source = new BitmapImage(new Uri(@"pack://application:,,,/BraleLio;component/Images/click/button_CYCLE.png"));
                     break;
 
                 case RgbCommon.PatternType.BtnColor_Wave:
                 case RgbCommon.PatternType.BtnColor_Wave_p1:
                 case RgbCommon.PatternType.BtnColor_wave_reverse: // Indicate wave mode
-                    Img_Mode.Source = new BitmapImage(new Uri(@"pack://application:,,,/WpfApp1;component/Images/click/button_WAVE.png"));
+                    Img_Mode.Source = new BitmapImage(new Uri(@"pack://application:,,,/BraleLio;component/Images/click/button_WAVE.png"));
                     break;
 
                 default:
-                    Img_Mode.Source = new BitmapImage(new Uri(@"pack://application:,,,/WpfApp1;component/Images/click/button_STATIC.png"));
+                    Img_Mode.Source = new BitmapImage(new Uri(@"pack://application:,,,/BraleLio;component/Images/click/button_STATIC.png"));
                     break;
             }
 

@@ -104,7 +104,7 @@ namespace MB.TORDARA.EZTune.Fan
         #region Public
         public bool                                                                 HasLoaded                       { get; set; }
 
-        public static readonly DependencyProperty           LocaleNameProperty          = DependencyProperty.Register("LocaleName", typeof(string), typeof(FanGroupPanel), new PropertyMetadata("en-US"));
+        public static readonly DependencyProperty           LocaleNameProperty          = DependencyProperty.Register("LocaleName", typeof(string), typeof(FanGroupPanel), new PropertyMetadata(string.Empty));
         public string                                       LocaleName
         {
             get { return (string)GetValue(LocaleNameProperty); }

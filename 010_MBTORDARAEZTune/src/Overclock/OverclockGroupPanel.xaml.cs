@@ -128,7 +128,7 @@ namespace MB.TORDARA.EZTune.Overclock
         /// SyncDevice, SyncUI, SyncRGB 都會存取此屬性, for IGBT_Usercontrol_Interface 使用. 
         /// </summary>
         public static readonly DependencyProperty LocaleNameProperty =
-            DependencyProperty.Register("LocaleName", typeof(string), typeof(OverclockGroupPanel), new PropertyMetadata("en-US"));
+            DependencyProperty.Register("LocaleName", typeof(string), typeof(OverclockGroupPanel), new PropertyMetadata(string.Empty));
 
         /// <summary>
         /// 使用 "IGBT_Usercontrol_Interface" 時需要實作此屬性
@@ -341,8 +341,7 @@ namespace MB.TORDARA.EZTune.Overclock
             m_culturesHelper.ToFileName(CurrentUICulture, out sResName, out sFileName);
 
             // Case-sensitive comparison under en-US culture rules: "en-us" against "en-US" loads
-            // the file again. LocaleName defaults to "en-US", so a first request that resolves to
-            // exactly that name loads no file.
+            // the file again.
             if (string.Compare(sResName, LocaleName, false, aCulture) == 0)
             {
                 return;

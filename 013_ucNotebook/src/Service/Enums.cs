@@ -15,7 +15,8 @@ namespace ucNotebook.Service
     // Message codes sent as decimal text through FusionEventAggregator (see Global/Enums.cs).
 
     /// <summary>
-    /// Between the keyboard-tool and macro combo boxes and their pages.
+    /// Between the keyboard-tool and macro combo boxes and their pages. The keyboard-tool view
+    /// models read the selections as 37, 40 and 41 and send 38 when a macro is to be picked.
     /// </summary>
     public enum CmdChecker
     {
@@ -24,10 +25,10 @@ namespace ucNotebook.Service
         changeMacroLanguage,
         addActionItem,
         addDelaytime,
-        switchSelection,
-        changeMacroList,
-        switchMacroSelection,
-        switchSCKeySelection
+        switchSelection = 37,
+        changeMacroList = 38,
+        switchMacroSelection = 40,
+        switchSCKeySelection = 41
     }
 
     /// <summary>

@@ -1,5 +1,4 @@
 using GalaSoft.MvvmLight.Command;
-using KeyboardColor;
 using KeyboardDomainLogic;
 using System;
 using System.Windows;
@@ -10,12 +9,9 @@ using System.Windows.Media.Animation;
 using ucNotebook.ViewModels;
 using ucNotebook.Service;
 using ucNotebook.Global;
-using Windows.Gaming.Preview.GamesEnumeration;
 using SharpDX;
 using System.Windows.Media.Effects;
-using Windows.ApplicationModel.Core;
 using GalaSoft.MvvmLight;
-using KeyboardOSDControlApiSrv;
 
 namespace ucNotebook.UserControls
 {

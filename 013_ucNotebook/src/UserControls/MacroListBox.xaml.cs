@@ -1,11 +1,9 @@
-using IXTELIO_Comm;
 using Microsoft.Win32;
 using System;
 using System.Management;
 using System.Net.Http;
 using GalaSoft.MvvmLight.Messaging;
 using KeyboardDomainLogic;
-using KeyboardOSDControlApiSrv;
 using System.Net.Http.Headers;
 using System.Windows;
 using System.Windows.Controls;

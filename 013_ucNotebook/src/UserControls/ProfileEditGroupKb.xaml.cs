@@ -5,7 +5,6 @@ using KeyboardDomainLogic;
 using ucNotebook.ViewModels;
 using System.Windows.Media.Animation;
 using System.Windows.Threading;
-using IXTELIO_Comm;
 using GalaSoft.MvvmLight.Messaging;
 using ucNotebook.Global;
 using System.Xml.XPath;

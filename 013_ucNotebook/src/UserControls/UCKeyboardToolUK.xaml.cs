@@ -9,7 +9,6 @@ using ucNotebook;
 using ucNotebook.Global;
 using GBT_Comm_Fun;
 using System.Threading;
-using ucNotebook.p_panel.Cooling;
 using System.Windows.Media.Animation;
 using System.Windows.Controls.Primitives;
 using System.Windows.Markup;

@@ -6,11 +6,9 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Management;
 
-using ucNotebook.BIZ;
 using ucNotebook.Model;
 using ucNotebook.Service;
 using System.Windows.Threading;
-using GBT_Comm;
 
 namespace ucNotebook.UserControls
 {

@@ -7,14 +7,11 @@ using System.Threading;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
-using ucNotebook.UIMessage;
-using ucNotebook.Utilities;
 using System.Linq;
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Threading;
 using ucNotebook.Global;
-using static ComData.CommandSet;
 
 namespace ucNotebook.UserControls
 {

@@ -1,4 +1,3 @@
-using ComData;
 using System.ComponentModel;
 
 namespace ucNotebook.ViewModels

@@ -3,14 +3,9 @@ using System;
 using System.Globalization;
 using System.Windows;
 using System.Windows.Input;
-using ucNotebook.Action;
-using ucNotebook.Action.FusionAction;
-using ucNotebook.Function.Fusion;
 using ucNotebook.Service;
 using ucNotebook.Global;
 using System.ComponentModel;
-using ucNotebook.Action.Utils;
-using ucNotebook.Interface;
 using ComHeader;
 
 namespace ucNotebook.ViewModels

@@ -11,7 +11,6 @@ using System.Security.Principal;
 using Microsoft.Win32;
 
 using ComHeader;
-using IXTELIO_Command;
 
 using KeyboardDomainLogic;
 using ucNotebook.Views;

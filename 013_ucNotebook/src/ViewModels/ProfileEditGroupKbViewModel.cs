@@ -1,4 +1,5 @@
 using KeyboardDomainLogic;
+using Helpers = KeyboardDomainLogic.Helpers;
 using Microsoft.Win32;
 using System.ComponentModel;
 using ucNotebook.Service;

@@ -5,6 +5,7 @@ using ucNotebook.Model;
 using System.Collections.ObjectModel;
 using System.IO;
 using KeyboardDomainLogic;
+using Helpers = KeyboardDomainLogic.Helpers;
 using ucNotebook.Service;
 
 namespace ucNotebook.ViewModels

@@ -1,4 +1,5 @@
 using KeyboardDomainLogic;
+using Helpers = KeyboardDomainLogic.Helpers;
 using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;

@@ -1,4 +1,5 @@
 using KeyboardDomainLogic;
+using Helpers = KeyboardDomainLogic.Helpers;
 using KeyboardModel;
 using System;
 using System.Collections.ObjectModel;

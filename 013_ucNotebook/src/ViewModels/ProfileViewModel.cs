@@ -5,6 +5,7 @@ using System.ComponentModel;
 using System.Collections.ObjectModel;
 using System.Windows;
 using KeyboardDomainLogic;
+using Helpers = KeyboardDomainLogic.Helpers;
 using KeyboardModel;
 using System.IO;
 

@@ -5,6 +5,7 @@ using System.ComponentModel;
 using System.Linq;
 using ucNotebook.Global;
 using KeyboardDomainLogic;
+using Helpers = KeyboardDomainLogic.Helpers;
 using ucNotebook.Service;
 using System.Windows;
 using System.Windows.Input;
@@ -194,19 +195,19 @@ namespace ucNotebook.ViewModels
                 }
             }
 
-            RedColorCommand = new RelayCommand(new Service.Action(SetRedColor), null);
-            GreenColorCommand = new RelayCommand(new Service.Action(SetGreenColor), null);
-            BlueColorCommand = new RelayCommand(new Service.Action(SetBlueColor), null);
-            OrangeColorCommand = new RelayCommand(new Service.Action(SetOrangeColor), null);
-            YellowColorCommand = new RelayCommand(new Service.Action(SetYellowColor), null);
-            PurpleColorCommand = new RelayCommand(new Service.Action(SetPurpleColor), null);
-            WhiteColorCommand = new RelayCommand(new Service.Action(SetWhiteColor), null);
-            BlackColorCommand = new RelayCommand(new Service.Action(SetBlackColor), null);
-            ProfileOkCommand = new RelayCommand(new Service.Action(SetProfileOk), null);
-            ProfileCancelCommand = new RelayCommand(new Service.Action(SetProfileCancel), null);
-            ApplyProfileCommand = new RelayCommand(new Service.Action(SetApplyProfile), null);
-            DefaultProfileCommand = new RelayCommand(new Service.Action(SetDefaultProfile), null);
-            ResetProfileCommand = new RelayCommand(new Service.Action(SetResetProfile), null);
+            RedColorCommand = new RelayCommand(new System.Action(SetRedColor), null);
+            GreenColorCommand = new RelayCommand(new System.Action(SetGreenColor), null);
+            BlueColorCommand = new RelayCommand(new System.Action(SetBlueColor), null);
+            OrangeColorCommand = new RelayCommand(new System.Action(SetOrangeColor), null);
+            YellowColorCommand = new RelayCommand(new System.Action(SetYellowColor), null);
+            PurpleColorCommand = new RelayCommand(new System.Action(SetPurpleColor), null);
+            WhiteColorCommand = new RelayCommand(new System.Action(SetWhiteColor), null);
+            BlackColorCommand = new RelayCommand(new System.Action(SetBlackColor), null);
+            ProfileOkCommand = new RelayCommand(new System.Action(SetProfileOk), null);
+            ProfileCancelCommand = new RelayCommand(new System.Action(SetProfileCancel), null);
+            ApplyProfileCommand = new RelayCommand(new System.Action(SetApplyProfile), null);
+            DefaultProfileCommand = new RelayCommand(new System.Action(SetDefaultProfile), null);
+            ResetProfileCommand = new RelayCommand(new System.Action(SetResetProfile), null);
 
             // WE keyboards skip everything below: no hardware read-back, no message subscription,
             // no lightbar timer handler, and the option panels keep their defaults.

@@ -1,6 +1,7 @@
 namespace ucNotebook.ViewModels
 {
     using KeyboardDomainLogic;
+    using Helpers = KeyboardDomainLogic.Helpers;
     using KeyboardModel;
 
     using ucNotebook.Model;
@@ -2994,7 +2995,7 @@ namespace ucNotebook.ViewModels
         {
             var id = Helpers.WriteProfileXml(myTitle);
 
-            var myType = ((ucNotebook.Global.FusionLightEffect)FusionLightService.GetLightType()).ToString("g");
+            var myType = ((KeyboardModel.FusionLightEffect)FusionLightService.GetLightType()).ToString("g");
             var myColor = FusionLightService.GetLightColor();
             Helpers.saveCurrentProfileLightEffect(myType, myColor, (byte)_ledBrightness, (byte)_ledSpeed, (byte)_ledDirection, Convert.ToInt32(id));
 

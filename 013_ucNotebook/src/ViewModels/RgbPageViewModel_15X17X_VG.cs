@@ -2863,7 +2863,7 @@ namespace ucNotebook.ViewModels
             // The new id must be numeric or Convert.ToInt32 below throws, leaving a profile entry
             // with no light data.
             string id = Helpers.WriteProfileXml(myTitle);
-            string myLight = ((Global.FusionLightEffect)FusionLightService.GetLightType()).ToString("g");
+            string myLight = ((KeyboardModel.FusionLightEffect)FusionLightService.GetLightType()).ToString("g");
             int myColor = FusionLightService.GetLightColor();
             Helpers.saveCurrentProfileLightEffect(myLight, myColor, (byte)_ledBrightness, (byte)_ledSpeed, (byte)_ledDirection, Convert.ToInt32(id));
             RgbHelper.writeCurrentProfile2Registry(id);

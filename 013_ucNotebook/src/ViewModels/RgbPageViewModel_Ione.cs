@@ -1,4 +1,3 @@
-using ComData.RBLedDriver.Util;
 using Microsoft.Win32;
 using System;
 using System.Collections.Generic;
@@ -10,7 +9,6 @@ using System.Windows.Threading;
 using ucNotebook.Global;
 using ucNotebook.Model;
 using ucNotebook.Service;
-using ucNotebook.TransferProperty;
 using ucNotebook.Views;
 using KeyboardDomainLogic;
 using KeyboardModel;

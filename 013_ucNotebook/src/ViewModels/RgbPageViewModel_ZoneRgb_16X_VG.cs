@@ -6,6 +6,7 @@ using System.Threading;
 using System.Windows;
 using System.Windows.Threading;
 using KeyboardDomainLogic;
+using Helpers = KeyboardDomainLogic.Helpers;
 using KeyboardModel;
 using ucNotebook.Global;
 using ucNotebook.Model;

@@ -10,6 +10,7 @@ namespace ucNotebook.ViewModels
     using ucNotebook.Service;
     using ucNotebook.Model;
     using KeyboardDomainLogic;
+    using Helpers = KeyboardDomainLogic.Helpers;
 
     /// <summary>
     /// a view model providing rgb staff view.
@@ -3346,7 +3347,7 @@ namespace ucNotebook.ViewModels
 
         /// <summary>
         /// Nothing is saved without a current profile id, or while the edit-profile panel is open.
-        /// The stored type name is the Global.FusionLightEffect name for the zone type number.
+        /// The stored type name is the KeyboardModel.FusionLightEffect name for the zone type number.
         /// </summary>
         private void updateProfileXml()
         {
@@ -3354,7 +3355,7 @@ namespace ucNotebook.ViewModels
 
             if (currentProid != string.Empty)
             {
-                string myType = ((Global.FusionLightEffect)FusionLightService.GetLightTypeZoneRgb()).ToString("g");
+                string myType = ((KeyboardModel.FusionLightEffect)FusionLightService.GetLightTypeZoneRgb()).ToString("g");
                 int myLightColor = FusionLightService.GetLightColor();
                
                 if (_advancedFormatEditProfile != Visibility.Visible)

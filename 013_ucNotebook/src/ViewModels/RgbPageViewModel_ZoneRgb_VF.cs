@@ -1,4 +1,5 @@
 using KeyboardDomainLogic;
+using Helpers = KeyboardDomainLogic.Helpers;
 using KeyboardModel;
 using System;
 using System.Collections.Generic;
@@ -999,19 +1000,19 @@ namespace ucNotebook.ViewModels
             _advancedFormatX5LX7LVFLightbar = Visibility.Visible;
             OnPropertyChange("AdvancedFormatX5LX7LVFLightbar");
 
-            RedColorCommand = new RelayCommand(new ucNotebook.Service.Action(SetRedColor), null);
-            GreenColorCommand = new RelayCommand(new ucNotebook.Service.Action(SetGreenColor), null);
-            BlueColorCommand = new RelayCommand(new ucNotebook.Service.Action(SetBlueColor), null);
-            OrangeColorCommand = new RelayCommand(new ucNotebook.Service.Action(SetOrangeColor), null);
-            YellowColorCommand = new RelayCommand(new ucNotebook.Service.Action(SetYellowColor), null);
-            PurpleColorCommand = new RelayCommand(new ucNotebook.Service.Action(SetPurpleColor), null);
-            WhiteColorCommand = new RelayCommand(new ucNotebook.Service.Action(SetWhiteColor), null);
-            BlackColorCommand = new RelayCommand(new ucNotebook.Service.Action(SetBlackColor), null);
-            ProfileOkCommand = new RelayCommand(new ucNotebook.Service.Action(SetProfileOk), null);
-            ProfileCancelCommand = new RelayCommand(new ucNotebook.Service.Action(SetProfileCancel), null);
-            ApplyProfileCommand = new RelayCommand(new ucNotebook.Service.Action(SetApplyProfile), null);
-            DefaultProfileCommand = new RelayCommand(new ucNotebook.Service.Action(SetDefaultProfile), null);
-            ResetProfileCommand = new RelayCommand(new ucNotebook.Service.Action(SetResetProfile), null);
+            RedColorCommand = new RelayCommand(new System.Action(SetRedColor), null);
+            GreenColorCommand = new RelayCommand(new System.Action(SetGreenColor), null);
+            BlueColorCommand = new RelayCommand(new System.Action(SetBlueColor), null);
+            OrangeColorCommand = new RelayCommand(new System.Action(SetOrangeColor), null);
+            YellowColorCommand = new RelayCommand(new System.Action(SetYellowColor), null);
+            PurpleColorCommand = new RelayCommand(new System.Action(SetPurpleColor), null);
+            WhiteColorCommand = new RelayCommand(new System.Action(SetWhiteColor), null);
+            BlackColorCommand = new RelayCommand(new System.Action(SetBlackColor), null);
+            ProfileOkCommand = new RelayCommand(new System.Action(SetProfileOk), null);
+            ProfileCancelCommand = new RelayCommand(new System.Action(SetProfileCancel), null);
+            ApplyProfileCommand = new RelayCommand(new System.Action(SetApplyProfile), null);
+            DefaultProfileCommand = new RelayCommand(new System.Action(SetDefaultProfile), null);
+            ResetProfileCommand = new RelayCommand(new System.Action(SetResetProfile), null);
 
             // The stored effect is read into the light service before GetLightTypeZoneRgb, which
             // reads from it.

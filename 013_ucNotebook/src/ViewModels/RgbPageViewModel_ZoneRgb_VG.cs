@@ -9,8 +9,8 @@ using ucNotebook.Global;
 using ucNotebook.Model;
 using ucNotebook.Service;
 using KeyboardModel;
-using ucNotebook.View;
 using KeyboardDomainLogic;
+using Helpers = KeyboardDomainLogic.Helpers;
 
 namespace ucNotebook.ViewModels
 {

@@ -12,7 +12,6 @@ using System.ServiceProcess;
 using System.Windows.Automation;
 using System.Runtime.CompilerServices;
 using System.Windows.Forms;
-using ucNotebook.Converter;
 using ucNotebook.Services;
 using ucNotebook.Models;
 using ucNotebook.Global;
@@ -28,45 +27,6 @@ namespace ucNotebook.Views
 {
     public partial class GeneralVD : System.Windows.Controls.UserControl, INotifyPropertyChanged, BrightnessLightType_Interface
     {
-        /// <summary>
-        /// The underlying values 0 to 3 come in from FusionService.myAiPowerMode in
-        /// OnPowerUiInit_Tick, so reordering or inserting members changes which mode the UI starts
-        /// in.
-        /// </summary>
-        private enum AiPowerMode
-        {
-            Cpu,
-            Optimus, //Balanced
-            Eco, //SaveData
-            AdvancedOptimus //Balanced2dds                                      
-        }
-
-        /// <summary>
-        /// Selects the work done by the delayed timers OnWmiCall_Tick and OnEnableGpu_Tick.
-        /// </summary>
-        private enum AiPowerStage
-        {
-            Optimus2Cpu,
-            Cpu2Optimus,
-            Cpu2GpuOnly,
-            Nothing
-        }
-
-        /// <summary>
-        /// Records which eco path armed _timerCheckLoading after the GPU still showed load. Each
-        /// path sets it together with loadingCount = 0 just before starting that timer.
-        /// </summary>
-        private enum GpuOffLoadingTimer
-        {
-            EcoOptimus,
-            EcoDds,
-            SaveDataOptimus,
-            SaveDataDds,
-            EcoDdsOptimus,
-            EcoDdsDds,
-       
-        }
-
         private bool showExternalDialog()
         { 
             // A false or null dialog result both give false.
@@ -592,7 +552,7 @@ namespace ucNotebook.Views
                     _timerGuard.Start();
                     // The registry is written now, and once more by _timerWriteReg one interval
                     // later.
-                    Helpers.WriteRegistryAdvancedOptimus();
+                    Service.Helpers.WriteRegistryAdvancedOptimus();
                     _timerWriteReg.Start();
                     return;
                 }
@@ -604,12 +564,12 @@ namespace ucNotebook.Views
             }
             else
             {
-                Helpers.ReadRegistryAdvancedOptimus("InternalMuxIsAutomaticMode");
+                Service.Helpers.ReadRegistryAdvancedOptimus("InternalMuxIsAutomaticMode");
                 System.Threading.Thread.Sleep(2000);
                 PowerOffClicked();
                 doLog("doGpuOff-ok");
                 _timerGuard.Start();
-                Helpers.WriteRegistryAdvancedOptimus();
+                Service.Helpers.WriteRegistryAdvancedOptimus();
                 _timerWriteReg.Start();
                 return;
             }
@@ -620,7 +580,7 @@ namespace ucNotebook.Views
             // This is a single delayed second write. The timer is stopped first so it never
             // repeats.
             _timerWriteReg.Stop();            
-            Helpers.WriteRegistryAdvancedOptimus();
+            Service.Helpers.WriteRegistryAdvancedOptimus();
         }
 
         /// <summary>
@@ -673,7 +633,7 @@ namespace ucNotebook.Views
 
             // The path is built from the current working directory, not the executable's folder.
             string appPath = System.Environment.CurrentDirectory;
-            string exePath = appPath + @"\Lib\Vendor_Notebook\Ai Power Gear.exe";
+            string exePath = appPath + @"\Lib\GBT_Notebook\Ai Power Gear.exe";
 
             myProcess.StartInfo.FileName = exePath;
             if (!File.Exists(myProcess.StartInfo.FileName))
@@ -699,7 +659,7 @@ namespace ucNotebook.Views
             Process myProcess = new System.Diagnostics.Process();          
 
             string appPath = System.Environment.CurrentDirectory;         
-            string exePath = appPath + @"\Lib\Vendor_Notebook\AiPowerGearService.exe";
+            string exePath = appPath + @"\Lib\GBT_Notebook\AiPowerGearService.exe";
 
             myProcess.StartInfo.FileName = exePath;
             if (!File.Exists(myProcess.StartInfo.FileName))
@@ -1080,8 +1040,8 @@ namespace ucNotebook.Views
             {                
                 _timerPowerUiInit.Stop();
                 // The cast is unchecked and the switch below goes by raw numbers, so the order of
-                // AiPowerMode members must stay Cpu=0, Optimus=1, Eco=2, AdvancedOptimus=3. The
-                // value 4 has no named member and is handled like 0.
+                // AiPowerMode members must stay Cpu=0, Gpu=1, Optimus=2, AdvancedOptimus=3,
+                // CpuInit=4; 4 is handled like 0.
                 myMode = (AiPowerMode)FusionService.myAiPowerMode;
                 switch ((int)myMode)
                 {

@@ -147,7 +147,7 @@ namespace ucNotebook.Views
                 UcMyAeroVF.DrawCustomFanLine(currentMode);
                 return;
             }
-            else if (bAorusX5LX7LVf)
+            else if (bSelteviaX5LX7LVf)
             {
                 if (currentMode == Global.FanMode.Fixed)
                 {
@@ -298,7 +298,7 @@ namespace ucNotebook.Views
 
                         // Model checks run on the lowercased BIOS name, so letter case in the name
                         // does not matter. The 17x-with-f test comes first, so a name that also
-                        // sets bAorusX7E9 or bAorus16VF gets the 17x curve.
+                        // sets bSelteviaX7E9 or bSeltevia16VF gets the 17x curve.
                         if (ComHeader.ComData.sBiosModelName.ToLower().Contains("aorus"))
                         {
                             if (ComHeader.ComData.sBiosModelName.ToLower().Contains("17x") && ComHeader.ComData.sBiosModelName.ToLower().Contains("f"))
@@ -310,7 +310,7 @@ namespace ucNotebook.Views
                                 this.Level_15.Visibility = Visibility.Hidden;
                                 this.Level_16.Visibility = Visibility.Hidden;
                             }
-                            else if (bAorusX7E9)
+                            else if (bSelteviaX7E9)
                             {
                                 // 12 points, so Level_13 to Level_16 are hidden.
                                 _rgbs.Add(new ViewModels.FanTableViewModel() { MyX = convertX(45), MyY = convertY(0), MyX2 = convertX(56), MyY2 = convertY(25), MyX3 = convertX(58), MyY3 = convertY(29), MyX4 = convertX(61), MyY4 = convertY(34), MyX5 = convertX(65), MyY5 = convertY(42), MyX6 = convertX(69), MyY6 = convertY(45), MyX7 = convertX(73), MyY7 = convertY(48), MyX8 = convertX(76), MyY8 = convertY(55), MyX9 = convertX(79), MyY9 = convertY(64), MyX10 = convertX(81), MyY10 = convertY(70), MyX11 = convertX(90), MyY11 = convertY(90), MyX12 = convertX(92), MyY12 = convertY(99) });
@@ -319,7 +319,7 @@ namespace ucNotebook.Views
                                 this.Level_15.Visibility = Visibility.Hidden;
                                 this.Level_16.Visibility = Visibility.Hidden;
                             }
-                            else if (bAorus16VF)
+                            else if (bSeltevia16VF)
                             {
                                 // _tableWidth is 814 while this curve's points are converted and
                                 // is set back to 834 once they are added. The two assignments must
@@ -392,14 +392,14 @@ namespace ucNotebook.Views
                                 this.Level_15.Visibility = Visibility.Hidden;
                                 this.Level_16.Visibility = Visibility.Hidden;
                             }
-                            else if (bAorusX7E9)
+                            else if (bSelteviaX7E9)
                             {
                                 this.Level_13.Visibility = Visibility.Hidden;
                                 this.Level_14.Visibility = Visibility.Hidden;
                                 this.Level_15.Visibility = Visibility.Hidden;
                                 this.Level_16.Visibility = Visibility.Hidden;
                             }
-                            else if (bAorus16VF)
+                            else if (bSeltevia16VF)
                             {
                                 this.Level_12.Visibility = Visibility.Hidden;
                                 this.Level_13.Visibility = Visibility.Hidden;
@@ -460,13 +460,13 @@ namespace ucNotebook.Views
                                 _rgbs.Add(new ViewModels.FanTableViewModel() { MyX = convertX(45), MyY = convertY(30), MyX2 = convertX(48), MyY2 = convertY(35), MyX3 = convertX(51), MyY3 = convertY(40), MyX4 = convertX(54), MyY4 = convertY(45), MyX5 = convertX(57), MyY5 = convertY(50), MyX6 = convertX(60), MyY6 = convertY(55), MyX7 = convertX(63), MyY7 = convertY(60), MyX8 = convertX(66), MyY8 = convertY(65), MyX9 = convertX(69), MyY9 = convertY(70), MyX10 = convertX(72), MyY10 = convertY(75), MyX11 = convertX(75), MyY11 = convertY(80), MyX12 = convertX(78), MyY12 = convertY(83), MyX13 = convertX(81), MyY13 = convertY(85), MyX14 = convertX(90), MyY14 = convertY(90), MyX15 = convertX(92), MyY15 = convertY(99) });
                                 this.Level_16.Visibility = Visibility.Hidden;
                             }
-                            else if (bAorusX7E9)
+                            else if (bSelteviaX7E9)
                             {
                                 // 15 points, the first two at duty 0; only Level_16 is hidden.
                                 _rgbs.Add(new ViewModels.FanTableViewModel() { MyX = convertX(46), MyY = convertY(0), MyX2 = convertX(49), MyY2 = convertY(0), MyX3 = convertX(55), MyY3 = convertY(25), MyX4 = convertX(57), MyY4 = convertY(29), MyX5 = convertX(59), MyY5 = convertY(33), MyX6 = convertX(61), MyY6 = convertY(38), MyX7 = convertX(64), MyY7 = convertY(43), MyX8 = convertX(67), MyY8 = convertY(49), MyX9 = convertX(70), MyY9 = convertY(56), MyX10 = convertX(73), MyY10 = convertY(65), MyX11 = convertX(76), MyY11 = convertY(75), MyX12 = convertX(79), MyY12 = convertY(85), MyX13 = convertX(81), MyY13 = convertY(92), MyX14 = convertX(90), MyY14 = convertY(95), MyX15 = convertX(92), MyY15 = convertY(99) });
                                 this.Level_16.Visibility = Visibility.Hidden;
                             }
-                            else if (bAorus16VF)
+                            else if (bSeltevia16VF)
                             {
                                 // Same bracket as the Normal curve: _tableWidth is 814 during the
                                 // Add and 834 again right after it.
@@ -514,11 +514,11 @@ namespace ucNotebook.Views
                             {
                                 this.Level_16.Visibility = Visibility.Hidden;
                             }
-                            else if (bAorusX7E9)
+                            else if (bSelteviaX7E9)
                             {
                                 this.Level_16.Visibility = Visibility.Hidden;
                             }
-                            else if (bAorus16VF)
+                            else if (bSeltevia16VF)
                             {
                                 this.Level_15.Visibility = Visibility.Hidden;
                                 this.Level_16.Visibility = Visibility.Hidden;
@@ -630,7 +630,7 @@ namespace ucNotebook.Views
                             customIndex = _rgbs.Count();
                             customIndex_gpu = _rgbs_gpu.Count();
 
-                            if (bAorus17H)
+                            if (bSeltevia17H)
                             {
                                 // fanTableValues is read as 15 temperature/duty pairs at indices 0
                                 // to 29. A first pair of 0 and 0 counts as an empty table, and the
@@ -671,7 +671,7 @@ namespace ucNotebook.Views
                                 this.Level_15.Visibility = Visibility.Hidden;
                                 this.Level_16.Visibility = Visibility.Hidden;
                             }
-                            else if (bAorus17xVf)
+                            else if (bSeltevia17xVf)
                             {
                                 if (Service.Helpers.fanTableValues[0] == 0 && Service.Helpers.fanTableValues[1] == 0)
                                 {
@@ -747,7 +747,7 @@ namespace ucNotebook.Views
                             items.Add(new Service.Item(currentTableViewModel.MyX14, currentTableViewModel.MyY14));
                             items.Add(new Service.Item(currentTableViewModel.MyX15, currentTableViewModel.MyY15));
                         }
-                        else if (bAorus17H)
+                        else if (bSeltevia17H)
                         {
                             if (Service.Helpers.fanTableValues[0] == 0 && Service.Helpers.fanTableValues[1] == 0)
                             {
@@ -777,7 +777,7 @@ namespace ucNotebook.Views
                         else
                         {
 
-                            if (bAorus17xVf)
+                            if (bSeltevia17xVf)
                             {
                                 this.Level_8.Visibility = Visibility.Hidden;
                                 this.Level_9.Visibility = Visibility.Hidden;
@@ -849,7 +849,7 @@ namespace ucNotebook.Views
 
             // The 17x VF GPU sub-panel is switched after the main panel so both show the same
             // mode.
-            if (bAorus17xVf)
+            if (bSeltevia17xVf)
             {
                 UcMyGpu.switchViewMode(currentMode);
                 UcMyGpu.DrawCustomFanLine(currentMode);

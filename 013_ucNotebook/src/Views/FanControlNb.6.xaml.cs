@@ -1,5 +1,4 @@
 using ComHeader;
-using IXTELIO.HookKeyMouse;
 using System;
 using System.CodeDom.Compiler;
 using System.ComponentModel;

@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Shapes;
 using System.Windows.Media.Animation;
-using KeyboardDomainLogic2023;
 using System.Threading.Tasks;
 using ucNotebook.Helper;
 using System.Windows.Threading;
@@ -18,8 +17,6 @@ using System.Linq;
 using System.Windows.Automation.Peers;
 using System.Threading;
 using System.ComponentModel;
-using static ucNotebook.Service.PowerNotification;
-using ABL.Modules;
 
 namespace ucNotebook.Views
 {
@@ -436,8 +433,8 @@ namespace ucNotebook.Views
                 if (bSelteviaX5LX7LVf)
                 {
                     dragCanvas.Visibility = Visibility.Collapsed;
-                    UcMyTelratoX5LX7LVF.Visibility = Visibility.Visible;
-                    UcMyTelratoX5LX7LVF.InnerButtonClick += startStopProgress;
+                    UcMyArousX5LX7LVF.Visibility = Visibility.Visible;
+                    UcMyArousX5LX7LVF.InnerButtonClick += startStopProgress;
                 }
                 else
                 {

@@ -179,7 +179,7 @@ namespace ucNotebook.Views
                         string[] outSplite = Regex.Split(output, " +");
                         if (outSplite.Length > 5)
                         {
-                            Helpers.printLog("0.txt", outSplite[3]);
+                            DisableDevice.Helpers.printLog("0.txt", outSplite[3]);
                             stage = outSplite[3];
                         }
                         else

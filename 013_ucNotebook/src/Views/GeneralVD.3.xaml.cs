@@ -1,10 +1,4 @@
 using ComHeader;
-using ColorEngineLib;
-using land = ucNotebook.Helper.Language_exchange;
-using ventlog = ucNotebook.Helper.EventLogger;
-using NlPdata = ucNotebook.Helper.NxLightPriority.DATA;
-using NlPmethod = ucNotebook.Helper.NxLightPriority.METHOD;
-using p17x = ucNotebook.Helper.P17xAiPowerGearUi.METHOD;
 
 using System;
 using System.ComponentModel;
@@ -18,16 +12,14 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Windows.Threading;
 using System.Windows.Interop;
+using System.Windows.Navigation;
 using System.Diagnostics;
 using System.Linq;
 using System.Management;
 using System.Threading;
 using System.Windows.Automation;
 using GBT_Comm_Fun;
-using KeyboardDomainLogic2023;
-using KeyboardModel2023;
 using Microsoft.Win32;
-using IxtelioNbSensorMonitor;
 using ucNotebook.Global;
 using ucNotebook.Helper;
 

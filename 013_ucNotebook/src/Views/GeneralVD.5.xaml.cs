@@ -16,7 +16,6 @@ using System.Linq;
 using System.IO;
 using System.Windows.Threading;
 using System.Xml.Linq;
-using ComData;
 using System.Windows.Interop;
 using System.ServiceProcess;
 using WindowsInput;

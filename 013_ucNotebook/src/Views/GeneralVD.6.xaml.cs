@@ -1,4 +1,3 @@
-using ColorSetting_ENG.Helper;
 using ComHeader;
 using CoreAudioApi;
 using GBT_Comm_Fun;

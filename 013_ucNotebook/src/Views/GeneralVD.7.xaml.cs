@@ -1,32 +1,17 @@
-using ComData;
-using CommonHandler;
-using Corsair;
 using CPUOC;
-using KeyboardDomainLogic2023;
-using KeyboardModel2023.Enums.KeyboardAdc;
-using LightingBiz2023.LightingServices.KeyboardLighting;
-using QuickKey;
 using System;
 using System.ComponentModel;
 using System.Timers;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using ucNotebook.CControl;
 using ucNotebook.Global;
 using ucNotebook.Helper;
 using UIColors = System.Windows.Media.Colors;
 using ucNotebook.Models;
-using CoreFunc;
-using ucNotebook.Service.OSD;
 using Windows;
-using KeyboardBiz.BLServices.KeyboardLighting;
-using KeyboardBiz.Interfaces.Keyboard;
 using Color_Setting_Usercontrol;
-using ucNotebook.Global.KB;
-using CPUOC.CPUSet;
 using Microsoft.Win32;
-using Windows.Graphics.Display;
 
 namespace ucNotebook.Views
 {

@@ -9,21 +9,13 @@ using System.Runtime.InteropServices.WindowsRuntime;
 using System.Windows;
 using System.Windows.Automation;
 using System.Windows.Controls;
-using ColorTranse.Common;
-using ComData;
 using CoreAudioApi;
 using CPUOC;
 using GBT_Comm_Fun;
-using GbtNbSensorMonitor.sensor.bridge;
-using GWSupport;
-using KeyboardModel2023;
 using Newtonsoft.Json;
 using SharpDX.DXGI;
 using ucNotebook.Global;
-using ucNotebook.Utilities;
 using ucNotebook.ViewModels;
-using Windows.Gaming.Input;
-using Windows.Media.Devices;
 using Windows.System;
 using WindowsInput;
 
@@ -62,7 +54,8 @@ namespace ucNotebook.Views
 		{
 			Dynamic,
 			Discrete,
-			MsHybrid
+			MsHybrid,
+			Normal
 		}
 
 		public enum AiPowerMode
@@ -71,14 +64,17 @@ namespace ucNotebook.Views
 			Gpu,
 			Optimus,
 			AdvancedOptimus,
-			CpuInit
+			CpuInit,
+			Eco
 		}
 
 		public enum AiPowerStage
 		{
 			Optimus2Cpu,
 			Cpu2Optimus,
-			Cpu2GpuOnly
+			Cpu2GpuOnly,
+			Nothing,
+			Cpu2Gpu
 		}
 
 		/// <summary>

@@ -792,7 +792,7 @@ namespace ucNotebook.Views
         }
         public void EnableNvidia_HDA(bool enable)
         {
-            Helpers.printLog("0.txt", "EnableNvidia_HDA-1");
+            DisableDevice.Helpers.printLog("0.txt", "EnableNvidia_HDA-1");
             try
             {
                 // 4d36e968-e325-11ce-bfc1-08002be10318 -> Display device service control ID            
@@ -814,7 +814,7 @@ namespace ucNotebook.Views
                 Console.WriteLine(ex.ToString());
                 doLog("enable nv hda error: " + ex.ToString());
             }
-            Helpers.printLog("0.txt", "EnableNvidia_HDA-2");
+            DisableDevice.Helpers.printLog("0.txt", "EnableNvidia_HDA-2");
         }
 
         private void PowerOnClicked()

@@ -15,7 +15,6 @@ using System.ComponentModel;
 using System.Windows.Threading;
 using System.Windows.Interop;
 using System.Windows.Automation;
-using OSD_Volume_Brightness;
 using System.Security.AccessControl;
 using System.Security.Principal;
 using ComHeader;

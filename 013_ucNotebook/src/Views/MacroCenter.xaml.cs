@@ -9,16 +9,11 @@ using KeyboardDomainLogic;
 using System.Windows.Interop;
 using HWND = System.IntPtr;
 
-using KeyboardModel2023.Key;
-using KeyboardModel2023;
 using KeyboardNotifyAndMessage;
-using ucNotebook.Models.BusinessLogic;
-using ScrollBarDemo;
 using System.Windows.Threading;
 using Color_Setting_Usercontrol;
 using ucNotebook.ViewModels;
 using ucNotebook.Service;
-using KeyboardDomainLogic.ParserUdp;
 using ucNotebook.Models;
 
 namespace ucNotebook.Views

@@ -1,7 +1,6 @@
 using ucNotebook.Global;
 using CoreFrame;
 using ucNotebook.Models;
-using ucNotebook.Models.BusinessLogic;
 using Microsoft.Win32;
 using System;
 using System.Collections.Generic;
@@ -13,13 +12,9 @@ using KeyboardDomainLogic;
 using System.Runtime.InteropServices;
 using System.Windows.Interop;
 using HWND = System.IntPtr;
-using KeyboardModel2023.Key;
-using KeyboardModel2023;
 using System.Windows.Threading;
 using Color_Setting_Usercontrol;
-using ucNotebook.Converters;
 using ucNotebook.ViewModels;
-using KeyboardDomainLogic.ParserUdp;
 using KeyboardNotifyAndMessage;
 using ucNotebook.Service;
 using System.Text.RegularExpressions;
@@ -49,6 +44,15 @@ namespace ucNotebook.Views
         #endregion
 
         #region rawinput dll
+
+        [StructLayout(LayoutKind.Sequential)]
+        struct RAWINPUTDEVICE
+        {
+            public ushort usUsagePage;
+            public ushort usUsage;
+            public int dwFlags;
+            public IntPtr hwndTarget;
+        }
 
         [DllImport("User32.dll")]
         static extern bool RegisterRawInputDevices(RAWINPUTDEVICE[] pRawInputDevice, uint uiNumDevices, uint cbSize);

@@ -1,12 +1,5 @@
-using ComData;
 using GBT_Comm_Fun;
-using Helper;
-using KBL;
-using KeyboardDomain;
 using KeyboardDomainLogic;
-using KeyboardServerCore;
-using KeyboardServerCore.Tools;
-using Nuvoton.NPCT6XX;
 using ucNotebook.Service;
 using System;
 using System.Collections.Generic;
@@ -27,7 +20,6 @@ using System.Windows.Threading;
 using ucNotebook.Helper;
 
 using GbtNbSensorMonitor;
-using BatteryMessageBox = ucNotebook.Helper.BatteryMessageBox;
 using System.Windows.Controls.Primitives;
 using System.Diagnostics.Eventing;
 using System.Threading.Tasks;

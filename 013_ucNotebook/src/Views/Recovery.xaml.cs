@@ -16,7 +16,6 @@ using ucNotebook.Helper;
 using System.Windows.Markup;
 using System.Windows.Threading;
 using System.Management;
-using ucNotebook.Properties;
 using System.Linq;
 using Microsoft.Win32;
 using CoreFrame;

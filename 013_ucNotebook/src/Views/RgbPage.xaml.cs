@@ -8,12 +8,9 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using ucNotebook.Global;
 using ucNotebook.Service;
-using ucNotebook.Sql;
 using ucNotebook.ViewModels;
 using ucNotebook.UserControls;
-using ucNotebook.Functions;
 using System.Windows.Threading;
-using ucNotebook.Common;
 using Color_Setting_Usercontrol;
 
 namespace ucNotebook.Views

@@ -13,7 +13,6 @@ using System.Windows.Shapes;
 using Microsoft.Win32;
 using ComHeader;
 using ucNotebook.Global;
-using ucNotebook.Properties;
 using ucNotebook.Service;
 using ucNotebook.ViewModels;
 using WPF.JoshSmith.Controls;
