@@ -34,8 +34,8 @@ namespace ucNotebook.Views
                     normalIndex = _rgbs.Count();
                     normalIndex_gpu = _rgbs_gpu.Count();
                     // Normal and Gaming defaults are added only for model names containing
-                    // "seltevia", in any letter case.
-                    if (ComData.sBiosModelName.ToLower().Contains("seltevia"))
+                    // "aorus", in any letter case.
+                    if (ComData.sBiosModelName.ToLower().Contains("aorus"))
                     {
                         // X rises strictly from point to point. For this CPU curve X runs 48 to 92
                         // while Y runs 25 to 99, with 12 points.
@@ -83,7 +83,7 @@ namespace ucNotebook.Views
                 {
                     gameIndex = _rgbs.Count();
                     gameIndex_gpu = _rgbs_gpu.Count();
-                    if (ComData.sBiosModelName.ToLower().Contains("seltevia"))
+                    if (ComData.sBiosModelName.ToLower().Contains("aorus"))
                     {
                         // Gaming and Turbo curves have 15 points, matching the 0–14 drag range in
                         // drawingSurface_MouseLeftButtonDown.

@@ -200,53 +200,53 @@ namespace ucNotebook.Views
 
             if (ComHeader.ComData.Family == ComHeader.ENUM_FAMILY.SELTEVIA)
             {
-                // Order matters: "seltevia 17" also matches "17x" and "17h" names, so the longer
+                // Order matters: "aorus 17" also matches "17x" and "17h" names, so the longer
                 // names are tested first. Contains("f") accepts an "f" anywhere in the lowercased
                 // name.
-                if (ComHeader.ComData.sBiosModelName.ToLower().Contains("seltevia 17x") && ComHeader.ComData.sBiosModelName.ToLower().Contains("f"))
+                if (ComHeader.ComData.sBiosModelName.ToLower().Contains("aorus 17x") && ComHeader.ComData.sBiosModelName.ToLower().Contains("f"))
                 {
                     bSeltevia17xVf = true;
                 }
-                else if (ComHeader.ComData.sBiosModelName.ToLower().Contains("seltevia 15x") && ComHeader.ComData.sBiosModelName.ToLower().Contains("f"))
+                else if (ComHeader.ComData.sBiosModelName.ToLower().Contains("aorus 15x") && ComHeader.ComData.sBiosModelName.ToLower().Contains("f"))
                 {
                     bSeltevia15xVf = true;
                 }
-                else if (ComHeader.ComData.sBiosModelName.ToLower().Contains("seltevia 17h") && ComHeader.ComData.sBiosModelName.ToLower().Contains("f"))
+                else if (ComHeader.ComData.sBiosModelName.ToLower().Contains("aorus 17h") && ComHeader.ComData.sBiosModelName.ToLower().Contains("f"))
                 {
                     bSeltevia17xVf = false;
                     bSeltevia17H = true;
                 }
-                else if (ComHeader.ComData.sBiosModelName.ToLower().Contains("seltevia 17") && ComHeader.ComData.sBiosModelName.ToLower().Contains("f"))
+                else if (ComHeader.ComData.sBiosModelName.ToLower().Contains("aorus 17") && ComHeader.ComData.sBiosModelName.ToLower().Contains("f"))
                 {
                     bSeltevia17xVf = true;
                 }
-                // This chain is separate from the one above, so a name such as "seltevia 17 b...f"
+                // This chain is separate from the one above, so a name such as "aorus 17 b...f"
                 // sets both bSeltevia17xVf and bSelteviaX5LX7LVf.
-                if (ComHeader.ComData.sBiosModelName.ToLower().Contains("seltevia 17 b") && ComHeader.ComData.sBiosModelName.ToLower().Contains("f"))
+                if (ComHeader.ComData.sBiosModelName.ToLower().Contains("aorus 17 b") && ComHeader.ComData.sBiosModelName.ToLower().Contains("f"))
                 {
                     bSelteviaX5LX7LVf = true;
                 }
-                else if (ComHeader.ComData.sBiosModelName.ToLower().Contains("seltevia 17 9") && ComHeader.ComData.sBiosModelName.ToLower().Contains("f"))
+                else if (ComHeader.ComData.sBiosModelName.ToLower().Contains("aorus 17 9") && ComHeader.ComData.sBiosModelName.ToLower().Contains("f"))
                 {
                     bSelteviaX5LX7LVf = true;
                 }
-                else if (ComHeader.ComData.sBiosModelName.ToLower().Contains("seltevia 15 b") && ComHeader.ComData.sBiosModelName.ToLower().Contains("f"))
+                else if (ComHeader.ComData.sBiosModelName.ToLower().Contains("aorus 15 b") && ComHeader.ComData.sBiosModelName.ToLower().Contains("f"))
                 {
                     bSelteviaX5LX7LVf = true;
                 }
-                else if (ComHeader.ComData.sBiosModelName.ToLower().Contains("seltevia 15 9") && ComHeader.ComData.sBiosModelName.ToLower().Contains("f"))
+                else if (ComHeader.ComData.sBiosModelName.ToLower().Contains("aorus 15 9") && ComHeader.ComData.sBiosModelName.ToLower().Contains("f"))
                 {
                     bSelteviaX5LX7LVf = true;
                 }
-                else if (ComHeader.ComData.sBiosModelName.ToLower().Contains("seltevia 15 sf"))
+                else if (ComHeader.ComData.sBiosModelName.ToLower().Contains("aorus 15 sf"))
                 {
                     bSelteviaX5LX7LVf = true;
                 }
-                else if (ComHeader.ComData.sBiosModelName.ToLower().Contains("seltevia 7 9") && ComHeader.ComData.sBiosModelName.ToLower().Contains("f"))
+                else if (ComHeader.ComData.sBiosModelName.ToLower().Contains("aorus 7 9") && ComHeader.ComData.sBiosModelName.ToLower().Contains("f"))
                 {
                     bSelteviaX7E9 = true;
                 }
-                else if (ComHeader.ComData.sBiosModelName.ToLower().Contains("seltevia 7 b") && ComHeader.ComData.sBiosModelName.ToLower().Contains("f"))
+                else if (ComHeader.ComData.sBiosModelName.ToLower().Contains("aorus 7 b") && ComHeader.ComData.sBiosModelName.ToLower().Contains("f"))
                 {
                     bSelteviaX7E9 = true;
                 }
@@ -452,7 +452,7 @@ namespace ucNotebook.Views
             bool bSeltevia5FV = false;
             // This check uses "e" rather than "f", and the flag is used only to decide whether the
             // saved table is restored.
-            if (ComHeader.ComData.sBiosModelName.ToLower().Contains("seltevia 5") && ComHeader.ComData.sBiosModelName.ToLower().Contains("e"))
+            if (ComHeader.ComData.sBiosModelName.ToLower().Contains("aorus 5") && ComHeader.ComData.sBiosModelName.ToLower().Contains("e"))
             {
                 bSeltevia5FV = true;
             }
