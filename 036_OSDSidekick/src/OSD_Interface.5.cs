@@ -23,6 +23,9 @@ namespace OSDSidekick
         List<HOTKEY> hotkeylist9 = new List<HOTKEY>();
         List<HOTKEY> hotkeylist10 = new List<HOTKEY>();
         public List<WebFW> WebFW_Info = new List<WebFW>();
+        /// <summary>Where the firmware list and the firmware files are served; the host may point them elsewhere.</summary>
+        public static string VersionList = "http://driverupdate.monitorvendor.example/base3/GCCDB/monitor/version.xml";
+        public static string FirmwareServer = "http://firmware-updates.example/monitor";
         List<ms_data> ms_dev = new List<ms_data>();
         List<IntPtr> via_dev = new List<IntPtr>();
         List<IntPtr> mtk_dev = new List<IntPtr>();
@@ -360,14 +363,14 @@ namespace OSDSidekick
 
             WebFW_Info.Clear();
             if (HTTP_DL_LIB.Get_File_By_HTTP_Request_2(
-                     "http://driverupdate.monitorvendor.example/base3/GCCDB/monitor/version.xml", binpath + "version.xml") == 0)
+                     VersionList, binpath + "version.xml") == 0)
             {
                 return;
             }
 
             XmlDocument doc = new XmlDocument();
             doc.XmlResolver = null;
-            doc.Load(Path.Combine(binpath, "Version.xml"));
+            doc.Load(Path.Combine(binpath, "version.xml"));
 
 
             //receive xml file root element
@@ -392,7 +395,7 @@ namespace OSDSidekick
         {
             int res = 99;
             string Source = fw_name;
-            string Target = "FW.bin";
+            string Target = "FW.BIN";
 
             DdcNative.Monitor_Handle dd = HandleConvert(A_MonitorDev);
 

@@ -255,7 +255,7 @@ namespace OSDSidekick
                                         updateinfo2.Status = myState;
                                         updateinfo2.GroupName = UpdateGroup.UpdateListGroup;
 
-                                        string http_temp = "http://firmware-updates.example/monitor/" + DdcInterface.WebFW_Info[jj].Model + "/" + DdcInterface.WebFW_Info[jj].Model + "_F" + DdcInterface.WebFW_Info[jj].FW_Ver + ".exe";
+                                        string http_temp = OSD_Interface.FirmwareServer + "/" + DdcInterface.WebFW_Info[jj].Model + "/" + DdcInterface.WebFW_Info[jj].Model + "_F" + DdcInterface.WebFW_Info[jj].FW_Ver + ".exe";
 
                                         updateinfo2.Link = http_temp;
                                         updateinfolist2.Add(updateinfo2);
@@ -295,20 +295,20 @@ namespace OSDSidekick
                             if ((list_temp.ItemType == UpdateType.TYPE_FW) &&
                                 (list_temp.Product == Category_ID_Enum.CATEGORY_GCCMonitor) &&
                                 (list_temp.isSelected == true) &&
-                                (DdcInterface.MonitorDev[Monitorcmd.ItemValue].Soc_model == list_temp.Name) &&
+                                (DdcInterface.MonitorDev[Monitorcmd.ItemValue].Soc_model == list_temp.ItemDescription.Descriptions) &&
                                 (DdcInterface.MonitorDev[Monitorcmd.ItemValue].update_flag == 1))
                             {
                                 for (int get_mon_index = 0; get_mon_index < DdcInterface.MonitorDev.Count; get_mon_index++)
                                 {
-                                    if ((DdcInterface.MonitorDev[get_mon_index].Soc_model == list_temp.Name) &&
-                                        (DdcInterface.MonitorDev[get_mon_index].fw_version == list_temp.Version))
+                                    if ((DdcInterface.MonitorDev[get_mon_index].Soc_model == list_temp.ItemDescription.Descriptions) &&
+                                        ("F" + int.Parse(DdcInterface.MonitorDev[get_mon_index].fw_version).ToString("D2") == list_temp.Version))
                                     {
                                         for (int get_webfw_index = 0; get_webfw_index < DdcInterface.WebFW_Info.Count; get_webfw_index++)
                                         {
-                                            if ((DdcInterface.WebFW_Info[get_webfw_index].FW_Ver == list_temp.NewVersion) &&
-                                                (DdcInterface.WebFW_Info[get_webfw_index].Model == list_temp.Name))
+                                            if ((DdcInterface.WebFW_Info[get_webfw_index].FW_Ver == list_temp.ItemDescription.Version) &&
+                                                (DdcInterface.WebFW_Info[get_webfw_index].Model == list_temp.ItemDescription.Descriptions))
                                             {
-                                                string http_server = "http://firmware-updates.example/monitor";
+                                                string http_server = OSD_Interface.FirmwareServer;
                                                 string file_name = "model+ver+date";
                                                 file_name = DdcInterface.WebFW_Info[get_webfw_index].Model + DdcInterface.WebFW_Info[get_webfw_index].FW_Ver + DdcInterface.WebFW_Info[get_webfw_index].Date + ".bin";
                                                 file_name = file_name.Replace(' ', '_');

@@ -129,11 +129,13 @@ namespace MonitorHub
             Array.Copy(name, str, Math.Min(name.Length, str.Length - 1));
         }
 
-        // Flashing keeps the image the monitor was given; 0 is success, -1 a missing file or monitor.
+        // Flashing keeps the image the monitor was given, which then reports the version in its first byte;
+        // 0 is success, -1 a missing file or monitor.
         protected static int Flash(Monitor m, string file)
         {
             if (m == null || !File.Exists(file)) return -1;
             m.Firmware = File.ReadAllBytes(file);
+            if (m.Firmware.Length > 0) lock (known) m.Values["FirmwareVer"] = m.Firmware[0];
             return 0;
         }
 

@@ -1,6 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
 using GBT_Comm_Fun;
 using Monitor_Comm_Lib;
 using OSDSidekick;
@@ -148,6 +153,58 @@ namespace Suite.Tests
             Send(c, CMD_Order.Set, 177, 0, @"USB\VID_2109&PID_8883\1");
             var items = All(c);
             Assert.Equal(new[] { 1, 3, 0 }, new[] { 133, 134, 135 }.Select(id => Value(items, id)));
+        }
+
+        [Fact]
+        public void Firmware_update_offers_the_newer_version_and_flashes_it()
+        {
+            var c = Controller("rtk:M28U:GBT2800:7");
+            var free = new TcpListener(IPAddress.Loopback, 0);
+            free.Start();
+            string url = "http://127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port + "/";
+            free.Stop();
+            var files = new Dictionary<string, byte[]>
+            {
+                ["/version.xml"] = Encoding.UTF8.GetBytes("<list><fw><model>M28U</model><version>8</version><date>20240501</date><size>4</size></fw></list>"),
+                ["/fw/M28U820240501.bin"] = new byte[] { 8, 1, 2, 3 },   // the stand-in monitor reports byte 0 as its version
+            };
+            var server = new HttpListener();
+            server.Prefixes.Add(url);
+            server.Start();
+            Task.Run(() =>
+            {
+                while (server.IsListening)
+                {
+                    HttpListenerContext x = server.GetContext();
+                    files.TryGetValue(x.Request.Url.AbsolutePath, out byte[] body);
+                    x.Response.StatusCode = body == null ? 404 : 200;
+                    x.Response.ContentLength64 = body?.Length ?? 0;
+                    if (body != null && x.Request.HttpMethod == "GET") x.Response.OutputStream.Write(body, 0, body.Length);
+                    x.Response.Close();
+                }
+            });
+            OSD_Interface.VersionList = url + "version.xml";
+            OSD_Interface.FirmwareServer = url + "fw";
+            var events = new List<Dictionary<string, string>>();
+            c.UI_Event += list => events.Add(list[0].Ext_Desp);
+            try
+            {
+                Send(c, CMD_Order.Set, 192);
+                UpdateItemInfo offered = JsonFunc.Deserialize<List<UpdateItemInfo>>(events[0]["Update_List"]).Single();
+                Assert.Equal(new[] { "F07", "F08" }, new[] { offered.Version, offered.NewVersion });
+                offered.isSelected = true;
+                Send(c, CMD_Order.Set, 193, 0, JsonFunc.Serialize(new List<UpdateItemInfo> { offered }));
+                for (int i = 0; i < 100 && c.global_timer_cnt != 100; i++) Thread.Sleep(100);
+                Send(c, CMD_Order.Set, 177, 0, @"USB\VID_0BDA&PID_1100\1");   // the monitor comes back with the new image
+                events.Clear();
+                Send(c, CMD_Order.Set, 192);
+                Assert.Equal("", events[0]["Update_List"]);
+                Assert.Contains("\"Version\":\"F08\"", events[0]["Update_List_UpToDate"]);
+            }
+            finally
+            {
+                server.Stop();
+            }
         }
 
         [Fact]

@@ -920,7 +920,7 @@ namespace MB.TORDARA.EZTune.Fan
 
             try
             {
-                fanConfigFileManagement   = MB.TORDARA.EZTune.FanConfigFileManagement.Instance;
+                fanConfigFileManagement   = MB.TORDARA.EZTune.Fan.FanConfigFileManagement.Instance;
 
                 if (!fanConfigFileManagement.Export(e.NewFilePath, this.Configurations))
                 {
@@ -978,7 +978,7 @@ namespace MB.TORDARA.EZTune.Fan
             {
                 newConfigs = new List<SmartFanDataPointConfig>();
 
-                fanConfigFileManagement   = MB.TORDARA.EZTune.FanConfigFileManagement.Instance;
+                fanConfigFileManagement   = MB.TORDARA.EZTune.Fan.FanConfigFileManagement.Instance;
 
                 if (fanConfigFileManagement.Import(e.NewFilePath, ref newConfigs))
                 {

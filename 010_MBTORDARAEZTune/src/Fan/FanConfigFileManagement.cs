@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using Norrano.IC.Profile.CoolingDevice;
 using Norrano.SIV.Profile.CoolingDevice.Fan;
 using Norrano.SIV.Profile.CoolingDevice.Fan.CoordinateSystemDepositary;
 using Norrano.Xml;

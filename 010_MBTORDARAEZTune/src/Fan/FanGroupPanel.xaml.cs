@@ -21,6 +21,7 @@ using Norrano.SIV.Profile.CoolingDevice.Fan.CoordinateSystemDepositary.AMD;
 using Norrano.SIV.Profile.CoolingDevice.Fan.MultiCurveDepositary;
 using Norrano.SIV.UnifiedManagement;
 using Norrano.SIV.UnifiedManagement.CoolingDevice.Fan;
+using Norrano.SystemManagement;
 using MB.TORDARA.EZTune;
 using MB.TORDARA.EZTune.Fan;
 using MB.TORDARA.EZTune.Languages;

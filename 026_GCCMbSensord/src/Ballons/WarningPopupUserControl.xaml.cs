@@ -7,7 +7,7 @@ using System.Windows.Media.Animation;
 using System.Windows.Threading;
 using System.Collections.ObjectModel;
 
-using Hardcodet.Wpf.TaskbarNotification;
+using H.NotifyIcon;
 using Norrano.SIV.UnifiedManagement.HardwareMonitor.Alert;
 
 namespace GCCMbSensord.Ballons

@@ -21,6 +21,15 @@ namespace Norrano.Engine.Remoting
         /// </summary>
         public const string SystemIdentityUri = "SystemIdentity";
 
+        /// <summary>
+        /// The URIs of <see cref="IFanControl"/>, <see cref="IAutoFanStop"/>,
+        /// <see cref="IHardwareMonitor"/> and <see cref="ISystemInformation"/>.
+        /// </summary>
+        public const string FanControlUri = "FanControl";
+        public const string AutoFanStopUri = "AutoFanStop";
+        public const string HardwareMonitorUri = "HardwareMonitor";
+        public const string SystemInformationUri = "SystemInformation";
+
         private const string TXT_CLIENT_CHANNEL_NAME = "EasyTuneEngine client";
 
         private static readonly object s_lock = new object();
