@@ -139,11 +139,11 @@ namespace MB.TORDARA.EZTune
                 // cfgCommand(31) | (used)r(23:16) | device(15:11) | function(10:8) | index r(7:0)
                 command |= bus << 16 | device << 11 | function << 8 | index;
 
-                //device port 0CD8(3320)
-                EZTunePciDevices.gb_outpd(0xCD8, command);
+                //device port 0CF8(3320)
+                EZTunePciDevices.gb_outpd(0xCF8, command);
                 // Must follow the address write, because that write selects the register this port
                 // returns.
-                pciValue = EZTunePciDevices.gb_inpd(0xCDC);
+                pciValue = EZTunePciDevices.gb_inpd(0xCFC);
                 if (pciValue <= 0x0000)
                 {
                     return;

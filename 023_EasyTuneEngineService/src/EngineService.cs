@@ -1,12 +1,9 @@
 using System;
-using System.Diagnostics;
 using System.Runtime.Remoting.Channels;
-using System.Runtime.Remoting.Channels.Ipc;
 using System.ServiceProcess;
 using System.Threading.Tasks;
 using EasyTuneEngineService.Engine;
 using EasyTuneEngineService.Preferences;
-using EasyTuneEngineService.Security;
 using Norrano.Engine.Remoting;
 
 
@@ -14,7 +11,7 @@ namespace EasyTuneEngineService
 {
 	/// <summary>
 	/// The Windows service EasyTuneEngineService: it opens the engine's IPC channel (Administrators
-	/// only, requests read through <see cref="SecureSerializationBinder"/>) and publishes the engine
+	/// only, requests read through Security.SecureSerializationBinder) and publishes the engine
 	/// objects on it.
 	/// </summary>
 	public class EngineService : ServiceBase
@@ -33,17 +30,6 @@ namespace EasyTuneEngineService
 		{
 			ServiceName = TXT_SERVICE_NAME;
 			CanStop = true;
-		}
-
-		/// <summary>
-		/// Registers the engine's IPC server channel on <see cref="EngineRemoting.PortName"/>.
-		/// </summary>
-		public static IChannel OpenChannel(EventLog eventLog)
-		{
-			var properties = SecureIpcChannelHelper.CreateSecureChannelProperties(EngineRemoting.PortName);
-			var channel = new IpcServerChannel(properties, new SecureServerFormatterSinkProvider(new SecureSerializationBinder(eventLog)));
-			ChannelServices.RegisterChannel(channel, false);
-			return channel;
 		}
 
 		protected override void OnStart(string[] args)
@@ -69,7 +55,7 @@ namespace EasyTuneEngineService
 
 		private void StartEngine()
 		{
-			m_channel = OpenChannel(EventLog);
+			m_channel = EngineObjects.OpenChannel(EventLog);
 			m_engine = new EngineObjects(MainboardHardware.Mainboard.Load());
 			m_engine.Publish();
 		}

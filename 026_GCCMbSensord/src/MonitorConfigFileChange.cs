@@ -78,10 +78,8 @@ namespace GCCMbSensord
 
         private void InitFileSystemWatcher(string watchFilePath, string filterString)
         {
-            // LastAccess is included, so merely reading a file can raise Changed.
             var notifyFilters =
                      NotifyFilters.LastWrite
-                     | NotifyFilters.LastAccess
                      | NotifyFilters.CreationTime
                      | NotifyFilters.Security
                      ;

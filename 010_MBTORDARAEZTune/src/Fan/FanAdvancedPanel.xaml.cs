@@ -220,6 +220,7 @@ namespace MB.TORDARA.EZTune.Fan
             // Starts empty, so every temperature sensor lookup falls back to "CPU" until a caller
             // fills the table.
             this.TemperatureInTextPairs = new Dictionary<int, string>();
+            this.UcFanPositionTemperatureInPanel.TemperatureInputs = this.TemperatureInTextPairs;
 
             // Loaded and Unloaded can each fire many times as the panel is re-parented. HasLoaded
             // keeps the startup timer to the first Loaded.

@@ -268,7 +268,7 @@ namespace MB.TORDARA.EZTune.Fan
 
             string infoMessage = string.Format("power event = {0}", powerEvnet);
 
-            const int   VAL_PBT_APMRESUMEAUTOMATIC  = 0x00000007;   // PBT_APMRESUMEAUTOMATIC
+            const int   VAL_PBT_APMRESUMEAUTOMATIC  = 0x00000012;   // PBT_APMRESUMEAUTOMATIC
             const int   VAL_RESUME_DELAY_MS         = 1000;
             if(VAL_PBT_APMRESUMEAUTOMATIC == powerEvnet) {
                 // The fan settings are reapplied 1000 ms after resume rather than at once.

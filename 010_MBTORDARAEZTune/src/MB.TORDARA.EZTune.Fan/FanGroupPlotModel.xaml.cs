@@ -14,8 +14,9 @@ namespace MB.TORDARA.EZTune.Fan
 {
     /// <summary>
     /// The fan curve editor of the advanced fan page: a slope or stair curve (one set of points
-    /// for both) and a fixed-speed curve, chosen by Mode; points are dragged on the chart, whose
-    /// first and last points stay put. It keeps the values it was set up with (the originals), so
+    /// for both, the kinds that Options offers) and the fixed-speed curve, kept as it was set up
+    /// and shown while Mode is Fixed; points are dragged on the chart, whose first and last points
+    /// stay put. It keeps the values it was set up with (the originals), so
     /// IsChanged tells whether anything was edited since. Changed and ModeChanged are raised only
     /// for the user's edits.
     /// </summary>
@@ -282,7 +283,6 @@ namespace MB.TORDARA.EZTune.Fan
             StairRadioButton.Visibility = Options.HasFlag(FanChartOptions.StairStep) ? Visibility.Visible : Visibility.Collapsed;
             SlopeRadioButton.IsChecked = Mode == FanConfigMode.Slope_Stepping;
             StairRadioButton.IsChecked = Mode == FanConfigMode.Stair_Stepping;
-            FixedRadioButton.IsChecked = Mode == FanConfigMode.Fixed;
             m_bUpdating = false;
             Draw();
         }
@@ -345,8 +345,7 @@ namespace MB.TORDARA.EZTune.Fan
 
         /// <summary>
         /// A dragged point stays between its neighbours' temperatures, on whole degrees and
-        /// percents. A slope curve's fan-off point follows its first point; the fixed curve keeps
-        /// one duty up to its full-speed point and its first point at 0 °C.
+        /// percents. A slope curve's fan-off point follows its first point.
         /// </summary>
         private void ChartCanvas_MouseMove(object sender, MouseEventArgs e)
         {
@@ -355,7 +354,7 @@ namespace MB.TORDARA.EZTune.Fan
             double temperature;
             double workload;
 
-            if (m_dragIndex < 1 || m_dragIndex >= pairs.Count - 1 || ChartCanvas.ActualWidth <= 0 || ChartCanvas.ActualHeight <= 0)
+            if (Mode == FanConfigMode.Fixed || m_dragIndex < 1 || m_dragIndex >= pairs.Count - 1 || ChartCanvas.ActualWidth <= 0 || ChartCanvas.ActualHeight <= 0)
             {
                 return;
             }
@@ -365,26 +364,12 @@ namespace MB.TORDARA.EZTune.Fan
             temperature = Math.Max(pairs[m_dragIndex - 1].Temperature, Math.Min(pairs[m_dragIndex + 1].Temperature, temperature));
             workload = Math.Max(0, Math.Min(100, workload));
 
-            if (Mode == FanConfigMode.Fixed)
+            if (m_dragIndex == 1 && Mode == FanConfigMode.Slope_Stepping && pairs[0].Temperature == pairs[1].Temperature)
             {
-                if (m_dragIndex < pairs.Count - 2)
-                {
-                    for (int i = 0; i < pairs.Count - 2; i++)
-                    {
-                        pairs[i].Workload = workload;
-                    }
-                }
-                pairs[m_dragIndex].Temperature = temperature;
+                pairs[0].Temperature = temperature;
             }
-            else
-            {
-                if (m_dragIndex == 1 && Mode == FanConfigMode.Slope_Stepping && pairs[0].Temperature == pairs[1].Temperature)
-                {
-                    pairs[0].Temperature = temperature;
-                }
-                pairs[m_dragIndex].Temperature = temperature;
-                pairs[m_dragIndex].Workload = workload;
-            }
+            pairs[m_dragIndex].Temperature = temperature;
+            pairs[m_dragIndex].Workload = workload;
             Draw();
         }
 
@@ -401,8 +386,7 @@ namespace MB.TORDARA.EZTune.Fan
 
         private void ModeRadioButton_Checked(object sender, RoutedEventArgs e)
         {
-            FanConfigMode newMode = (sender == FixedRadioButton) ? FanConfigMode.Fixed
-                : (sender == StairRadioButton) ? FanConfigMode.Stair_Stepping : FanConfigMode.Slope_Stepping;
+            FanConfigMode newMode = (sender == StairRadioButton) ? FanConfigMode.Stair_Stepping : FanConfigMode.Slope_Stepping;
 
             if (m_bUpdating || Mode == newMode)
             {

@@ -1,10 +1,8 @@
 using Norrano;
-using Norrano.EnvironmentControl.Common.NlogConfig;
 using Norrano.EasyTune.Common;
 using Norrano.EasyTune.Common.Overclock.Memory;
 using MahApps.Metro.Controls;
 using MB.TORDARA.EZTune.Languages;
-using MB.TORDARA.EZTune.Main;
 using MB.TORDARA.EZTune.Overclock.BlackList;
 using NLog;
 using System;

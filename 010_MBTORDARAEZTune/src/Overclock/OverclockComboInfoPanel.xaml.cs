@@ -4,7 +4,6 @@ using Norrano.EasyTune.Common.Overclock;
 using Norrano.EnvironmentControl.Common;
 using Norrano.EnvironmentControl.Common.HardwareMonitor;
 using Norrano.EnvironmentControl.Common.Mainboard;
-using Norrano.IC.Engine.EasyTune;
 using Norrano.IC.Engine.EnvironmentControl.Mainboard;
 using MB.TORDARA.EZTune.Overclock.Mof;
 using System;

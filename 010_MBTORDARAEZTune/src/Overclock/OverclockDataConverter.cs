@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Norrano.EasyTune.Common;
+using Norrano.EnvironmentControl.Common;
 using Norrano.EasyTune.Common.Overclock;
 using Norrano.EasyTune.Common.Overclock.QuickBoost;
 using MB.TORDARA.EZTune.Overclock.Rules;

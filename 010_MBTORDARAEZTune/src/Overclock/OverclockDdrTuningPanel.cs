@@ -190,19 +190,19 @@ namespace MB.TORDARA.EZTune.Overclock
         /// Apply always syncs frequency rows. Default always ignores IsEditable. Other button types
         /// do nothing.
         /// </summary>
-        public void ChangeConfig(Norrano.EasyTune.Common.CommandButtonTypes newCommandButtonType, bool bCheckIsEditable4Rest = true, bool bTriggerChangedEvent = true)
+        public void ChangeConfig(CommandButtonTypes newCommandButtonType, bool bCheckIsEditable4Rest = true, bool bTriggerChangedEvent = true)
         {
             switch (newCommandButtonType)
             {
-                case Norrano.EasyTune.Common.CommandButtonTypes.Reset:
+                case CommandButtonTypes.Reset:
                     this.ResetConfig(bCheckIsEditable4Rest, bTriggerChangedEvent);
                     break;
 
-                case Norrano.EasyTune.Common.CommandButtonTypes.Apply:
+                case CommandButtonTypes.Apply:
                     this.ApplyConfig(true, bTriggerChangedEvent);
                     break;
 
-                case Norrano.EasyTune.Common.CommandButtonTypes.Default:
+                case CommandButtonTypes.Default:
                     this.ResetDefaultConfig(bTriggerChangedEvent, true);
                     break;
             }
@@ -213,13 +213,13 @@ namespace MB.TORDARA.EZTune.Overclock
         /// editable row now differs, Original otherwise. Reset reloads without raising any event.
         /// Other button types do nothing.
         /// </summary>
-        public void ChangeConfig(Norrano.EasyTune.Common.CommandButtonTypes newCommandButtonType, System.Collections.Generic.List<Norrano.EasyTune.Common.TuningConfigData> newConfigs)
+        public void ChangeConfig(CommandButtonTypes newCommandButtonType, System.Collections.Generic.List<Norrano.EasyTune.Common.TuningConfigData> newConfigs)
         {
             OverclockConfigChangedTypes newChangeType = OverclockConfigChangedTypes.Original;
             switch (newCommandButtonType)
             {
-                case Norrano.EasyTune.Common.CommandButtonTypes.Import:
-                case Norrano.EasyTune.Common.CommandButtonTypes.ImportInternal:
+                case CommandButtonTypes.Import:
+                case CommandButtonTypes.ImportInternal:
                     this.InitialConfig(newConfigs);
                     if (this.IsChanged())
                     {
@@ -228,7 +228,7 @@ namespace MB.TORDARA.EZTune.Overclock
                     this.OnChanged(newChangeType, newCommandButtonType);
                     break;
 
-                case Norrano.EasyTune.Common.CommandButtonTypes.Reset:
+                case CommandButtonTypes.Reset:
                     this.InitialConfig(newConfigs);
                     break;
             }

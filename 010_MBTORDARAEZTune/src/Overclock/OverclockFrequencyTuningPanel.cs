@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using Norrano.EasyTune.Common;
+using Norrano.EnvironmentControl.Common;
 using Norrano.Processor;
 using MB.TORDARA.EZTune.Languages;
 using MB.TORDARA.EZTune.Overclock.BlackList;

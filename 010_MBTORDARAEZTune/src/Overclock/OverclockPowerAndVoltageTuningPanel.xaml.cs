@@ -1,5 +1,6 @@
 using Norrano.ControlHelpers;
 using Norrano.EasyTune.Common;
+using Norrano.EnvironmentControl.Common;
 using Norrano.EasyTune.Common.Overclock.Voltage.Rules;
 using MB.TORDARA.EZTune.Languages;
 using MB.TORDARA.EZTune.Overclock.BlackList;
@@ -281,7 +282,7 @@ namespace MB.TORDARA.EZTune.Overclock
             tmpControlConfigs = new ControlConfigDataCollection();
             tmpConfigDataConverter.ToControlConfigData(ref sourceVoltageConfigs, ref tmpControlConfigs);
 
-            OverclockDataConverter.BaseToControlConfigDataEx<TuningConfigData, ControlConfigData, ControlConfigDataCollection>(sourceVoltageConfigs, tmpControlConfigs, ref tmpVoltageConfigs);
+            OverclockDataConverter.BaseToControlConfigDataEx(sourceVoltageConfigs, tmpControlConfigs, ref tmpVoltageConfigs);
 
             // Safeguard flags are derived from the voltage items only. The property is written
             // only when the value differs.

@@ -3,7 +3,6 @@ using Norrano.EnvironmentControl.Common.HardwareMonitor;
 using Norrano.Maths;
 using Norrano.SIV.Profile.HardwareMonitor.SystemAlert;
 using MahApps.Metro.Controls;
-using MB.TORDARA.EZTune.Configuration;
 using MB.TORDARA.EZTune.Languages;
 using System;
 using System.Collections.Generic;
@@ -728,7 +727,7 @@ namespace MB.TORDARA.EZTune.Overclock
             }
             localeTextValues = new Dictionary<string, string>();
 
-            CulturesHelper.GetOverclockVoltageCategoryText(control: this, values: ref localeTextValues);
+            CulturesHelper.GetOverclockVoltageCategoryText(targetFrameworkElement: this, keyValuePairs: ref localeTextValues);
             if (localeTextValues.Count == 0)
             {
                 return;

@@ -9,6 +9,11 @@ namespace Norrano.SIV.UnifiedManagement.HardwareMonitor.Alert
 
         public string Message { get; set; }
 
+        /// <summary>
+        /// Whether the alert beeps.
+        /// </summary>
+        public bool EnableAudio { get; set; }
+
         public override string ToString()
         {
             return string.Format("{0}: {1}", Title, Message);

@@ -11,7 +11,8 @@ namespace Norrano.Engine.Remoting
         bool IsSupported();
 
         /// <summary>
-        /// The setting of each fan control that can stop.
+        /// The setting of each fan control (Index its fan index, Title its
+        /// <see cref="IFanControl.GetFanTitle"/>); none without fan control.
         /// </summary>
         AutoFanStopSetting[] Read();
 

@@ -6,6 +6,9 @@ namespace Norrano.Engine.Remoting
     /// The engine object that drives the board's fan controls (the fan headers of its Super I/O
     /// chips). The service publishes it under <see cref="EngineRemoting.FanControlUri"/>; the fan
     /// page reaches it through Norrano.Engine.EnvironmentControl.CoolingDevice.Fan.
+    /// A fan follows a temperature input: a board input 0..n-1 (n is bits 20-23 of the board's
+    /// group number), 8 the external input (the graphics card's) or 32 the processor's. A fan
+    /// whose name holds "CPU" gets the processor fan's preset curves.
     /// </summary>
     public interface IFanControl
     {
@@ -47,7 +50,8 @@ namespace Norrano.Engine.Remoting
         float[] GetFanSpeeds();
 
         /// <summary>
-        /// The reading of each temperature input in °C, by input (input 2 is the processor's).
+        /// Temperatures in °C for the fan preview: entry 2 is the processor's, the others the
+        /// board's inputs.
         /// </summary>
         float[] GetTemperatures();
 
@@ -66,7 +70,9 @@ namespace Norrano.Engine.Remoting
     /// <summary>
     /// A fan curve: points of temperature (°C) and PWM duty (0-255), the curve's mode (the value of
     /// Norrano.EnvironmentControl.Common.CoolingDevice.Fan.FanConfigMode: 3 slope, 4 stair steps,
-    /// 5 fixed speed) and the temperature change the fan waits for before it follows.
+    /// 5 fixed speed) and the temperature change the fan waits for before it follows. Slope and
+    /// stair curves have six points (the fan page edits no fewer); the first at 0 °C unless the
+    /// fan stops below its temperature (auto fan stop).
     /// </summary>
     [Serializable]
     public class FanCurve

@@ -21,12 +21,14 @@ namespace Norrano.Engine.Remoting
 
     /// <summary>
     /// One reading. Type is the value of Norrano.EnvironmentControl.Common.HardwareMonitor.SensorTypes
-    /// (1 temperature °C, 2 voltage V, 3 fan rpm, 4 clock MHz, 5 VID V, 6 sound level dB).
+    /// (1 temperature °C, 2 voltage V, 3 fan rpm, 4 clock MHz, 5 VID V, 6 sound level dB). The fan
+    /// page finds fans and temperature inputs by the names <see cref="IFanControl"/> gives them,
+    /// the processor's temperature as "CPU" and a noise meter as "Noise Level".
     /// </summary>
     [Serializable]
     public class MonitoredSensor
     {
-        public string DeviceUUID { get; set; }
+        public ushort DeviceUUID { get; set; }
 
         public string Title { get; set; }
 

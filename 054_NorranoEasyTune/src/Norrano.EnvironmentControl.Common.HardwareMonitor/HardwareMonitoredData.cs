@@ -33,7 +33,11 @@ namespace Norrano.EnvironmentControl.Common.HardwareMonitor
     /// </summary>
     public class HardwareMonitoredData
     {
-        public string DeviceUUID { get; set; }
+        /// <summary>
+        /// The id of the sensor: the overclock pages find a reading by its type and id, and the
+        /// system alert keys its items on it.
+        /// </summary>
+        public ushort DeviceUUID { get; set; }
 
         public string Title { get; set; }
 

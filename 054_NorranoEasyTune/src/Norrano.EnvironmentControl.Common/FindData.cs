@@ -13,7 +13,7 @@ namespace Norrano.EnvironmentControl.Common
         Graphics
     }
 
-    public static class FindData
+    public static partial class FindData
     {
         /// <summary>
         /// The index of the first reading of the type with the title (case ignored); -1 for none.

@@ -24,7 +24,7 @@ namespace Norrano.HardwareMonitor.Hardware
             destination.Type = SensorTypes.Temperature;
             destination.Title = source.Title;
             destination.Value = source.Value;
-            destination.DeviceUUID = string.Format("{0}:{1:O}", deviceIndex, readTime);
+            destination.DeviceUUID = (ushort)deviceIndex;
         }
     }
 }

@@ -7,7 +7,7 @@ namespace Norrano.IC.Engine.EnvironmentControl.Mainboard
     /// <summary>
     /// What the board is, as the engine service's <see cref="ISystemInformation"/> tells it.
     /// </summary>
-    public class SystemInfoManagement : IDisposable
+    public partial class SystemInfoManagement : IDisposable
     {
         private ISystemInformation m_engine = EngineRemoting.GetObject<ISystemInformation>(EngineRemoting.SystemInformationUri);
 

@@ -22,11 +22,12 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.CoordinateSystemDepositary
 
     /// <summary>
     /// The preset curves of the coordinate-system fan control: six points each, temperature (°C)
-    /// and duty (%, kept as PWM 0-255), a slope (Manual) curve with a delta of 3 °C.
+    /// and duty (%, kept as PWM 0-255), a slope (Manual) curve with a delta of 3 °C. The first
+    /// point stands at 0 °C, so the fans never stop (auto fan stop off).
     /// </summary>
     public class SmartFanCoordinateSystemProfileModulatorEx : ISmartFanCoordinateSystemProfile
     {
-        private static readonly int[] s_temperatures = { 30, 40, 50, 60, 70, 80 };
+        private static readonly int[] s_temperatures = { 0, 40, 50, 60, 70, 80 };
 
         // Duty (%) at s_temperatures, by level: processor fan first, then the other fans.
         private static readonly int[][] s_processorDuties =
@@ -57,7 +58,7 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.CoordinateSystemDepositary
             pProfile = new SmartFanDataPointSet() { Mode = FanConfigMode.Manual, DeltaTemperature = 3 };
             for (int i = 0; i < s_temperatures.Length; i++)
             {
-                pProfile.DataPoints.Add(new SmartFanDataPoint(Math.Min(100, s_temperatures[i] + shift), SmartFanDutyCycleConverter.ToPwm(255, duties[i])));
+                pProfile.DataPoints.Add(new SmartFanDataPoint((i == 0) ? 0 : Math.Min(100, s_temperatures[i] + shift), SmartFanDutyCycleConverter.ToPwm(255, duties[i])));
             }
         }
 

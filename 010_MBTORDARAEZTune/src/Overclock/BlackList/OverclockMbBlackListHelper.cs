@@ -133,8 +133,8 @@ namespace MB.TORDARA.EZTune.Overclock.BlackList
                     case ProcessorVendors.Intel:
                         {
                             destinationValue.Add(IntelOverclockDataFilter.VAL_APPID_VOLTAGE_CPU_INTERNAL_VCORE_MODE);
-                            destinationValue.Add(AmdOverclockDataFilter.VAL_APPID_VOLTAGE_CPU_VCORE);
-                            destinationValue.Add(AmdOverclockDataFilter.VAL_APPID_VOLTAGE_CPU_VCORE_DVID_OFFSET);
+                            destinationValue.Add(IntelOverclockDataFilter.VAL_APPID_VOLTAGE_CPU_INTERNAL_VCORE);
+                            destinationValue.Add(IntelOverclockDataFilter.VAL_APPID_VOLTAGE_CPU_INTERNAL_VCORE_OFFSET);
                         }
                         break;
                     case ProcessorVendors.Amd:

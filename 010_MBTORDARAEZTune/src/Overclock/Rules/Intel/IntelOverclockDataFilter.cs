@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 
 using Norrano.EasyTune.Common;
+using Norrano.EnvironmentControl.Common;
 
 namespace MB.TORDARA.EZTune.Overclock.Rules.Intel
 {
