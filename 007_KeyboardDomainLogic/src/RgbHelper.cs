@@ -4,13 +4,13 @@ using Microsoft.Win32;
 namespace KeyboardDomainLogic
 {
     /// <summary>
-    /// Keeps the lighting choices in the registry (HKCU\SOFTWARE\GCC\Fusion): the current profile, key matrix
+    /// Keeps the lighting choices in the registry (HKCU\SOFTWARE\GCC, as Ai Power Gear reads it): the current profile, key matrix
     /// and effect, and for each effect name the last colour, brightness, speed and direction used with it as
     /// "colour|brightness|speed|direction" on the 0-100 scale of the pages.
     /// </summary>
     public static class RgbHelper
     {
-        private const string KeyPath = @"SOFTWARE\GCC\Fusion";
+        private const string KeyPath = @"SOFTWARE\GCC";
 
         public static void writeCurrentData2Registry(string name, string value)
         {

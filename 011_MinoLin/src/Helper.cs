@@ -10,7 +10,7 @@ namespace MinoLin {
     /// The set-up steps behind Form1's switches. MinoLin.exe lies in the notebook plug-in's folder (013 starts it
     /// from there), so what it works on lies beside it: boost (the shipped mode profiles), a folder named after the
     /// machine model (the profiles 013 reads), Recovery (the recovery image 013 reads), color and Itetool.
-    /// Settings go to SOFTWARE\GCC, the key 013 reads (ComData.regPath). Windows tools are started by name.
+    /// Settings go to HKCU\SOFTWARE\GCC, the key 013 reads (ComData.regPath). Windows tools are started by name.
     /// </summary>
     static class Helper {
         const string RegPath = "SOFTWARE\\GCC";
@@ -22,9 +22,9 @@ namespace MinoLin {
         public static string ProfileFolder => Dir + "\\boost\\";
         public static string ProfilePath => Dir + "\\" + Model();
 
-        /// <summary>The model as 013 reads it: SOFTWARE\GCC ModelName ("model,family") before WMI's model.</summary>
+        /// <summary>The model as 013 reads it: HKCU\SOFTWARE\GCC ModelName ("model,family") before WMI's model.</summary>
         static string Model() {
-            object reg = Registry.LocalMachine.OpenSubKey(RegPath)?.GetValue("ModelName");
+            object reg = Registry.CurrentUser.OpenSubKey(RegPath)?.GetValue("ModelName");
             return reg != null ? reg.ToString().Split(',')[0] : Wmi("Model")?.ToString().Trim();
         }
 
@@ -39,7 +39,7 @@ namespace MinoLin {
 
         /// <summary>A notebook model is named under SOFTWARE\GCC, or Windows reports a mobile system.</summary>
         public static bool NB() {
-            return Registry.LocalMachine.OpenSubKey(RegPath)?.GetValue("ModelName") != null || Convert.ToInt32(Wmi("PCSystemType")) == 2;
+            return Registry.CurrentUser.OpenSubKey(RegPath)?.GetValue("ModelName") != null || Convert.ToInt32(Wmi("PCSystemType")) == 2;
         }
 
         public static bool IsPelmezoExist() {
@@ -146,20 +146,20 @@ namespace MinoLin {
         }
 
         public static void SettingNB() {
-            Write(Registry.LocalMachine, RegPath, "Platform", "NB");
+            Write(Registry.CurrentUser, RegPath, "Platform", "NB");
         }
 
         public static void SettingDT() {
-            Write(Registry.LocalMachine, RegPath, "Platform", "DT");
+            Write(Registry.CurrentUser, RegPath, "Platform", "DT");
         }
 
         public static void SDpatch() {
-            Write(Registry.LocalMachine, RegPath, "SDpatch", 1);
+            Write(Registry.CurrentUser, RegPath, "SDpatch", 1);
         }
 
         /// <summary>013 writes its default colour profile (0) at its next start.</summary>
         public static void NewPantone() {
-            Registry.LocalMachine.OpenSubKey(RegPath, true)?.DeleteValue("COLORPROFILE", false);
+            Registry.CurrentUser.OpenSubKey(RegPath, true)?.DeleteValue("COLORPROFILE", false);
         }
 
         /// <summary>Windows plays HDR video.</summary>
@@ -169,7 +169,7 @@ namespace MinoLin {
 
         /// <summary>Power Gear off, the value 013 writes for off.</summary>
         public static void PG_Key() {
-            Write(Registry.LocalMachine, RegPath, "AutoPowerGear", "0");
+            Write(Registry.CurrentUser, RegPath, "AutoPowerGear", "0");
         }
 
         static void Write(RegistryKey hive, string key, string name, object value) {

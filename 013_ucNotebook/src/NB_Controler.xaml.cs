@@ -1171,7 +1171,7 @@ namespace ucNotebook
                     ComHeader.ComData.FnF6 = ComHeader.FUNCTION_FN_F6.Support;
                 }
 
-                string boostPath = System.IO.Path.GetDirectoryName(Process.GetCurrentProcess().MainModule.FileName) + "\\Lib\\IXTELIO_Notebook\\boost";
+                string boostPath = System.IO.Path.GetDirectoryName(Process.GetCurrentProcess().MainModule.FileName) + "\\Lib\\GBT_Notebook\\boost";
                 // When AiBoost is off, the boost folder next to the executable is deleted,
                 // including its contents.
                 if (!ComHeader.ComData.bAiBoost && Directory.Exists(boostPath))

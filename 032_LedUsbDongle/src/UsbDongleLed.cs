@@ -10,7 +10,7 @@ namespace LedUsbDongle
     /// <summary>
     /// One IT8297 USB dongle, reached through GHidApi by its VID/PID and device number. Every
     /// report is 64 bytes (up to the feature length): byte 0 the report id 0xCC, byte 1 the command.
-    /// 0x60 reads the info block (IT8297_Info); 0x20 writes the effect of zone 0 (DataFormat8297
+    /// 0x60 reads the info block (IT8297_Info); 0x20 writes the effect of zone 0 (DataFormat_8297
     /// from byte 2); 0x28 applies the zones of byte 2; 0x32 gives the strip to the software (byte 2
     /// bit 0) or back to the firmware; 0x58 writes LED colours of the strip (bytes 2-3 offset, 4
     /// length, data from 5); 0x33 stores the colour order of the strip (CalStrip0 in bytes 2-5:
@@ -88,7 +88,7 @@ namespace LedUsbDongle
             if (speed >= 0 && speed <= 9) spLv = speed;
             if (Brightness >= 0 && Brightness <= 9) briLv = Brightness;
             int zone = Divisions < 0 ? 0 : Divisions;
-            DataFormat8297 data = new DataFormat8297();
+            DataFormat_8297 data = new DataFormat_8297();
             data.Zone_Sel0 = 1u << zone;
             data.Mode_Sel = (byte)mode;
             data.MaxBrightness = LedBrightness[briLv];
@@ -136,7 +136,7 @@ namespace LedUsbDongle
                     return ERROR_INVALID_OPERATION;
             }
             byte[] buf = NewReport((byte)(0x20 + zone));
-            int size = Marshal.SizeOf(typeof(DataFormat8297));
+            int size = Marshal.SizeOf(typeof(DataFormat_8297));
             IntPtr p = Marshal.AllocHGlobal(size);
             Marshal.StructureToPtr(data, p, false);
             Marshal.Copy(p, buf, 2, size);

@@ -90,24 +90,6 @@ namespace RgbCommon
         public List<int> lstSN { get; set; } = new List<int>();
     }
 
-    /// <summary>
-    /// Where each colour byte goes in the 3-byte LED word: R, G and B are byte positions 0..2
-    /// (the strips take GRB, that is R 1, G 0, B 2).
-    /// </summary>
-    public struct RGBCalibration
-    {
-        public byte R;
-        public byte G;
-        public byte B;
-
-        public RGBCalibration(int cal_r, int cal_g, int cal_b)
-        {
-            R = (byte)cal_r;
-            G = (byte)cal_g;
-            B = (byte)cal_b;
-        }
-    }
-
     /// <summary>Imported by the board page (using static); holds nothing it calls.</summary>
     public static class CommonLib
     {

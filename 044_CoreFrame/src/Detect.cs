@@ -103,9 +103,8 @@ namespace CoreFrame
         /// <summary>The AI boost database beside the plug-in: the date (yyyyMMdd) of its newest file.</summary>
         public static void BoostDb(out string ver, out bool exists)
         {
-            string folder = new[] { Path.Combine(HostFolder(), "Lib", "IXTELIO_Notebook", "boost"), Path.Combine(HostFolder(), "Lib", "GBT_Notebook", "boost") }
-                .FirstOrDefault(Directory.Exists);
-            exists = folder != null;
+            string folder = Path.Combine(HostFolder(), "Lib", "GBT_Notebook", "boost");
+            exists = Directory.Exists(folder);
             ver = exists ? NewestDay(folder) : null;
         }
 

@@ -55,21 +55,6 @@ namespace Norrano.IC.Profile
         }
 
         /// <summary>
-        /// Two entries are the same profile when they have the same key and application.
-        /// </summary>
-        public override bool Equals(object obj)
-        {
-            ICFileInfoIndex other = obj as ICFileInfoIndex;
-
-            return other != null && other.KeyIndex == this.KeyIndex && other.APPIndex == this.APPIndex;
-        }
-
-        public override int GetHashCode()
-        {
-            return this.KeyIndex;
-        }
-
-        /// <summary>
         /// The position of the first selected profile (dummy entries are not profiles), or -1.
         /// </summary>
         public static int IndexOfSelection(IList<ICFileInfoIndex> infoIndexTable)

@@ -1,5 +1,5 @@
 /* Stand-in for GHidApi.dll, the HID access library of the IT8297-family LED/MCU controllers
- * (034_McuFwUpdate's InvkGHidApi, also used by 032 and 038). Each plugged device keeps its
+ * (034_McuFwUpdate's InvkGHidApi, also used by 032, 033 and 038). Each plugged device keeps its
  * 64-byte report blocks by command byte (byte 1 of a report): a write stores the block, a read
  * returns the block last stored for that command. Block 0x60 is the controller's info block
  * (product, LED count, firmware id at offset 4); it is set when the device is plugged in and is

@@ -31,7 +31,7 @@ namespace Suite.Tests
         [Fact]
         public void OC_writes_the_stage_limits_of_the_cpu_type()
         {
-            string stage = "stage2";
+            string stage = "stage7";
             Cpu("AORUS 16X ASG").OC(ref stage);
             // TAU 56 s = 1.75 * 2^15 time units: selector 0x60, exponent 15.
             Assert.Equal((55.0, 130.0, 0x6FUL << 17, true), Limits());

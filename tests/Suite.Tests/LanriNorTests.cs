@@ -12,7 +12,8 @@ using Xunit;
 
 namespace Suite.Tests
 {
-    // The update list as LanriNorControl builds it (its WPF class can't be loaded here): tables, packages, devices, matching.
+    // The driver-matching engine that LanriNorControl's Query and QueryLocal call (the WPF control itself can't load
+    // here, so its own steps are not run): the shipped tables and package files, 014's present devices, a local server.
     public class LanriNorTests
     {
         static readonly string Shipped = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DrvData");
@@ -25,17 +26,12 @@ namespace Suite.Tests
             Table.PCITable_RAW = Driver_Fun.Get_Driver_info(Path.Combine(Folder, Files[3]));
         }
 
-        // Get_PackageInfo: the platform's table, then Package.csv, from the folder of the reader's FilePath.
+        // The rows of a shipped platform package table, then those of Package.csv.
         static List<PackageInfo> Packages(string Platform_Csv)
         {
-            PackageInfoAssistant Reader = new PackageInfoAssistant();
-            string Folder = Reader.FilePath.Substring(0, Reader.FilePath.LastIndexOf("\\"));
             List<PackageInfo> Result = new List<PackageInfo>();
             foreach (string Csv in new[] { Platform_Csv, "Package.csv" })
-            {
-                Reader.FilePath = Path.Combine(Folder, Csv);
-                Reader.Read(ref Result);
-            }
+                new PackageInfoAssistant { FilePath = Path.Combine(Shipped, Csv) }.Read(ref Result);
             return Result;
         }
 

@@ -6,6 +6,7 @@ using System.Runtime.InteropServices;
 using System.Text;
 using GBT_Comm_Fun;
 using MB_RGB_Capability;
+using McuFwUpdate.IT8297;
 using RgbCommon;
 using Xunit;
 
@@ -13,37 +14,52 @@ namespace Suite.Tests
 {
     public class MBRGBCapabilityTests
     {
-        [DllImport("SMBusCtrl.dll", CallingConvention = CallingConvention.Cdecl)]
-        private static extern int SMBStub_AddDevice(int bus, byte addr);
-        [DllImport("SMBusCtrl.dll", CallingConvention = CallingConvention.Cdecl)]
-        private static extern void SMBStub_Reset();
+        [DllImport("GHidApi.dll", CallingConvention = CallingConvention.Cdecl)]
+        private static extern int StandIn_PlugDevice(ushort vid, ushort pid, ushort usagePage, ushort usage, byte[] info);
+        [DllImport("GHidApi.dll", CallingConvention = CallingConvention.Cdecl)]
+        private static extern void StandIn_UnplugDevice(ushort vid, ushort pid);
 
-        private const byte Ctrl = 0xD4;
+        private const ushort Vid = 0x048D, Pid = 0x5702;
         private const string TwoZones = "[{\"ledMode\":1,\"ledColor0\":16744448,\"spLv\":3,\"briLv\":9},{\"ledMode\":9,\"ledColor0\":255,\"spLv\":1,\"briLv\":5}]";
+
+        // Register reg of the controller: byte 2 + reg % 32 of its report 0x80 + reg / 32.
+        private static byte[] Page(int reg)
+        {
+            var b = new byte[64];
+            b[1] = (byte)(0x80 + (reg >> 5));
+            InvkGHidApi.ReadDataFromDevice(Vid, Pid, 0, b, 64);
+            b[0] = 0xCC;
+            b[1] = (byte)(0x80 + (reg >> 5));
+            return b;
+        }
 
         private static byte Reg(int reg)
         {
-            byte v = 0;
-            InvkSMBCtrl.MCU_Rw(Ctrl, (byte)reg, 0, ref v, 1, 0);
-            return v;
+            return Page(reg)[2 + (reg & 31)];
         }
 
-        private static void Set(int reg, params byte[] b)
+        private static void Set(int reg, params byte[] v)
         {
-            byte r = 0;
-            for (int i = 0; i < b.Length; i++)
-                InvkSMBCtrl.MCU_Rw(Ctrl, (byte)(reg + i), b[i], ref r, 0, 0);
+            for (int i = 0; i < v.Length; i++)
+            {
+                byte[] b = Page(reg + i);
+                b[2 + ((reg + i) & 31)] = v[i];
+                InvkGHidApi.WriteDataToDevice(Vid, Pid, 0, b, 64);
+            }
         }
 
-        // The board's LED controller on the SMBus: LED id 0x80000020, board 26, two zones (divisions
-        // 5 and 6), MCU type 1005, ARGB 2.0 header 0 holding strips of 10 and 20 LEDs, the
-        // keep-LEDs-in-suspend option and its model name.
+        // The board's LED controller on USB (048D:5702, a motherboard kind): LED id 0x80000020, board
+        // 26, two zones (divisions 5 and 6), MCU type 1005, ARGB 2.0 header 0 holding strips of 10 and
+        // 20 LEDs, the keep-LEDs-in-suspend option and its model name.
         private static MB_RGB_Cap Board(int devId = 0x01000001)
         {
-            SMBStub_Reset();
+            StandIn_UnplugDevice(Vid, Pid);
             if (devId == 0)
                 return new MB_RGB_Cap();
-            SMBStub_AddDevice(-1, Ctrl);
+            var info = new byte[64];
+            info[0] = 0xCC;
+            info[1] = (byte)McuOnDevice.Motherboard;
+            StandIn_PlugDevice(Vid, Pid, 0xFF89, 0xCC, info);
             Set(0x00, BitConverter.GetBytes(devId));
             Set(0x04, 0x20, 0, 0, 0x80);
             Set(0x0C, 26, 2, 0xED, 0x03, 0x01, 1);
@@ -206,7 +222,7 @@ namespace Suite.Tests
             Assert.Throws<InvalidOperationException>(() => cap.Get_SetCapability("not json", out d));
             Assert.Throws<InvalidOperationException>(() => cap.Get_SetCapability(Cmd("sync", "XYZ"), out d));
             Assert.Throws<InvalidOperationException>(() => cap.Get_SetCapability(Cmd("set_adv", "{}"), out d));
-            SMBStub_Reset();
+            StandIn_UnplugDevice(Vid, Pid);
             Assert.Throws<InvalidOperationException>(() => cap.Get_SetCapability(Cmd("clear_param"), out d));
         }
 

@@ -27,8 +27,9 @@ namespace Suite.Tests
             return P(path);
         }
 
-        // The model 013 reads from SOFTWARE\GCC ModelName, in Mono's file-backed registry.
-        void Notebook() => Write("reg/LocalMachine/software/gcc/values.xml", "<values><value name=\"ModelName\" type=\"string\">" + Model + ",AORUS</value></values>");
+        // The model 013 reads from HKCU\SOFTWARE\GCC ModelName, in Mono's file-backed registry.
+        const string Gcc = "home/.mono/registry/CurrentUser/software/gcc";
+        void Notebook() => Write(Gcc + "/values.xml", "<values><value name=\"ModelName\" type=\"string\">" + Model + ",AORUS</value></values>");
 
         string Registry(string key) => File.Exists(P(key + "/values.xml")) ? File.ReadAllText(P(key + "/values.xml")) : "";
 
@@ -90,7 +91,7 @@ namespace Suite.Tests
             Assert.Equal("image", File.ReadAllText(P("Recovery/os.wim")));
             Assert.False(Directory.Exists(P("pd/GCC/Recovery")));
             Assert.True(File.Exists(P(Model + "/creator.xml")));
-            Assert.Contains(">NB<", Registry("reg/LocalMachine/software/gcc"));
+            Assert.Contains(">NB<", Registry(Gcc));
             Assert.Contains("acpimof.dll", Registry("reg/LocalMachine/system/currentcontrolset/services/wmiacpi"));
             Assert.Contains("reagentc.exe /setosimage", Calls);
         }
@@ -105,7 +106,7 @@ namespace Suite.Tests
             Assert.False(Directory.Exists(P("boost")));
             Assert.False(Directory.Exists(P("color")));
             Assert.False(File.Exists(P("ucNotebook.dll")));
-            Assert.Contains(">DT<", Registry("reg/LocalMachine/software/gcc"));
+            Assert.Contains(">DT<", Registry(Gcc));
         }
 
         [Fact]
@@ -172,7 +173,7 @@ namespace Suite.Tests
         }
 
         [Theory]
-        [InlineData("-RP", "reg/LocalMachine/software/gcc", "AutoPowerGear")]
+        [InlineData("-RP", Gcc, "AutoPowerGear")]
         [InlineData("-HDR", "home/.mono/registry/CurrentUser/software/microsoft/windows/currentversion/videosettings", "EnableHDRForPlayback")]
         public void A_switch_writes_its_setting(string option, string key, string value)
         {
@@ -183,9 +184,9 @@ namespace Suite.Tests
         [Fact]
         public void RS_drops_the_user_settings()
         {
-            Write("home/.mono/registry/CurrentUser/software/gcc/values.xml", "<values><value name=\"FanMode\" type=\"int\">3</value></values>");
+            Write(Gcc + "/values.xml", "<values><value name=\"FanMode\" type=\"int\">3</value></values>");
             Run("-RS");
-            Assert.False(Directory.Exists(P("home/.mono/registry/CurrentUser/software/gcc")));
+            Assert.False(Directory.Exists(P(Gcc)));
         }
 
         [Fact]

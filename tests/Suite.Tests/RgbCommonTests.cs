@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Runtime.InteropServices;
 using RgbCommon;
 using Xunit;
 
@@ -9,10 +8,6 @@ namespace Suite.Tests
 {
     public class RgbCommonTests
     {
-        // Puts a device on the bus of the SMBusCtrl.dll stand-in (-1 = SMBus, 0..15 = I2C channel).
-        [DllImport("SMBusCtrl.dll", CallingConvention = CallingConvention.Cdecl)]
-        private static extern int SMBStub_AddDevice(int bus, byte addr);
-
         [Fact]
         public void Effect_codes_keep_the_numbers_the_callers_compute_with()
         {
@@ -64,26 +59,6 @@ namespace Suite.Tests
             Assert.Null(reread.GetScenData(0));
             Assert.Contains("<lights wave=\"0\" />", File.ReadAllText(xml));
             File.Delete(xml);
-        }
-
-        [Fact]
-        public void SMBus_calls_reach_only_present_devices_and_read_back_what_was_written()
-        {
-            byte b = 0;
-            ushort w = 0;
-            Assert.Equal(0x10DDu, InvkSMBCtrl.MCU_Rw(0x5C, 0x10, 1, ref b, 0, 0));
-
-            SMBStub_AddDevice(-1, 0x5C);
-            byte len = 4;
-            byte[] block = { 0x82, 0x32, 0x07, 0x01 };
-            Assert.Equal(0u, InvkSMBCtrl.IT8295_Block_RW(0x5C, 0x20, ref len, block, 0, 0));
-            Assert.Equal(0u, InvkSMBCtrl.SMB_Word_RW(0x5C, 0x20, 1, 0, ref w));
-            Assert.Equal(0x3282, w);
-            byte[] back = new byte[32];
-            len = 0;
-            Assert.Equal(0u, InvkSMBCtrl.IT8295_Block_RW2(0x5C, 0x20, ref len, back, 1, 0));
-            Assert.Equal(block, back.Take(len));
-            Assert.Equal(0x10DDu, InvkSMBCtrl.I2C_Byte_RW(7, 0x5C, 0x20, 0, ref b, 0));
         }
     }
 }

@@ -55,11 +55,19 @@ namespace ucNotebook.Helper
         }
 
         /// <summary>
-        /// The Tj gates (°C) of Eco, Normal, Game and Turbo from the model's profile.
+        /// The Tj gates (°C) of Eco, Normal, Game and Turbo from the model's profile; a model with
+        /// no profile has no gates, so all four stay 0 as for a missing entry.
         /// </summary>
         public static int[] GateValue()
         {
-            return new CPUOC.CPU().Gate();
+            try
+            {
+                return new CPUOC.CPU().Gate();
+            }
+            catch (ArgumentNullException)
+            {
+                return new int[4];
+            }
         }
 
         /// <summary>

@@ -184,11 +184,11 @@ namespace ucNotebook.Helper
                 // then becomes false, and the checks below look for \D5500.icm and the others at
                 // the root of the current drive.
                 if (ComHeader.ComData.PanelSize == ComHeader.ENUM_PANEL.ENUM_TYPE15)
-                    myPath = System.Windows.Forms.Application.StartupPath + "\\Lib\\IXTELIO_Notebook\\color\\15\\" + panel_HWID;
+                    myPath = System.Windows.Forms.Application.StartupPath + "\\Lib\\GBT_Notebook\\color\\15\\" + panel_HWID;
                 else if (ComHeader.ComData.PanelSize == ComHeader.ENUM_PANEL.ENUM_TYPE16)
-                    myPath = System.Windows.Forms.Application.StartupPath + "\\Lib\\IXTELIO_Notebook\\color\\16\\" + panel_HWID;
+                    myPath = System.Windows.Forms.Application.StartupPath + "\\Lib\\GBT_Notebook\\color\\16\\" + panel_HWID;
                 else if (ComHeader.ComData.PanelSize == ComHeader.ENUM_PANEL.ENUM_TYPE17)
-                    myPath = System.Windows.Forms.Application.StartupPath + "\\Lib\\IXTELIO_Notebook\\color\\17\\" + panel_HWID;
+                    myPath = System.Windows.Forms.Application.StartupPath + "\\Lib\\GBT_Notebook\\color\\17\\" + panel_HWID;
 
                 if (Directory.Exists(myPath))
                     m_bIdFolderExist = true;

@@ -112,7 +112,7 @@ namespace ucNotebook.Helper
 
                 if (exe)
                 {
-                    string loadPath = Path.GetDirectoryName(Process.GetCurrentProcess().MainModule.FileName) + "\\Lib\\IXTELIO_Notebook\\RENNORIO.exe";
+                    string loadPath = Path.GetDirectoryName(Process.GetCurrentProcess().MainModule.FileName) + "\\Lib\\GBT_Notebook\\RENNORIO.exe";
                     if (File.Exists(loadPath))
                     {
                         Process.Start(loadPath);
@@ -157,7 +157,7 @@ namespace ucNotebook.Helper
         }
         public static void RemoveColor()
         {
-            string Color = Path.GetDirectoryName(Process.GetCurrentProcess().MainModule.FileName) + "\\Lib\\IXTELIO_Notebook\\color";
+            string Color = Path.GetDirectoryName(Process.GetCurrentProcess().MainModule.FileName) + "\\Lib\\GBT_Notebook\\color";
             if (Directory.Exists(Color))
             {
                 DirectoryInfo di = new DirectoryInfo(Color);

@@ -938,7 +938,7 @@ namespace ucNotebook.Views
             string folder = string.Empty;
             // The zip path is relative to the current directory. If the zip is missing, the
             // progress window is hidden and nothing is installed.
-            folder = Directory.GetCurrentDirectory() + "\\Lib\\IXTELIO_Notebook\\HDAudio.zip";
+            folder = Directory.GetCurrentDirectory() + "\\Lib\\GBT_Notebook\\HDAudio.zip";
             if (File.Exists(folder))
             {
                 ZipFile.ExtractToDirectory(folder, extractPath);

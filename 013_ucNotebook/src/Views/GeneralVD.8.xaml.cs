@@ -64,8 +64,7 @@ namespace ucNotebook.Views
 			Gpu,
 			Optimus,
 			AdvancedOptimus,
-			CpuInit,
-			Eco
+			CpuInit
 		}
 
 		public enum AiPowerStage

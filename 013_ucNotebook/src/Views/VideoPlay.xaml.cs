@@ -17,10 +17,10 @@ namespace ucNotebook.Views
     public partial class VideoPlay : Window
     {
         /// <summary>
-        /// The intro video is written beside the executable under Lib\IXTELIO_Notebook. Closing
+        /// The intro video is written beside the plug-in, under Lib\GBT_Notebook of the host. Closing
         /// the window deletes it, so each run extracts it again.
         /// </summary>
-        private string PathFile = Path.GetDirectoryName(Process.GetCurrentProcess().MainModule.FileName) + "\\Lib\\IXTELIO_Notebook\\video.mp4";
+        private string PathFile = Path.GetDirectoryName(Process.GetCurrentProcess().MainModule.FileName) + "\\Lib\\GBT_Notebook\\video.mp4";
 
         public VideoPlay()
         {

@@ -29,12 +29,14 @@ namespace EasyTuneEngineService.Engine
 
 		/// <summary>
 		/// Registers the engine's IPC server channel on <see cref="EngineRemoting.PortName"/>:
-		/// Administrators only, requests read through <see cref="SecureSerializationBinder"/>.
+		/// Administrators only, requests read through <see cref="SecureSerializationBinder"/>, refusals
+		/// written to the service's event log by <see cref="SecurityEventLogger"/>.
 		/// </summary>
 		public static IChannel OpenChannel(EventLog eventLog)
 		{
 			var properties = SecureIpcChannelHelper.CreateSecureChannelProperties(EngineRemoting.PortName);
-			var channel = new IpcServerChannel(properties, new SecureServerFormatterSinkProvider(new SecureSerializationBinder(eventLog)));
+			var logger = eventLog == null ? null : new SecurityEventLogger(eventLog, EngineService.TXT_SERVICE_NAME);
+			var channel = new IpcServerChannel(properties, new SecureServerFormatterSinkProvider(new SecureSerializationBinder(eventLog), logger));
 			ChannelServices.RegisterChannel(channel, false);
 			return channel;
 		}

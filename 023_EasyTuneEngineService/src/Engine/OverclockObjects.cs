@@ -20,7 +20,10 @@ namespace EasyTuneEngineService.Engine
 
 		public bool IsSupported() => Board.Tunings.Count > 0;
 
-		public List<TuningConfigData> GetSettings() => Board.Tunings.Select(ToConfigData).ToList();
+		/// <summary>
+		/// The power protection groups are not among them: the page reads those from <see cref="PowerProtection"/>.
+		/// </summary>
+		public List<TuningConfigData> GetSettings() => Board.Tunings.Where(t => !PowerProtection.Groups.Contains((TuningConfigDataType)t.Group)).Select(ToConfigData).ToList();
 
 		public bool SetSettings(List<TuningValue> values)
 		{
@@ -97,7 +100,7 @@ namespace EasyTuneEngineService.Engine
 	/// </summary>
 	internal class PowerProtection : EngineObject, IPowerProtection
 	{
-		private static readonly TuningConfigDataType[] Groups = { TuningConfigDataType.IATCurrent, TuningConfigDataType.NBPower, TuningConfigDataType.SOCPower };
+		internal static readonly TuningConfigDataType[] Groups = { TuningConfigDataType.IATCurrent, TuningConfigDataType.NBPower, TuningConfigDataType.SOCPower };
 
 		public PowerProtection(Mainboard board) : base(board)
 		{

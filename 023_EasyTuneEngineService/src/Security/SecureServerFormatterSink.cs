@@ -13,22 +13,25 @@ namespace EasyTuneEngineService.Security
 	/// <summary>
 	/// The formatter sink of the service's IPC channel: it reads each request with a binary
 	/// formatter that binds types through the given binder (a <see cref="SecureSerializationBinder"/>),
-	/// so a refused type never reaches the engine objects.
+	/// so a refused type never reaches the engine objects; each refusal goes to the audit log
+	/// (<see cref="SecurityEventLogger"/>) when one is given.
 	/// </summary>
 	public class SecureServerFormatterSinkProvider : IServerChannelSinkProvider
 	{
 		private readonly SerializationBinder _binder;
+		private readonly SecurityEventLogger _logger;
 
-		public SecureServerFormatterSinkProvider(SerializationBinder binder)
+		public SecureServerFormatterSinkProvider(SerializationBinder binder, SecurityEventLogger logger)
 		{
 			_binder = binder;
+			_logger = logger;
 		}
 
 		public IServerChannelSinkProvider Next { get; set; }
 
 		public IServerChannelSink CreateSink(IChannelReceiver channel)
 		{
-			return new SecureServerFormatterSink(_binder, channel, Next.CreateSink(channel));
+			return new SecureServerFormatterSink(_binder, _logger, channel, Next.CreateSink(channel));
 		}
 
 		public void GetChannelData(IChannelDataStore channelData)
@@ -39,11 +42,13 @@ namespace EasyTuneEngineService.Security
 	internal class SecureServerFormatterSink : IServerChannelSink
 	{
 		private readonly SerializationBinder _binder;
+		private readonly SecurityEventLogger _logger;
 		private readonly IChannelReceiver _channel;
 
-		public SecureServerFormatterSink(SerializationBinder binder, IChannelReceiver channel, IServerChannelSink next)
+		public SecureServerFormatterSink(SerializationBinder binder, SecurityEventLogger logger, IChannelReceiver channel, IServerChannelSink next)
 		{
 			_binder = binder;
+			_logger = logger;
 			_channel = channel;
 			NextChannelSink = next;
 		}
@@ -79,6 +84,11 @@ namespace EasyTuneEngineService.Security
 			catch (Exception ex)
 			{
 				// A refused type (SerializationException) goes back to the caller as the call's exception.
+				if (ex is SerializationException)
+				{
+					// The binder's message names the refused type.
+					_logger?.LogDeserializationBlocked(ex.Message, "refused by the channel's serialization binder");
+				}
 				responseMsg = new ReturnMessage(ex, requestMsg as IMethodCallMessage);
 			}
 

@@ -3,14 +3,17 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using GBT_Comm_Fun;
+using McuFwUpdate.IT8297;
 using RGBFI;
 using RgbCommon;
 
 namespace RgbMotherboard
 {
     /// <summary>
-    /// Driver of the board's LED controller, which sits on the SMBus at slave address 0xD4
-    /// (RgbCommon.InvkSMBCtrl). Its registers:
+    /// Driver of the board's LED controller, the USB HID device 048D:8297 or 048D:5702 (usage page
+    /// 0xFF89, report 0xCC) that reports itself as a motherboard, reached through GHidApi.dll
+    /// (McuFwUpdate.IT8297.InvkGHidApi). Its registers go 32 to a 64-byte report: register r is
+    /// byte 2 + r % 32 of the report with command 0x80 + r / 32. The registers:
     ///   0x00 device id (4 bytes, little-endian; 0 or no answer: no controller)
     ///   0x04 LED id (8 bytes)   0x0C board id (MBIdentify)   0x0D zone count (8 at most)
     ///   0x0E MCU type (2 bytes) 0x10 ARGB 2.0 headers (bit n: header n)
@@ -27,7 +30,11 @@ namespace RgbMotherboard
     /// </summary>
     public class RGB_Motherboard
     {
-        private const byte Addr = 0xD4;
+        private const ushort Vid = 0x048D, UsagePage = 0xFF89;
+        private const byte ReportId = 0xCC, REG_PAGE = 0x80;
+        private static readonly ushort[] Pids = { 0x8297, 0x5702 };
+        private ushort pid;
+        private byte devNum;
         private const int MaxZones = 8;
         private const int REG_LED_ID = 0x04, REG_MB_ID = 0x0C, REG_ZONES = 0x0D, REG_MCU = 0x0E,
             REG_GEN2 = 0x10, REG_SUSP_OPT = 0x11, REG_SUSP_PWR = 0x12, REG_MSDL = 0x13, REG_SAVE_EN = 0x14,
@@ -44,8 +51,8 @@ namespace RgbMotherboard
         public string sInfo { get; set; } = "";
 
         /// <summary>
-        /// Looks for the controller; a board without one (or without the SMBus driver) gives
-        /// DevId 0. A controller with ARGB 2.0 headers has them scanned at once.
+        /// Looks for the controller; a board without one (or without GHidApi.dll) gives DevId 0.
+        /// A controller with ARGB 2.0 headers has them scanned at once.
         /// </summary>
         public RGB_Motherboard()
         {
@@ -53,6 +60,20 @@ namespace RgbMotherboard
                 gen2[i] = new Gen2StripInfo();
             try
             {
+                foreach (ushort p in Pids)
+                {
+                    int n = InvkGHidApi.ConnectDevice(Vid, p, UsagePage, ReportId, new HID_ReportByteLengt[16]);
+                    if (pid != 0 || n <= 0)
+                        continue;
+                    Connected_Devices[] devs = new Connected_Devices[n];
+                    InvkGHidApi.GetConnectedList(Vid, p, devs);
+                    foreach (Connected_Devices d in devs)
+                        if (pid == 0 && d.device == McuOnDevice.Motherboard)
+                        {
+                            pid = p;
+                            devNum = (byte)d.devNum;
+                        }
+                }
                 uint id = 0;
                 for (int i = 0; i < 4; i++)
                     id |= (uint)Rd(i) << (8 * i);
@@ -323,18 +344,25 @@ namespace RgbMotherboard
             Wr(reg + 2, color);
         }
 
-        private static byte Rd(int reg)
+        /// <summary>The report that holds register reg.</summary>
+        private byte[] Page(int reg)
         {
-            byte v = 0;
-            if (InvkSMBCtrl.MCU_Rw(Addr, (byte)reg, 0, ref v, 1, 0) != 0)
+            byte[] buf = new byte[64];
+            buf[1] = (byte)(REG_PAGE + (reg >> 5));
+            if (pid == 0 || InvkGHidApi.ReadDataFromDevice(Vid, pid, devNum, buf, 64) <= 0)
                 throw new IOException("the LED controller does not answer");
-            return v;
+            buf[0] = ReportId;
+            buf[1] = (byte)(REG_PAGE + (reg >> 5));
+            return buf;
         }
 
-        private static void Wr(int reg, int val)
+        private byte Rd(int reg) { return Page(reg)[2 + (reg & 31)]; }
+
+        private void Wr(int reg, int val)
         {
-            byte r = 0;
-            if (InvkSMBCtrl.MCU_Rw(Addr, (byte)reg, (byte)val, ref r, 0, 0) != 0)
+            byte[] buf = Page(reg);
+            buf[2 + (reg & 31)] = (byte)val;
+            if (InvkGHidApi.WriteDataToDevice(Vid, pid, devNum, buf, 64) <= 0)
                 throw new IOException("the LED controller does not answer");
         }
     }

@@ -36,9 +36,10 @@ namespace Norrano.EasyTune.Remoting
     /// <summary>
     /// The CPU tuning settings of the board: ratios (CoreFrequency, the atom cores as item 96), the
     /// base clock (NBFrequency), voltages (CorePower), memory frequency (MemFrequency) and the other
-    /// groups of TuningConfigDataType. The data filter keeps, on Intel, the core ratios of the
-    /// Turbo 3.0 ids (0x40 on) or Turbo 2.0 ids (0x03-0x08, 0x1C, 0x1D) and the voltages 33040,
-    /// 4352, 4353; on AMD the ratio item 2 and the voltages 0x8005, 5, 6.
+    /// groups of TuningConfigDataType but the power protection ones (<see cref="IPowerProtection"/>).
+    /// The data filter keeps, on Intel, the core ratios of the Turbo 3.0 ids (0x40 on) or Turbo 2.0
+    /// ids (0x03-0x08, 0x1C, 0x1D) and the voltages 33040, 4352, 4353; on AMD the ratio item 2 and
+    /// the voltages 0x8005, 5, 6.
     /// </summary>
     public interface IOverclockTweak
     {
