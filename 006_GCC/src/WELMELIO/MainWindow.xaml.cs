@@ -660,11 +660,12 @@ namespace GCC
                     Log_Fun.Create_Log_File();
                 if (Screen_info == null)
                     Screen_info = new GCC_Main_COMM_Fun.Screen_info_Class();
-                // 5 (Auto, the default when no scale is saved) is replaced by the value derived from
-                // this window's screen info, as WM_DISPLAYCHANGE does.
+                // 5 (Auto, the default when no scale is saved) sizes the window from this window's
+                // screen info, as WM_DISPLAYCHANGE does; the setting itself stays Auto.
                 if (Setup_Obj_Page.Setup_info_obj.Scale_Flag == 5)
-                    Setup_Obj_Page.Setup_info_obj.Scale_Flag = Screen_info.Get_Screen_Value();
-                Change_Window_Size(Setup_Obj_Page.Setup_info_obj.Scale_Flag);
+                    Change_Window_Size(Screen_info.Get_Screen_Value());
+                else
+                    Change_Window_Size(Setup_Obj_Page.Setup_info_obj.Scale_Flag);
 
                 Start_Up_Setting(1);
                 // The update schedule of the settings decides whether this start is an update run.
