@@ -214,6 +214,25 @@ namespace Suite.Tests
         }
 
         [Fact]
+        public void A_header_zone_set_to_mode_71_takes_the_per_LED_effects_the_page_wrote()
+        {
+            var cap = Board();
+            Set(0x80 + 14, 1);
+            var cfg = new ARGB20EffCfg { totalLEDs = 30 };
+            cfg.ledGroupInfos.Add(new LedGroupInfo { iLedMode = 1, iLedColor = 0xFF0000, iSpLv = 2, iBriLv = 9,
+                lstSectionInfo = { new SectionInfo { start_sn = 0, length = 10 } },
+                lstExpColor = { new ExpectColor { iColor = 0x00FF00, lstSN = { 3 } } } });
+            cfg.ledGroupInfos.Add(new LedGroupInfo { iLedMode = 4, iLedColor = 0x0000FF, iSpLv = 5, iBriLv = 7,
+                lstSectionInfo = { new SectionInfo { start_sn = 10, length = 20 } } });
+            string file = Path.Combine(Path.GetTempPath(), "ArgbG2Header1Setting.json");
+            File.WriteAllText(file, Json_Fun.Get_Json_String(cfg, typeof(ARGB20EffCfg)));
+            Send(cap, "set_adv", "[{\"ledMode\":71},{\"ledMode\":1,\"ledColor0\":255}]");
+            File.Delete(file);
+            Func<int, string> led = sn => string.Join(" ", Enumerable.Range(0x4C0 + 6 * sn, 6).Select(r => Reg(r).ToString("X")));
+            Assert.Equal("1 FF 0 0 2 9|1 0 FF 0 2 9|4 0 0 FF 5 7", $"{led(0)}|{led(3)}|{led(29)}");
+        }
+
+        [Fact]
         public void Unknown_commands_pass_and_faults_come_back_as_InvalidOperationException()
         {
             var cap = Board();

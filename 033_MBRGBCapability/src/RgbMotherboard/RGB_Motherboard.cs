@@ -26,7 +26,10 @@ namespace RgbMotherboard
     ///   0x40 + 4s strip s: colour-byte position of red, green and blue
     ///   0x60 model name (32 bytes ASCII, 0-terminated)
     ///   0x80 + 16z zone z: mode, colour 0..2 (3 bytes each, red first), speed, brightness,
-    ///        LED type, division it maps to, device index
+    ///        LED type, division it maps to, device index (of an ARGB 2.0 zone: its header)
+    ///   0x100 + 0x3C0h header h: 6 bytes an LED (160 at most): mode, colour (red first), speed,
+    ///        brightness; set from the page's %TEMP%\ArgbG2Header&lt;h&gt;Setting.json when its zone
+    ///        takes mode 71
     /// </summary>
     public class RGB_Motherboard
     {
@@ -39,7 +42,8 @@ namespace RgbMotherboard
         private const int REG_LED_ID = 0x04, REG_MB_ID = 0x0C, REG_ZONES = 0x0D, REG_MCU = 0x0E,
             REG_GEN2 = 0x10, REG_SUSP_OPT = 0x11, REG_SUSP_PWR = 0x12, REG_MSDL = 0x13, REG_SAVE_EN = 0x14,
             REG_WAVE = 0x15, REG_EFFECT = 0x16, REG_SAVE = 0x17, REG_SCAN = 0x18, REG_CORR_STRIP = 0x19,
-            REG_CORR_POS = 0x1A, REG_HEADER = 0x20, REG_CALIB = 0x40, REG_NAME = 0x60, REG_ZONE = 0x80;
+            REG_CORR_POS = 0x1A, REG_HEADER = 0x20, REG_CALIB = 0x40, REG_NAME = 0x60, REG_ZONE = 0x80,
+            REG_HEADER_LEDS = 0x100, HEADER_LEDS_SIZE = 0x3C0, MODE_PER_LED = 71;
 
         private readonly Gen2StripInfo[] gen2 = new Gen2StripInfo[4];
         private readonly int[] colourSeen = new int[3];
@@ -332,7 +336,33 @@ namespace RgbMotherboard
                 Wr(r, lst[z].ledMode);
                 Wr(r + 10, lst[z].spLv);
                 Wr(r + 11, lst[z].briLv);
+                if (lst[z].ledMode == MODE_PER_LED)
+                    LoadHeaderLeds(Rd(r + 14));
             }
+        }
+
+        /// <summary>
+        /// The per-LED effects the page wrote for ARGB 2.0 header h into its LED registers: each
+        /// group's mode, speed and brightness on the LEDs of its sections, in the group's colour or
+        /// the one listed for the LED. Without the file the LEDs keep theirs.
+        /// </summary>
+        private void LoadHeaderLeds(int h)
+        {
+            string file = Path.Combine(Path.GetTempPath(), "ArgbG2Header" + h + "Setting.json");
+            if (!File.Exists(file))
+                return;
+            ARGB20EffCfg cfg = (ARGB20EffCfg)Json_Fun.From_Json_String(File.ReadAllText(file), typeof(ARGB20EffCfg));
+            foreach (LedGroupInfo g in cfg.ledGroupInfos)
+                foreach (SectionInfo sec in g.lstSectionInfo)
+                    for (int sn = sec.start_sn; sn < Math.Min(sec.start_sn + sec.length, HEADER_LEDS_SIZE / 6); sn++)
+                    {
+                        int r = REG_HEADER_LEDS + HEADER_LEDS_SIZE * h + 6 * sn;
+                        ExpectColor own = g.lstExpColor.Find(e => e.lstSN.Contains(sn));
+                        Wr(r, g.iLedMode);
+                        WrColour(r + 1, own != null ? own.iColor : g.iLedColor);
+                        Wr(r + 4, g.iSpLv);
+                        Wr(r + 5, g.iBriLv);
+                    }
         }
 
         private int RdColour(int reg) { return (Rd(reg) << 16) | (Rd(reg + 1) << 8) | Rd(reg + 2); }
