@@ -385,6 +385,7 @@ namespace LanriNor
                 Get_Device_List_4Local();
                 //3. Table List
                 Get_Driver_Data_4Local();
+                RAW_Table_Info.SetCpuVender(m_CpuVendor);
 
                 // Pci_Info_Object is kept from an earlier query, or filled by the scan above.
                 if (Pci_Info_Object == null || BDR_INFO_Obj == null)

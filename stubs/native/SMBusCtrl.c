@@ -4,7 +4,10 @@
  * I2C channels. Each device is a 256-byte register file at an 8-bit slave address; words are
  * little-endian at cmd and cmd+1, a block write keeps its length so a block read gives it back.
  * A transfer to an address with no device fails with 0x10DD, as a NACK would.
- * SMBStub_AddDevice / SMBStub_Reset attach and clear devices (for the tests). */
+ * A device may sit behind a channel of an SMBus switch (the NCT5945 of 030): register 0 of the
+ * switch holds one bit per channel (0x1, 0x2, 0x4, 0x8 ...), and SMBus I/O reaches a device behind
+ * it only while its channel's bit is set there. A device straight on the bus is always reached.
+ * SMBStub_AddDevice / SMBStub_AddBehindSwitch / SMBStub_Reset attach and clear devices (for the tests). */
 #include <stdint.h>
 #include <string.h>
 #include <pthread.h>
@@ -21,13 +24,21 @@ typedef struct {
 } Device;
 
 static Device bus[NBUS][256];
+static Device behind[8][256];      /* [channel bit][address], devices behind a switch */
+static uint8_t switchOf[8][256];   /* the switch's address for each of them */
 static pthread_mutex_t lock = PTHREAD_MUTEX_INITIALIZER;
 
 static Device *dev(int b, uint8_t addr)
 {
     if (b < -1 || b >= NBUS - 1) return NULL;
     Device *d = &bus[b + 1][addr];
-    return d->present ? d : NULL;
+    if (d->present) return d;
+    for (int i = 0; b == -1 && i < 8; i++) {
+        Device *sw = &bus[0][switchOf[i][addr]];
+        if (behind[i][addr].present && sw->present && (sw->reg[0] & (1u << i)))
+            return &behind[i][addr];
+    }
+    return NULL;
 }
 
 int SMBStub_AddDevice(int b, uint8_t addr)
@@ -39,10 +50,23 @@ int SMBStub_AddDevice(int b, uint8_t addr)
     return 1;
 }
 
+/* A device behind channel ch (one bit, as written to the switch's register 0) of the switch at sw. */
+int SMBStub_AddBehindSwitch(uint8_t sw, uint8_t ch, uint8_t addr)
+{
+    int i = __builtin_ffs(ch) - 1;
+    if (i < 0 || ch != (1u << i)) return 0;
+    pthread_mutex_lock(&lock);
+    behind[i][addr].present = 1;
+    switchOf[i][addr] = sw;
+    pthread_mutex_unlock(&lock);
+    return 1;
+}
+
 void SMBStub_Reset(void)
 {
     pthread_mutex_lock(&lock);
     memset(bus, 0, sizeof bus);
+    memset(behind, 0, sizeof behind);
     pthread_mutex_unlock(&lock);
 }
 

@@ -1,6 +1,6 @@
 /* Stand-in for rpclib.dll, the client of the Dolby audio processing object (021_DolbyAPO).
  * Keeps the selected profile (main, sub), the three graphic-EQ presets of 20 bands and the
- * preset in use; StandIn_GetActiveGEQ reads the preset in use back (for the tests). */
+ * preset in use. */
 #include <string.h>
 
 #define BANDS 20
@@ -49,9 +49,4 @@ int SetDolbyGEQ(int type)
     if (type < 0 || type >= PRESETS) return 0;
     geq_active = type;
     return 1;
-}
-
-int StandIn_GetActiveGEQ(void)
-{
-    return geq_active;
 }

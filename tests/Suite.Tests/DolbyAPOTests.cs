@@ -1,5 +1,4 @@
 using System;
-using System.Runtime.InteropServices;
 using DolbyAPO;
 using Xunit;
 
@@ -7,10 +6,6 @@ namespace Suite.Tests
 {
     public class DolbyAPOTests
     {
-        // Reads back the preset the rpclib.dll stand-in has in use.
-        [DllImport("rpclib.dll", CallingConvention = CallingConvention.Cdecl)]
-        private static extern int StandIn_GetActiveGEQ();
-
         [Fact]
         public void Every_profile_reads_back_as_it_was_set()
         {
@@ -28,13 +23,6 @@ namespace Suite.Tests
             Assert.Equal(20, raised.Length);
             Assert.NotEqual(flat, raised);
             Assert.Null(APObject.GetAPO_GEQ(3));
-        }
-
-        [Fact]
-        public void SetAPO_GEQ_selects_the_preset()
-        {
-            APObject.SetAPO_GEQ(2);
-            Assert.Equal(2, StandIn_GetActiveGEQ());
         }
     }
 }

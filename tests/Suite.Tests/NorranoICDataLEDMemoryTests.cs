@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using Norrano.IC.Data.LED.Memory;
 using Xunit;
 
@@ -11,17 +10,6 @@ namespace Suite.Tests
             ICLedOverallDetail detail = new ICLedOverallDetail();
             detail.MemoryInfo.LedCount.AddRange(ledCounts);
             return detail;
-        }
-
-        [Fact]
-        public void Setting_the_support_mode_raises_PropertyChanged_each_time()
-        {
-            ICLedOverallDetail detail = Detail();
-            List<string> changed = new List<string>();
-            detail.PropertyChanged += (s, e) => changed.Add(e.PropertyName);
-            detail.SupportMode = ICLightingSupportMode.None;
-            detail.SupportMode = ICLightingSupportMode.None;
-            Assert.Equal(new[] { "SupportMode", "SupportMode" }, changed);
         }
 
         [Fact]

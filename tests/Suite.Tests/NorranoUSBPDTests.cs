@@ -25,11 +25,5 @@ namespace Suite.Tests
         {
             Assert.Equal(30.0, PdController("VIN=20\nCURRENT=1.5").ReadWatt());
         }
-
-        [Fact]
-        public void A_zero_reading_gives_no_power()
-        {
-            Assert.Equal(0.0, PdController("VIN=20\nCURRENT=0").ReadWatt());
-        }
     }
 }

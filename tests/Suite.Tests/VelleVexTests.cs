@@ -1,5 +1,8 @@
 using System;
+using System.Collections;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using RgbCommon;
 using VelleVex;
@@ -9,9 +12,12 @@ namespace Suite.Tests
 {
     public class VelleVexTests
     {
-        // The SMBusCtrl.dll stand-in: put a device on a bus (-1 = SMBus, 0..15 = I2C channel), clear the bus.
+        // The SMBusCtrl.dll stand-in: put a device on a bus (-1 = SMBus, 0..15 = I2C channel) or behind a
+        // channel bit of the SMBus switch at sw, clear the bus.
         [DllImport("SMBusCtrl.dll", CallingConvention = CallingConvention.Cdecl)]
         private static extern int SMBStub_AddDevice(int bus, byte addr);
+        [DllImport("SMBusCtrl.dll", CallingConvention = CallingConvention.Cdecl)]
+        private static extern int SMBStub_AddBehindSwitch(byte sw, byte ch, byte addr);
         [DllImport("SMBusCtrl.dll", CallingConvention = CallingConvention.Cdecl)]
         private static extern void SMBStub_Reset();
 
@@ -74,6 +80,28 @@ namespace Suite.Tests
             Assert.Equal("SELTEVIA RGB M.2 SSD", ssd.DeviceName);
             Assert.Equal(0u, ssd.SetLedEffect((int)IT8232_LedMode.Static, 0x00FF00, 2, 0));
             Assert.Equal("7 1 15 00FF00 0 0 0 0", Effect(MDot2, 3));
+        }
+
+        [Fact]
+        public void A_drive_behind_switch_channel_4_is_listed_once_on_that_channel_and_lit_there()
+        {
+            SMBStub_Reset();
+            SMBStub_AddDevice(-1, Switch);
+            SMBStub_AddBehindSwitch(Switch, 0x4, MDot2);
+            byte b = 0;
+            ushort w = 0;
+            InvkSMBCtrl.MCU_Rw(Switch, 0, 0x4, ref b, 0, 0);
+            InvkSMBCtrl.SMB_Word_RW(MDot2, 0xED, 0, 0x3282, ref w);
+            InvkSMBCtrl.MCU_Rw(Switch, 0, 0, ref b, 0, 0);
+
+            var ssd = new RGB_MDot2Collection(Dir, PLATFORM.PLATFORM_WINDOWS, MBIdentify.MBID_Unknown);
+            var listed = (IEnumerable)typeof(RGB_MDot2Collection).GetField("lstSSD", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ssd);
+            Assert.Equal(new object[] { (byte)4 }, listed.Cast<object>().Select(d => d.GetType().GetProperty("smbus_ch").GetValue(d)));
+
+            Assert.Equal(0u, ssd.SetLedEffect((int)IT8232_LedMode.Static, 0x00FF00, 2, 0));
+            Assert.Equal(0, Reg(Switch, 0));
+            InvkSMBCtrl.MCU_Rw(Switch, 0, 0x4, ref b, 0, 0);
+            Assert.Equal("7 1 15 00FF00 0 0 0 0", Effect(MDot2));
         }
 
         [Fact]
