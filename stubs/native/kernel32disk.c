@@ -1,10 +1,12 @@
-/* Stand-in for the drive side of kernel32.dll as 028_NorranoICStorage's disk library calls it
- * (Norrano.IC.Storage.dll.config maps kernel32.dll here under Mono): CreateFileW on
- * \\.\PhysicalDriveN and \\.\X:, DeviceIoControl, CloseHandle and GetLogicalDriveStringsW.
- * The drives are the state file named by DISKDRIVE_STATE (none without it), one block per drive
- * begun by "drive=N"; keys: bus (sata|nvme), vid, model, serial, firmware, capacity, letters,
- * frozen, password, "attribute=ID FLAGS CURRENT WORST RAW" (ATA SMART data; on an NVMe drive the
- * vendor log 0xC0 in the same layout) and "health=OFFSET SIZE VALUE" (NVMe health log 0x02).
+/* Stand-in for the drive side of kernel32.dll as 028_NorranoICStorage's disk library and 013's
+ * VolumeDeviceIoControl call it (Norrano.IC.Storage.dll.config and ucNotebook.dll.config map it here
+ * under Mono): CreateFileW / CreateFileA on \\.\PhysicalDriveN and \\.\X:, DeviceIoControl, CloseHandle
+ * and GetLogicalDriveStringsW. The drives are the state file named by DISKDRIVE_STATE (none without
+ * it), one block per drive begun by "drive=N"; keys: bus (sata|nvme), driver (samsung: an NVMe drive
+ * behind Samsung's driver, which answers its vendor SCSI pass-through and no storage protocol query),
+ * vid, model, serial, firmware, capacity, letters, frozen, password, "attribute=ID FLAGS CURRENT
+ * WORST RAW" (ATA SMART data; on an NVMe drive the vendor log 0xC0 in the same layout) and
+ * "health=OFFSET SIZE VALUE" (NVMe health log 0x02).
  * The file is read at each open and written after each change: a secure erase drops the drive
  * letters and counts one erase (attribute 173); a firmware image carries its revision in its
  * first 8 bytes, which the drive reports after the download. */
@@ -12,6 +14,7 @@
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
+#include <strings.h>
 #include <errno.h>
 
 #define MAX_DRIVE 8
@@ -23,7 +26,7 @@
 typedef struct { int id, flags, cur, worst; uint64_t raw; } Attr;
 typedef struct { int offset, size; uint64_t value; } Health;
 typedef struct {
-    int used, nvme, frozen, vid;
+    int used, nvme, samsung, frozen, vid;
     char model[41], serial[21], firmware[9], letters[27], password[33];
     uint64_t capacity;
     Attr attr[MAX_ATTR]; int nattr;
@@ -60,6 +63,7 @@ static void load(void)
             if (d) d->used = 1;
         } else if (!d) continue;
         else if (!strcmp(line, "bus")) d->nvme = !strcmp(v, "nvme");
+        else if (!strcmp(line, "driver")) d->samsung = !strcmp(v, "samsung");
         else if (!strcmp(line, "vid")) d->vid = (int)strtol(v, NULL, 16);
         else if (!strcmp(line, "model")) copy(d->model, v, sizeof d->model);
         else if (!strcmp(line, "serial")) copy(d->serial, v, sizeof d->serial);
@@ -89,6 +93,7 @@ static void save(void)
         Drive *d = &drives[n];
         if (!d->used) continue;
         fprintf(f, "drive=%d\nbus=%s\n", n, d->nvme ? "nvme" : "sata");
+        if (d->samsung) fprintf(f, "driver=samsung\n");
         if (d->vid) fprintf(f, "vid=%04x\n", d->vid);
         fprintf(f, "model=%s\nserial=%s\nfirmware=%s\ncapacity=%llu\nletters=%s\nfrozen=%d\n",
                 d->model, d->serial, d->firmware, (unsigned long long)d->capacity, d->letters, d->frozen);
@@ -166,7 +171,7 @@ intptr_t CreateFileW(const uint16_t *name, uint32_t access, uint32_t share, void
     int n;
     for (int i = 0; name[i] && i < 63; i++) path[i] = (char)name[i];
     load();
-    if (!strncmp(path, "\\\\.\\PhysicalDrive", 17)) {
+    if (!strncasecmp(path, "\\\\.\\PhysicalDrive", 17)) {
         n = atoi(path + 17);
         if (drive_of(DRIVE_HANDLE + n)) return DRIVE_HANDLE + n;
     } else if (!strncmp(path, "\\\\.\\", 4) && path[5] == ':' && !path[6] && drive_with_letter(path[4], &n)) {
@@ -174,6 +179,15 @@ intptr_t CreateFileW(const uint16_t *name, uint32_t access, uint32_t share, void
     }
     errno = 2; /* ERROR_FILE_NOT_FOUND */
     return -1;
+}
+
+/* The same for a UTF-8 name: Mono passes one for CharSet.Auto (013's Win32Call.CreateFile). */
+intptr_t CreateFileA(const char *name, uint32_t access, uint32_t share, void *security, uint32_t creation,
+                     uint32_t flags, void *tmpl)
+{
+    uint16_t wide[64] = { 0 };
+    for (int i = 0; name[i] && i < 63; i++) wide[i] = (uint8_t)name[i];
+    return CreateFileW(wide, access, share, security, creation, flags, tmpl);
 }
 
 int CloseHandle(intptr_t h) { return 1; }
@@ -247,7 +261,28 @@ static int ata(int n, Drive *d, uint8_t *buf)
     return 1;
 }
 
-/* STORAGE_PROPERTY_QUERY: the device descriptor, or an NVMe identify / log page. */
+/* The NVMe data of a command: identify controller (type 1, CNS 1) or a log page (type 2, its number). */
+static int nvme_data(Drive *d, uint32_t type, uint32_t value, uint8_t *data, uint32_t length)
+{
+    memset(data, 0, length);
+    if (type == 1 && value == 1 && length >= 4096) {            /* identify controller */
+        put16(data, d->vid); text(data + 4, d->serial, 20, 0); text(data + 24, d->model, 40, 0);
+        text(data + 64, d->firmware, 8, 0);
+        put16(data + 78, 1); put32(data + 80, 0x010400);        /* controller 1, NVMe 1.4 */
+        put16(data + 256, 0x0007);                              /* security, format, firmware download */
+        put16(data + 520, 0x0004);                              /* dataset management */
+    } else if (type == 2 && value == 2 && length >= 512) {      /* SMART / health information */
+        for (int i = 0; i < d->nhealth; i++)
+            for (int b = 0; b < d->health[i].size && b < 8; b++)
+                data[d->health[i].offset + b] = (uint8_t)(d->health[i].value >> (8 * b));
+    } else if (type == 2 && value == 0xC0 && length >= 512 && d->vid) {
+        smart_page(d, data);
+    } else return 0;
+    return 1;
+}
+
+/* STORAGE_PROPERTY_QUERY: the device descriptor, or an NVMe identify / log page (not through the
+ * vendor's driver, which answers only its own pass-through). */
 static int query(Drive *d, uint8_t *in, uint8_t *out, uint32_t outLen, uint32_t *returned)
 {
     uint32_t property = get32(in);
@@ -263,26 +298,42 @@ static int query(Drive *d, uint8_t *in, uint8_t *out, uint32_t outLen, uint32_t 
         *returned = 40 + 100;
         return 1;
     }
-    if (!d->nvme || (property != 49 && property != 50) || get32(in + 8) != 3) return 0;
+    if (!d->nvme || d->samsung || (property != 49 && property != 50) || get32(in + 8) != 3) return 0;
     uint32_t type = get32(in + 12), value = get32(in + 16), offset = get32(in + 24), length = get32(in + 28);
-    uint8_t *data = out + 8 + offset;
-    if (8 + offset + length > outLen) return 0;
-    memset(data, 0, length);
-    if (type == 1 && value == 1 && length >= 4096) {            /* identify controller */
-        put16(data, d->vid); text(data + 4, d->serial, 20, 0); text(data + 24, d->model, 40, 0);
-        text(data + 64, d->firmware, 8, 0);
-        put16(data + 78, 1); put32(data + 80, 0x010400);        /* controller 1, NVMe 1.4 */
-        put16(data + 256, 0x0007);                              /* security, format, firmware download */
-        put16(data + 520, 0x0004);                              /* dataset management */
-    } else if (type == 2 && value == 2 && length >= 512) {      /* SMART / health information */
-        for (int i = 0; i < d->nhealth; i++)
-            for (int b = 0; b < d->health[i].size && b < 8; b++)
-                data[d->health[i].offset + b] = (uint8_t)(d->health[i].value >> (8 * b));
-    } else if (type == 2 && value == 0xC0 && length >= 512 && d->vid) {
-        smart_page(d, data);
-    } else return 0;
+    if (8 + offset + length > outLen || !nvme_data(d, type, value, out + 8 + offset, length)) return 0;
     put32(out, 48); put32(out + 4, 48);
     *returned = 8 + offset + length;
+    return 1;
+}
+
+/* SCSI_PASS_THROUGH, sense, then its data: the vendor protocol FEh of the Samsung NVMe driver. SECURITY
+ * PROTOCOL OUT (B5h) hands the drive an NVMe command (data byte 0: the CNS or the log page), SECURITY
+ * PROTOCOL IN (A2h) of the same kind (CDB byte 3: 5 identify, 6 log page) reads that command's data. */
+typedef struct {
+    uint16_t Length;
+    uint8_t ScsiStatus, PathId, TargetId, Lun, CdbLength, SenseInfoLength, DataIn;
+    uint32_t DataTransferLength, TimeOutValue;
+    uintptr_t DataBufferOffset;
+    uint32_t SenseInfoOffset;
+    uint8_t Cdb[16];
+} ScsiPassThrough;
+
+static int vendor_command[MAX_DRIVE];           /* kind << 8 | CNS or log page, as written last */
+
+static int samsung(int n, Drive *d, uint8_t *buf, uint32_t len)
+{
+    ScsiPassThrough *pt = (ScsiPassThrough *)buf;
+    uint8_t *data = buf + pt->DataBufferOffset, *cdb = pt->Cdb;
+    uint32_t length = pt->DataTransferLength;
+    if (len < sizeof *pt || pt->DataBufferOffset + length > len) return 0;
+    pt->ScsiStatus = 2;                             /* CHECK CONDITION */
+    if (cdb[1] == 0xFE && cdb[0] == 0xB5 && length >= 8) {
+        vendor_command[n] = cdb[3] << 8 | data[0];
+        pt->ScsiStatus = 0;
+    } else if (cdb[1] == 0xFE && cdb[0] == 0xA2 && vendor_command[n] >> 8 == cdb[3]
+               && nvme_data(d, cdb[3] == 5 ? 1 : 2, vendor_command[n] & 0xFF, data, length)) {
+        pt->ScsiStatus = 0;
+    }
     return 1;
 }
 
@@ -305,6 +356,7 @@ int DeviceIoControl(intptr_t h, uint32_t code, void *in, uint32_t inLen, void *o
     case 0x2D1400: ok = query(d, i, o, outLen, returned); break;              /* IOCTL_STORAGE_QUERY_PROPERTY */
     case 0x7405C: if (outLen >= 8) { put64(o, d->capacity); *returned = 8; ok = 1; } break; /* GET_LENGTH_INFO */
     case 0x4D02C: if (!d->nvme) { memmove(o, i, inLen); ok = ata(n, d, o); *returned = inLen; } break;
+    case 0x4D004: if (d->nvme && d->samsung && outLen >= inLen) { memmove(o, i, inLen); ok = samsung(n, d, o, inLen); *returned = inLen; } break;
     case 0x2D9640: if (d->nvme) { erased(d); save(); ok = 1; } break;         /* IOCTL_STORAGE_REINITIALIZE_MEDIA */
     case 0x2DDC04:                                                            /* IOCTL_STORAGE_FIRMWARE_DOWNLOAD */
         if (d->nvme && inLen >= 32) {

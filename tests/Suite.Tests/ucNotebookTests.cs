@@ -140,6 +140,35 @@ namespace Suite.Tests
         }
 
         [Fact]
+        public void Samsung_driver_nvme_drive_gives_its_name_and_health_over_the_vendor_pass_through()
+        {
+            // A drive of the kernel32 stand-in (stubs/native/kernel32disk.c) behind the vendor's driver, which
+            // answers its own pass-through only, as the Dashboard finds it (WMI's device id).
+            string state = Path.Combine(Path.GetTempPath(), "ucNotebookDrives_" + Guid.NewGuid().ToString("N"));
+            File.WriteAllText(state, "drive=0\nbus=nvme\ndriver=samsung\nmodel=NVME SSD 512G\ncapacity=512110190592\n"
+                + "health=1 2 318\nhealth=5 1 4\nhealth=112 8 731\nhealth=128 8 5120\n");
+            string saved = Environment.GetEnvironmentVariable("DISKDRIVE_STATE");
+            Environment.SetEnvironmentVariable("DISKDRIVE_STATE", state);
+            try
+            {
+                string name = "";
+                byte life = 0;
+                ulong hours = 0, cycles = 0, temperature = 0;
+                Assert.False(VolumeDeviceIoControl.DoIdentifyDeviceNVMeStorageQuery(@"\\.\PHYSICALDRIVE0", ref name));
+                Assert.True(VolumeDeviceIoControl.DoIdentifyDeviceNVMeSamsung(@"\\.\PHYSICALDRIVE0", ref name));
+                Assert.Equal("NVME SSD 512G", name);
+                Assert.True(VolumeDeviceIoControl.GetSmartAttributeNVMeSamsung(@"\\.\PHYSICALDRIVE0", ref life, ref hours, ref cycles, ref temperature));
+                Assert.Equal(new ulong[] { 96, 5120, 731, 45 }, new ulong[] { life, hours, cycles, temperature });
+                Assert.False(VolumeDeviceIoControl.DoIdentifyDeviceNVMeSamsung(@"\\.\PHYSICALDRIVE1", ref name));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("DISKDRIVE_STATE", saved);
+                File.Delete(state);
+            }
+        }
+
+        [Fact]
         public void Program_lists_come_from_the_embedded_databases()
         {
             Assert.Contains("3DMark11", DrDB.PoolIni().Cast<string>());

@@ -9,7 +9,8 @@ namespace ucNotebook.Helper
     /// <summary>
     /// The drives of the dashboard through DeviceIoControl: which letters lie on which physical
     /// drive, the model name and health of NVMe drives (storage protocol query: identify
-    /// controller, SMART / health log) and of ATA drives (SMART IDENTIFY and READ DATA), and
+    /// controller, SMART / health log; behind Samsung's own NVMe driver, the same two through its
+    /// vendor SCSI pass-through) and of ATA drives (SMART IDENTIFY and READ DATA), and
     /// whether a drive has a seek penalty (a spinning disk). Each call opens the drive by its
     /// device id (\\.\PHYSICALDRIVEn) and gives false when the drive does not answer.
     /// </summary>
@@ -18,6 +19,7 @@ namespace ucNotebook.Helper
         private const uint IOCTL_STORAGE_QUERY_PROPERTY = 0x2D1400;
         private const uint IOCTL_STORAGE_GET_DEVICE_NUMBER = 0x2D1080;
         private const uint SMART_RCV_DRIVE_DATA = 0x7C088;
+        private const uint IOCTL_SCSI_PASS_THROUGH = 0x4D004;
         private const uint GENERIC_READ_WRITE = 0xC0000000;
         private const int StorageDeviceSeekPenaltyProperty = 7;
         private const int StorageAdapterProtocolSpecificProperty = 49;
@@ -25,22 +27,36 @@ namespace ucNotebook.Helper
         private const int NVMeDataTypeIdentify = 1;
         private const int NVMeDataTypeLogPage = 2;
         private const int ProtocolDataOffset = 40;
+        private const byte SamsungProtocol = 0xFE;
+        private const byte SamsungIdentify = 5;
+        private const byte SamsungLogPage = 6;
+        private const int SenseSize = 32;
 
         [DllImport("kernel32.dll", SetLastError = true)]
         private static extern bool DeviceIoControl(SafeFileHandle hDevice, uint ioControlCode, byte[] inBuffer, int inBufferSize, byte[] outBuffer, int outBufferSize, out int bytesReturned, IntPtr overlapped);
 
+        private static SafeFileHandle Open(string device)
+        {
+            return Win32Call.CreateFile(device, GENERIC_READ_WRITE, (uint)(FileShare.Read | FileShare.Write), IntPtr.Zero, (uint)FileMode.Open, 0, IntPtr.Zero);
+        }
+
         private static byte[] Query(string device, uint code, byte[] input, int outputSize)
         {
-            using (SafeFileHandle handle = Win32Call.CreateFile(device, GENERIC_READ_WRITE, (uint)(FileShare.Read | FileShare.Write), IntPtr.Zero, (uint)FileMode.Open, 0, IntPtr.Zero))
+            using (SafeFileHandle handle = Open(device))
             {
-                if (handle.IsInvalid)
-                {
-                    return null;
-                }
-                byte[] output = new byte[outputSize];
-                int returned;
-                return DeviceIoControl(handle, code, input, input.Length, output, output.Length, out returned, IntPtr.Zero) ? output : null;
+                return Control(handle, code, input, outputSize);
             }
+        }
+
+        private static byte[] Control(SafeFileHandle handle, uint code, byte[] input, int outputSize)
+        {
+            if (handle.IsInvalid)
+            {
+                return null;
+            }
+            byte[] output = new byte[outputSize];
+            int returned;
+            return DeviceIoControl(handle, code, input, input.Length, output, output.Length, out returned, IntPtr.Zero) ? output : null;
         }
 
         /// <summary>
@@ -89,7 +105,14 @@ namespace ucNotebook.Helper
 
         public static bool DoIdentifyDeviceNVMeStorageQuery(string deviceId, ref string name)
         {
-            byte[] identify = NvmeQuery(deviceId, NVMeDataTypeIdentify, 1, 4096);
+            return Identified(NvmeQuery(deviceId, NVMeDataTypeIdentify, 1, 4096), ref name);
+        }
+
+        /// <summary>
+        /// The model name of the identify controller data (bytes 24 to 63).
+        /// </summary>
+        private static bool Identified(byte[] identify, ref string name)
+        {
             if (identify == null)
             {
                 return false;
@@ -104,7 +127,11 @@ namespace ucNotebook.Helper
         /// </summary>
         public static bool GetSmartAttributeNVMeStorageQuery(string deviceId, ref byte life, ref ulong powerOnHours, ref ulong powerOnCount, ref ulong temperature)
         {
-            byte[] log = NvmeQuery(deviceId, NVMeDataTypeLogPage, 2, 512);
+            return Health(NvmeQuery(deviceId, NVMeDataTypeLogPage, 2, 512), ref life, ref powerOnHours, ref powerOnCount, ref temperature);
+        }
+
+        private static bool Health(byte[] log, ref byte life, ref ulong powerOnHours, ref ulong powerOnCount, ref ulong temperature)
+        {
             if (log == null)
             {
                 return false;
@@ -117,17 +144,69 @@ namespace ucNotebook.Helper
         }
 
         /// <summary>
-        /// Samsung's own NVMe driver answers a vendor pass-through this code does not speak, so
-        /// such a drive is not identified here (the page then shows its size only).
+        /// One command of the Samsung driver's vendor protocol (FEh), on one handle: SECURITY
+        /// PROTOCOL OUT (B5h) hands the driver the NVMe command (64 bytes: the CNS or log page
+        /// first, then the namespace), SECURITY PROTOCOL IN (A2h) of the same kind reads its data.
+        /// </summary>
+        private static byte[] SamsungQuery(string deviceId, byte kind, byte[] command, int length)
+        {
+            using (SafeFileHandle handle = Open(deviceId))
+            {
+                return ScsiPassThrough(handle, 0xB5, kind, false, command) == null ? null : ScsiPassThrough(handle, 0xA2, kind, true, new byte[length]);
+            }
+        }
+
+        /// <summary>
+        /// SCSI_PASS_THROUGH (56 bytes in a 64-bit process, 44 in a 32-bit one, as its
+        /// DataBufferOffset is pointer-sized), the sense bytes, then the data; the data back when
+        /// the command ends with a good SCSI status.
+        /// </summary>
+        private static byte[] ScsiPassThrough(SafeFileHandle handle, byte operation, byte kind, bool dataIn, byte[] data)
+        {
+            int wide = IntPtr.Size == 8 ? 1 : 0, header = 44 + 12 * wide, cdb = 28 + 8 * wide;
+            byte[] input = new byte[header + SenseSize + data.Length];
+            BitConverter.GetBytes((ushort)header).CopyTo(input, 0);
+            input[6] = 16;
+            input[7] = SenseSize;
+            input[8] = dataIn ? (byte)1 : (byte)0;
+            BitConverter.GetBytes(data.Length).CopyTo(input, 12);
+            BitConverter.GetBytes(2).CopyTo(input, 16);
+            BitConverter.GetBytes(header + SenseSize).CopyTo(input, 20 + 4 * wide);
+            BitConverter.GetBytes(header).CopyTo(input, 24 + 8 * wide);
+            input[cdb] = operation;
+            input[cdb + 1] = SamsungProtocol;
+            input[cdb + 3] = kind;
+            input[cdb + 8] = (byte)(data.Length >> 8);
+            input[cdb + 9] = (byte)data.Length;
+            data.CopyTo(input, header + SenseSize);
+            byte[] output = Control(handle, IOCTL_SCSI_PASS_THROUGH, input, input.Length);
+            if (output == null || output[2] != 0)
+            {
+                return null;
+            }
+            byte[] result = new byte[data.Length];
+            Array.Copy(output, header + SenseSize, result, 0, data.Length);
+            return result;
+        }
+
+        /// <summary>
+        /// Identify controller (CNS 1) through Samsung's own NVMe driver.
         /// </summary>
         public static bool DoIdentifyDeviceNVMeSamsung(string deviceId, ref string name)
         {
-            return false;
+            byte[] command = new byte[64];
+            command[0] = 1;
+            return Identified(SamsungQuery(deviceId, SamsungIdentify, command, 4096), ref name);
         }
 
+        /// <summary>
+        /// The SMART / health log (02h, of every namespace) through Samsung's own NVMe driver.
+        /// </summary>
         public static bool GetSmartAttributeNVMeSamsung(string deviceId, ref byte life, ref ulong powerOnHours, ref ulong powerOnCount, ref ulong temperature)
         {
-            return false;
+            byte[] command = { 2, 0, 0, 0, 0xFF, 0xFF, 0xFF, 0xFF };
+            Array.Resize(ref command, 64);
+            return Health(SamsungQuery(deviceId, SamsungLogPage, command, 512), ref life, ref powerOnHours, ref powerOnCount, ref temperature);
         }
 
         /// <summary>
