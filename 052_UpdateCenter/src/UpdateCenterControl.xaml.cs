@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Threading;
+using System.Windows;
 using System.Windows.Controls;
 using GBT_Comm_Fun;
 
@@ -8,7 +10,9 @@ namespace Update_Center
     /// <summary>
     /// The host's update page: shows the update list that the host hands over in SyncUI,
     /// Ext_Desp["Update_List"] (JSON of List&lt;UpdateItemInfo&gt;), or, when that list is empty, the
-    /// up-to-date list Ext_Desp["Update_List_Gen2"]. Each entry can be selected.
+    /// up-to-date list Ext_Desp["Update_List_Gen2"]. Each entry can be selected; the Update button
+    /// runs the selected entries of the update list (Update_Run_Class), whose steps reach the host
+    /// through UI_Event.
     /// </summary>
     public partial class UpdateCenterControl : UserControl, IGBT_Usercontrol_Interface
     {
@@ -17,18 +21,31 @@ namespace Update_Center
         public event GBT_Capability_Event_delegate device_Plug_Event;
 
         private List<UpdateItemInfo> Show_List = new List<UpdateItemInfo>();
+        private List<UpdateItemInfo> Update_List = new List<UpdateItemInfo>();
+        private readonly Update_Run_Class Run_Obj = new Update_Run_Class();
 
         public UpdateCenterControl()
         {
             InitializeComponent();
+            Run_Obj.UI_Event += Event_List => UI_Event?.Invoke(Event_List);
         }
 
         public void SyncUI(UI_Ini_Device_Args_Class DevInfo)
         {
-            Show_List = Get_List(DevInfo.Ext_Desp, "Update_List");
+            Update_List = Get_List(DevInfo.Ext_Desp, "Update_List");
+            Show_List = Update_List;
             if (Show_List.Count == 0)
                 Show_List = Get_List(DevInfo.Ext_Desp, "Update_List_Gen2");
             Update_List_View.ItemsSource = Show_List;
+            Update_Button.IsEnabled = true;
+        }
+
+        private void Update_Button_Click(object sender, RoutedEventArgs e)
+        {
+            // One run at a time; the host shows the page again (SyncUI) after it.
+            Update_Button.IsEnabled = false;
+            List<UpdateItemInfo> Run_List = Update_List;
+            new Thread(() => Run_Obj.Run_Update(Run_List)) { IsBackground = true }.Start();
         }
 
         private static List<UpdateItemInfo> Get_List(Dictionary<string, string> Ext_Desp, string Key)
