@@ -11,7 +11,7 @@ namespace Suite.Tests
     // The run step of the update page (052); the page itself is a WPF control, its run is not.
     public class UpdateCenterTests
     {
-        static readonly string Download_Dir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "LIB", "Download");
+        static readonly string Download_Dir = AppDomain.CurrentDomain.BaseDirectory + "LIB/Download"; // where 024 and the page download
         // A managed program that ends at once stands in for a package's installer (Mono runs it).
         static readonly byte[] Installer = File.ReadAllBytes(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "CheckGccProcess.exe"));
 
