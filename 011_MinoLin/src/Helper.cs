@@ -7,9 +7,10 @@ using Microsoft.Win32;
 
 namespace MinoLin {
     /// <summary>
-    /// The set-up steps behind Form1's switches. MinoLin.exe lies in the notebook plug-in's folder (013 starts it
-    /// from there), so what it works on lies beside it: boost (the shipped mode profiles), a folder named after the
-    /// machine model (the profiles 013 reads), Recovery (the recovery image 013 reads), color and Itetool.
+    /// The set-up steps behind Form1's switches. MinoLin.exe lies in the notebook plug-in's folder Lib\GBT_Notebook
+    /// of the installed program (013 starts it from there), so what it works on lies beside it: boost (the shipped
+    /// mode profiles), a folder named after the machine model (the profiles 013 reads), Recovery (the recovery image
+    /// 013 reads), color and Itetool; the alert agent lies in Lib\MB.TORDARA.EZTune.
     /// Settings go to HKCU\SOFTWARE\GCC, the key 013 reads (ComData.regPath). Windows tools are started by name.
     /// </summary>
     static class Helper {
@@ -107,7 +108,7 @@ namespace MinoLin {
         /// <summary>Packs the installed program into the recovery image.</summary>
         public static void ImgPacking() {
             Directory.CreateDirectory(Recovery);
-            Run("dism.exe", "/Capture-Image /ImageFile:\"" + Recovery + "\\GCC.wim\" /CaptureDir:\"" + Dir + "\" /Name:GCC");
+            Run("dism.exe", "/Capture-Image /ImageFile:\"" + Recovery + "\\GCC.wim\" /CaptureDir:\"" + Dir + "\\..\\..\" /Name:GCC");
         }
 
         /// <summary>Windows' reset uses the recovery image.</summary>
@@ -135,9 +136,9 @@ namespace MinoLin {
             Delete("OSDwindow.exe");
         }
 
-        /// <summary>Desktop only: the motherboard system-alert agent.</summary>
+        /// <summary>Desktop only: the motherboard system-alert agent, laid out beside the tuning pages.</summary>
         public static void NotBelongNB() {
-            Delete("GCCMbSensord.exe");
+            Delete("..\\MB.TORDARA.EZTune\\GCCMbSensord.exe");
         }
 
         /// <summary>Notebook only: the notebook page, which the host then no longer loads.</summary>

@@ -31,6 +31,7 @@ namespace Suite.Tests
         public object Get_Setting_Page() { return null; }
     }
 
+    [Collection("SetupAPI devices")]
     public class ExtLIBLoaderLibTests
     {
         static readonly string Run_Path = Tool_Fun.Get_Current_Run_Path();

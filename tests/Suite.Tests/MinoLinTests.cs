@@ -6,11 +6,13 @@ using Xunit;
 namespace Suite.Tests
 {
     // MinoLin.exe ends itself with Environment.Exit, so each test runs it as a child (mono under Xvfb) from a
-    // folder of its own, with its own registry, ProgramData and Windows-tool stand-ins (stubs/wintools).
+    // folder of its own, laid out as the host's build lays it out (Lib\GBT_Notebook), with its own registry,
+    // ProgramData and Windows-tool stand-ins (stubs/wintools).
     public class MinoLinTests
     {
         const string Model = "AERO 16 YE5";
-        readonly string dir = Path.Combine(Path.GetTempPath(), "MinoLin_" + Guid.NewGuid().ToString("N"));
+        const string Agent = "../MB.TORDARA.EZTune/GCCMbSensord.exe";
+        readonly string dir = Path.Combine(Path.GetTempPath(), "MinoLin_" + Guid.NewGuid().ToString("N"), "Lib", "GBT_Notebook");
 
         public MinoLinTests()
         {
@@ -87,7 +89,9 @@ namespace Suite.Tests
             Notebook();
             ShipProfiles();
             Write("pd/GCC/Recovery/os.wim", "image");
+            Write(Agent);
             Run("-assign");
+            Assert.False(File.Exists(P(Agent)));
             Assert.Equal("image", File.ReadAllText(P("Recovery/os.wim")));
             Assert.False(Directory.Exists(P("pd/GCC/Recovery")));
             Assert.True(File.Exists(P(Model + "/creator.xml")));
@@ -102,7 +106,9 @@ namespace Suite.Tests
             ShipProfiles();
             Write("color/16/a.icm");
             Write("ucNotebook.dll");
+            Write(Agent);
             Run("-assign");
+            Assert.True(File.Exists(P(Agent)));
             Assert.False(Directory.Exists(P("boost")));
             Assert.False(Directory.Exists(P("color")));
             Assert.False(File.Exists(P("ucNotebook.dll")));
@@ -167,8 +173,9 @@ namespace Suite.Tests
         [Fact]
         public void Agree_packs_the_program_folder_into_the_recovery_image()
         {
+            Write("../../GCC.exe");
             Run("-agree");
-            Assert.True(File.Exists(P("Recovery/GCC.wim")));
+            Assert.Contains("./GCC.exe", File.ReadAllText(P("Recovery/GCC.wim")));
             Assert.Contains("/Capture-Image", Calls);
         }
 

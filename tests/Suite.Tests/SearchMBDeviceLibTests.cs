@@ -8,6 +8,7 @@ using Xunit;
 
 namespace Suite.Tests
 {
+    [Collection("SetupAPI devices")]
     public class SearchMBDeviceLibTests
     {
         internal const string Class_Key = @"SYSTEM\CurrentControlSet\Control\Class\{00000000-0000-4000-8000-000000000014}";
