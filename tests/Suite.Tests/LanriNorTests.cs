@@ -106,7 +106,9 @@ namespace Suite.Tests
                 Assert.False(Table.Get_Update_ListS(Scan(), Packages("Package-AMD.csv"), ref Update_List, ref Full_List));
 
                 Read_Tables(Table, Shipped, new[] { "DriverDesp.csv", "DriverTable.csv", "IDtoDriver.csv", "PCITable.csv" });
-                Table.SetCpuVender(PLATFORM.AMD);
+                // The vendor as QueryLocal works it out of an AMD board's platform id (X670) and hands it to the table.
+                MBIdentify Platform = MBIdentify.X670;
+                Table.SetCpuVender(Platform >= MBIdentify.X570 && Platform != MBIdentify.TRX50 ? PLATFORM.AMD : PLATFORM.INTEL);
                 List<PCI_Device_Info> Devices = Scan();
                 List<PackageInfo> Package_List = Packages("Package-AMD.csv");
                 Assert.True(Table.Get_Update_ListS(Devices, Package_List, ref Update_List, ref Full_List));
