@@ -85,7 +85,7 @@ exit /b %RESULT%
 rem The highest drive letter with nothing behind it, into the variable named by %1.
 :free
 set "%1="
-for %%l in (Z Y X W V U T S R Q P O N M L K J I H G F E D) do if not defined %1 if not exist %%l:\* set "%1=%%l"
+for %%l in (Z Y X W V U T S R Q P O N M L K J I H G F E D) do if not defined %1 if not exist %%l:\ set "%1=%%l"
 exit /b 0
 
 rem Runs its arguments as the lines of a diskpart script.
