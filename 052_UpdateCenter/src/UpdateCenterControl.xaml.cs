@@ -12,7 +12,7 @@ namespace Update_Center
     /// Ext_Desp["Update_List"] (JSON of List&lt;UpdateItemInfo&gt;), or, when that list is empty, the
     /// up-to-date list Ext_Desp["Update_List_Gen2"]. Each entry can be selected; the Update button
     /// runs the selected entries of the update list (Update_Run_Class), whose steps reach the host
-    /// through UI_Event.
+    /// through UI_Event. "Fu" marks the host's update run (-u), "Run" there starts the run at once.
     /// </summary>
     public partial class UpdateCenterControl : UserControl, IGBT_Usercontrol_Interface
     {
@@ -22,6 +22,7 @@ namespace Update_Center
 
         private List<UpdateItemInfo> Show_List = new List<UpdateItemInfo>();
         private List<UpdateItemInfo> Update_List = new List<UpdateItemInfo>();
+        private bool Update_Run;
         private readonly Update_Run_Class Run_Obj = new Update_Run_Class();
 
         public UpdateCenterControl()
@@ -38,6 +39,9 @@ namespace Update_Center
                 Show_List = Get_List(DevInfo.Ext_Desp, "Update_List_Gen2");
             Update_List_View.ItemsSource = Show_List;
             Update_Button.IsEnabled = true;
+            Update_Run = DevInfo.Ext_Desp?.ContainsKey("Fu") == true;
+            if (DevInfo.Ext_Desp?.ContainsKey("Run") == true)
+                Update_Button_Click(null, null);
         }
 
         private void Update_Button_Click(object sender, RoutedEventArgs e)
@@ -45,7 +49,8 @@ namespace Update_Center
             // One run at a time; the host shows the page again (SyncUI) after it.
             Update_Button.IsEnabled = false;
             List<UpdateItemInfo> Run_List = Update_List;
-            new Thread(() => Run_Obj.Run_Update(Run_List)) { IsBackground = true }.Start();
+            bool Run_Flag = Update_Run;
+            new Thread(() => Run_Obj.Run_Update(Run_List, Run_Flag)) { IsBackground = true }.Start();
         }
 
         private static List<UpdateItemInfo> Get_List(Dictionary<string, string> Ext_Desp, string Key)

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
-using System.Linq;
 using GBT_Comm_Fun;
 using GCC_Main_COMM_Fun;
 using HTTP_LIB;
@@ -10,40 +9,38 @@ using HTTP_LIB;
 namespace Update_Center
 {
     /// <summary>
-    /// Runs the updates selected on the update page. Each selected item's Link is downloaded to
-    /// LIB\Download and the file is run to its end. The host hears of each step through UI_Event, an
-    /// entry with Device_Category_ID -1 and the step as its Ext_Desp key: SETUPDATE and MSG_SHOW
-    /// before the first download, MSG_OFF after the last installer, then PAGE_NAV when the host's
-    /// own package was installed (the host starts itself again), LIBUPDATE when only LIB packages
-    /// were (the host loads its libraries again), and NO_UPDATE when nothing was selected or installed.
+    /// Runs the updates selected on the update page. The host hears of each step through UI_Event, an
+    /// entry with Device_Category_ID -1 and the step as its Ext_Desp key. A host run without -u (no
+    /// "Fu" in SyncUI) has its plug-ins loaded: PAGE_NAV hands the update over to "GCC.exe -u", which
+    /// loads none of them. In the -u run each selected item's Link is downloaded to LIB\Download and
+    /// the file is run to its end: SETUPDATE and MSG_SHOW before the first download, MSG_OFF after the
+    /// last installer, then LIBUPDATE when a package was installed (the host loads its libraries
+    /// again), and NO_UPDATE when nothing was selected or installed.
     /// </summary>
     public class Update_Run_Class
     {
-        // The host's own LIB package, whose files are <LIB>_<version>.exe as for every package.
-        private const string Host_LIB = "NORRANO Control Center";
-
         public event GBT_Capability_Event_delegate UI_Event;
 
-        public void Run_Update(List<UpdateItemInfo> Update_List)
+        public void Run_Update(List<UpdateItemInfo> Update_List, bool Update_Run)
         {
             List<UpdateItemInfo> Selected_List = Update_List.FindAll(X => X.isSelected);
-            bool Lib_Done = false, Host_Done = false;
+            bool Lib_Done = false;
+            if (Selected_List.Count != 0 && !Update_Run)
+            {
+                Send_Event("PAGE_NAV");
+                return;
+            }
             if (Selected_List.Count != 0)
             {
                 Send_Event("SETUPDATE");
                 Send_Event("MSG_SHOW");
-                // The host's own package goes last, as its installer may end the host.
-                foreach (UpdateItemInfo Item in Selected_List.OrderBy(Is_Host))
+                foreach (UpdateItemInfo Item in Selected_List)
                 {
-                    if (Install(Item))
-                    {
-                        Host_Done |= Is_Host(Item);
-                        Lib_Done |= !Is_Host(Item);
-                    }
+                    Lib_Done |= Install(Item);
                 }
                 Send_Event("MSG_OFF");
             }
-            Send_Event(Host_Done ? "PAGE_NAV" : Lib_Done ? "LIBUPDATE" : "NO_UPDATE");
+            Send_Event(Lib_Done ? "LIBUPDATE" : "NO_UPDATE");
         }
 
         private bool Install(UpdateItemInfo Item)
@@ -76,11 +73,6 @@ namespace Update_Center
         {
             Uri Link_Uri;
             return Uri.TryCreate(Link, UriKind.Absolute, out Link_Uri) ? Path.GetFileName(Link_Uri.LocalPath) : "";
-        }
-
-        private static bool Is_Host(UpdateItemInfo Item)
-        {
-            return Get_File_Name(Item.Link).StartsWith(Host_LIB + "_");
         }
 
         private void Send_Event(string Key)

@@ -31,12 +31,12 @@ namespace Suite.Tests
             return new UpdateItemInfo { Link = Link, isSelected = Selected, ItemDescription = new DetailInformation { FileSize = Size.ToString() } };
         }
 
-        static List<string> Run(List<UpdateItemInfo> Update_List)
+        static List<string> Run(List<UpdateItemInfo> Update_List, bool Update_Run = true)
         {
             List<string> Keys = new List<string>();
             Update_Run_Class Run_Obj = new Update_Run_Class();
             Run_Obj.UI_Event += List => Keys.Add(Assert.Single(List).Device_Category_ID + " " + Assert.Single(List[0].Ext_Desp).Key);
-            Run_Obj.Run_Update(Update_List);
+            Run_Obj.Run_Update(Update_List, Update_Run);
             return Keys;
         }
 
@@ -58,19 +58,9 @@ namespace Suite.Tests
         }
 
         [Fact]
-        public void Installed_host_package_has_the_host_start_again()
+        public void Selected_updates_of_a_run_without_u_are_handed_over_to_a_u_run()
         {
-            using (Local_Http_Server Server = new Local_Http_Server())
-            {
-                Server.Files["/GCC/NORRANO%20Control%20Center/NORRANO%20Control%20Center_2.0.0.0.exe"] = Installer;
-                Server.Files["/GCC/TEST_LIB/TEST_LIB_1.0.0.2.exe"] = Installer;
-                List<string> Keys = Run(Hand_Over(Item(Server.Address + "GCC/NORRANO Control Center/NORRANO Control Center_2.0.0.0.exe", Installer.Length, true),
-                                                  Item(Server.Address + "GCC/TEST_LIB/TEST_LIB_1.0.0.2.exe", Installer.Length, true)));
-
-                Assert.Equal("-1 PAGE_NAV", Keys.Last());
-                File.Delete(Path.Combine(Download_Dir, "NORRANO Control Center_2.0.0.0.exe"));
-                File.Delete(Path.Combine(Download_Dir, "TEST_LIB_1.0.0.2.exe"));
-            }
+            Assert.Equal(new[] { "-1 PAGE_NAV" }, Run(Hand_Over(Item("http://localhost/GCC/TEST_LIB/TEST_LIB_1.0.0.2.exe", Installer.Length, true)), false));
         }
 
         [Fact]
