@@ -865,7 +865,7 @@ namespace GCC
         {
             try
             {
-                string Download_folder = GCC_Main_COMM_Fun.Tool_Fun.Get_Current_Run_Path() + "\\Lib\\Download";
+                string Download_folder = GCC_Main_COMM_Fun.Tool_Fun.Get_Current_Run_Path() + "\\LIB\\Download";
                 if (!System.IO.Directory.Exists(Download_folder))
                 {
                     System.IO.Directory.CreateDirectory(Download_folder);
