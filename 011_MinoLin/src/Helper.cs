@@ -108,7 +108,7 @@ namespace MinoLin {
         /// <summary>Packs the installed program into the recovery image.</summary>
         public static void ImgPacking() {
             Directory.CreateDirectory(Recovery);
-            Run("dism.exe", "/Capture-Image /ImageFile:\"" + Recovery + "\\GCC.wim\" /CaptureDir:\"" + Dir + "\\..\\..\" /Name:GCC");
+            Run("dism.exe", "/Capture-Image /ImageFile:\"" + Recovery + "\\GCC.wim\" /CaptureDir:\"" + Dir + "\" /Name:GCC");
         }
 
         /// <summary>Windows' reset uses the recovery image.</summary>
