@@ -14,6 +14,7 @@ namespace Suite.Tests
 {
     // The driver-matching engine that LanriNorControl's Query and QueryLocal call (the WPF control itself can't load
     // here, so its own steps are not run): the shipped tables and package files, 014's present devices, a local server.
+    [Collection("SetupAPI devices")]
     public class LanriNorTests
     {
         static readonly string Shipped = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DrvData");

@@ -7,7 +7,8 @@ namespace Suite.Tests
 {
     // MinoLin.exe ends itself with Environment.Exit, so each test runs it as a child (mono under Xvfb) from a
     // folder of its own, laid out as the host's build lays it out (Lib\GBT_Notebook), with its own registry,
-    // ProgramData and Windows-tool stand-ins (stubs/wintools).
+    // ProgramData and Windows-tool stand-ins (stubs/wintools). Mono opens the display twice: -noreset keeps Xvfb from
+    // resetting when the first connection closes, which under load refused the second.
     public class MinoLinTests
     {
         const string Model = "AERO 16 YE5";
@@ -40,7 +41,7 @@ namespace Suite.Tests
         int Run(params string[] args)
         {
             string tools = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../stubs/wintools"));
-            var info = new ProcessStartInfo("xvfb-run", "-a -n " + new Random(Guid.NewGuid().GetHashCode()).Next(100, 30000) + " mono \"" + P("MinoLin.exe") + "\" " + string.Join(" ", args)) { UseShellExecute = false };
+            var info = new ProcessStartInfo("xvfb-run", "-a -n " + new Random(Guid.NewGuid().GetHashCode()).Next(100, 30000) + " -s -noreset mono \"" + P("MinoLin.exe") + "\" " + string.Join(" ", args)) { UseShellExecute = false };
             info.EnvironmentVariables["MONO_IOMAP"] = "all";
             info.EnvironmentVariables["MONO_REGISTRY_PATH"] = P("reg");
             info.EnvironmentVariables["HOME"] = P("home");
