@@ -321,7 +321,7 @@ namespace GCC
         }
         #endregion
         /// <summary>
-        /// Covers indexes 0 to 15 only, two per column; any other index returns 0.
+        /// Two indexes per column; indexes past 15 use Index / 2.
         /// </summary>
         private int Get_Col_index(int Index) 
         {
@@ -361,6 +361,9 @@ namespace GCC
                     case 14:
                     case 15:
                         ret = 7;
+                        break;
+                    default:
+                        ret = Index / 2;
                         break;
                 }
             }
