@@ -144,6 +144,10 @@ namespace ConnectLib
             {
                 Console.Write(ex.Message);
             }
+            finally
+            {
+                handler.Close();
+            }
         }
 
         // 定義傳送消息方法
