@@ -40,7 +40,14 @@ namespace BraleLio
         /// </summary>
         private void Page_Loaded(object sender, RoutedEventArgs e)
         {
-            InitToggleBtnState();
+            try
+            {
+                InitToggleBtnState();
+            }
+            catch (Exception ex)
+            {
+                LogFile.wrLog("InitToggleBtnState(), " + ex.Message, false);
+            }
         }
 
         private void ApplyMultiLanguageResource()
@@ -62,8 +69,8 @@ namespace BraleLio
 
         /// <summary>
         /// The toggle stays disabled, as set in XAML, if the file is missing or cval is "99". The
-        /// file must contain html/mb_led_susp_sta with a cval attribute, and nothing here catches
-        /// it if that is absent.
+        /// file must contain html/mb_led_susp_sta with a cval attribute; if that is absent, the
+        /// error is logged by Page_Loaded and the toggle stays disabled.
         /// </summary>
         private void InitToggleBtnState()
         {
