@@ -143,20 +143,31 @@ namespace BraleLio
                 string Application = m_Name;
                 string sLog = "Application";
 
-                // SourceExists and CreateEventSource sit outside the try, so an exception from
-                // them reaches the caller.
-                if (!EventLog.SourceExists(Application))
-                {
-                    EventLog.CreateEventSource(Application, sLog);
-                }
+                // If SourceExists or CreateEventSource fails, the event log entry is skipped.
+                bool bSourceReady = true;
                 try
                 {
-                    EventLog.WriteEntry(Application, log, EventLogEntryType.Information);
+                    if (!EventLog.SourceExists(Application))
+                    {
+                        EventLog.CreateEventSource(Application, sLog);
+                    }
                 }
                 catch (Exception e)
                 {
-                    // This fallback write is not guarded; an exception from it reaches the caller.
-                    EventLog.WriteEntry(Application, "Write eventlog fail - "+  e.Message , EventLogEntryType.Information);
+                    bSourceReady = false;
+                    System.Diagnostics.Trace.WriteLine(m_Name + " - Event source check fail - " + e.Message);
+                }
+                if (bSourceReady)
+                {
+                    try
+                    {
+                        EventLog.WriteEntry(Application, log, EventLogEntryType.Information);
+                    }
+                    catch (Exception e)
+                    {
+                        // This fallback write is not guarded; an exception from it reaches the caller.
+                        EventLog.WriteEntry(Application, "Write eventlog fail - "+  e.Message , EventLogEntryType.Information);
+                    }
                 }
             }
 
