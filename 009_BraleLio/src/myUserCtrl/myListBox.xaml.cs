@@ -220,9 +220,11 @@ namespace BraleLio.myUserCtrl {
             }
             if ( !string.IsNullOrEmpty(txbx_Time.Text))
             {
-                // The text holds only digits, but a string beyond int range throws
-                // OverflowException here.
-                iValue_by_filed = int.Parse(txbx_Time.Text);
+                // The text holds only digits, so a string beyond int range is treated as too large.
+                if (!int.TryParse(txbx_Time.Text, out iValue_by_filed))
+                {
+                    iValue_by_filed = int.MaxValue;
+                }
                 if(IsValidNum(iValue_by_filed))
                 {
                     if (iValue_by_filed != iValue)
@@ -295,7 +297,11 @@ namespace BraleLio.myUserCtrl {
 
             // Only out-of-range text is corrected here. In-range text updates iValue only on the
             // next read of m_Value.
-            int reqValue = int.Parse(txbx_Time.Text);
+            int reqValue;
+            if (!int.TryParse(txbx_Time.Text, out reqValue))
+            {
+                reqValue = int.MaxValue;
+            }
             // 2 becomes 5 and 99 becomes 60; 5 to 60 is left as typed.
             if (reqValue < 5)
             {
