@@ -180,7 +180,7 @@ namespace BraleLio.myUserCtrl
 
         private void UC_Highlight()
         {
-            if (_selected)
+            if (_selected && _highlight)
             {
                 this.Opacity = 1;
             }
