@@ -187,6 +187,9 @@ namespace BraleLio.myUserCtrl
                                 this.ellip.Visibility = Visibility.Visible;
                             }
                         }
+                        else {
+                            SetColor(_color);
+                        }
                     }
 
                     bRainbowColor = false;
