@@ -412,11 +412,12 @@ namespace BraleLio
                     if (LoadLayout())
                     {
                         this.ImplementLayout();
+                        Task<int> tL = null;
 
                         if (bARGB20Supported)
                         {
                             //read led layout
-                            var tL = Task<int>.Factory.StartNew(() =>
+                            tL = Task<int>.Factory.StartNew(() =>
                             {
                                 int sts = 0, loop = 20;
                                 while ((sts = GetGen2InitState()) != 1 && loop > 0)
@@ -521,6 +522,10 @@ namespace BraleLio
                                     // exact string, the info just read for that header. The effect
                                     // is then written back to the header's temp json so the file
                                     // matches the profile.
+                                    if (tL != null)
+                                    {
+                                        Task.WaitAny(tL);
+                                    }
                                     if (!string.IsNullOrEmpty(_configs[0].DPh0_Cfg) && _configs[0].DPh0_Cfg == aRGB20Infos.szStrip0Cfg)
                                     {
                                         if (!string.IsNullOrEmpty(_configs[0].DPh0_Setting) && _configs[0].DPh0_Setting != "null")
