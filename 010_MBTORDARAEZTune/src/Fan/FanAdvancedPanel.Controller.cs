@@ -1126,6 +1126,9 @@ namespace MB.TORDARA.EZTune.Fan
             if (0 > fanCartIndex)
                 return changedFlag;
 
+            if (fanCartIndex >= this.Positions.Count)
+                return changedFlag;
+
             if (this.Positions[fanCartIndex] != newRoutedEventArgs.NewSelection)
             {
                 changedFlag     = FanConfigChangedTypes.FanPositionIndexChanged;
@@ -1518,17 +1521,20 @@ namespace MB.TORDARA.EZTune.Fan
 
             currentFanConfigMode = newSmartFanDataPointConfig.Mode;
 
-            // A Fixed config is rewritten in place to Slope_Stepping, so the caller's object
-            // reports Slope_Stepping afterwards. The lookup below still uses the mode read before
-            // the write.
+            // A Fixed config is looked up by its Slope_Stepping curve. The stored mode is left
+            // as it is.
             if (FanConfigMode.Fixed == currentFanConfigMode)
             {
-                newSmartFanDataPointConfig.Mode = FanConfigMode.Slope_Stepping;
+                currentFanConfigMode = FanConfigMode.Slope_Stepping;
             }
 
-            // Computed after the rewrite, so a Fixed config takes auto-stop from its
+            // Computed from the looked-up curve, so a Fixed config takes auto-stop from its
             // Slope_Stepping curve.
-            bEnableAutoFanStop = CheckEnableAutoFanStop4ePropertyConfigurations(newSmartFanDataPointConfig);
+            smartFanModeSettingIndex
+                = newSmartFanDataPointConfig.IndexOfModeSettings(currentFanConfigMode);
+
+            bEnableAutoFanStop = (0 <= smartFanModeSettingIndex)
+                && CheckEnableAutoFanStop4ePropertyConfigurations(newSmartFanDataPointConfig.ModeSettings[smartFanModeSettingIndex]);
 
             if (!bImportConfiguration)
             {
