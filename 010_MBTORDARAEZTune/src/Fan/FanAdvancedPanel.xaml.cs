@@ -620,7 +620,7 @@ namespace MB.TORDARA.EZTune.Fan
             {
                 foreach (ICFileInfoIndex newProfile in newUserConfiguration)
                 {
-                    profileIndex = ICFileInfoIndex.IndexOfPrimaryKey(newUserConfiguration, newProfile);
+                    profileIndex = ICFileInfoIndex.IndexOfPrimaryKey(this.UcProfileComboBox.Configurations, newProfile);
 
                     if (0 <= profileIndex)
                     {
