@@ -364,7 +364,7 @@ namespace MB.TORDARA.EZTune.Overclock
 
             if (PanelFlags.HasFlag(UcOverclockDdrTimingTuningPanel.PanelSelection))
             {
-                bChanged = UcOverclockDdrTimingTuningPanel.IsChanged();
+                bChanged |= UcOverclockDdrTimingTuningPanel.IsChanged();
 
                 if (bChanged)
                 {
