@@ -135,21 +135,21 @@ namespace MB.TORDARA.EZTune.Overclock
             monitoredIndex = FindData.IndexOf(SensorTypes.Voltage, (int)MonitoreSensorsCategories.Vcore, newHardwareMonitoredDatas);
             // A reading of zero or below is skipped and the last shown value stays. The same rule
             // applies to the two clocks below.
-            if (newHardwareMonitoredDatas[monitoredIndex].Value > 0.0f)
+            if (monitoredIndex >= 0 && newHardwareMonitoredDatas[monitoredIndex].Value > 0.0f)
             {
                 UcOverclockCpuInfoPanel.CPUVoltage = newHardwareMonitoredDatas[monitoredIndex].Value;
             }
 
             //CPU Frequency
             monitoredIndex = FindData.IndexOf(SensorTypes.Clock, (int)MonitoreSensorsCategories.CpuClock, newHardwareMonitoredDatas);
-            if (newHardwareMonitoredDatas[monitoredIndex].Value > 0.0f)
+            if (monitoredIndex >= 0 && newHardwareMonitoredDatas[monitoredIndex].Value > 0.0f)
             {
                 UcOverclockCpuInfoPanel.CPUFrequency = newHardwareMonitoredDatas[monitoredIndex].Value;
             }
 
             //DDR Frequency
             monitoredIndex = FindData.IndexOf(SensorTypes.Clock, (int)MonitoreSensorsCategories.DimmClock, newHardwareMonitoredDatas);
-            if (newHardwareMonitoredDatas[monitoredIndex].Value > 0.0f)
+            if (monitoredIndex >= 0 && newHardwareMonitoredDatas[monitoredIndex].Value > 0.0f)
             {
                 UcOverclockCpuInfoPanel.DDRFrequency = newHardwareMonitoredDatas[monitoredIndex].Value;
             }
