@@ -392,20 +392,20 @@ namespace MB.TORDARA.EZTune.Overclock
             sensorIndex = FindData.IndexOf(SensorTypes.Voltage, 0x00000000, newHardwareMonitoredDatas);
             // Only a reading above zero replaces the shown value; a zero or negative reading
             // leaves the previous one on screen instead of blanking it.
-            if (newHardwareMonitoredDatas[sensorIndex].Value > 0.0)
+            if (sensorIndex >= 0 && newHardwareMonitoredDatas[sensorIndex].Value > 0.0)
             CPUVoltage = newHardwareMonitoredDatas[sensorIndex].Value;
 
 
             componentType = 0x00000100;
             sensorIndex = FindData.IndexOf(SensorTypes.Clock, componentType, newHardwareMonitoredDatas);
-            if (newHardwareMonitoredDatas[sensorIndex].Value > 0.0)
+            if (sensorIndex >= 0 && newHardwareMonitoredDatas[sensorIndex].Value > 0.0)
             CPUFrequency = newHardwareMonitoredDatas[sensorIndex].Value;
             
             // Both clock readings use SensorTypes.Clock and differ only by componentType, so
             // exchanging 0x00000100 and 0x00000103 would swap the core and memory clocks.
             componentType = 0x00000103;
             sensorIndex = FindData.IndexOf(SensorTypes.Clock, componentType, newHardwareMonitoredDatas);
-            if (newHardwareMonitoredDatas[sensorIndex].Value > 0.0)
+            if (sensorIndex >= 0 && newHardwareMonitoredDatas[sensorIndex].Value > 0.0)
             DDRFrequency = newHardwareMonitoredDatas[sensorIndex].Value;
         }
 
