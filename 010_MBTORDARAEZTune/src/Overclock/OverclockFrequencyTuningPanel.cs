@@ -769,7 +769,7 @@ namespace MB.TORDARA.EZTune.Overclock
         private void ResetConfig(bool bCheckIsEditable, bool bTriggerChangedEvent = false)
         {
             // Base Clock
-            if (bCheckIsEditable && BaseClockConfig.IsEditable)
+            if (!bCheckIsEditable || BaseClockConfig.IsEditable)
             {
                 if (BaseClockConfig.CurrentIndex != BaseClockConfig.ActiveIndex)
                 {
