@@ -3106,7 +3106,8 @@ namespace MB.TORDARA.EZTune.Overclock
             OverclockDataConverter.Copy2PowerProtectionType(newSaveTunningConfigDatas, ref targetConfigs);
             if (targetConfigs.Count > 0)
             {
-                bSuccess2 = this.SetupOverclockPowerProtectionSettings(targetConfigs, out pbRebootSystem);
+                bSuccess2 = this.SetupOverclockPowerProtectionSettings(targetConfigs, out bool bRebootPowerProtection);
+                pbRebootSystem = pbRebootSystem || bRebootPowerProtection;
             }
 
             if (bSuccess1 || bSuccess2)
