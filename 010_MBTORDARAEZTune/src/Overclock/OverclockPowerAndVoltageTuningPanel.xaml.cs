@@ -577,12 +577,12 @@ namespace MB.TORDARA.EZTune.Overclock
 
         private void HandleOnDisableFunctionFlagsChanged(OverclockDisableFunctions newDisableFuntionFlags)
         {
-            // Power rows are examined only when the voltage list is null or empty.
+            // Voltage and power rows are each examined when their list is not null or empty.
             if (this.VoltageConfigs != null && this.VoltageConfigs.Count > 0)
             {
                 this.HandleOnDisableFunctionFlagsChanged4Voltage(newDisableFuntionFlags);
             }
-            else if (this.PowerConfigs != null && this.PowerConfigs.Count > 0)
+            if (this.PowerConfigs != null && this.PowerConfigs.Count > 0)
             {
                 this.HandleOnDisableFunctionFlagsChanged4Power(newDisableFuntionFlags);
             }
