@@ -368,6 +368,8 @@ namespace MB.TORDARA.EZTune.Overclock.Rules.Intel
                 resultRule |= OverclockDataFilterRules.IntelTurboBoost2dot0;
             }
 
+            pCoreConfigCount = listFrequency.Count;
+
             return resultRule;
         }
 
