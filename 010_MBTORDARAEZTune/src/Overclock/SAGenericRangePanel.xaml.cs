@@ -351,11 +351,11 @@ namespace MB.TORDARA.EZTune.Overclock
 
             for (int i = 0; i < targetConfigs.Count; i++)
             {
-                // Items are matched by Title here, not by DeviceUUID as elsewhere, and only
+                // Items are matched by DeviceUUID, and only
                 // LimitValue is copied, so the bound item instances stay the same. Devices missing
                 // from newConfigs keep their limit, and devices found only in newConfigs are not
                 // added.
-                iCompare2Index = SystemAlertControlDataConfigCollection.IndexOf(targetConfigs[i].Title, ref compareToConfigs);
+                iCompare2Index = SystemAlertControlDataConfigCollection.IndexOf(targetConfigs[i].DeviceUUID, ref compareToConfigs);
                 if (iCompare2Index != -1)
                 {
                     this.Configs[i].LimitValue = compareToConfigs[iCompare2Index].LimitValue;
@@ -464,7 +464,7 @@ namespace MB.TORDARA.EZTune.Overclock
             {
                 // The change is measured against OriginalConfigs, not DefaultConfigs, so restoring
                 // defaults reports a change only when they differ from the saved values.
-                if (IsChanged())
+                if (IsChanged() && (this.Configs.Count > 0))
                 {
                     // The event kind follows the first item's type; anything but Temperature
                     // reports SAFanChanged.
@@ -630,7 +630,7 @@ namespace MB.TORDARA.EZTune.Overclock
                 //
                 bIsSame = (compareConfigs.Count == targetConfigs.Count);
 
-                return bIsSame;
+                return (bIsSame == false);
             }
 
             // A null target or reference list reports no change; the empty-reference case is
@@ -643,6 +643,11 @@ namespace MB.TORDARA.EZTune.Overclock
             {
                 iCompare2Index = 0;
                 iCompare2Index = SystemAlertDataConfig.IndexOf(targetConfig.DeviceUUID, ref compareToConfigs);
+                if (iCompare2Index == -1)
+                {
+                    bIsSame = true;
+                    continue;
+                }
 
                 var compareToConfig = compareToConfigs[iCompare2Index];
                 // With bSyncCompare2EnableAudio set, the reference entry takes the target's
