@@ -548,6 +548,11 @@ namespace MB.TORDARA.EZTune.Overclock
             {
                 mappingItemIndex = 0;
                 mappingItemIndex = SystemAlertDataConfig.IndexOf(deviceUUID: aConfig.DeviceUUID, dataConfigs: ref pCompareConfigs);
+                if (mappingItemIndex == -1)
+                {
+                    bReturn = true;
+                    continue;
+                }
                 SystemAlertDataConfig dataConfigTarget = pCompareConfigs[mappingItemIndex];
                 // This writes into compareConfigs. When called from CheckDefault, the stored
                 // defaults take on the current audio settings before the comparison.
