@@ -549,7 +549,7 @@ namespace MB.TORDARA.EZTune.Overclock
                 }
             }
 
-            return result;
+            return pCurrentChangedType != OverclockConfigChangedTypes.Original;
         }
 
         // Raise Routed Event
@@ -1161,11 +1161,15 @@ namespace MB.TORDARA.EZTune.Overclock
                 UcOverclockVoltageTuningPanel.ChangeConfig(CommandButtonTypes.Reset, this.Configurations);
                 UcOverclockVoltageTuningPanel.IsEnabled = true;
 
-                // If Configurations is still empty, the whole control stays disabled. The timer
-                // has already stopped, so this tick will not run again to enable it.
+                // If Configurations is still empty, the timer is started again so that a later
+                // tick can finish the setup and enable the control.
                 if (Configurations.Count > 0 && this.IsEnabled == false)
                 {
                     this.IsEnabled = true;
+                }
+                else if (Configurations.Count == 0)
+                {
+                    tempTimer.Start();
                 }
             }
         }
@@ -1304,8 +1308,8 @@ namespace MB.TORDARA.EZTune.Overclock
 
             try
             {
-                // Export reports only a false return. Exceptions return before any text is set, so
-                // the finally block shows nothing for them.
+                // A false return and any exception both set the export-failed text, which the
+                // finally block then shows.
                 if (OverclockConfigFileManagement.Instance.Export(e.NewFilePath, profileConfigurations) == false)
                 {
                     Languages.OverclockCulturesHelper.GetErrorExportFailedText(this, out caption, out messageBoxText);
@@ -1313,18 +1317,22 @@ namespace MB.TORDARA.EZTune.Overclock
             }
             catch (System.ArgumentNullException)
             {
+                Languages.OverclockCulturesHelper.GetErrorExportFailedText(this, out caption, out messageBoxText);
                 return;
             }
             catch (System.InvalidOperationException)
             {
+                Languages.OverclockCulturesHelper.GetErrorExportFailedText(this, out caption, out messageBoxText);
                 return;
             }
             catch (System.NotSupportedException)
             {
+                Languages.OverclockCulturesHelper.GetErrorExportFailedText(this, out caption, out messageBoxText);
                 return;
             }
             catch (System.Exception)
             {
+                Languages.OverclockCulturesHelper.GetErrorExportFailedText(this, out caption, out messageBoxText);
                 return;
             }
             finally
