@@ -377,19 +377,19 @@ namespace BelteFen {
         }
 
         private void ApplyMultiLanguageResource() {
-            // en-US uses the base dictionary merged in XAML, so nothing is loaded for it.
-            if (sCultureName == "en-US") return;
+            // en-US loads the base dictionary again, so it takes precedence over any localized one.
+            string sSuffix = (sCultureName == "en-US") ? "" : "." + sCultureName;
 
             try {
 
                 var retDictionary = Application.LoadComponent(
-                            new Uri("/BelteFen;component/Lang/StringResource." + sCultureName + ".xaml",
+                            new Uri("/BelteFen;component/Lang/StringResource" + sSuffix + ".xaml",
                                 UriKind.Relative)) as ResourceDictionary;
 
                 // The base dictionary is matched by its Source string and removed if present. The
-                // localized one is then appended.
+                // requested one is then appended.
                 var w = Resources.MergedDictionaries
-                    .Where(item => item.Source.OriginalString.Equals("Lang/StringResource.xaml", StringComparison.CurrentCultureIgnoreCase))
+                    .Where(item => item.Source != null && item.Source.OriginalString.Equals("Lang/StringResource.xaml", StringComparison.CurrentCultureIgnoreCase))
                     .FirstOrDefault();
 
                 if (w != null) {
@@ -786,14 +786,12 @@ namespace BelteFen {
 
                 Current_Color = 0xffffffff;
                 P_Color.BG_Brush.Color = Color.FromArgb(0xff, 0xff, 0xff, 0xff);
-                if (Sync_But == null)
-                    Create_Sync_Pattern_But_AllWhite();
+                Create_Sync_Pattern_But_AllWhite();
             } else {
                 Color_Area_Control.Visibility = Visibility.Visible;
                 Color_Area_Control_AllWhite.Visibility = Visibility.Collapsed;
 
-                if (Sync_But == null)
-                    Create_Sync_Pattern_But();
+                Create_Sync_Pattern_But();
             }
         }
 
