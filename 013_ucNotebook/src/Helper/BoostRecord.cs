@@ -203,7 +203,7 @@ namespace ucNotebook.Helper
                         // containing "-" is rebuilt instead of parsed. An empty field, as in
                         // "1__0_1" or a trailing underscore, is rebuilt too, although AryConverter
                         // would read it as 0.
-                        if (ary.Contains("") || Array.Exists(ary, x => x.Contains("-")))
+                        if (ary.Length == 1 || ary.Contains("") || Array.Exists(ary, x => x.Contains("-")))
                         {
                             key = DefaultKeyLogicAry(true);
                         }
@@ -349,7 +349,7 @@ namespace ucNotebook.Helper
                         string vKey = RegiRdWt.KeyValue(regPath, "Ckey");
                         string[] ary = vKey.Split('_');
 
-                        if (ary.Contains("") || Array.Exists(ary, x => x.Contains("-")))
+                        if (ary.Length == 1 || ary.Contains("") || Array.Exists(ary, x => x.Contains("-")))
                         {
                             key = CreatorKeyLogicAry(true);
                         }
@@ -420,7 +420,7 @@ namespace ucNotebook.Helper
                         string vKey = RegiRdWt.KeyValue(regPath, "Tkey");
                         string[] ary = vKey.Split('_');
 
-                        if (ary.Contains("") || Array.Exists(ary, x => x.Contains("-")))
+                        if (ary.Length == 1 || ary.Contains("") || Array.Exists(ary, x => x.Contains("-")))
                         {
                             key = TurboKeyLogicAry(true);
                         }
@@ -485,7 +485,7 @@ namespace ucNotebook.Helper
                         string vKey = RegiRdWt.KeyValue(regPath, "Gkey");
                         string[] ary = vKey.Split('_');
 
-                        if (ary.Contains("") || Array.Exists(ary, x => x.Contains("-")))
+                        if (ary.Length == 1 || ary.Contains("") || Array.Exists(ary, x => x.Contains("-")))
                         {
                             key = GamingKeyLogicAry(true);
                         }
@@ -546,7 +546,7 @@ namespace ucNotebook.Helper
                         string vKey = RegiRdWt.KeyValue(regPath, "Bkey");
                         string[] ary = vKey.Split('_');
 
-                        if (ary.Contains("") || Array.Exists(ary, x => x.Contains("-")))
+                        if (ary.Length == 1 || ary.Contains("") || Array.Exists(ary, x => x.Contains("-")))
                         {
                             key = BatteryKeyLogicAry(true);
                         }
@@ -608,7 +608,7 @@ namespace ucNotebook.Helper
                         string vKey = RegiRdWt.KeyValue(regPath, "Mkey");
                         string[] ary = vKey.Split('_');
 
-                        if (ary.Contains("") || Array.Exists(ary, x => x.Contains("-")))
+                        if (ary.Length == 1 || ary.Contains("") || Array.Exists(ary, x => x.Contains("-")))
                         {
                             key = MeetingKeyLogicAry(true);
                         }
@@ -671,7 +671,7 @@ namespace ucNotebook.Helper
                         string vKey = RegiRdWt.KeyValue(regPath, "Skey");
                         string[] ary = vKey.Split('_');
 
-                        if (ary.Contains("") || Array.Exists(ary, x => x.Contains("-")))
+                        if (ary.Length == 1 || ary.Contains("") || Array.Exists(ary, x => x.Contains("-")))
                         {
                             key = SavingKeyLogicAry(true);
                         }
