@@ -1781,6 +1781,7 @@ namespace ucNotebook.Helper
                         else
                         {
                             // Get device current display mode
+                            devMode.dmSize = (short)Marshal.SizeOf(typeof(DEVMODE));
                             _ = EnumDisplaySettings(d.DeviceName, ENUM_CURRENT_SETTINGS, ref devMode);
                             //signal  
                             if (bDC)
@@ -1940,9 +1941,10 @@ namespace ucNotebook.Helper
                         {
                             //find the connector instance we need to set 
                             _ = MonitorFriendlyName(pathInfoArray[i].targetInfo.adapterId, pathInfoArray[i].targetInfo.id);
-                            // The first matching path is taken; the break below keeps it to one
-                            // path per entry of dc.
-                            if (dc.DisplayConfig[j].Device == pathInfoArray[i].targetInfo.outputTechnology)
+                            // The first matching path whose target is not yet used is taken; the
+                            // break below keeps it to one path per entry of dc.
+                            if (dc.DisplayConfig[j].Device == pathInfoArray[i].targetInfo.outputTechnology
+                                && !displayPathInfoArray.Take(iCount).Any(p => p.targetInfo.id == pathInfoArray[i].targetInfo.id && p.targetInfo.adapterId.LowPart == pathInfoArray[i].targetInfo.adapterId.LowPart && p.targetInfo.adapterId.HighPart == pathInfoArray[i].targetInfo.adapterId.HighPart))
                             {
                                 DISPLAYCONFIG_TARGET_PREFERRED_MODE pm = MonitorPreferMode(pathInfoArray[i].targetInfo.adapterId, pathInfoArray[i].targetInfo.id);
                                 displayPathInfoArray[iCount] = pathInfoArray[i];
@@ -2825,6 +2827,7 @@ namespace ucNotebook.Helper
                         }
                         if (combineDeviceName != string.Empty)
                         {
+                            devMode.dmSize = (short)Marshal.SizeOf(typeof(DEVMODE));
                             _ = EnumDisplaySettings(d.DeviceName, ENUM_CURRENT_SETTINGS, ref devMode);
                             Curfeq = devMode.dmDisplayFrequency;
 
