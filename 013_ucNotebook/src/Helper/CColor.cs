@@ -120,6 +120,9 @@ namespace ucNotebook.Helper
         [DllImport("user32.dll")]
         public static extern int ReleaseDC(IntPtr hWnd, IntPtr hDC);
 
+        [DllImport("gdi32.dll")]
+        private static extern bool DeleteDC(IntPtr hdc);
+
         [DllImport("User32.dll")]
         public static extern IntPtr FindWindow(string lpClassName, string lpWindowName);
 
@@ -444,7 +447,7 @@ namespace ucNotebook.Helper
                 }
                // This appends, so the caller passes an empty string.
                ICMProfile = ICMProfile + iccName;
-               ReleaseDC(System.IntPtr.Zero, hDC);
+               DeleteDC(hDC);
             }
             else
             {
@@ -480,6 +483,8 @@ namespace ucNotebook.Helper
             tcPanelName = "";
             bInternal = false;
             GetPanelID(ref tcPanelName, ref bInternal);
+            if (tcPanelName == string.Empty)
+                return;
 
             while (CCCDAPI.EnumDisplayDevices(null, i2, ref lpDisplayDevice, 0) == true)
             {
@@ -489,8 +494,8 @@ namespace ucNotebook.Helper
 
                 while (CCCDAPI.EnumDisplayDevices(lpDisplayDevice.DeviceName, j, ref lpStateDevice, 0) == true)
                 {
-                    // There is no length check here. If GetPanelID found no panel, tcPanelName is
-                    // empty and Substring throws ArgumentOutOfRangeException.
+                    // There is no length check here. If GetPanelID found no panel, the method
+                    // has already returned.
                     if ((lpStateDevice.StateFlags == (CCCDAPI.DisplayDeviceStateFlags.AttachedToDesktop | CCCDAPI.DisplayDeviceStateFlags.MultiDriver)) && (String.Compare(tcPanelName.Substring(12, 7), lpStateDevice.DeviceID.ToString().Substring(8, 7)) == 0))
                     {
                         this.tcPanelName = lpStateDevice.DeviceID;
@@ -541,12 +546,13 @@ namespace ucNotebook.Helper
             // The order is ICM_QUERY, ICM_OFF, then ICM_ON. Whatever its prior state, ICM ends
             // enabled on this DC.
             SetICMMode(hDC, 3);
-            SetICMMode(hDC, 2);
             SetICMMode(hDC, 1);
+            SetICMMode(hDC, 2);
             // This turns on Windows calibration management, a system-wide setting that is not tied
             // to this DC.
             WcsSetCalibrationManagementState(true);
 
+            DisassociateColorProfileFromDevice(null, "D5500.icm", this.tcPanelName);
             DisassociateColorProfileFromDevice(null, "D5800.icm", this.tcPanelName);
             DisassociateColorProfileFromDevice(null, "D6000.icm", this.tcPanelName);
             DisassociateColorProfileFromDevice(null, "D6500.icm", this.tcPanelName);
@@ -579,6 +585,8 @@ namespace ucNotebook.Helper
             tcPanelName = "";
             bInternal = false;
             GetPanelID(ref tcPanelName, ref bInternal);
+            if (tcPanelName == string.Empty)
+                return;
 
             while (CCCDAPI.EnumDisplayDevices(null, i2, ref lpDisplayDevice, 0) == true)
             {
@@ -588,7 +596,7 @@ namespace ucNotebook.Helper
 
                 while (CCCDAPI.EnumDisplayDevices(lpDisplayDevice.DeviceName, j, ref lpStateDevice, 0) == true)
                 {
-                    // As in DeleteMyProfile, an empty tcPanelName throws here.
+                    // As in DeleteMyProfile, an empty tcPanelName has already returned.
                     if ((lpStateDevice.StateFlags == (CCCDAPI.DisplayDeviceStateFlags.AttachedToDesktop | CCCDAPI.DisplayDeviceStateFlags.MultiDriver)) && (String.Compare(tcPanelName.Substring(12, 7), lpStateDevice.DeviceID.ToString().Substring(8, 7)) == 0))
                     {
                         this.tcPanelName = lpStateDevice.DeviceID;
@@ -603,8 +611,8 @@ namespace ucNotebook.Helper
 
             // This is the same query, off, on sequence as in DeleteMyProfile.
             SetICMMode(hDC, 3);
-            SetICMMode(hDC, 2);
             SetICMMode(hDC, 1);
+            SetICMMode(hDC, 2);
             WcsSetCalibrationManagementState(true);
          
             GetICMProfile(hDC, ref bufSize, lpszFilename);
@@ -624,8 +632,8 @@ namespace ucNotebook.Helper
                 }
                 else
                 {
-                    // A path shorter than 39 characters throws ArgumentOutOfRangeException here.
-                    _ICC_Name = PathName.Substring(39);
+                    // A path shorter than 40 characters throws ArgumentOutOfRangeException here.
+                    _ICC_Name = PathName.Substring(40);
                 }
                  DisassociateColorProfileFromDevice(null, _ICC_Name, this.tcPanelName);
             }
@@ -729,15 +737,15 @@ namespace ucNotebook.Helper
                 PathName += lpszFilename?.ToString();
                 if (PathName == origpath && !bForce)
                 {
-                    ReleaseDC(System.IntPtr.Zero, hDC);
+                    DeleteDC(hDC);
                     return;
                 }
             }
             // This is the same query, off, on sequence as in DeleteMyProfile, applied before the
             // profile switch.
             SetICMMode(hDC, 3);
-            SetICMMode(hDC, 2);
             SetICMMode(hDC, 1);
+            SetICMMode(hDC, 2);
 
 
             UInt32 cbProfileName = 0;
@@ -792,7 +800,7 @@ namespace ucNotebook.Helper
             // clickCount is set to 1 whenever a profile is applied. The early return above leaves
             // it unchanged.
             clickCount = 1;
-            ReleaseDC(System.IntPtr.Zero, hDC);
+            DeleteDC(hDC);
         }
         public ulong BlueHue;
         /// <summary>
@@ -819,9 +827,8 @@ namespace ucNotebook.Helper
                 ulong j = 0;
                 while (CCCDAPI.EnumDisplayDevices(lpDisplayDevice.DeviceName, (uint)j, ref lpStateDevice, 0) == true)
                 {
-                    // An empty tcPanelName throws here, because there is no early return when no
-                    // panel is found.
-                    if ((lpStateDevice.StateFlags == (CCCDAPI.DisplayDeviceStateFlags.AttachedToDesktop | CCCDAPI.DisplayDeviceStateFlags.MultiDriver)) && (String.Compare(tcPanelName.Substring(12, 7), lpStateDevice.DeviceID.ToString().Substring(8, 7)) == 0))
+                    // The length check keeps Substring in range when no panel is found.
+                    if ((lpStateDevice.StateFlags == (CCCDAPI.DisplayDeviceStateFlags.AttachedToDesktop | CCCDAPI.DisplayDeviceStateFlags.MultiDriver)) && (tcPanelName.Length >= 19) && (String.Compare(tcPanelName.Substring(12, 7), lpStateDevice.DeviceID.ToString().Substring(8, 7)) == 0))
                     {
                         IntPtr hDC = CreateDC(null, lpDisplayDevice.DeviceName, null, System.IntPtr.Zero);
                         GetDeviceGammaRamp(hDC, ref gammaRamp);
@@ -830,7 +837,7 @@ namespace ucNotebook.Helper
                         // which reads as 120 − (148 − 128) = 100.
                         double bValue = gammaRamp.Blue[1];
                         percent = 120 - (int)(bValue - 128);
-                        ReleaseDC(System.IntPtr.Zero, hDC);
+                        DeleteDC(hDC);
                         // break leaves only the inner loop, so a match under a later adapter would
                         // be read again and overwrite percent.
                         break;
@@ -935,9 +942,8 @@ namespace ucNotebook.Helper
                 ulong j = 0;
                 while (CCCDAPI.EnumDisplayDevices(lpDisplayDevice.DeviceName, (uint)j, ref lpStateDevice, 0) == true)
                 {
-                    // An empty tcPanelName throws here, because there is no early return when no
-                    // panel is found.
-                    if ((lpStateDevice.StateFlags == (CCCDAPI.DisplayDeviceStateFlags.AttachedToDesktop | CCCDAPI.DisplayDeviceStateFlags.MultiDriver)) && (String.Compare(tcPanelName.Substring(12, 7), lpStateDevice.DeviceID.ToString().Substring(8, 7)) == 0))
+                    // The length check keeps Substring in range when no panel is found.
+                    if ((lpStateDevice.StateFlags == (CCCDAPI.DisplayDeviceStateFlags.AttachedToDesktop | CCCDAPI.DisplayDeviceStateFlags.MultiDriver)) && (tcPanelName.Length >= 19) && (String.Compare(tcPanelName.Substring(12, 7), lpStateDevice.DeviceID.ToString().Substring(8, 7)) == 0))
                     {
                         IntPtr hDC = CreateDC(null, lpDisplayDevice.DeviceName, null, System.IntPtr.Zero);
                         GetDeviceGammaRamp(hDC, ref gammaRamp);
@@ -953,7 +959,7 @@ namespace ucNotebook.Helper
 
                         }
                         SetDeviceGammaRamp(hDC, ref gammaRamp);
-                        ReleaseDC(System.IntPtr.Zero, hDC);
+                        DeleteDC(hDC);
                         break;
                     }
                     j++;
@@ -995,10 +1001,10 @@ namespace ucNotebook.Helper
             public UInt16[] Blue;
         }
         /// <summary>
-        /// The methods above pass these values to SetICMMode as the literals 3, 2 and 1.
+        /// The methods above pass these values to SetICMMode as the literals 3, 1 and 2.
         /// </summary>
-        public const Int32 ICM_ON = 1;
-        public const Int32 ICM_OFF = 2;
+        public const Int32 ICM_ON = 2;
+        public const Int32 ICM_OFF = 1;
         public const Int32 ICM_QUERY = 3;
     }
 }
