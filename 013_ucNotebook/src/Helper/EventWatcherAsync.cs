@@ -219,7 +219,8 @@ namespace ucNotebook.Helper
         /// </summary>
         public void StopMonitorWMIEvent()
         {
-            Watcher2.Stop();
+            if (Watcher != null) Watcher.Stop();
+            if (Watcher1 != null) Watcher1.Stop();
         }
 
         /// <summary>
@@ -227,7 +228,8 @@ namespace ucNotebook.Helper
         /// </summary>
         public void RestartMonitorWMIEvent()
         {
-            Watcher2.Start();
+            if (Watcher != null) Watcher.Start();
+            if (Watcher1 != null) Watcher1.Start();
         }
 
         /// <summary>
