@@ -562,8 +562,8 @@ namespace ucNotebook.Helper
             SetStepFanStatus(false);
             SetAutoFanStatus(false);
             SetQuietMode(0);
-            // Passes status false, so whisper is switched off and mode 0 never reaches the driver.
-            SetWhisper(ComData.bNvwhisper, false, 0);
+            // Mode 0 also sets a minimum of 30 FPS inside SetWhisper.
+            SetWhisper(ComData.bNvwhisper, true, 0);
 
         }
 
