@@ -4,8 +4,8 @@ namespace ucNotebook.Helper
 {
     /// <summary>
     /// All members work under HKEY_CURRENT_USER and open the subkey writable. OpenSubKey returns
-    /// null when the subkey is missing, which makes the readers throw NullReferenceException. wKey
-    /// and Del_Key swallow that failure instead.
+    /// null when the subkey is missing, which makes KeyExist return false and the other readers
+    /// throw NullReferenceException. wKey and Del_Key swallow that failure instead.
     /// </summary>
     public class RegiRdWt
     {
@@ -14,6 +14,10 @@ namespace ucNotebook.Helper
         {
             bool exist = false;
             RegistryKey read = Registry.CurrentUser.OpenSubKey(@KeyPath, true);
+            if (read == null)
+            {
+                return false;
+            }
             // A value of any kind counts as existing, an empty string included.
             if (read.GetValue(KeyName) == null)
             {
