@@ -63,6 +63,7 @@ namespace ucNotebook.Service
                 RemoveCommand(oldCommand, newCommand);
             }
             AddCommand(oldCommand, newCommand);
+            OnCanExecuteChanged(this, EventArgs.Empty);
         }
 
         private void RemoveCommand(ICommand oldCommand, ICommand newCommand)
