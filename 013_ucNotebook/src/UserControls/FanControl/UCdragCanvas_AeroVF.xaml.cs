@@ -200,14 +200,14 @@ public partial class UCdragCanvas_AeroVF : UserControl
     }
 
     /// <summary>
-    /// Maps a stored duty in the 0..229 range to a percent for display. The division is integer, so
-    /// Math.Round receives a whole number and changes nothing. Example: 57 * 100 / 229 = 24, and
+    /// Maps a stored duty in the 0..229 range to a percent for display. The division is done in
+    /// floating point and then rounded. Example: 57 * 100 / 229 = 24.9, which rounds to 25, and
     /// 229 gives 100, which is then capped at 99.
     /// </summary>
     private int convertDuty100(int myValue)
     {
         int myDuty = 50;
-        myDuty = (int)Math.Round((double)(myValue * 100 / 229));
+        myDuty = (int)Math.Round(myValue * 100 / 229.0);
         if (myDuty > 99)
         {
             myDuty = 99;
@@ -1946,9 +1946,8 @@ public partial class UCdragCanvas_AeroVF : UserControl
 
     /// <summary>
     /// Resets the custom table to the 7-point default, the same one used on first load. It indexes
-    /// _rgbs with customIndex, so Dynamic must have been shown at least once. The dirty flags are
-    /// not touched. A later apply therefore still writes all points to the registry, but sends to
-    /// the firmware only the dots clicked since the last apply.
+    /// _rgbs with customIndex, so Dynamic must have been shown at least once. Every dirty flag is
+    /// set, so the write below sends all points to the firmware as well as to the registry.
     /// </summary>
     public void defaultClicked()
     {
@@ -2005,6 +2004,7 @@ public partial class UCdragCanvas_AeroVF : UserControl
         items.Add(new Item(currentTableViewModel.MyX13, currentTableViewModel.MyY13));
         items.Add(new Item(currentTableViewModel.MyX14, currentTableViewModel.MyY14));
         items.Add(new Item(currentTableViewModel.MyX15, currentTableViewModel.MyY15));
+        bLevel_1 = bLevel_2 = bLevel_3 = bLevel_4 = bLevel_5 = bLevel_6 = bLevel_7 = bLevel_8 = bLevel_9 = bLevel_10 = bLevel_11 = bLevel_12 = bLevel_13 = bLevel_14 = bLevel_15 = true;
         // Only the first 7 points are drawn. Points 8 to 15 are stacked on point 7 in this default
         // anyway.
         DrawCustomFanLine2();
