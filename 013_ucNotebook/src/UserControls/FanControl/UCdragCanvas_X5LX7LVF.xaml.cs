@@ -191,9 +191,8 @@ public partial class UCdragCanvas_X5LX7LVF
 
     private int convertXback(int xPos)
     {
-        // Converts pixels back to a percent, truncating: 333 gives 39, and 742 gives 88. A point
-        // placed from a whole percent can read back one lower.
-        return (xPos * 100) / _tableWidth;
+        // Converts pixels back to the nearest percent: 333 gives 40, and 742 gives 89.
+        return (int)Math.Round((double)(xPos * 100) / _tableWidth);
     }
 
     private int convertYback(int yPos)
@@ -206,9 +205,8 @@ public partial class UCdragCanvas_X5LX7LVF
     private int convertDuty100(int myValue)
     {
         int z = 50;
-        // Maps a stored 0..229 duty back to a percent. The integer division happens before
-        // Math.Round, so nothing is rounded: 57 gives 24, and 226 gives 98.
-        z = (int)Math.Round((double)(myValue * 100 / 229));
+        // Maps a stored 0..229 duty back to the nearest percent: 57 gives 25, and 226 gives 99.
+        z = (int)Math.Round(myValue * 100 / 229.0);
         // An input of 229 maps to 100. Capping at 99 keeps the point at or below convertY(99), the
         // top value every built-in table uses.
         if (z > 99)
@@ -1281,6 +1279,11 @@ public partial class UCdragCanvas_X5LX7LVF
     /// </summary>
     private void checkPointsRule(int i)
     {
+        // Only points of the shown custom table, which items mirrors, are checked.
+        if (customIndex < 0 || currentTableViewModel != _rgbs[customIndex] || i >= items.Count())
+        {
+            return;
+        }
 
         Item item3 = null;
         Item item4 = null;
