@@ -14,10 +14,10 @@ namespace ucNotebook.UserControls.FanControl
     {
         private FanTableViewModel currentTableViewModel_gpu;
         /// <summary>
-        /// Left at the default 0 rather than -1 like the other indexes. The Eco case in
-        /// switchViewMode relies on its empty-list check instead.
+        /// Starts at -1 like the other indexes. The constructor sets it when it adds the
+        /// Eco table; otherwise the Eco case in switchViewMode adds one.
         /// </summary>
-        private int quietIndex_gpu;
+        private int quietIndex_gpu = -1;
         private bool bAorus17xVf = false;
 
         public UCdragCanvas_gpu()
@@ -88,6 +88,7 @@ namespace ucNotebook.UserControls.FanControl
                 var intLastIndex = _rgbs_gpu.Count();
                 dragCanvas_gpu.DataContext = _rgbs_gpu[intLastIndex - 1];
                 currentTableViewModel_gpu = _rgbs_gpu[intLastIndex - 1];
+                quietIndex_gpu = intLastIndex - 1;
             }
         }
 
@@ -322,9 +323,8 @@ namespace ucNotebook.UserControls.FanControl
                     Level_15_gpu.Visibility = Visibility.Collapsed;
                     Level_16_gpu.Visibility = Visibility.Collapsed;
 
-                    // quietIndex_gpu starts at 0, not -1, so this adds a table only when the list
-                    // is empty. Otherwise Eco binds whatever table sits at index 0, which is the
-                    // one the constructor added when bAorus17xVf was set.
+                    // quietIndex_gpu starts at -1, so this adds a table once. When bAorus17xVf
+                    // was set, the constructor already recorded the table it added at index 0.
                     if (quietIndex_gpu < 0 || _rgbs_gpu.Count() == 0)
                     {
                         quietIndex_gpu = _rgbs_gpu.Count();
