@@ -34,8 +34,8 @@ namespace ucNotebook.UserControls
                 gridProgress.Opacity = 1;
                 barThread = new Thread(barThreadMain);
                 barThread.Name = "MyGpuThread";
-                // A foreground thread keeps the process running until it ends.
-                barThread.IsBackground = false;
+                // A background thread does not keep the process running after the application exits.
+                barThread.IsBackground = true;
                 barThread.Start();
             }
         }
