@@ -211,11 +211,11 @@ namespace ucNotebook.UserControls
                         assignValue = 112;
                         break;
                     case 6:
-                        macroStr = "000101E3012E812E811E";
+                        macroStr = "000101E3012E812E81E3";
                         assignValue = 113;
                         break;
                     case 7:
-                        macroStr = "000101E301078107811E";
+                        macroStr = "000101E30107810781E3";
                         assignValue = 114;
                         break;
                     case 8:
