@@ -162,11 +162,11 @@ namespace ucNotebook.UserControls
                         macroIndex = 112;
                         break;
                     case 6:
-                        exterContent = "000101E3012E812E811E";
+                        exterContent = "000101E3012E812E81E3";
                         macroIndex = 113;
                         break;
                     case 7:
-                        exterContent = "000101E301078107811E";
+                        exterContent = "000101E30107810781E3";
                         macroIndex = 114;
                         break;
                     case 8:
