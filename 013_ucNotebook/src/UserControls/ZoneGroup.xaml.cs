@@ -23,9 +23,9 @@ namespace ucNotebook.UserControls
         
         private void OnMessageReceived(string message, string data, string data2)
         {
-            // Only message 18 refreshes the captions. Non-numeric text makes Convert.ToInt32
-            // throw, and null becomes 0.
-            if (Convert.ToInt32(message) == 18)
+            // Only message 18 refreshes the captions. Non-numeric text and null are ignored.
+            int code;
+            if (int.TryParse(message, out code) && code == 18)
             {
                 // Titles 17, 18 and 19 go to left, centre and right, so rgbTitles needs at least
                 // 20 entries.
