@@ -206,11 +206,11 @@ namespace ucNotebook.UserControls
                         myMacroIndex = 112;
                         break;
                     case 6:
-                        myLable = @"000101E3012E812E811E";
+                        myLable = @"000101E3012E812E81E3";
                         myMacroIndex = 113;
                         break;
                     case 7:
-                        myLable = @"000101E301078107811E";
+                        myLable = @"000101E30107810781E3";
                         myMacroIndex = 114;
                         break;
                     case 8:
