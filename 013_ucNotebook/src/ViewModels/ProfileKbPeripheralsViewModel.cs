@@ -305,8 +305,8 @@ namespace ucNotebook.ViewModels
                 _profileGroup.Clear();
                 Helpers.setupProfileMatrixData();
 
-                // The check reads _Profiles while the loop reads _ProfilesMatrix.
-                if (FusionController._Profiles.Count > 0)
+                // The check and the loop both read _ProfilesMatrix.
+                if (FusionController._ProfilesMatrix.Count > 0)
                 {
                     foreach (HotkeyMacroDateTime asd in FusionController._ProfilesMatrix)
                     {
@@ -320,10 +320,10 @@ namespace ucNotebook.ViewModels
                 }
 
                 bool hasReachedNotOne = false;
-                // Here the add entry is offered only while fewer than five entries are listed. The
+                // Here the add entry is offered only while fewer than totalProfiles entries are listed. The
                 // index set in this part is a fallback. The registry lookup below replaces it when
                 // the stored id is in the list.
-                if (_profileGroup.Count < 5)
+                if (_profileGroup.Count < totalProfiles)
                 {
                     _profileGroup.Add(new ProfileData()
                     {
