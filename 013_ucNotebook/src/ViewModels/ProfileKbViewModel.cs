@@ -366,7 +366,7 @@ namespace ucNotebook.ViewModels
                 Helpers.setupProfileMatrixData();
 
                 //list new profile matrix group
-                if (FusionController._Profiles.Count > 0)
+                if (FusionController._ProfilesMatrix.Count > 0)
                 {
                     // In this rebuild every profile gets CanSee 1, including the first.
                     foreach (HotkeyMacroDateTime HS in FusionController._ProfilesMatrix)
@@ -382,7 +382,7 @@ namespace ucNotebook.ViewModels
 
                 bool isMaxPlus;
                 isMaxPlus = false;
-                if (_profileGroup.Count < 5)
+                if (_profileGroup.Count < (totalProfiles == 10 ? 10 : 5))
                 {
                     _profileGroup.Add(new ProfileData()
                     {
@@ -779,7 +779,7 @@ namespace ucNotebook.ViewModels
                     {
                         _profileGroup.Add(new ProfileData()
                         {
-                            Name = FusionService.rgbTitles[16],
+                            Name = FusionService.rgbTitles.Count > 16 ? FusionService.rgbTitles[16] : "Add +",
                             ProfileId = "add",
                             CanSee = 0
                         });
@@ -791,7 +791,7 @@ namespace ucNotebook.ViewModels
                     {
                         _profileGroup.Add(new ProfileData()
                         {
-                            Name = FusionService.rgbTitles[16],
+                            Name = FusionService.rgbTitles.Count > 16 ? FusionService.rgbTitles[16] : "Add +",
                             ProfileId = "add",
                             CanSee = 0
                         });
