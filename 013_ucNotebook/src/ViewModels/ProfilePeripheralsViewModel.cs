@@ -281,8 +281,26 @@ namespace ucNotebook.ViewModels
       {
         this._advancedFormatProfile = Visibility.Visible;
         this.OnPropertyChange("AdvancedFormatProfile");
-        // indexBeforeCancel is assigned only at the end of construction, so code 5 always returns
-        // to that startup selection.
+        // Code 5 returns to the profile currently stored in the registry, located by id in the
+        // rebuilt list.
+        string currentProfileId = RgbHelper.readCurrentProfileOfRegistry();
+        if (currentProfileId == string.Empty)
+        {
+          this.indexBeforeCancel = -1;
+        }
+        else
+        {
+          int num5 = 0;
+          foreach (ProfileData profileData in this._profileGroup)
+          {
+            if (profileData.ProfileId == currentProfileId)
+            {
+              this.indexBeforeCancel = num5;
+              break;
+            }
+            ++num5;
+          }
+        }
         this._profileIndex = this.indexBeforeCancel;
         this.OnPropertyChange(nameof (ProfileIndex));
       }
