@@ -427,8 +427,8 @@ namespace ucNotebook.ViewModels
             OnPropertyChange("ProfileOpacity");
 
 
-            // Message 5 restores this index. It is assigned only here, so it is the selection from
-            // construction time.
+            // Message 5 recomputes this index from the registry id against the current list and
+            // restores it.
             indexBeforeCancel = _profileIndex;
         }
 
@@ -446,6 +446,16 @@ namespace ucNotebook.ViewModels
                 OnPropertyChange("AdvancedFormatProfile");
 
                 //recover previous profile
+                string idReg = RgbHelper.readCurrentProfileOfRegistry();
+                indexBeforeCancel = -1;
+                for ( int idx = 0; idx < _profileGroup.Count; idx++ )
+                {
+                    if ( _profileGroup[idx].ProfileId == idReg )
+                    {
+                        indexBeforeCancel = idx;
+                        break;
+                    }
+                }
                 _profileIndex = indexBeforeCancel;
                 // Restored through the field, so no profile switch is triggered.
                 OnPropertyChange("ProfileIndex");
