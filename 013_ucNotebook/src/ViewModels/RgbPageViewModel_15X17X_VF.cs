@@ -215,7 +215,7 @@ namespace ucNotebook.ViewModels
                         var myType = FusionLightService.GetLightbarType();
                         int myBrightness = FusionLightService.GetLightbarBrightness();
                         int myDirection = FusionLightService.GetLightbarDirection();
-                        FusionLightService.SetLightEffect_LightBar_100((byte)myType, (byte)_ledSpeed, (byte)_ledBrightness, (byte)_ledColor, (byte)_ledDirection, (byte)_ledSynch);
+                        FusionLightService.SetLightEffect_LightBar_100((byte)myType, (byte)_ledSpeed, (byte)_ledBrightness, (byte)myColor, (byte)myDirection, (byte)_ledSynch);
                     }
                     myBrightGeneral.SynchBrightnessUi(0, _ledBrightness);
                 }
@@ -261,7 +261,7 @@ namespace ucNotebook.ViewModels
                         var myType = FusionLightService.GetLightbarType();
                         int myBrightness = FusionLightService.GetLightbarBrightness();
                         int myDirection = FusionLightService.GetLightbarDirection();
-                        FusionLightService.SetLightEffect_LightBar_100((byte)myType, (byte)_ledSpeed, (byte)_ledBrightness, (byte)_ledColor, (byte)_ledDirection, (byte)_ledSynch);
+                        FusionLightService.SetLightEffect_LightBar_100((byte)myType, (byte)_ledSpeed, (byte)_ledBrightness, (byte)myColor, (byte)myDirection, (byte)_ledSynch);
                     }
 
 
