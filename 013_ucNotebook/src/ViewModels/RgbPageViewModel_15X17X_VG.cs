@@ -232,9 +232,9 @@ namespace ucNotebook.ViewModels
                         int myType = FusionLightService.GetLightbarType();
                         int myBrightness = FusionLightService.GetLightbarBrightness();
                         int myDirection = FusionLightService.GetLightbarDirection();
-                        // The lightbar write keeps the lightbar's own effect type but takes speed,
-                        // brightness, colour and direction from this page's fields.
-                        FusionLightService.SetLightEffect_LightBar_100((byte)myType, (byte)_ledSpeed, (byte)_ledBrightness, (byte)_ledColor, (byte)_ledDirection, (byte)_ledSynch);
+                        // The lightbar write keeps the lightbar's own effect type, colour and
+                        // direction but takes speed and brightness from this page's fields.
+                        FusionLightService.SetLightEffect_LightBar_100((byte)myType, (byte)_ledSpeed, (byte)_ledBrightness, (byte)myColor, (byte)myDirection, (byte)_ledSynch);
                     }
 
                     // Needs SetGeneralUI to have been called before the first brightness change.
@@ -282,7 +282,7 @@ namespace ucNotebook.ViewModels
                         int myType = FusionLightService.GetLightbarType();
                         int myBrightness = FusionLightService.GetLightbarBrightness();
                         int myDirection = FusionLightService.GetLightbarDirection();
-                        FusionLightService.SetLightEffect_LightBar_100((byte)myType, (byte)_ledSpeed, (byte)_ledBrightness, (byte)_ledColor, (byte)_ledDirection, (byte)_ledSynch);
+                        FusionLightService.SetLightEffect_LightBar_100((byte)myType, (byte)_ledSpeed, (byte)_ledBrightness, (byte)myColor, (byte)myDirection, (byte)_ledSynch);
                     }
                 }
             }
@@ -2689,9 +2689,8 @@ namespace ucNotebook.ViewModels
                     }
                 }
 
-                // This table is the shorter ten-entry order, with no circle or rainbow marquee;
-                // RIPPLE is 5 here but 7 in SetResetProfile. If no branch matches, the raw effect
-                // code stays as the position.
+                // This table uses the same twelve-entry order as SetResetProfile. If no branch
+                // matches, the raw effect code stays as the position.
                 int myIndex = FusionLightService.GetLightType();
                 if (FusionLightService.myLightType == FusionLightEffect.STATIC)
                 {
@@ -2713,25 +2712,33 @@ namespace ucNotebook.ViewModels
                 {
                     myIndex = 4;
                 }
-                else if (FusionLightService.myLightType == FusionLightEffect.RIPPLE)
+                else if (FusionLightService.myLightType == FusionLightEffect.CIRCLEMARQUEE)
                 {
                     myIndex = 5;
                 }
-                else if (FusionLightService.myLightType == FusionLightEffect.NEON)
+                else if (FusionLightService.myLightType == FusionLightEffect.RAINBOWMARQUEE)
                 {
                     myIndex = 6;
                 }
-                else if (FusionLightService.myLightType == FusionLightEffect.RAINDROP)
+                else if (FusionLightService.myLightType == FusionLightEffect.RIPPLE)
                 {
                     myIndex = 7;
                 }
-                else if (FusionLightService.myLightType == FusionLightEffect.HEDGE)
+                else if (FusionLightService.myLightType == FusionLightEffect.NEON)
                 {
                     myIndex = 8;
                 }
-                else if (FusionLightService.myLightType == FusionLightEffect.ROTATE)
+                else if (FusionLightService.myLightType == FusionLightEffect.RAINDROP)
                 {
                     myIndex = 9;
+                }
+                else if (FusionLightService.myLightType == FusionLightEffect.HEDGE)
+                {
+                    myIndex = 10;
+                }
+                else if (FusionLightService.myLightType == FusionLightEffect.ROTATE)
+                {
+                    myIndex = 11;
                 }
                 else if (FusionLightService.myLightType == FusionLightEffect.CUSTOM1 ||
                     FusionLightService.myLightType == FusionLightEffect.CUSTOM2 ||
@@ -2749,7 +2756,7 @@ namespace ucNotebook.ViewModels
         }
 
         /// <summary>
-        /// Import loads the named file and refreshes the page using the same ten-entry table as
+        /// Import loads the named file and refreshes the page using the same table as
         /// ProfileChangeEvent. Export writes the keyboard effect to that file. Any other mode
         /// returns false.
         /// </summary>
@@ -2780,25 +2787,33 @@ namespace ucNotebook.ViewModels
                 {
                     myIndex = 4;
                 }
-                else if (FusionLightService.myLightType == FusionLightEffect.RIPPLE)
+                else if (FusionLightService.myLightType == FusionLightEffect.CIRCLEMARQUEE)
                 {
                     myIndex = 5;
                 }
-                else if (FusionLightService.myLightType == FusionLightEffect.NEON)
+                else if (FusionLightService.myLightType == FusionLightEffect.RAINBOWMARQUEE)
                 {
                     myIndex = 6;
                 }
-                else if (FusionLightService.myLightType == FusionLightEffect.RAINDROP)
+                else if (FusionLightService.myLightType == FusionLightEffect.RIPPLE)
                 {
                     myIndex = 7;
                 }
-                else if (FusionLightService.myLightType == FusionLightEffect.HEDGE)
+                else if (FusionLightService.myLightType == FusionLightEffect.NEON)
                 {
                     myIndex = 8;
                 }
-                else if (FusionLightService.myLightType == FusionLightEffect.ROTATE)
+                else if (FusionLightService.myLightType == FusionLightEffect.RAINDROP)
                 {
                     myIndex = 9;
+                }
+                else if (FusionLightService.myLightType == FusionLightEffect.HEDGE)
+                {
+                    myIndex = 10;
+                }
+                else if (FusionLightService.myLightType == FusionLightEffect.ROTATE)
+                {
+                    myIndex = 11;
                 }
                 else if (FusionLightService.myLightType == FusionLightEffect.CUSTOM1 ||
                     FusionLightService.myLightType == FusionLightEffect.CUSTOM2 ||
