@@ -695,9 +695,9 @@ namespace ucNotebook.ViewModels
         }
         private void SetBlackColor()
         {
-            FusionLightService.myRed = 255;
-            FusionLightService.myGreen = 255;
-            FusionLightService.myBlue = 255;
+            FusionLightService.myRed = 0;
+            FusionLightService.myGreen = 0;
+            FusionLightService.myBlue = 0;
             FusionController.UpdateIoneLightType(_ledIndex);
             FusionController.changeLightEffect_Details(0, "effectName");
             RgbHelper.writeFusionLightEffect2RegistryIone();
