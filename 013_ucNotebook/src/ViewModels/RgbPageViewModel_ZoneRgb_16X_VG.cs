@@ -223,8 +223,11 @@ namespace ucNotebook.ViewModels
                         _ledIndex = -1;
                         OnPropertyChange("LedIndex");
 
-                        myBrightGeneral.SynchLightTypeUi(2);
-                        myBrightGeneral.SynchBrightnessUi(0, _ledBrightness);
+                        if (myBrightGeneral != null)
+                        {
+                            myBrightGeneral.SynchLightTypeUi(2);
+                            myBrightGeneral.SynchBrightnessUi(0, _ledBrightness);
+                        }
 
                     }
                 }
