@@ -904,6 +904,7 @@ namespace ucNotebook.ViewModels
                         this._advancedFormatCustom = Visibility.Collapsed;
                         this._advancedFormatLedLightbar = Visibility.Collapsed;
                         this._advancedFormatLed = Visibility.Visible;
+                        ShowHideOptionUi();
                     }
 
 
