@@ -468,20 +468,13 @@ namespace ucNotebook.ViewModels
                         int type = (int)KeyboardDomainLogic.FusionLightService.myLightbarTypePeripherals;
                         int color = KeyboardDomainLogic.FusionLightService.GetLightbarColor();
 
-                        if (type == (int)KeyboardModel.FusionLightbarPeripheralsEffect.PulseChange)
+                        if (_ledDirection == (int)KeyboardDomainLogic.FusionLightService.IoneDirection.Left)
                         {
-                            if (_ledDirection == (int)KeyboardDomainLogic.FusionLightService.IoneDirection.Left)
-                            {
-                                KeyboardDomainLogic.FusionLightService.SetLightEffect_LightBar_Peripherals_100((byte)type, (byte)_ledSpeed, (byte)_ledBrightness, (byte)color, (byte)KeyboardDomainLogic.FusionLightService.IoneDirection.Right, (byte)0);
-                            }
-                            else if (_ledDirection == (int)KeyboardDomainLogic.FusionLightService.IoneDirection.Right)
-                            {
-                                KeyboardDomainLogic.FusionLightService.SetLightEffect_LightBar_Peripherals_100((byte)type, (byte)_ledSpeed, (byte)_ledBrightness, (byte)color, (byte)KeyboardDomainLogic.FusionLightService.IoneDirection.Left, (byte)0);
-                            }
-                            else
-                            {
-                                KeyboardDomainLogic.FusionLightService.SetLightEffect_LightBar_Peripherals_100((byte)type, (byte)_ledSpeed, (byte)_ledBrightness, (byte)color, (byte)_ledDirection, (byte)0);
-                            }
+                            KeyboardDomainLogic.FusionLightService.SetLightEffect_LightBar_Peripherals_100((byte)type, (byte)_ledSpeed, (byte)_ledBrightness, (byte)color, (byte)KeyboardDomainLogic.FusionLightService.IoneDirection.Right, (byte)0);
+                        }
+                        else if (_ledDirection == (int)KeyboardDomainLogic.FusionLightService.IoneDirection.Right)
+                        {
+                            KeyboardDomainLogic.FusionLightService.SetLightEffect_LightBar_Peripherals_100((byte)type, (byte)_ledSpeed, (byte)_ledBrightness, (byte)color, (byte)KeyboardDomainLogic.FusionLightService.IoneDirection.Left, (byte)0);
                         }
                         else
                         {
@@ -2046,7 +2039,7 @@ namespace ucNotebook.ViewModels
             // Brightness comes from the keyboard service; speed is not reloaded here.
             _ledBrightness = KeyboardDomainLogic.FusionLightService.GetFusionBrightness();  //kb and lightbar
             ///////////////////////////////////
-            _ledDirection = KeyboardDomainLogic.FusionLightService.myIteDirection;
+            _ledDirection = KeyboardDomainLogic.FusionLightService.myIteDirection - 1;
             //////////////////////////////////
 
             OnPropertyChange("LedIndex");
@@ -2225,7 +2218,7 @@ namespace ucNotebook.ViewModels
 
                     // The lightbar record is rebuilt from the service afterwards, so it stores the
                     // colour the service reports after this call.
-                    KeyboardDomainLogic.FusionLightService.SetLightEffect_LightBar_Peripherals_100((byte)type, (byte)_ledSpeed, (byte)_ledBrightness, (byte)color, (byte)_ledDirection, (byte)0);
+                    KeyboardDomainLogic.FusionLightService.SetLightEffect_LightBar_Peripherals_100((byte)type, (byte)_ledSpeed, (byte)_ledBrightness, (byte)color, (byte)((int)type == (int)KeyboardModel.FusionLightbarPeripheralsEffect.PulseChange && _ledDirection == (int)KeyboardDomainLogic.FusionLightService.IoneDirection.Left ? (int)KeyboardDomainLogic.FusionLightService.IoneDirection.Right : (int)type == (int)KeyboardModel.FusionLightbarPeripheralsEffect.PulseChange && _ledDirection == (int)KeyboardDomainLogic.FusionLightService.IoneDirection.Right ? (int)KeyboardDomainLogic.FusionLightService.IoneDirection.Left : _ledDirection), (byte)0);
 
                     UpdateLightbarSettingsOfRegistry();
                     return;
@@ -2325,7 +2318,7 @@ namespace ucNotebook.ViewModels
 
                     System.Console.WriteLine("--- set green ---" + type.ToString() + "|" + color.ToString());
 
-                    KeyboardDomainLogic.FusionLightService.SetLightEffect_LightBar_Peripherals_100((byte)type, (byte)_ledSpeed, (byte)_ledBrightness, (byte)color, (byte)_ledDirection, (byte)0);
+                    KeyboardDomainLogic.FusionLightService.SetLightEffect_LightBar_Peripherals_100((byte)type, (byte)_ledSpeed, (byte)_ledBrightness, (byte)color, (byte)((int)type == (int)KeyboardModel.FusionLightbarPeripheralsEffect.PulseChange && _ledDirection == (int)KeyboardDomainLogic.FusionLightService.IoneDirection.Left ? (int)KeyboardDomainLogic.FusionLightService.IoneDirection.Right : (int)type == (int)KeyboardModel.FusionLightbarPeripheralsEffect.PulseChange && _ledDirection == (int)KeyboardDomainLogic.FusionLightService.IoneDirection.Right ? (int)KeyboardDomainLogic.FusionLightService.IoneDirection.Left : _ledDirection), (byte)0);
                     UpdateLightbarSettingsOfRegistry();
                     return;
                 }
@@ -2418,7 +2411,7 @@ namespace ucNotebook.ViewModels
                     KeyboardModel.FusionLightbarPeripheralsEffect type = KeyboardDomainLogic.FusionLightService.myLightbarTypePeripherals;
                     int color = (int)KeyboardDomainLogic.FusionLightService.LightColor.Blue;
 
-                    KeyboardDomainLogic.FusionLightService.SetLightEffect_LightBar_Peripherals_100((byte)type, (byte)_ledSpeed, (byte)_ledBrightness, (byte)color, (byte)_ledDirection, (byte)0);
+                    KeyboardDomainLogic.FusionLightService.SetLightEffect_LightBar_Peripherals_100((byte)type, (byte)_ledSpeed, (byte)_ledBrightness, (byte)color, (byte)((int)type == (int)KeyboardModel.FusionLightbarPeripheralsEffect.PulseChange && _ledDirection == (int)KeyboardDomainLogic.FusionLightService.IoneDirection.Left ? (int)KeyboardDomainLogic.FusionLightService.IoneDirection.Right : (int)type == (int)KeyboardModel.FusionLightbarPeripheralsEffect.PulseChange && _ledDirection == (int)KeyboardDomainLogic.FusionLightService.IoneDirection.Right ? (int)KeyboardDomainLogic.FusionLightService.IoneDirection.Left : _ledDirection), (byte)0);
                     this.UpdateLightbarSettingsOfRegistry();
                     return;
                 }
@@ -2511,7 +2504,7 @@ namespace ucNotebook.ViewModels
                     KeyboardModel.FusionLightbarPeripheralsEffect type = KeyboardDomainLogic.FusionLightService.myLightbarTypePeripherals;
                     int color = (int)KeyboardDomainLogic.FusionLightService.LightColor.Orange;
 
-                    KeyboardDomainLogic.FusionLightService.SetLightEffect_LightBar_Peripherals_100((byte)type, (byte)_ledSpeed, (byte)_ledBrightness, (byte)color, (byte)_ledDirection, (byte)0);
+                    KeyboardDomainLogic.FusionLightService.SetLightEffect_LightBar_Peripherals_100((byte)type, (byte)_ledSpeed, (byte)_ledBrightness, (byte)color, (byte)((int)type == (int)KeyboardModel.FusionLightbarPeripheralsEffect.PulseChange && _ledDirection == (int)KeyboardDomainLogic.FusionLightService.IoneDirection.Left ? (int)KeyboardDomainLogic.FusionLightService.IoneDirection.Right : (int)type == (int)KeyboardModel.FusionLightbarPeripheralsEffect.PulseChange && _ledDirection == (int)KeyboardDomainLogic.FusionLightService.IoneDirection.Right ? (int)KeyboardDomainLogic.FusionLightService.IoneDirection.Left : _ledDirection), (byte)0);
                     UpdateLightbarSettingsOfRegistry();
                     return;
                 }
@@ -2603,7 +2596,7 @@ namespace ucNotebook.ViewModels
                     KeyboardModel.FusionLightbarPeripheralsEffect type = KeyboardDomainLogic.FusionLightService.myLightbarTypePeripherals;
                     int color = (int)KeyboardDomainLogic.FusionLightService.LightColor.Yellow;
 
-                    KeyboardDomainLogic.FusionLightService.SetLightEffect_LightBar_Peripherals_100((byte)type, (byte)_ledSpeed, (byte)_ledBrightness, (byte)color, (byte)_ledDirection, (byte)0);
+                    KeyboardDomainLogic.FusionLightService.SetLightEffect_LightBar_Peripherals_100((byte)type, (byte)_ledSpeed, (byte)_ledBrightness, (byte)color, (byte)((int)type == (int)KeyboardModel.FusionLightbarPeripheralsEffect.PulseChange && _ledDirection == (int)KeyboardDomainLogic.FusionLightService.IoneDirection.Left ? (int)KeyboardDomainLogic.FusionLightService.IoneDirection.Right : (int)type == (int)KeyboardModel.FusionLightbarPeripheralsEffect.PulseChange && _ledDirection == (int)KeyboardDomainLogic.FusionLightService.IoneDirection.Right ? (int)KeyboardDomainLogic.FusionLightService.IoneDirection.Left : _ledDirection), (byte)0);
                     UpdateLightbarSettingsOfRegistry();
                     return;
                 }
@@ -2695,7 +2688,7 @@ namespace ucNotebook.ViewModels
                     KeyboardModel.FusionLightbarPeripheralsEffect type = KeyboardDomainLogic.FusionLightService.myLightbarTypePeripherals;
                     int color = (int)KeyboardDomainLogic.FusionLightService.LightColor.Purple;
 
-                    KeyboardDomainLogic.FusionLightService.SetLightEffect_LightBar_Peripherals_100((byte)type, (byte)_ledSpeed, (byte)_ledBrightness, (byte)color, (byte)_ledDirection, (byte)0);
+                    KeyboardDomainLogic.FusionLightService.SetLightEffect_LightBar_Peripherals_100((byte)type, (byte)_ledSpeed, (byte)_ledBrightness, (byte)color, (byte)((int)type == (int)KeyboardModel.FusionLightbarPeripheralsEffect.PulseChange && _ledDirection == (int)KeyboardDomainLogic.FusionLightService.IoneDirection.Left ? (int)KeyboardDomainLogic.FusionLightService.IoneDirection.Right : (int)type == (int)KeyboardModel.FusionLightbarPeripheralsEffect.PulseChange && _ledDirection == (int)KeyboardDomainLogic.FusionLightService.IoneDirection.Right ? (int)KeyboardDomainLogic.FusionLightService.IoneDirection.Left : _ledDirection), (byte)0);
                     UpdateLightbarSettingsOfRegistry();
                     return;
                 }
@@ -2787,7 +2780,7 @@ namespace ucNotebook.ViewModels
                     KeyboardModel.FusionLightbarPeripheralsEffect type = KeyboardDomainLogic.FusionLightService.myLightbarTypePeripherals;
                     int color = (int)KeyboardDomainLogic.FusionLightService.LightColor.White;
 
-                    KeyboardDomainLogic.FusionLightService.SetLightEffect_LightBar_Peripherals_100((byte)type, (byte)_ledSpeed, (byte)_ledBrightness, (byte)color, (byte)_ledDirection, (byte)0);
+                    KeyboardDomainLogic.FusionLightService.SetLightEffect_LightBar_Peripherals_100((byte)type, (byte)_ledSpeed, (byte)_ledBrightness, (byte)color, (byte)((int)type == (int)KeyboardModel.FusionLightbarPeripheralsEffect.PulseChange && _ledDirection == (int)KeyboardDomainLogic.FusionLightService.IoneDirection.Left ? (int)KeyboardDomainLogic.FusionLightService.IoneDirection.Right : (int)type == (int)KeyboardModel.FusionLightbarPeripheralsEffect.PulseChange && _ledDirection == (int)KeyboardDomainLogic.FusionLightService.IoneDirection.Right ? (int)KeyboardDomainLogic.FusionLightService.IoneDirection.Left : _ledDirection), (byte)0);
                     UpdateLightbarSettingsOfRegistry();
                     return;
                 }
