@@ -2565,8 +2565,11 @@ namespace ucNotebook.ViewModels
                     case FusionLightEffect.Breathing:
                         myEffectType = 4;
                         break;
+                    case FusionLightEffect.Static:
+                        myEffectType = 3;
+                        break;
                     case FusionLightEffect.Flash:
-                        myEffectType = 5;
+                        myEffectType = 7;
                         break;
                     case FusionLightEffect.CPU:
                         myEffectType = 6;
