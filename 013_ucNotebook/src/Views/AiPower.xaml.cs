@@ -228,11 +228,17 @@ namespace ucNotebook.Views
             {
                 foreach (int id in listGpuAppId)
                 {
-                    string filepath = Process.GetProcessById(id).MainModule.FileName;
-                    int lastSeparatorIndex = filepath.LastIndexOf("\\");
-                    string fileName = filepath.Substring(lastSeparatorIndex + 1);
+                    try
+                    {
+                        string filepath = Process.GetProcessById(id).MainModule.FileName;
+                        int lastSeparatorIndex = filepath.LastIndexOf("\\");
+                        string fileName = filepath.Substring(lastSeparatorIndex + 1);
 
-                    _ = fileName.ToUpper().Contains("GCC");
+                        _ = fileName.ToUpper().Contains("GCC");
+                    }
+                    catch
+                    {
+                    }
                 }
             }
 
@@ -473,8 +479,8 @@ namespace ucNotebook.Views
                     // since the first query is seen.
                     if (CheckNvServiceStatus() != "Running")
                     {
-                        AiBtnPower3.IsEnabled = true;
-                        AiBtnPower2.IsEnabled = false;
+                        AiBtnPower3.IsEnabled = false;
+                        AiBtnPower2.IsEnabled = true;
                         AiBtnPower4.IsEnabled = true;
                         AiPowerGuard.Visibility = Visibility.Hidden;
                         return;
