@@ -380,6 +380,8 @@ namespace ucNotebook.Views
 
                 if (currentTableViewModel.MyX12 != 0 && currentTableViewModel.MyY12 != 0)
                     image12.Opacity = 1;
+                else
+                    image12.Opacity = 0;
                 if (currentTableViewModel.MyX13 != 0 && currentTableViewModel.MyY13 != 0)
                     image13.Opacity = 1;
                 else
@@ -393,6 +395,8 @@ namespace ucNotebook.Views
 
                 if (currentTableViewModel.MyX12 != 0 && currentTableViewModel.MyY12 != 0)
                     Level_12.Opacity = 1;
+                else
+                    Level_12.Opacity = 0;
                 if (currentTableViewModel.MyX13 != 0 && currentTableViewModel.MyY13 != 0)
                     Level_13.Opacity = 1;
                 else
@@ -449,16 +453,16 @@ namespace ucNotebook.Views
                 txtFanMode.Text = this.FindResource("strFanTurbo") as string;
                 FixedBox.Visibility = DynamicBox.Visibility = Visibility.Collapsed;
 
-                // Turbo draws only two points, and markers and labels 3 to 15 are hidden.
+                // Turbo draws only two points, and markers and labels 3 to 16 are hidden.
                 p.Points.Add(new Point(currentTableViewModel.MyX, _tableHeight - currentTableViewModel.MyY - _radius));
                 p.Points.Add(new Point(currentTableViewModel.MyX2, _tableHeight - currentTableViewModel.MyY2 - _radius));
                 image.Opacity = image2.Opacity = 1;
                 image3.Opacity = image4.Opacity = image5.Opacity = image6.Opacity = image7.Opacity = image8.Opacity = image9.Opacity = 
-                image10.Opacity = image11.Opacity = image12.Opacity = image13.Opacity = image14.Opacity = image15.Opacity = 0;
+                image10.Opacity = image11.Opacity = image12.Opacity = image13.Opacity = image14.Opacity = image15.Opacity = image16.Opacity = 0;
 
                 Level_1.Opacity = Level_2.Opacity = 1;
                 Level_3.Opacity = Level_4.Opacity = Level_5.Opacity = Level_6.Opacity = Level_7.Opacity = Level_8.Opacity = Level_9.Opacity = Level_10.Opacity = Level_11.Opacity = Level_12.Opacity =
-                Level_13.Opacity = Level_14.Opacity = Level_15.Opacity = 0;
+                Level_13.Opacity = Level_14.Opacity = Level_15.Opacity = Level_16.Opacity = 0;
 
                 if (bSeltevia17xVf)
                 {
