@@ -689,6 +689,9 @@ namespace ucNotebook.Views
                 k++;
             }
 
+            if (policyCurrent == null)
+                return;
+
             // The first point has no predecessor. It is checked only against its 40 percent
             // temperature limit, the 25 percent duty minimum and the duty of the next point.
             if (i == 0)
