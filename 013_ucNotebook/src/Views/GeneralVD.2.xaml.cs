@@ -78,7 +78,12 @@ namespace ucNotebook.Views
                     // on that order through thisAppNo.
                     foreach (int id in listGpuAppId)
                     {
-                        string _apppath = Process.GetProcessById(id).MainModule.FileName;
+                        string _apppath = string.Empty;
+                        try
+                        {
+                            _apppath = Process.GetProcessById(id).MainModule.FileName;
+                        }
+                        catch { }
                         listGpuAppPath.Add(_apppath);
                         int _darashSecond = _apppath.LastIndexOf(@"\");
                         string _appName = _apppath.Substring(_darashSecond + 1);
@@ -441,8 +446,10 @@ namespace ucNotebook.Views
                 AutomationElement element = AutomationElement.FromHandle(dm);
                 AutomationElement elementA = element.FindFirst(TreeScope.Subtree,
                new PropertyCondition(AutomationElement.ClassNameProperty, "SysTreeView32"));
+                if (elementA == null) return isFind;
                 AutomationElement nvidia = elementA.FindFirst(TreeScope.Subtree,
                new PropertyCondition(AutomationElement.NameProperty, nv_text));
+                if (nvidia == null) return isFind;
 
                 // This window is held topmost only while the category is expanded and scanned. It
                 // is reset once the scan ends.
@@ -958,6 +965,7 @@ namespace ucNotebook.Views
             if (checkNvidiaAudio())
             {
                 showSetDefaultProgressbar();
+                _timerResetStep2.Tick -= new EventHandler(OnResetStep2_Tick);
                 _timerResetStep2.Tick += new EventHandler(OnResetStep2_Tick);
                 _timerResetStep2.Interval = TimeSpan.FromMilliseconds(2500);
                 _timerResetStep2.Start();
@@ -965,6 +973,7 @@ namespace ucNotebook.Views
             else
             {
                 showSetDefaultProgressbar();
+                _timerReset.Tick -= new EventHandler(OnReset_Tick);
                 _timerReset.Tick += new EventHandler(OnReset_Tick);
                 _timerReset.Interval = TimeSpan.FromMilliseconds(2500);
                 _timerReset.Start();
