@@ -399,7 +399,7 @@ namespace ucNotebook.Views
                     int csvalue = 80;
                     cWMI.SetChargeStop(csvalue);//First Time Set Charging Node = Step 80.                    
                     tgbtnCharge.IsChecked = true;
-                    sk1.SetValue("Charge Mode", 0, Microsoft.Win32.RegistryValueKind.DWord);
+                    sk1.SetValue("Charge Mode", 4, Microsoft.Win32.RegistryValueKind.DWord);
                     sk1.SetValue("Charge Stop", csvalue, Microsoft.Win32.RegistryValueKind.DWord);
                 }
                 else
