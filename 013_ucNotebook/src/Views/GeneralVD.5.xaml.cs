@@ -647,6 +647,7 @@ namespace ucNotebook.Views
                 audioep = null;
                 audioep = enumerator.GetDefaultAudioEndpoint(EDataFlow.eRender, ERole.eConsole);
                 audioEpVol = audioep.AudioEndpointVolume;
+                audioEpVol.OnVolumeNotification += new AudioEndpointVolumeNotificationDelegate(AudioEndpointVolume_OnVolumeNotification);
                 float vol = audioEpVol.MasterVolumeLevelScalar * 100;
                 bool mute = audioEpVol.Mute;
                 int upvol = (int)Math.Round(vol);
