@@ -503,6 +503,7 @@ namespace ucNotebook.Views
                 else if (eyevalue == BrightnessNow)
                 {
                     bri_slider.ValueChanged += new RoutedPropertyChangedEventHandler<double>(bri_slider_ValueChanged);
+                    EventWatcherAsync.BrightnessMonitor(flag: true);
                 }
             }
         }
@@ -936,6 +937,12 @@ namespace ucNotebook.Views
                 else if (val == 10)
                 {
                     AscValue = Convert.ToInt32(BrightnessNow * 0.5);
+                }
+                if ((long)BrightnessNow == AscValue)
+                {
+                    bri_slider.ValueChanged += new RoutedPropertyChangedEventHandler<double>(bri_slider_ValueChanged);
+                    EventWatcherAsync.BrightnessMonitor(flag: true);
+                    return;
                 }
                 // The ramp takes about 3 s in total. For example, 80 dimmed to 56 is 24 one-unit
                 // steps, so 3000/24 = 125 ms per tick.
