@@ -478,16 +478,18 @@ namespace ucNotebook.Views {
                 switch (type)
                 {
                     case 0:
-                        myAssignmentKbUS.parseKeyMatrix();
+                        if (isCopilot) myAssignmentKbUSCopilot.parseKeyMatrix();
+                        else myAssignmentKbUS.parseKeyMatrix();
                         break;
                     case 1:
-                        myAssignmentKbUK.parseKeyMatrix();
+                        if (isCopilot) myAssignmentKbUKCopilot.parseKeyMatrix();
+                        else myAssignmentKbUK.parseKeyMatrix();
                         break;
                     case 2:
                         myAssignmentKbJP.parseKeyMatrix();
                         break;
                     // Case 3 parses the 65 control recorded in the constructor. With neither 65
-                    // flag set, both branches parse myAssignmentKbUS.
+                    // flag set, each branch parses its own US control.
                     case 3:
                         System.Console.WriteLine("--------- parse key ----------");
                         if (isCopilot)
@@ -504,7 +506,7 @@ namespace ucNotebook.Views {
                                 }
                                 else
                                 {
-                                    myAssignmentKbUS.parseKeyMatrix();
+                                    myAssignmentKbUSCopilot.parseKeyMatrix();
                                 }
                             }
                         }
