@@ -59,8 +59,8 @@ namespace ucNotebook.Views
             cpuApiThread = new Thread(cpuApiThreadMain);
             cpuApiThread.Name = "MyNewThread3";
             cpuApiThread.Priority = ThreadPriority.Highest;
-            // As a foreground thread, it keeps the process running for as long as its loop runs.
-            cpuApiThread.IsBackground = false;
+            // As a background thread, it ends with the process instead of keeping it running.
+            cpuApiThread.IsBackground = true;
             cpuApiThread.Start();
             // Clearing this makes the first ticks skip the load fields until new data containing
             // '|' arrives.
@@ -232,6 +232,7 @@ namespace ucNotebook.Views
             ManagementObjectSearcher objSearcher = new ManagementObjectSearcher(scope, query, myop);
             ManagementObjectCollection moc = objSearcher.Get();
             int disknum = 0;
+            int shownDisk = -1;
             foreach (ManagementObject diskinfo in moc)
             {
                 // At most three disks are stored, in slots 0 to 2, matching SizeConst = 3 on
@@ -302,6 +303,7 @@ namespace ucNotebook.Views
                             pfVC.txtDrvLetter.Text = disks.DiskInfo[disknum].DriverLetter;
                         }));
                     }
+                    shownDisk = disknum;
                     disknum++;
                 }
                 else if (mode.ToLower().Contains("optane") || mode.ToLower().Contains("raid"))
@@ -348,6 +350,7 @@ namespace ucNotebook.Views
                             pfVC.txtDrvLetter.Text = disks.DiskInfo[disknum].DriverLetter;
                         }));
                     }
+                    shownDisk = disknum;
                     disknum++;
                 }
                 else if (diskinterfacetype.Contains("USB"))
@@ -413,6 +416,7 @@ namespace ucNotebook.Views
                                 pfVC.txtDrvLetter.Text = disks.DiskInfo[disknum].DriverLetter;
                             }));
                         }
+                        shownDisk = disknum;
                     }
                     else
                     {
@@ -498,6 +502,7 @@ namespace ucNotebook.Views
                                             pfVC.txtDrvLetter.Text = disks.DiskInfo[disknum].DriverLetter;
                                         }));
                                     }
+                                    shownDisk = disknum;
                                 }
                             }
                             else
@@ -564,6 +569,13 @@ namespace ucNotebook.Views
                         disks.DiskInfo[disk_listnumb].DriverLetter = driverLetterList[2].Substring(0, driverLetterList[2].Length - 1);
                     }
                 }
+            }
+            if (shownDisk >= 0)
+            {
+                pfVC.Dispatcher.Invoke(new Action(() =>
+                {
+                    pfVC.txtDrvLetter.Text = disks.DiskInfo[shownDisk].DriverLetter;
+                }));
             }
             // The battery and fan queries run on the UI thread through Invoke, after all disk work
             // has finished.
