@@ -440,11 +440,14 @@ namespace ucNotebook.Views
 
 
             /////////////////////////////////Temp
-            cpuApiThread = new Thread(cpuApiThreadMain);
-            cpuApiThread.Name = "MyNewThread3";
-            cpuApiThread.IsBackground = false;
-            cpuApiThread.Priority = ThreadPriority.Highest;
-            cpuApiThread.Start();
+            if (cpuApiThread == null)
+            {
+                cpuApiThread = new Thread(cpuApiThreadMain);
+                cpuApiThread.Name = "MyNewThread3";
+                cpuApiThread.IsBackground = false;
+                cpuApiThread.Priority = ThreadPriority.Highest;
+                cpuApiThread.Start();
+            }
             GPULOADDATA.CPULOAD = string.Empty;
             // The tick handler is attached here, so CpuApiTimer_Tick starts running only after
             // OnTick has called this method.
@@ -760,6 +763,8 @@ namespace ucNotebook.Views
                 // three elements, as SizeConst on DISKINFO_ARRAY sets. A plain new
                 // DISKINFO_ARRAY() leaves the array null, and the indexing below would then fail.
                 IntPtr ptr = Marshal.AllocHGlobal(Marshal.SizeOf(disks));
+                try
+                {
 
                 VolumeDeviceIoControl.GetDriverLetterList(ref driverletter);
 
@@ -1188,6 +1193,11 @@ namespace ucNotebook.Views
                         pfVD.txtBattery.Foreground = Brushes.Red;
                     }
                 });
+                }
+                catch (Exception ex)
+                {
+                    Helper.Loggin.Save_to_Log("[NB]Common MSG", "Dashboard disk pass failed: " + ex.Message);
+                }
                 Marshal.FreeHGlobal(ptr);
                 // The loop makes one pass every three seconds plus the time its WMI and SMART
                 // queries take. CancellationPending is checked only between passes.
