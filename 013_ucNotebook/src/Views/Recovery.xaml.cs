@@ -364,7 +364,7 @@ namespace ucNotebook.Views
                     myrp.Close();
 
                     // A missing or empty expected hash also fails this check. The file is deleted
-                    // and the throw ends the application through the catch below.
+                    // and the throw reaches the catch below, which reports the failure.
                     if (!FileMatchesSha256(tempFile, m_wimSha256))
                     {
                         File.Delete(tempFile);
@@ -399,9 +399,9 @@ namespace ucNotebook.Views
                 }
                 catch
                 {
-                    // Any failure in the download, hash check, install or size step terminates the
-                    // whole application.
-                    Environment.Exit(Environment.ExitCode);
+                    // Any failure in the download, hash check, install or size step is reported in
+                    // the status box.
+                    txtbStatus.Text = (string)FindResource("strWIMFail");
                 }
             });
         }
@@ -462,7 +462,7 @@ namespace ucNotebook.Views
                     procss.WaitForExit();
                     procss.Close();
                     // Same parse as in checkOS. A token that does not parse throws here, and
-                    // because this runs inside Download's try, that ends the application.
+                    // because this runs inside Download's try, that is reported as a failure.
                     foreach (string reSultS in output.Split(new[] { " " }, StringSplitOptions.None))
                     {
                         if(reSultS.Contains(","))
@@ -927,10 +927,12 @@ namespace ucNotebook.Views
                     // 進入熱插拔狀態需請 cmd.exe 退出以免讓 DISMDiskABRD 誤認 USB 插入碟被鎖死例外
                     if (CMD_process != null)
                     {
-                        CMD_process.CancelOutputRead();
-                        CMD_process.Kill();
-                        CMD_process.Close();
+                        Process proc = CMD_process;
                         CMD_process = null;
+                        proc.CancelOutputRead();
+                        proc.Kill();
+                        proc.WaitForExit();
+                        proc.Close();
                     }
                     m_bInBackup = false;
                     string RecoveryRemind = ((string)FindResource("strRecoveryRemind")).Replace("32", recovertImgSize.ToString());
@@ -1181,7 +1183,7 @@ namespace ucNotebook.Views
                 for (int i = 0; i < driveInfo.Count(); i++)
                 {
                     // Only a volume labelled RecoveryImage that is mounted at R: is hidden here.
-                    if (driveInfo[i].VolumeLabel == "RecoveryImage" && driveInfo[i].Name == @"R:\")
+                    if (driveInfo[i].IsReady && driveInfo[i].VolumeLabel == "RecoveryImage" && driveInfo[i].Name == @"R:\")
                     {
                         ucNotebook.Helper.CWMI hiddenRC = new Helper.CWMI();
                         hiddenRC.hidRCDrive(driveInfo[i].Name);
