@@ -56,8 +56,8 @@ namespace ucNotebook.Views
     public partial class RgbPage : UserControl, IGetSetData
     {
         /// <summary>
-        /// Stays null when no keyboard is found. Only OnTick and AiBoostKeyboardLedControl test it
-        /// before use.
+        /// Stays null when no keyboard is found. Only OnTick, ProfileChangeEvent and
+        /// AiBoostKeyboardLedControl test it before use.
         /// </summary>
         public IRgbViewModel myDiViewModel = null;
         public RgbPageViewModel myRgbModel { get; set; }
@@ -396,7 +396,7 @@ namespace ucNotebook.Views
         private void ProfileChangeEvent(object sender, EventArgs e)
         {
             // True means the view model has handled the change itself, so no name box is opened.
-            if(myDiViewModel.ProfileChangeEvent())
+            if(myDiViewModel == null || myDiViewModel.ProfileChangeEvent())
             {
                 return;
             }
