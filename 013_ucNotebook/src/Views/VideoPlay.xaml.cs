@@ -77,9 +77,18 @@ namespace ucNotebook.Views
             // IsBackground means the thread does not keep the process alive.
             new Thread(() =>
             {
-                if (File.Exists(PathFile))
+                try
                 {
-                    File.Delete(PathFile);
+                    if (File.Exists(PathFile))
+                    {
+                        File.Delete(PathFile);
+                    }
+                }
+                catch (IOException)
+                {
+                }
+                catch (UnauthorizedAccessException)
+                {
                 }
             })
             {
