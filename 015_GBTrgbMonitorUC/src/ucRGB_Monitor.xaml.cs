@@ -257,12 +257,12 @@ namespace GBT_rgbMonitor_UC
 						LogFile.wrLog("[msg_910]: Resume from Suspend\n");
 						// Runs on the dispatcher. Initial() is retried up to 100 times, one second
 						// apart, until the device reports support.
-						Dispatcher.BeginInvoke(new Action(() =>
+						Dispatcher.BeginInvoke(new Action(async () =>
 						{
 							do
 							{
 								Initial();
-								Thread.Sleep(1000);
+								await System.Threading.Tasks.Task.Delay(1000);
 								num++;
 							} while (!bSupport && num < 100);
 							// With no sync partners, the monitor's own settings are sent again.
