@@ -592,7 +592,7 @@ namespace RENNORIO
                             }
                             if (up == null)
                             {
-                                break;
+                                continue;
                             }
                             else
                             {
@@ -960,7 +960,7 @@ namespace RENNORIO
             // w1 is sized and placed here, before it is ever shown, so it opens in the same corner
             // when the OK button hands off to it.
             w1.Width = w1.Width * w / 3840;
-            w1.Height = w1.Height * w / 3840;
+            w1.Height = w1.Height * h / 2160;
             w1.temp.Width = w1.temp.Width * w / 3840;
             w1.temp.Height = w1.temp.Height * h / 2160;
             w1.Left = System.Windows.SystemParameters.WorkArea.Width - w1.Width;
