@@ -134,9 +134,9 @@ namespace Dynamic_Lighting_Fun_Lib
                 sDevkey += USB_ID;
                 RegistryKey rk = RegistryKey.OpenBaseKey(RegistryHive.CurrentUser, RegistryView.Registry64);
                 RegistryKey sk = rk.OpenSubKey(sDevkey, true);
-                // The write is skipped when the value already matches. A missing value casts null
-                // to int and throws, so a key without the value is never written.
-                if ((sk != null) && ((int)sk.GetValue(Key_name) != Status_value))
+                // The write is skipped when the value already matches. A missing value does not
+                // match, so a key without the value is written as well.
+                if ((sk != null) && ((sk.GetValue(Key_name) as int?) != Status_value))
                 {
                     sk.SetValue(Key_name, Status_value, RegistryValueKind.DWord);
                 }
