@@ -116,7 +116,8 @@ namespace EasyTuneEngineService.Security
 			{
 				// Prefix match also admits generic names: "System.Collections.Generic.List"
 				// matches "System.Collections.Generic.List`1[[...]]". Only the outer type name is
-				// compared here, and assemblyName is not compared at all.
+				// compared here; the resolved type's assembly and generic arguments are checked
+				// after step 3.
 				if (typeName.StartsWith(allowedType, StringComparison.OrdinalIgnoreCase))
 				{
 					isAllowed = true;
@@ -150,7 +151,70 @@ namespace EasyTuneEngineService.Security
 				throw new SerializationException($"Unable to resolve type '{typeName}'.");
 			}
 
+			if (!IsTypePermitted(type))
+			{
+				LogSecurityEvent(
+					"UNAUTHORIZED DESERIALIZATION ATTEMPT - Type: " + fullTypeName,
+					EventLogEntryType.Warning
+					);
+				throw new SerializationException(
+					$"Type '{typeName}' is not in the allowed types list."
+					);
+			}
+
 			return type;
+		}
+
+		/// <summary>
+		/// Checks a resolved type, its element type and its generic arguments against both lists.
+		/// </summary>
+		private static bool IsTypePermitted(Type type)
+		{
+			if (type.HasElementType)
+			{
+				return IsTypePermitted(type.GetElementType());
+			}
+
+			string name = (type.IsGenericType ? type.GetGenericTypeDefinition() : type).FullName ?? type.Name;
+
+			foreach (string blockedType in BlockedTypes)
+			{
+				if (name.StartsWith(blockedType, StringComparison.OrdinalIgnoreCase))
+				{
+					return false;
+				}
+			}
+
+			bool isListed = false;
+			foreach (string allowedType in AllowedTypes)
+			{
+				if (name.StartsWith(allowedType, StringComparison.OrdinalIgnoreCase))
+				{
+					// Listed System types must come from the core library.
+					if (allowedType.StartsWith("System.", StringComparison.Ordinal)
+						&& type.Assembly != typeof(object).Assembly)
+					{
+						return false;
+					}
+					isListed = true;
+					break;
+				}
+			}
+
+			if (!isListed)
+			{
+				return false;
+			}
+
+			foreach (Type argument in type.GetGenericArguments())
+			{
+				if (!IsTypePermitted(argument))
+				{
+					return false;
+				}
+			}
+
+			return true;
 		}
 
 		/// <summary>
