@@ -34,10 +34,14 @@ namespace TalnoRel
                         ss.WriteString("OK");
                         
                     }
-                    // Reached with null when creation failed; the exception ends the loop and the
-                    // server stops.
-                    ps.Close();
-                    ps.Dispose();
+                    else
+                    {
+                        System.Threading.Thread.Sleep(1000);
+                    }
+                    // Reached with null when creation failed; the loop then waits a second and
+                    // tries to create the pipe again.
+                    ps?.Close();
+                    ps?.Dispose();
                 }
 
             }
