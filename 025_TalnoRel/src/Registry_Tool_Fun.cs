@@ -185,15 +185,14 @@ namespace TalnoRel
                 USB_ID = USB_ID.Replace(@"\\?", "");
                 string set_Reg_key_path = @"Software\Microsoft\Lighting\Devices" + USB_ID;
                 RegistryKey hkml = RegistryKey.OpenBaseKey(Microsoft.Win32.RegistryHive.CurrentUser, Microsoft.Win32.RegistryView.Registry64);
-                // CreateSubKey creates the key if absent, so a read can leave an empty device key
-                // behind.
-                RegistryKey hkml_IXTELIO = hkml.CreateSubKey(set_Reg_key_path);
+                // OpenSubKey returns null when the key is absent, so a read leaves nothing behind.
+                RegistryKey hkml_IXTELIO = hkml.OpenSubKey(set_Reg_key_path);
                 if (hkml_IXTELIO != null)
                 {
                     // A value stored as a non-DWORD fails the cast and the method returns 0.
                     ret_value = (int)hkml_IXTELIO.GetValue(Key_name, 0);
                 }
-                hkml_IXTELIO.Close();
+                hkml_IXTELIO?.Close();
                 hkml.Close();
             }
             catch (Exception ec)
@@ -244,9 +243,8 @@ namespace TalnoRel
                 
                 if(hkml_IXTELIO != null)
                 {
-                    // Throws when the value is missing, so a value that does not yet exist is
-                    // never created; the error is only logged.
-                    int pri_Value = (int)hkml_IXTELIO.GetValue(Key_name);
+                    // A missing value reads as null and differs from Status_value, so it is created.
+                    int? pri_Value = (int?)hkml_IXTELIO.GetValue(Key_name);
                     if(pri_Value != Status_value)
                     {
                         hkml_IXTELIO.SetValue(Key_name, Status_value, Microsoft.Win32.RegistryValueKind.DWord);
