@@ -115,11 +115,15 @@ namespace TalnoRel
                 // the writes above pass first.
                 await Task.Delay(1000);
                 dynamic_Lighting_Lib_Obj.Reg_Change_Flag = true;
+                dynamic_Lighting_Lib_Obj.mUI_Event -= Dynamic_Lighting_Lib_Obj_mUI_Event;
                 dynamic_Lighting_Lib_Obj.mUI_Event += Dynamic_Lighting_Lib_Obj_mUI_Event;
             }
             catch (Exception ec)
             {
                 Log_Fun.Save_to_Log("SyncDevice", ec.Message);
+                dynamic_Lighting_Lib_Obj.Reg_Change_Flag = true;
+                dynamic_Lighting_Lib_Obj.mUI_Event -= Dynamic_Lighting_Lib_Obj_mUI_Event;
+                dynamic_Lighting_Lib_Obj.mUI_Event += Dynamic_Lighting_Lib_Obj_mUI_Event;
             }
         }
 
