@@ -83,11 +83,10 @@ namespace LedUsbDongle
             Color c = ColorUtil.HSL2RGB(Hue, 1.0, dLight);
 
             Hue = Hue + iStep;
-            // Hue resets only when it lands exactly on 360, so the step size must divide 360
-            // evenly.
-            if (Hue == 360)
+            // Hue wraps back into the 0-360 range once it reaches or passes 360.
+            if (Hue >= 360)
             {
-                Hue = 0;
+                Hue = Hue % 360;
             }
 
             return c;
@@ -107,6 +106,7 @@ namespace LedUsbDongle
             }
             else
             {
+                light2 = 0.5;
                 dLight = Lightness;
             }
             
