@@ -18,19 +18,25 @@ namespace LedUsbDongle
             if (bShowMsg)
             {
                 const string app_log = "Application";  // Define app_log for crude logger.
-                // Create the source, if it does not already exist. 
-                if (!EventLog.SourceExists(m_Name))
-                {
-                    EventLog.CreateEventSource(m_Name, app_log);
-                }
-
                 try
                 {
+                    // Create the source, if it does not already exist. 
+                    if (!EventLog.SourceExists(m_Name))
+                    {
+                        EventLog.CreateEventSource(m_Name, app_log);
+                    }
+
                     EventLog.WriteEntry(m_Name, log, EventLogEntryType.Information);
                 }
                 catch (Exception ex)
                 {
-                    EventLog.WriteEntry(m_Name, "Write eventlog fail - " + ex.Message, EventLogEntryType.Information);
+                    try
+                    {
+                        EventLog.WriteEntry(m_Name, "Write eventlog fail - " + ex.Message, EventLogEntryType.Information);
+                    }
+                    catch (Exception)
+                    {
+                    }
                 }
             }
 
