@@ -2343,8 +2343,8 @@ namespace OSDSidekick
             the_program_path += "msiv.exe";
 
             // The path is quoted so that SC.exe accepts a folder containing spaces. The binpath=
-            // argument is written with no space before the value.
-            String command = "create msiv binpath=\"" + the_program_path + "\"";
+            // argument is written with one space before the value, as SC.exe requires.
+            String command = "create msiv binpath= \"" + the_program_path + "\"";
 
             try
             {
