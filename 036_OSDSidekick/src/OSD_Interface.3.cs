@@ -239,6 +239,7 @@ namespace OSDSidekick
                     }
                     break;
             }
+            MonitorDev[Monitor_act_Index] = a_Monitor;
         }
         /// <summary>
         /// Re-binds Windows handles for cable-attached monitors, where HDIM_USB is 0, by matching
@@ -718,6 +719,7 @@ namespace OSDSidekick
                     if(Mon_DDC.via_or_realtek == -1)
                     {
                         MonitorDev.Remove(MonitorDev[i]);
+                        i--;
                     }
                     else
                     {
