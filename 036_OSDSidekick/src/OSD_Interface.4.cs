@@ -217,9 +217,8 @@ namespace OSDSidekick
             // A_MonitorDev therefore starts from MonitorDev[index].
             A_MonitorDev = MonitorDev[index];
             A_MonitorDev.monitor_hotkey = Hotkey2Monitor(ref A_MonitorDev);
-            // The result is written back at Monitor_act_Index, not at the index it was read from.
-            // The two only agree when the caller passes the active monitor's index.
-            MonitorDev[Monitor_act_Index] = A_MonitorDev;
+            // The result is written back at the index it was read from.
+            MonitorDev[index] = A_MonitorDev;
         }
         //Change input parameter for Hotkey2Moniter_Load()
         public List<HOTKEY> Hotkey2Monitor(ref All_Monitor A_MonitorDev)
