@@ -183,7 +183,7 @@ namespace OSDSidekick
 
             for (ai = 0; ai < FunctionExtras.Length; ai++)
             {
-                if ((FunctionExtras[ai].FunctionCode & 2UL) == 10UL && DdcInterface.MonitorDev[DdcInterface.Monitor_act_Index].Soc_model == FunctionExtras[ai].model)
+                if ((FunctionExtras[ai].FunctionCode & 2UL) == 2UL && DdcInterface.MonitorDev[DdcInterface.Monitor_act_Index].Soc_model == FunctionExtras[ai].model)
                     break;
             }
             if (ai >= FunctionExtras.Length)
