@@ -102,13 +102,14 @@ namespace OSDSidekick
             allItem.Add(item7);
 
             Obj.Clear();
-            // The range added for CV27Q comes before the capability search below. The search then
-            // appends its own Low/High pair.
+            // CV27Q uses its own 0..3 range. Other models take their range from the capability
+            // search below.
             if (DdcInterface.MonitorDev[Monitor_Index].Soc_model == "CV27Q")
             {
                 Obj.Add(new GBT_Item_Name { Name = "Low", Id = 0 });
                 Obj.Add(new GBT_Item_Name { Name = "High", Id = 3 });
             }
+            else
             {
                 int i;
                 for (i = 0; i < FunctionExtras.Length; i++)
@@ -372,15 +373,15 @@ namespace OSDSidekick
                             };
                             allItem.Add(item9);
                             break;
-                        // "Auto" is listed first but carries Id 3. The accepted range is still
-                        // 0..2, so any other reading is reported as 0.
+                        // "Auto" is listed first but carries Id 3. The accepted range widens to
+                        // 0..3 to include it, so any other reading is reported as 0.
                         case 0x30:
                             Obj.Add(new GBT_Item_Name { Name = "Auto", Id = 3 });
                             Obj.Add(new GBT_Item_Name { Name = LangArray[35], Id = 0 });
                             Obj.Add(new GBT_Item_Name { Name = LangArray[36], Id = 1 });
                             Obj.Add(new GBT_Item_Name { Name = LangArray[37], Id = 2 });
                             n = 0;
-                            if ((DdcInterface.MonitorDev[Monitor_Index].monitor_ddc[10].current > 2) || (DdcInterface.MonitorDev[Monitor_Index].monitor_ddc[10].current < 0))
+                            if ((DdcInterface.MonitorDev[Monitor_Index].monitor_ddc[10].current > 3) || (DdcInterface.MonitorDev[Monitor_Index].monitor_ddc[10].current < 0))
                             {
                                 n = 0;
                             }
