@@ -196,7 +196,7 @@ namespace EltaLix
                     }
                     else
                     {
-                        if (Return_HSL.Lightness < From_HSL.Lightness)
+                        if (Return_HSL.Lightness < From_HSL.Lightness && (From_HSL.Lightness == 1 || Return_HSL.Lightness < 0.5))
                         {
                             Return_HSL.Lightness += GetBreathStep_value();
                             if (From_HSL.Lightness != 1)//满值可以支持到1
