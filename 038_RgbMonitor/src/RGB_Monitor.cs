@@ -731,6 +731,7 @@ namespace RgbMonitor
             // when the write failed.
             if (bSetDigitalMode_0)
             {
+                StopFrameThread(paramStrip0.ledstrip);
                 Start_DLED_Effect(paramStrip0.ledstrip, paramStrip0.mode, paramStrip0.speed);
             }
             if (iRet == 0)
@@ -1587,6 +1588,9 @@ namespace RgbMonitor
                 case LMode_8297.MODE_WAVE:
                     RGBCalibration cal = new RGBCalibration(myColorObj_Old.R_Cal, myColorObj_Old.G_Cal, myColorObj_Old.B_Cal);
                     DStrip0_WavObj.Init_Data(0, _Brightness, 0, cal);
+                    strip0_display_buff = new byte[STRIP0_MAX_DATA_BYTES];
+                    times1 = STRIP0_MAX_DATA_BYTES / 57;
+                    iLed2 = STRIP0_MAX_DATA_BYTES % 57;
                     CopyWaveData(0);
                     return result;
                 case LMode_8297.MODE_STAR_SLIDE:
@@ -1746,10 +1750,11 @@ namespace RgbMonitor
             int iLen = 0;
             byte[] dummy = new byte[8];
             byte[] stripData = new byte[STRIP0_MAX_DATA_BYTES];
-            // The wave pattern is tiled in blocks of 7 LEDs. Example: 11 LEDs gives iTimes 1 and
-            // iRemain 4, so one full block is copied, then the first 12 bytes of the next.
-            iTimes = (int)STRIP0_MAX_LED_COUNT / 7;
-            iRemain = (int)STRIP0_MAX_LED_COUNT % 7;
+            // The wave pattern is tiled in blocks of the 12 LEDs WaveObject gives. Example: 40 LEDs
+            // gives iTimes 3 and iRemain 4, so three full blocks are copied, then the first 12 bytes
+            // of the next.
+            iTimes = (int)STRIP0_MAX_LED_COUNT / 12;
+            iRemain = (int)STRIP0_MAX_LED_COUNT % 12;
             byte[] waveData = DStrip0_WavObj.GetWaveData();
             iLen = waveData.Length;
             for (int i = 0; i < iTimes; i++)
