@@ -159,6 +159,7 @@ namespace GCC
 
             if (this.UcInstructionMessageBox.ArrowUpTailVisibility != arrowUpVisibility) this.UcInstructionMessageBox.ArrowUpTailVisibility = arrowUpVisibility;
             if (arrowUpVisibility == Visibility.Visible && this.UcInstructionMessageBox.ArrowUpTailMargin != arrowUpMargin) this.UcInstructionMessageBox.ArrowUpTailMargin = arrowUpMargin;
+            if (arrowUpVisibility == Visibility.Visible && this.UcInstructionMessageBox.ArrowUpTail.HorizontalAlignment != arrowUpHorizontalAlignment) this.UcInstructionMessageBox.ArrowUpTail.HorizontalAlignment = arrowUpHorizontalAlignment;
 
         }
 
