@@ -61,9 +61,12 @@ namespace ConnectLib
                             Receive_Length = Buffer_Size
                         };
                         // The sender argument is a Network_Fun_Args; handlers must cast it and
-                        // take over the client socket. With no subscriber, the accepted socket is
-                        // never used or closed.
+                        // take over the client socket; with no subscriber it is closed.
                         Network_Fun(Network_Args, 0);
+                    }
+                    else
+                    {
+                        receiveClient.Close();
                     }
                 }
             }
