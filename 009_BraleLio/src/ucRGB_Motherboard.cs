@@ -353,16 +353,15 @@ namespace BraleLio
 
         private void ApplyMultiLanguageResource()
         {
-            // en-US is served by the default dictionary, so nothing is loaded.
-            if (sCultureName == "en-US")
-                return;
+            // en-US loads the default dictionary again, so it takes precedence over a translated one.
+            string sSuffix = (sCultureName == "en-US") ? "" : "." + this.sCultureName;
 
             try
             {
-                ResourceDictionary resItem = Application.LoadComponent(new Uri("/BraleLio;component/Languages/StringResource." + this.sCultureName + ".xaml", UriKind.Relative)) as ResourceDictionary;
+                ResourceDictionary resItem = Application.LoadComponent(new Uri("/BraleLio;component/Languages/StringResource" + sSuffix + ".xaml", UriKind.Relative)) as ResourceDictionary;
                 // The default dictionary is removed before the translated one is added, so only
                 // the translated strings supply the shared keys.
-                ResourceDictionary exItem = this.Resources.MergedDictionaries.Where(item => item.Source.OriginalString.Equals("Languages/StringResource.xaml", StringComparison.CurrentCultureIgnoreCase)).FirstOrDefault();
+                ResourceDictionary exItem = this.Resources.MergedDictionaries.Where(item => item.Source != null && item.Source.OriginalString.Equals("Languages/StringResource.xaml", StringComparison.CurrentCultureIgnoreCase)).FirstOrDefault();
                 if (exItem != null)
                     this.Resources.MergedDictionaries.Remove(exItem);
 
