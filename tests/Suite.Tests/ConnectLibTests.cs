@@ -80,5 +80,24 @@ namespace Suite.Tests
             }
             Assert.Equal("溫度 42", received);
         }
+
+        [Fact]
+        public void Async_server_closes_a_connection_that_no_handler_takes()
+        {
+            int port = FreePort();
+            new Thread(() => new AsyncServer(IPAddress.Loopback, port).Start()) { IsBackground = true }.Start();
+            using (var client = new TcpClient())
+            {
+                for (int i = 0; i < 50 && !client.Connected; i++)
+                {
+                    Thread.Sleep(100);
+                    try { client.Connect(IPAddress.Loopback, port); } catch (SocketException) { }
+                }
+                var stream = client.GetStream();
+                stream.ReadTimeout = 5000;
+                stream.Write(new byte[] { 1 }, 0, 1);
+                Assert.Equal(0, stream.Read(new byte[16], 0, 16));
+            }
+        }
     }
 }
