@@ -74,7 +74,7 @@ namespace Suite.Tests
 
         // Mono lists registry subkeys in lower case, so the device id here is lower case too.
         [Fact]
-        public void Switch_is_written_only_to_matching_keys_that_hold_it()
+        public void Switch_is_written_only_to_matching_keys()
         {
             const string id = @"\\?\hid#vid_048d&pid_5702#1&0#{4d1e55b2-f16f-11cf-88cb-001111000030}";
             SetValue(id.Replace(@"\\?", ""), 1);
@@ -85,7 +85,7 @@ namespace Suite.Tests
 
             Assert.Equal(0, Registry_Tool_Fun_Class.Get_Dynamic_Light_Reg_Status(id, "AmbientLightingEnabled"));
             Assert.Equal(1, Registry_Tool_Fun_Class.Get_Dynamic_Light_Reg_Status(@"\hid#vid_1234&pid_0001", "AmbientLightingEnabled"));
-            Assert.Null(Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Lighting\Devices\hid#vid_048d").GetValue("AmbientLightingEnabled"));
+            Assert.Equal(0, Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Lighting\Devices\hid#vid_048d").GetValue("AmbientLightingEnabled"));
             Assert.Equal(0, Registry_Tool_Fun_Class.Get_Dynamic_Light_Reg_Status(@"\hid#missing", "AmbientLightingEnabled"));
         }
 
