@@ -410,23 +410,22 @@ namespace MB.TORDARA.EZTune.Overclock
             }
 
             tempIndex = Norrano.EnvironmentControl.Common.FindData.IndexOf(Norrano.EnvironmentControl.Common.HardwareMonitor.SensorTypes.VID, 0, newHardwareMonitoredDatas);
-            // The index returned by IndexOf is used without a range check, so each sensor looked
-            // up must be present in the list. A reading of zero or below keeps the value shown
+            // A sensor missing from the list, or a reading of zero or below, keeps the value shown
             // before.
-            if (newHardwareMonitoredDatas[tempIndex].Value > 0)
+            if (tempIndex >= 0 && newHardwareMonitoredDatas[tempIndex].Value > 0)
             {
                 UcOverclockCpuInfoPanel.CPUVoltage = newHardwareMonitoredDatas[tempIndex].Value;
             }
 
             // The second argument picks which Clock reading to use and is passed on as it stands.
             tempIndex = Norrano.EnvironmentControl.Common.FindData.IndexOf(Norrano.EnvironmentControl.Common.HardwareMonitor.SensorTypes.Clock, 256, newHardwareMonitoredDatas);
-            if (newHardwareMonitoredDatas[tempIndex].Value > 0)
+            if (tempIndex >= 0 && newHardwareMonitoredDatas[tempIndex].Value > 0)
             {
                 UcOverclockCpuInfoPanel.CPUFrequency = newHardwareMonitoredDatas[tempIndex].Value;
             }
 
             tempIndex = Norrano.EnvironmentControl.Common.FindData.IndexOf(Norrano.EnvironmentControl.Common.HardwareMonitor.SensorTypes.Clock, 259, newHardwareMonitoredDatas);
-            if (newHardwareMonitoredDatas[tempIndex].Value > 0)
+            if (tempIndex >= 0 && newHardwareMonitoredDatas[tempIndex].Value > 0)
             {
                 UcOverclockCpuInfoPanel.DDRFrequency = newHardwareMonitoredDatas[tempIndex].Value;
             }
