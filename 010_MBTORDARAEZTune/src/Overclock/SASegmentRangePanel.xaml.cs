@@ -320,9 +320,8 @@ namespace MB.TORDARA.EZTune.Overclock
         }
 
         /// <summary>
-        /// Converts the new configs into a temporary collection and matches rows by Title, not
-        /// DeviceUUID. The ordinal, case-sensitive match means a title that differs only in case is
-        /// treated as absent. Only MaximumValue and MinimumValue are copied, leaving DisplayItem
+        /// Converts the new configs into a temporary collection and matches rows by DeviceUUID.
+        /// Only MaximumValue and MinimumValue are copied, leaving DisplayItem
         /// and EnableAudio as the user set them. Existing rows with no match are left unchanged,
         /// and new entries with no existing row are dropped.
         /// </summary>
@@ -347,7 +346,7 @@ namespace MB.TORDARA.EZTune.Overclock
             SystemAlertConverter.ToControlDataConfig(dataConfigs: ref newConfigs, pSystemAlertControlDataConfigs: ref pUpdateSystemAlertControlDataConfigs);
             for (int i = 0; i < pSystemAlertControlDataConfigs.Count; ++i)
             {
-                updateItemIndex = this.InternalIndexOf(deviceTitle: pSystemAlertControlDataConfigs[i].Title, pSystemAlertControlDataConfigs: ref pUpdateSystemAlertControlDataConfigs);
+                updateItemIndex = this.InternalIndexOf(deviceUUID: pSystemAlertControlDataConfigs[i].DeviceUUID, pSystemAlertControlDataConfigs: ref pUpdateSystemAlertControlDataConfigs);
                 if (updateItemIndex != -1)
                 {
                     if (pSystemAlertControlDataConfigs[i].SelectionRange.MaximumValue != pUpdateSystemAlertControlDataConfigs[updateItemIndex].SelectionRange.MaximumValue)
