@@ -537,8 +537,8 @@ namespace MB.TORDARA.EZTune.Overclock
             if (compareConfigs.Count == 0)
             {
                 // With an empty compare list, the result is whether OriginalConfigs and
-                // targetConfigs have the same count, whichever list was passed as compareConfigs.
-                bReturn = this.OriginalConfigs.Count == targetConfigs.Count;
+                // targetConfigs differ in count, whichever list was passed as compareConfigs.
+                bReturn = this.OriginalConfigs.Count != targetConfigs.Count;
                 return bReturn;
             }
 
