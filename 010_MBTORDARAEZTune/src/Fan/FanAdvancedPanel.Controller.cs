@@ -905,8 +905,8 @@ namespace MB.TORDARA.EZTune.Fan
         }
 
         /// <summary>
-        /// Caption and message are filled only when Export returns false. The box is shown from
-        /// finally, so an exception is written to debug output with no box.
+        /// Caption and message are filled when Export returns false or throws. The box is shown
+        /// from finally, and an exception is also written to debug output.
         /// </summary>
         private void UcProfileComboBox_ExportButtonClick(object sender, ProfileExportButtonClickRoutedEventArgs e)
         {
@@ -931,18 +931,22 @@ namespace MB.TORDARA.EZTune.Fan
             catch (System.ArgumentNullException ex)
             {
                 System.Diagnostics.Debug.WriteLine(ex.Message);
+                MB.TORDARA.EZTune.Languages.FanCulturesHelper.GetErrorExportFailedText(this, out caption, out message);
             }
             catch (System.InvalidOperationException ex)
             {
                 System.Diagnostics.Debug.WriteLine(ex.Message);
+                MB.TORDARA.EZTune.Languages.FanCulturesHelper.GetErrorExportFailedText(this, out caption, out message);
             }
             catch (System.NotSupportedException ex)
             {
                 System.Diagnostics.Debug.WriteLine(ex.Message);
+                MB.TORDARA.EZTune.Languages.FanCulturesHelper.GetErrorExportFailedText(this, out caption, out message);
             }
             catch (System.Exception ex)
             {
                 System.Diagnostics.Debug.WriteLine(ex.Message);
+                MB.TORDARA.EZTune.Languages.FanCulturesHelper.GetErrorExportFailedText(this, out caption, out message);
             }
             finally
             {
