@@ -182,12 +182,11 @@ public partial class UCdragCanvas_AeroVF : UserControl
     }
 
     /// <summary>
-    /// Converts pixels back to a percent, truncating. This does not round-trip exactly. For
-    /// example, 40 becomes 333 and 333 comes back as 39.
+    /// Converts pixels back to the nearest percent, so 40 becomes 333 and 333 comes back as 40.
     /// </summary>
     private int convertXback(int xPos)
     {
-        return xPos * 100 / _tableWidth;
+        return (int)Math.Round((double)(xPos * 100) / _tableWidth);
     }
 
     /// <summary>
@@ -1542,7 +1541,7 @@ public partial class UCdragCanvas_AeroVF : UserControl
         }
 
         // The first point must sit at or below 40 % across, with at least 25 % duty, and must not
-        // be higher than point 2. Example: pixel 333 reads back as 39 and passes, while 342 reads
+        // be higher than point 2. Example: pixel 333 reads back as 40 and passes, while 342 reads
         // back as 41 and turns red.
         if (i == 0)
         {
@@ -2220,7 +2219,7 @@ public partial class UCdragCanvas_AeroVF : UserControl
         foreach (Item myItem in items)
         {
             // Pixels become percents, and duty is then rescaled to 0..229. Example: Y 146 gives 25
-            // % and 25 * 229 / 100 = 57. X 333 gives 39.
+            // % and 25 * 229 / 100 = 57. X 333 gives 40.
             int myDuty1 = convertYback(myItem.duty);
             int temp = convertXback(myItem.temp);
             // This product is integer arithmetic, so the double holds a whole number. The cap only
