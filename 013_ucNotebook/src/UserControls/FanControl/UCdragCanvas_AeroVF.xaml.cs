@@ -1517,6 +1517,11 @@ public partial class UCdragCanvas_AeroVF : UserControl
     /// </summary>
     private void checkPointsRule(int i)
     {
+        // Only points of the shown custom table, which items mirrors, are checked.
+        if (customIndex < 0 || currentTableViewModel != _rgbs[customIndex])
+        {
+            return;
+        }
         Item before = null;
         Item next = null;
         Item current = null;
