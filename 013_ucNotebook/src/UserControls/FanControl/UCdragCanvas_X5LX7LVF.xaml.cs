@@ -1701,7 +1701,8 @@ public partial class UCdragCanvas_X5LX7LVF
 
     /// <summary>
     /// Resets the custom table in place to the default curve that the Dynamic branch uses on first
-    /// load. It then rebinds, rebuilds items, redraws and colours every point orange.
+    /// load. It then rebinds, rebuilds items, redraws and colours every point orange, and marks
+    /// every point dirty so that the next apply sends them all to the firmware.
     /// </summary>
     public void defaultClicked()
     {
@@ -1760,6 +1761,7 @@ public partial class UCdragCanvas_X5LX7LVF
         items.Add(new Item(currentTableViewModel.MyX13, currentTableViewModel.MyY13));
         items.Add(new Item(currentTableViewModel.MyX14, currentTableViewModel.MyY14));
         items.Add(new Item(currentTableViewModel.MyX15, currentTableViewModel.MyY15));
+        bLevel_1 = bLevel_2 = bLevel_3 = bLevel_4 = bLevel_5 = bLevel_6 = bLevel_7 = bLevel_8 = bLevel_9 = bLevel_10 = bLevel_11 = bLevel_12 = bLevel_13 = bLevel_14 = bLevel_15 = true;
 
         DrawCustomFanLine2();
 
