@@ -649,9 +649,9 @@ namespace ucNotebook.Views
         // Convert scale
         private int convertXback(int xPos)
         {
-            // Turns a canvas X into a truncated percentage of the table width. For example, 300 on
-            // a width of 600 gives 50.
-            return (xPos * 100) / _tableWidth;
+            // Turns a canvas X into the nearest percentage of the table width. For example, 300 on
+            // a width of 600 gives 50, and 333 on 834 gives 40.
+            return (int)Math.Round((double)(xPos * 100) / _tableWidth);
         }
 
         private int convertYback(int yPos)
