@@ -703,8 +703,8 @@ namespace ucNotebook.Views
                 gridProgress.Opacity = 1;
                 barThread = new Thread(new ThreadStart(barThreadMain));
                 barThread.Name = "MyGpuThread";
-                // A foreground thread keeps the process alive until stopProgressbar aborts it.
-                barThread.IsBackground = false;
+                // A background thread does not keep the process running after the application exits.
+                barThread.IsBackground = true;
                 barThread.Start();
             }
         }
