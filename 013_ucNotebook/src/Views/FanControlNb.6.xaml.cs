@@ -88,7 +88,7 @@ namespace ucNotebook.Views
                 this.barThread = new Thread(new ThreadStart(this.barThreadMain))
                 {
                     Name = "MyGpuThread",
-                    IsBackground = false
+                    IsBackground = true
                 };
                 this.barThread.Start();
             }
