@@ -190,11 +190,11 @@ namespace ucNotebook.UserControls
                         passMath2Matrix = 112;
                         break;
                     case 6:
-                        macroString = "000101E3012E812E811E";
+                        macroString = "000101E3012E812E81E3";
                         passMath2Matrix = 113;
                         break;
                     case 7:
-                        macroString = "000101E301078107811E";
+                        macroString = "000101E30107810781E3";
                         passMath2Matrix = 114;
                         break;
                     case 8:
