@@ -172,11 +172,11 @@ namespace ucNotebook.UserControls
                         macroID = 112;
                         break;
                     case 6:
-                        matrixStr = "000101E3012E812E811E";
+                        matrixStr = "000101E3012E812E81E3";
                         macroID = 113;
                         break;
                     case 7:
-                        matrixStr = "000101E301078107811E";
+                        matrixStr = "000101E30107810781E3";
                         macroID = 114;
                         break;
                     case 8:
