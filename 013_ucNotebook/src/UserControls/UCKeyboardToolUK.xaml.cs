@@ -196,11 +196,11 @@ namespace ucNotebook.UserControls
                         hotkeyCode = 112;
                         break;
                     case 6: //Next                   
-                        hexMacrodetail = "000101E3012E812E811E";
+                        hexMacrodetail = "000101E3012E812E81E3";
                         hotkeyCode = 113;
                         break;
                     case 7: //Mute                  
-                        hexMacrodetail = "000101E301078107811E";
+                        hexMacrodetail = "000101E30107810781E3";
                         hotkeyCode = 114;
                         break;
                     case 8: //Media Select                   
