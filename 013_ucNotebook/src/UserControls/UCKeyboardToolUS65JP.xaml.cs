@@ -208,11 +208,11 @@ namespace ucNotebook.UserControls
                         selectMacroId = 112;
                         break;
                     case 6:
-                        macroContent = "000101E3012E812E811E";
+                        macroContent = "000101E3012E812E81E3";
                         selectMacroId = 113;
                         break;
                     case 7:
-                        macroContent = "000101E301078107811E";
+                        macroContent = "000101E30107810781E3";
                         selectMacroId = 114;
                         break;
                     case 8:
