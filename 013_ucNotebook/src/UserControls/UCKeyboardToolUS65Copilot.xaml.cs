@@ -193,11 +193,11 @@ namespace ucNotebook.UserControls
                         mediaIndex = 0x70;
                         break;
                     case 0x6:
-                        mediaContent = "000101E3012E812E811E";
+                        mediaContent = "000101E3012E812E81E3";
                         mediaIndex = 0x71;
                         break;
                     case 0x7:
-                        mediaContent = "000101E301078107811E";
+                        mediaContent = "000101E30107810781E3";
                         mediaIndex = 0x72;
                         break;
                     case 0x8:
