@@ -206,11 +206,11 @@ namespace ucNotebook.UserControls
                         myMappingKey = 112;
                         break;
                     case 6: // refresh
-                        macroContent = "000101E3012E812E811E";
+                        macroContent = "000101E3012E812E81E3";
                         myMappingKey = 113;
                         break;
                     case 7: // calculator                        
-                        macroContent = "000101E301078107811E";
+                        macroContent = "000101E30107810781E3";
                         myMappingKey = 114;
                         break;
                     case 8: // bookMark
