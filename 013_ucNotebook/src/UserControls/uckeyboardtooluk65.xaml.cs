@@ -179,11 +179,11 @@ namespace ucNotebook.UserControls
 						tempMacrokey = 112;
 						break;
 					case 6:  // 播放與暫停鍵
-						strMacroData = "000101E3012E812E811E";
+						strMacroData = "000101E3012E812E81E3";
 						tempMacrokey = 113;
 						break;
 					case 7:  // 收音機
-						strMacroData = "000101E301078107811E";
+						strMacroData = "000101E30107810781E3";
 						tempMacrokey = 114;
 						break;
 					case 8:  // 停止
