@@ -201,13 +201,13 @@ namespace ucNotebook.UserControls
                         }
                     case 6:
                         {
-                            setMacroValue = "000101E3012E812E811E";
+                            setMacroValue = "000101E3012E812E81E3";
                             functionIndex = 113;
                             break;
                         }
                     case 7:
                         {
-                            setMacroValue = "000101E301078107811E";
+                            setMacroValue = "000101E30107810781E3";
                             functionIndex = 114;
                             break;
                         }
