@@ -36,6 +36,7 @@ namespace Suite.Tests
             RegiRdWt.wKey(path, "DataCollect", "true", RegistryValueKind.String);
             Assert.Equal(4, RegiRdWt.gKeyI(path, "FanMode"));
             Assert.Equal("true", RegiRdWt.KeyValue(path, "DataCollect"));
+            Assert.False(RegiRdWt.KeyExist(path + "\\Missing", "Boost"));
 
             string value;
             RegiRdWt.gKeyStringNull(path, "COLORPROFILE", "0", out value);
