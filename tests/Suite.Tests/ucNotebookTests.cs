@@ -53,6 +53,8 @@ namespace Suite.Tests
             ComHeader.ComData.bPantone = false;
             Assert.Equal(new[] { 0, 100, 1, 1 }, BoostRecord.DefaultKeyAry(0));
             Assert.Equal("0_64_1_1", RegiRdWt.KeyValue(path, "Dkey"));
+            BoostRecord.WriteKey(0, "1001");
+            Assert.Equal(new[] { 0, 100, 1, 1 }, BoostRecord.DefaultKeyAry(0));
 
             BoostRecord.WriteKey(7, "1_1E_0_1");
             Assert.Equal(new[] { 1, 30, 0, 1 }, BoostRecord.DcKeyAry(0));
