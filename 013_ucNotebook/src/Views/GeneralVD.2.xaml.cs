@@ -229,7 +229,11 @@ namespace ucNotebook.Views
                     // every other listed GPU process is killed.
                     if (no != thisAppNo)
                     {
-                        Process.GetProcessById(id).Kill();
+                        try
+                        {
+                            Process.GetProcessById(id).Kill();
+                        }
+                        catch { }
                     }
 
                     no++;
