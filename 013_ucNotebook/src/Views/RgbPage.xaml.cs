@@ -56,8 +56,8 @@ namespace ucNotebook.Views
     public partial class RgbPage : UserControl, IGetSetData
     {
         /// <summary>
-        /// Stays null when no keyboard is found. Only OnTick, ProfileChangeEvent and
-        /// AiBoostKeyboardLedControl test it before use.
+        /// Stays null when no keyboard is found. Only OnTick, ProfileChangeEvent,
+        /// EditProfileEvent and AiBoostKeyboardLedControl test it before use.
         /// </summary>
         public IRgbViewModel myDiViewModel = null;
         public RgbPageViewModel myRgbModel { get; set; }
@@ -414,7 +414,7 @@ namespace ucNotebook.Views
 
         private void EditProfileEvent(object sender, RoutedEventArgs e)
         {
-                if (myDiViewModel.EditProfileEvent())
+                if (myDiViewModel == null || myDiViewModel.EditProfileEvent())
                 {
                     return;
                 }
