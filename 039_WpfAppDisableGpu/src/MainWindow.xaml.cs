@@ -724,14 +724,18 @@ if ( msg == WM_COPYDATA)
                     foreach (int myAppId in listGpuAppId)
                     {
                         // The PIDs come from a snapshot. A process that has ended since nvidia-smi
-                        // ran makes GetProcessById throw here.
-                        Process processGet = Process.GetProcessById(myAppId);
-                        string myPath = processGet.MainModule.FileName;
-                        int myPos = myPath.LastIndexOf("\\");
-                        string myName = myPath.Substring(myPos + 1);
-                        // Only the file name is shown, lowercased and without ".exe". For example,
-                        // "C:\Apps\Game.EXE" becomes "game".
-                        statusBoard.Items.Add($"{myName.ToLower().Replace(".exe",String.Empty)}");
+                        // ran, or that cannot be opened, is left off the board.
+                        try
+                        {
+                            Process processGet = Process.GetProcessById(myAppId);
+                            string myPath = processGet.MainModule.FileName;
+                            int myPos = myPath.LastIndexOf("\\");
+                            string myName = myPath.Substring(myPos + 1);
+                            // Only the file name is shown, lowercased and without ".exe". For example,
+                            // "C:\Apps\Game.EXE" becomes "game".
+                            statusBoard.Items.Add($"{myName.ToLower().Replace(".exe",String.Empty)}");
+                        }
+                        catch { }
                     }
                 }
             }
@@ -759,8 +763,12 @@ if ( msg == WM_COPYDATA)
                 foreach (int myAppId in listGpuAppId)
                 {
                     // This uses the PIDs saved by the last scan, not a fresh one.
-                    Process processGet = Process.GetProcessById(myAppId);
-                    processGet.Kill();
+                    try
+                    {
+                        Process processGet = Process.GetProcessById(myAppId);
+                        processGet.Kill();
+                    }
+                    catch { }
                 }
             }
         }
