@@ -113,9 +113,9 @@ namespace LedUsbDongle
             Color c = ColorUtil.HSL2RGB(Hue, 1.0, dLight);
 
             Hue = Hue + iStep;
-            if (Hue == 360)
+            if (Hue >= 360)
             {
-                Hue = 0;
+                Hue = Hue % 360;
             }
 
             return c;
@@ -138,9 +138,9 @@ namespace LedUsbDongle
                 arrRGB = cobj.GetArray();
 
                 Hue = Hue + iStep;
-                if (Hue == 360)
+                if (Hue >= 360)
                 {
-                    Hue = 0;
+                    Hue = Hue % 360;
                 }
             }
             else
