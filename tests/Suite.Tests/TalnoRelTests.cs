@@ -68,6 +68,17 @@ namespace Suite.Tests
         }
 
         [Fact]
+        public void Switch_all_creates_the_value_where_a_device_lacks_it()
+        {
+            Registry.CurrentUser.CreateSubKey(Devices + "hid#vid_048d&pid_5711&mi_01").Dispose();
+
+            Registry_Tool_Fun.Set_Dynamic_Light_Reg_Status_All("vid_048d&pid_5711", 1, "AmbientLightingEnabled");
+
+            Assert.Equal(1, Value("", "AmbientLightingEnabled"));
+            Assert.Equal(1, Value(@"Devices\hid#vid_048d&pid_5711&mi_01", "AmbientLightingEnabled"));
+        }
+
+        [Fact]
         public void Provider_order_moves_this_app_to_slot_1_and_back_to_slot_2()
         {
             using (RegistryKey rk = Registry.CurrentUser.CreateSubKey(@"Software\Microsoft\Lighting\Providers"))
