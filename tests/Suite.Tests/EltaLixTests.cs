@@ -60,6 +60,15 @@ namespace Suite.Tests
         }
 
         [Fact]
+        public void Breath_from_a_light_colour_brightens_back_to_it()
+        {
+            var breath = new Ani_Pattern_Class { Mode = (int)PatternType.PULSE_MODE, Steps = 2, wtBase0 = 4, wtBase1 = 4 };
+            breath.From_Color = 0xFFFF8080;
+            breath.To_Color = 0xFF000000;
+            Assert.Equal(new[] { 0.375, 0, 0, 0.375, 0.5, 0.751, 0.375 }, Lightness_Steps(breath, 7));
+        }
+
+        [Fact]
         public void Color_cycle_turns_the_hue_and_starts_again_at_360()
         {
             var cycle = new Ani_Pattern_Class { Mode = (int)PatternType.COLOR_CYCLE_MODE, Steps = 30, wtBase0 = 1 };
