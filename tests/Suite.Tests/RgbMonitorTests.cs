@@ -193,5 +193,16 @@ namespace Suite.Tests
             Assert.Equal(new[] { 0xFFFFFFFEu, 0x1FFu }, new[] { BitConverter.ToUInt32(b, 2), BitConverter.ToUInt32(b, 6) });
             Assert.Equal(0, Block((byte)LED_Strip.Strip_0)[1]);
         }
+
+        [Fact]
+        public void Wave_set_as_the_first_digital_effect_is_played_as_frames()
+        {
+            Plug("GBT2701");
+            var mon = new RgbMonitor.RGB_Monitor(0, 64, Dir + "/");
+            Assert.Equal(0u, mon.SetLedEffect(LMode_8297.MODE_WAVE, 0, 2, 9, 1, true));
+            Thread.Sleep(200);
+            Assert.Contains(Block((byte)LED_Strip.Strip_0)[4], new byte[] { 57, 6 });
+            mon.SetLedEffect(LMode_8297.MODE_STATIC, 0, 2, 9, -1, true);
+        }
     }
 }
