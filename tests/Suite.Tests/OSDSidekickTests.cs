@@ -208,6 +208,15 @@ namespace Suite.Tests
         }
 
         [Fact]
+        public void A_cable_attached_monitor_is_known_by_its_product_id()
+        {
+            var c = Controller("hdmi:GBT273C");
+            Assert.True(c.IsSupport());
+            var quick = JsonFunc.Deserialize<List<GBT_Item_Name>>(All(c).Find(i => i.ItemID == (int)EventID.QUICK_SW).ItemDateOrTemplate);
+            Assert.Equal("Ultra Clear", quick[0].Name);
+        }
+
+        [Fact]
         public void Unknown_commands_change_nothing_and_no_monitor_answers_nothing()
         {
             var c = Controller("via:M28U:GBT2800:10");
