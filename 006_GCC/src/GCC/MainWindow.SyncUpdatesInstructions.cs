@@ -376,7 +376,7 @@ namespace GCC
                 if (Force_Update_Flag)
                 {
                     Get_Update_info_List(Update_List, Show_Update_List, false);
-                    this.UI_Bind_Obj.Show_Update_info = Gte_Update_Flag(Update_List);
+                    this.UI_Bind_Obj.Show_Update_info = Get_Update_Flag(Update_List);
                 }
                 else
                 {
@@ -549,7 +549,7 @@ namespace GCC
                              {
                                  Boot_Update_Flag = true;
                                  Force_Update_Flag = true;
-                                 UI_Bind_Obj.Show_Update_info = Gte_Update_Flag(Update_List);
+                                 UI_Bind_Obj.Show_Update_info = Get_Update_Flag(Update_List);
                                  Show_Update_Page(1);
                              }
                          }
@@ -600,7 +600,7 @@ namespace GCC
         /// Returns Visible or Collapsed for the update badge. GCCUpdate.txt in the application
         /// folder holds an earlier list.
         /// </summary>
-        private Visibility Gte_Update_Flag(List<UpdateItemInfo> Update_List)
+        private Visibility Get_Update_Flag(List<UpdateItemInfo> Update_List)
         {
             Visibility Result_Value = Visibility.Collapsed;
             try
@@ -652,7 +652,7 @@ namespace GCC
             }
             catch (Exception ex)
             {
-                Log_Fun.Save_to_Log("Gte_Update_Flag", ex.Message);
+                Log_Fun.Save_to_Log("Get_Update_Flag", ex.Message);
             }
             return Result_Value;
         }
