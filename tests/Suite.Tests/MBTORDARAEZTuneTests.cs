@@ -136,7 +136,7 @@ namespace Suite.Tests
         {
             Assert.Equal(3, EZTuneMotherboardGroupNumberHelper.ToFanCount(0x91000352));
         }
-        // ---- Fan page (issue 24) ----
+        // ---- Fan page ----
 
         private static SmartFanDataPointSet Curve(FanConfigMode mode, params double[] xy)
         {
@@ -313,7 +313,7 @@ namespace Suite.Tests
             });
         }
 
-        // ---- Overclock page (issue 25) ----
+        // ---- Overclock page ----
 
         private static TuningConfigData Setting(TuningConfigDataType type, int applicationId, uint value = 0)
         {
