@@ -133,7 +133,7 @@ namespace ConnectLib
                     do
                     {
                         // while 直到傳完資料
-                        i = stream.Read(state.Buffer, 0, 1024);
+                        i = stream.Read(state.Buffer, 0, StateObject.BufferSize);
                         state.sb.Append(Encoding.UTF8.GetString(state.Buffer, 0, i)); // 解析讀取來得資訊
                     } while (stream.DataAvailable);
                 }
