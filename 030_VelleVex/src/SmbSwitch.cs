@@ -30,7 +30,7 @@ namespace VelleVex
             if (m_Platform == PLATFORM.PLATFORM_WINDOWS) 
             {
                 if (_mbid == MBIdentify.MF_II)
-                    SwSlaveAddr = 0xEE;
+                    SwSlaveAddr = NCT5945_SMBus_SlaveAddr;
                 uResult uRet = (uResult)RgbCommon.InvkSMBCtrl.SMB_ReceiveByte(SwSlaveAddr, 0x0, ref defVal);
                 if (uRet == uResult.U_SUCCESS)
                 {
