@@ -79,21 +79,21 @@ namespace GCC
 										Device_Click_Fun(Temp_Cap);
 										break;
 									case 16:
-										Page_Nav.Current_Cap = (Capability_Keys)16;
+										Page_Nav.Current_Cap = Capability_Keys.RGB;
 										Show_Device_But(Page_Nav.Current_Cap);
 										Device_Click_Fun(Temp_Cap);
 										break;
 									case 64:
-										Page_Nav.Current_Cap = (Capability_Keys)64;
+										Page_Nav.Current_Cap = Capability_Keys.UPDATE_CENTER;
 										Menu_Select(3);
 										break;
 									case 65536:
-										Page_Nav.Current_Cap = (Capability_Keys)65536;
+										Page_Nav.Current_Cap = Capability_Keys.AI_NEXUS;
 										Show_Device_But(Page_Nav.Current_Cap);
 										Device_Click_Fun(Temp_Cap);
 										break;
 									case 2:
-										Page_Nav.Current_Cap = (Capability_Keys)2;
+										Page_Nav.Current_Cap = Capability_Keys.DASHBOARD;
 										Show_Device_But(Page_Nav.Current_Cap);
 										Device_Click_Fun(Temp_Cap);
 										break;
@@ -206,16 +206,16 @@ namespace GCC
 													switch (First_Cap.Support_Flag)
 													{
 													case 16:
-														Page_Nav.Current_Cap = (Capability_Keys)16;
+														Page_Nav.Current_Cap = Capability_Keys.RGB;
 														Show_Device_But(Page_Nav.Current_Cap);
 														Device_Click_Fun(First_Cap);
 														break;
 													case 64:
-														Page_Nav.Current_Cap = (Capability_Keys)64;
+														Page_Nav.Current_Cap = Capability_Keys.UPDATE_CENTER;
 														Menu_Select(3);
 														break;
 													case 2:
-														Page_Nav.Current_Cap = (Capability_Keys)2;
+														Page_Nav.Current_Cap = Capability_Keys.DASHBOARD;
 														Show_Device_But(Page_Nav.Current_Cap);
 														Device_Click_Fun(First_Cap);
 														break;
@@ -628,7 +628,7 @@ namespace GCC
 			if (int.TryParse(value, out result) && int.TryParse(value2, out result2))
 			{
 				UI_Ini_Device_Args_Class Init_Args = new UI_Ini_Device_Args_Class();
-				Init_Args.FunctionPage = (Capability_Keys)16;
+				Init_Args.FunctionPage = Capability_Keys.RGB;
 				Init_Args.Device_ID = result2;
 				Init_Args.Ext_Desp = new Dictionary<string, string>();
 				// MB_RGB is an index into Lib_List, the same index Create_Device_List passed to
@@ -695,7 +695,7 @@ namespace GCC
 			mDevice_List = Device_Info_Class.Get_Device_List_From_Cap(Cap, ref Device_List);
 			// The sync overlay appears only on the RGB page and only when more than one device is
 			// listed.
-			if (Cap == (Capability_Keys)16)
+			if (Cap == Capability_Keys.RGB)
 			{
 				if (mDevice_List.Count == 1)
 				{
@@ -721,7 +721,7 @@ namespace GCC
 					S_Device_Grid.Children.Add((UIElement)Create_Device_Button(mDevice_List[i].Device_Cap, i));
 					// Beyond the button, rows get sync decoration only on the RGB page with two or
 					// more devices.
-					if (Cap != (Capability_Keys)16 || mDevice_List.Count == 1)
+					if (Cap != Capability_Keys.RGB || mDevice_List.Count == 1)
 					{
 						continue;
 					}
@@ -744,7 +744,7 @@ namespace GCC
 						S_Device_Grid.Children.Add(DL_Icon);
 					}
 					S_Device_Grid.Children.Add(Create_Sync_Border(i));
-					int num = Device_Info_Class.Find_Lib_Index((Capability_Keys)16, mDevice_List[i].Device_Cap, Device_List);
+					int num = Device_Info_Class.Find_Lib_Index(Capability_Keys.RGB, mDevice_List[i].Device_Cap, Device_List);
 					// With no module index found, the row gets no sync toggle or label.
 					if (num != -1)
 					{

@@ -336,7 +336,7 @@ namespace GCC
         {
             // This value is returned when no button has this name or its Tag is not a
             // Capability_Keys.
-            Capability_Keys Result = (Capability_Keys)1;
+            Capability_Keys Result = Capability_Keys.GENERAL;
 
             try
             {
