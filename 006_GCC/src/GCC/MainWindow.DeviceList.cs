@@ -297,7 +297,7 @@ namespace GCC
 		{
 			try
 			{
-				bool flag = false;
+				bool Map_Matched = false;
 				string Ext_Lib_Class_name = "";
 				Log_Fun.Save_to_Log("[MSG 002]", "Check_Internet_Connection");
 				Download_Lib_List.Clear();
@@ -315,12 +315,11 @@ namespace GCC
 				Log_Fun.Save_to_Log("[MSG 002]", "Start Get_Lib_Path");
 				foreach (System_Device_Class Temp_Device in Search_Obj.Devices_List)
 				{
-					flag = false;
+					Map_Matched = false;
 					// A device may match several map entries; each matched module is loaded and
 					// listed once.
-					foreach (Lib_Map_Class Class_Map_List in Lib_Obj.Class_Map_List)
+					foreach (Lib_Map_Class Temp_Map_info in Lib_Obj.Class_Map_List)
 					{
-						Lib_Map_Class Temp_Map_info = Class_Map_List;
 						if (Temp_Device.HARDWAREID.IndexOf(Temp_Map_info.HW_ID) != -1)
 						{
 							Lib_Obj.Get_Lib_Path(Temp_Map_info.Class_name);
@@ -329,12 +328,12 @@ namespace GCC
 								Download_Lib_List.Add(Temp_Map_info.Class_name);
 							}
 							Log_Fun.Save_to_Log("[MSG 003-2]", "HW_ID:" + Temp_Device.HARDWAREID + " Class_name:" + Temp_Map_info.Class_name);
-							flag = true;
+							Map_Matched = true;
 						}
 					}
 					// The GV_Load lookup is a fallback used only when no map entry matched this
 					// device.
-					if (flag)
+					if (Map_Matched)
 					{
 						continue;
 					}
@@ -620,21 +619,21 @@ namespace GCC
 
 		private void Path_RGB_Page(int Sel_Index)
 		{
-			int result = 0;
-			int result2 = 0;
-			mDevice_List[Sel_Index].Device_Cap.Ext_Desp.TryGetValue("MB_RGB", out var value);
-			mDevice_List[Sel_Index].Device_Cap.Ext_Desp.TryGetValue("MB_RGB_ID", out var value2);
+			int Lib_Index = 0;
+			int MB_RGB_ID = 0;
+			mDevice_List[Sel_Index].Device_Cap.Ext_Desp.TryGetValue("MB_RGB", out var Lib_Index_Text);
+			mDevice_List[Sel_Index].Device_Cap.Ext_Desp.TryGetValue("MB_RGB_ID", out var MB_RGB_ID_Text);
 			// Both values must parse or nothing is navigated.
-			if (int.TryParse(value, out result) && int.TryParse(value2, out result2))
+			if (int.TryParse(Lib_Index_Text, out Lib_Index) && int.TryParse(MB_RGB_ID_Text, out MB_RGB_ID))
 			{
 				UI_Ini_Device_Args_Class Init_Args = new UI_Ini_Device_Args_Class();
 				Init_Args.FunctionPage = Capability_Keys.RGB;
-				Init_Args.Device_ID = result2;
+				Init_Args.Device_ID = MB_RGB_ID;
 				Init_Args.Ext_Desp = new Dictionary<string, string>();
 				// MB_RGB is an index into Lib_List, the same index Create_Device_List passed to
 				// Add_Device; MB_RGB_ID is the device ID inside that module.
-				Lib_Obj.Lib_List[result].ucSyncUI_Fun.Invoke(Init_Args);
-				Display_Frame.Navigate(Lib_Obj.Lib_List[result].UI_Controler);
+				Lib_Obj.Lib_List[Lib_Index].ucSyncUI_Fun.Invoke(Init_Args);
+				Display_Frame.Navigate(Lib_Obj.Lib_List[Lib_Index].UI_Controler);
 			}
 		}
 
@@ -744,11 +743,11 @@ namespace GCC
 						S_Device_Grid.Children.Add(DL_Icon);
 					}
 					S_Device_Grid.Children.Add(Create_Sync_Border(i));
-					int num = Device_Info_Class.Find_Lib_Index(Capability_Keys.RGB, mDevice_List[i].Device_Cap, Device_List);
+					int Lib_Index = Device_Info_Class.Find_Lib_Index(Capability_Keys.RGB, mDevice_List[i].Device_Cap, Device_List);
 					// With no module index found, the row gets no sync toggle or label.
-					if (num != -1)
+					if (Lib_Index != -1)
 					{
-						ToggleButton Sync_Button = Create_Device_Sync_Button(num, i);
+						ToggleButton Sync_Button = Create_Device_Sync_Button(Lib_Index, i);
 						TextBlock Sync_Text = new TextBlock();
 						Sync_Text.FontSize = 20.0;
 						Sync_Text.Foreground = new SolidColorBrush(Color.FromRgb(255, 255, 255));
@@ -787,14 +786,14 @@ namespace GCC
 					Sync_Border.Visibility = Visibility.Collapsed;
 				}
 				Grid.SetRow(Sync_Border, Index);
-				string text = "Device_Sync_border_" + Index;
+				string Border_Name = "Device_Sync_border_" + Index;
 				// WPF name scopes reject a second registration of the same name, so a name left
 				// from an earlier build of this grid is removed before the new border takes it.
-				if (FindName(text) != null)
+				if (FindName(Border_Name) != null)
 				{
-					UnregisterName(text);
+					UnregisterName(Border_Name);
 				}
-				RegisterName(text, Sync_Border);
+				RegisterName(Border_Name, Sync_Border);
 			}
 			catch (Exception)
 			{
