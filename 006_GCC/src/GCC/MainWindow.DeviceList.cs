@@ -673,7 +673,6 @@ namespace GCC
 					Debug_Device.Device_Cap.Device_Desp_Name = "DEBUG Device";
 					Debug_Device.Device_Cap.Support_Flag = 131072;
 					Device_Cap_info_Class Debug_Cap = new Device_Cap_info_Class();
-					new Device_Capability_Desp();
 					Debug_Cap.Cap_Desp = Debug_Device.Device_Cap;
 					// Needs at least one device with at least one capability; otherwise the
 					// exception is swallowed and nothing is added.
@@ -717,7 +716,7 @@ namespace GCC
 					RowDefinition Row = new RowDefinition();
 					Row.Height = new GridLength(204.0);
 					S_Device_Grid.RowDefinitions.Add(Row);
-					S_Device_Grid.Children.Add((UIElement)Create_Device_Button(mDevice_List[i].Device_Cap, i));
+					S_Device_Grid.Children.Add(Create_Device_Button(mDevice_List[i].Device_Cap, i));
 					// Beyond the button, rows get sync decoration only on the RGB page with two or
 					// more devices.
 					if (Cap != Capability_Keys.RGB || mDevice_List.Count == 1)
