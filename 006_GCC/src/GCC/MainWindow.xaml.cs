@@ -237,14 +237,14 @@ namespace GCC
                         Log_Fun.Save_to_Log("Message", "WM_DPICHANGED:" + DPI);
                         break;
 
-                    case 0x0219:
+                    case UsbNotification.WmDevicechange:
                         //see MSDN for reference to messages and lParam and wParam meaning
                         switch (wParam.ToInt32())
                         {
                             case 0x0007:
                                 break;
-                            case 0x8000: //handle coming from a device being added or removed from the system
-                            case 0x8004: //handle coming from a device being added or removed from the system
+                            case UsbNotification.DbtDevicearrival: //handle coming from a device being added or removed from the system
+                            case UsbNotification.DbtDeviceremovecomplete: //handle coming from a device being added or removed from the system
                                 // Device arrival and removal are not acted on during the first run
                                 // or when started with -fu.
                                 if (!E_Window.Check_First_Run() && !fu_Flag)
