@@ -249,13 +249,13 @@ namespace BraleLio
 						int marginTop = int.Parse(lightLayoutInfo.szMargin_Top);
 						marginSide = int.Parse(lightLayoutInfo.szMargin_Side);
 						ucBubble = new ucBubble1();
-						ucBubble.SetBubbleData(lightLayoutInfo.szTag, new Thickness((double)marginSide, (double)marginTop, (double)marginSide, 0.0));
+						ucBubble.SetBubbleData(lightLayoutInfo.szTag, new Thickness(marginSide, marginTop, marginSide, 0.0));
 						ucBubble.HorizontalAlignment = System.Windows.HorizontalAlignment.Left;
 						ucBubble.VerticalAlignment = System.Windows.VerticalAlignment.Top;
 						num2 = int.Parse(lightLayoutInfo.szBubLeft);
 						num3 = int.Parse(lightLayoutInfo.szBubTop);
-						Canvas.SetLeft(ucBubble, (double)num2);
-						Canvas.SetTop(ucBubble, (double)num3);
+						Canvas.SetLeft(ucBubble, num2);
+						Canvas.SetTop(ucBubble, num3);
 						this.uc_main_canvas.Children.Add(ucBubble);
 						num++;
 					}
@@ -264,13 +264,13 @@ namespace BraleLio
 						int marginTop = int.Parse(lightLayoutInfo.szMargin_Top);
 						marginSide = int.Parse(lightLayoutInfo.szMargin_Side);
 						ucBubble2 = new ucBubble2();
-						ucBubble2.SetBubbleData(lightLayoutInfo.szTag, new Thickness((double)marginSide, (double)marginTop, (double)marginSide, 0.0));
+						ucBubble2.SetBubbleData(lightLayoutInfo.szTag, new Thickness(marginSide, marginTop, marginSide, 0.0));
 						ucBubble2.HorizontalAlignment = System.Windows.HorizontalAlignment.Left;
 						ucBubble2.VerticalAlignment = System.Windows.VerticalAlignment.Top;
 						num2 = int.Parse(lightLayoutInfo.szBubLeft);
 						num3 = int.Parse(lightLayoutInfo.szBubTop);
-						Canvas.SetLeft(ucBubble2, (double)num2);
-						Canvas.SetTop(ucBubble2, (double)num3);
+						Canvas.SetLeft(ucBubble2, num2);
+						Canvas.SetTop(ucBubble2, num3);
 						this.uc_main_canvas.Children.Add(ucBubble2);
 						num++;
 					}
@@ -295,15 +295,15 @@ namespace BraleLio
 					// Type 1 and type 5 buttons have a fixed width, with szSize setting their
 					// height. Types 2 to 4 take their width from szSize instead.
 					ucbtntype.Width = 60.0;
-					ucbtntype.Height = (double)int.Parse(lightLayoutInfo.szSize);
+					ucbtntype.Height = int.Parse(lightLayoutInfo.szSize);
 					ucbtntype.RgbType = lightLayoutInfo.szlType;
 					ucbtntype.PinNum = lightLayoutInfo.szPinNum;
 					ucbtntype.bIsSelected = false;
 					num2 = int.Parse(lightLayoutInfo.szLeft);
 					num3 = int.Parse(lightLayoutInfo.szTop);
 					ucbtntype.SetPosition(num2, num3);
-					Canvas.SetLeft(ucbtntype, (double)num2);
-					Canvas.SetTop(ucbtntype, (double)num3);
+					Canvas.SetLeft(ucbtntype, num2);
+					Canvas.SetTop(ucbtntype, num3);
 					this.uc_main_canvas.Children.Add(ucbtntype);
 					if (iLinkIdx != -1)
 					{
@@ -322,7 +322,7 @@ namespace BraleLio
 					ucbtntype2.NotifySelectedEvent += this.ucBtn_Clicked;
 					ucbtntype2.mZone = area_idx++;
 					ucbtntype2.SetStatus(patternType, this.GetBrush(2, patternType, param.ledColor0));
-					ucbtntype2.Width = (double)int.Parse(lightLayoutInfo.szSize);
+					ucbtntype2.Width = int.Parse(lightLayoutInfo.szSize);
 					ucbtntype2.Height = 60.0;
 					ucbtntype2.RgbType = lightLayoutInfo.szlType;
 					ucbtntype2.PinNum = lightLayoutInfo.szPinNum;
@@ -330,8 +330,8 @@ namespace BraleLio
 					num2 = int.Parse(lightLayoutInfo.szLeft);
 					num3 = int.Parse(lightLayoutInfo.szTop);
 					ucbtntype2.SetPosition(num2, num3);
-					Canvas.SetLeft(ucbtntype2, (double)num2);
-					Canvas.SetTop(ucbtntype2, (double)num3);
+					Canvas.SetLeft(ucbtntype2, num2);
+					Canvas.SetTop(ucbtntype2, num3);
 					this.uc_main_canvas.Children.Add(ucbtntype2);
 					if (iLinkIdx != -1)
 					{
@@ -347,7 +347,7 @@ namespace BraleLio
 					ucbtntype3.NotifySelectedEvent += this.ucBtn_Clicked;
 					ucbtntype3.mZone = area_idx++;
 					ucbtntype3.SetStatus(patternType, this.GetBrush(3, patternType, param.ledColor0));
-					ucbtntype3.Width = (double)int.Parse(lightLayoutInfo.szSize);
+					ucbtntype3.Width = int.Parse(lightLayoutInfo.szSize);
 					ucbtntype3.Height = 60.0;
 					ucbtntype3.RgbType = lightLayoutInfo.szlType;
 					ucbtntype3.PinNum = lightLayoutInfo.szPinNum;
@@ -355,8 +355,8 @@ namespace BraleLio
 					num2 = int.Parse(lightLayoutInfo.szLeft);
 					num3 = int.Parse(lightLayoutInfo.szTop);
 					ucbtntype3.SetPosition(num2, num3);
-					Canvas.SetLeft(ucbtntype3, (double)num2);
-					Canvas.SetTop(ucbtntype3, (double)num3);
+					Canvas.SetLeft(ucbtntype3, num2);
+					Canvas.SetTop(ucbtntype3, num3);
 					this.uc_main_canvas.Children.Add(ucbtntype3);
 					if (iLinkIdx != -1)
 					{
@@ -373,7 +373,7 @@ namespace BraleLio
 					ucbtntype4.mZone = area_idx++;
 					// Type 4 buttons reuse the type 2 brush style.
 					ucbtntype4.SetStatus(patternType, this.GetBrush(2, patternType, param.ledColor0));
-					ucbtntype4.Width = (double)int.Parse(lightLayoutInfo.szSize);
+					ucbtntype4.Width = int.Parse(lightLayoutInfo.szSize);
 					ucbtntype4.Height = 80.0;
 					ucbtntype4.RgbType = lightLayoutInfo.szlType;
 					ucbtntype4.PinNum = lightLayoutInfo.szPinNum;
@@ -381,8 +381,8 @@ namespace BraleLio
 					num2 = int.Parse(lightLayoutInfo.szLeft);
 					num3 = int.Parse(lightLayoutInfo.szTop);
 					ucbtntype4.SetPosition(num2, num3);
-					Canvas.SetLeft(ucbtntype4, (double)num2);
-					Canvas.SetTop(ucbtntype4, (double)num3);
+					Canvas.SetLeft(ucbtntype4, num2);
+					Canvas.SetTop(ucbtntype4, num3);
 					this.uc_main_canvas.Children.Add(ucbtntype4);
 					if (iLinkIdx != -1)
 					{
@@ -399,13 +399,13 @@ namespace BraleLio
 						int marginTop = int.Parse(lightLayoutInfo.szMargin_Top);
 						marginSide = int.Parse(lightLayoutInfo.szMargin_Side);
 						ucBubble4 = new ucBubble1();
-						ucBubble4.SetBubbleData(lightLayoutInfo.szTag, new Thickness((double)marginSide, (double)marginTop, (double)marginSide, 0.0));
+						ucBubble4.SetBubbleData(lightLayoutInfo.szTag, new Thickness(marginSide, marginTop, marginSide, 0.0));
 						ucBubble4.HorizontalAlignment = System.Windows.HorizontalAlignment.Left;
 						ucBubble4.VerticalAlignment = System.Windows.VerticalAlignment.Top;
 						num2 = int.Parse(lightLayoutInfo.szBubLeft);
 						num3 = int.Parse(lightLayoutInfo.szBubTop);
-						Canvas.SetLeft(ucBubble4, (double)num2);
-						Canvas.SetTop(ucBubble4, (double)num3);
+						Canvas.SetLeft(ucBubble4, num2);
+						Canvas.SetTop(ucBubble4, num3);
 						this.uc_main_canvas.Children.Add(ucBubble4);
 						num++;
 					}
@@ -414,13 +414,13 @@ namespace BraleLio
 						int marginTop = int.Parse(lightLayoutInfo.szMargin_Top);
 						marginSide = int.Parse(lightLayoutInfo.szMargin_Side);
 						ucBubble2 = new ucBubble2();
-						ucBubble2.SetBubbleData(lightLayoutInfo.szTag, new Thickness((double)marginSide, (double)marginTop, (double)marginSide, 0.0));
+						ucBubble2.SetBubbleData(lightLayoutInfo.szTag, new Thickness(marginSide, marginTop, marginSide, 0.0));
 						ucBubble2.HorizontalAlignment = System.Windows.HorizontalAlignment.Left;
 						ucBubble2.VerticalAlignment = System.Windows.VerticalAlignment.Top;
 						num2 = int.Parse(lightLayoutInfo.szBubLeft);
 						num3 = int.Parse(lightLayoutInfo.szBubTop);
-						Canvas.SetLeft(ucBubble2, (double)num2);
-						Canvas.SetTop(ucBubble2, (double)num3);
+						Canvas.SetLeft(ucBubble2, num2);
+						Canvas.SetTop(ucBubble2, num3);
 						this.uc_main_canvas.Children.Add(ucBubble2);
 						num++;
 					}
@@ -438,15 +438,15 @@ namespace BraleLio
 					}
 					ucbtntype5.SetStatus(patternType, brush2);
 					ucbtntype5.Width = 80.0;
-					ucbtntype5.Height = (double)int.Parse(lightLayoutInfo.szSize);
+					ucbtntype5.Height = int.Parse(lightLayoutInfo.szSize);
 					ucbtntype5.PinNum = lightLayoutInfo.szPinNum;
 					ucbtntype5.RgbType = lightLayoutInfo.szlType;
 					ucbtntype5.bIsSelected = false;
 					num2 = int.Parse(lightLayoutInfo.szLeft);
 					num3 = int.Parse(lightLayoutInfo.szTop);
 					ucbtntype5.SetPosition(num2, num3);
-					Canvas.SetLeft(ucbtntype5, (double)num2);
-					Canvas.SetTop(ucbtntype5, (double)num3);
+					Canvas.SetLeft(ucbtntype5, num2);
+					Canvas.SetTop(ucbtntype5, num3);
 					this.uc_main_canvas.Children.Add(ucbtntype5);
 					if (iLinkIdx != -1)
 					{
