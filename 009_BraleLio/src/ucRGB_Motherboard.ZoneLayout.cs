@@ -19,10 +19,10 @@ namespace BraleLio
 		private void ImplementLayout()
 		{
 			int area_idx = 0;
-			// num starts at the canvas's current child count and must be incremented after every
+			// childIndex starts at the canvas's current child count and must be incremented after every
 			// Children.Add, bubbles included, so that each AreaInfo records the exact Children
 			// index of its button; ZoneSelected looks buttons up by that index.
-			int num = this.uc_main_canvas.Children.Count;
+			int childIndex = this.uc_main_canvas.Children.Count;
 			ucBtnType1 ucbtntype = null;
 			ucBtnType2 ucbtntype2 = null;
 			ucBtnType3 ucbtntype3 = null;
@@ -234,8 +234,8 @@ namespace BraleLio
 				}
 				RgbCommon.PatternType patternType = (RgbCommon.PatternType)param.ledMode;
 				int marginSide;
-				int num2;
-				int num3;
+				int left;
+				int top;
 				ucBubble1 ucBubble;
 				ucBubble2 ucBubble2;
 				ucBubble1 ucBubble4;
@@ -243,7 +243,7 @@ namespace BraleLio
 				{
 				case "1":
 					// A tag with bubble type "top" uses ucBubble1, and any other non-empty tag
-					// uses ucBubble2. An empty tag adds no bubble and does not move num.
+					// uses ucBubble2. An empty tag adds no bubble and does not move childIndex.
 					if (lightLayoutInfo.szTag != "" && lightLayoutInfo.szBubType == "top")
 					{
 						int marginTop = int.Parse(lightLayoutInfo.szMargin_Top);
@@ -252,12 +252,12 @@ namespace BraleLio
 						ucBubble.SetBubbleData(lightLayoutInfo.szTag, new Thickness(marginSide, marginTop, marginSide, 0.0));
 						ucBubble.HorizontalAlignment = System.Windows.HorizontalAlignment.Left;
 						ucBubble.VerticalAlignment = System.Windows.VerticalAlignment.Top;
-						num2 = int.Parse(lightLayoutInfo.szBubLeft);
-						num3 = int.Parse(lightLayoutInfo.szBubTop);
-						Canvas.SetLeft(ucBubble, num2);
-						Canvas.SetTop(ucBubble, num3);
+						left = int.Parse(lightLayoutInfo.szBubLeft);
+						top = int.Parse(lightLayoutInfo.szBubTop);
+						Canvas.SetLeft(ucBubble, left);
+						Canvas.SetTop(ucBubble, top);
 						this.uc_main_canvas.Children.Add(ucBubble);
-						num++;
+						childIndex++;
 					}
 					else if (lightLayoutInfo.szTag != "")
 					{
@@ -267,12 +267,12 @@ namespace BraleLio
 						ucBubble2.SetBubbleData(lightLayoutInfo.szTag, new Thickness(marginSide, marginTop, marginSide, 0.0));
 						ucBubble2.HorizontalAlignment = System.Windows.HorizontalAlignment.Left;
 						ucBubble2.VerticalAlignment = System.Windows.VerticalAlignment.Top;
-						num2 = int.Parse(lightLayoutInfo.szBubLeft);
-						num3 = int.Parse(lightLayoutInfo.szBubTop);
-						Canvas.SetLeft(ucBubble2, num2);
-						Canvas.SetTop(ucBubble2, num3);
+						left = int.Parse(lightLayoutInfo.szBubLeft);
+						top = int.Parse(lightLayoutInfo.szBubTop);
+						Canvas.SetLeft(ucBubble2, left);
+						Canvas.SetTop(ucBubble2, top);
 						this.uc_main_canvas.Children.Add(ucBubble2);
-						num++;
+						childIndex++;
 					}
 					ucbtntype = new ucBtnType1();
 					ucbtntype.NotifySelectedEvent += this.ucBtn_Clicked;
@@ -299,22 +299,22 @@ namespace BraleLio
 					ucbtntype.RgbType = lightLayoutInfo.szlType;
 					ucbtntype.PinNum = lightLayoutInfo.szPinNum;
 					ucbtntype.bIsSelected = false;
-					num2 = int.Parse(lightLayoutInfo.szLeft);
-					num3 = int.Parse(lightLayoutInfo.szTop);
-					ucbtntype.SetPosition(num2, num3);
-					Canvas.SetLeft(ucbtntype, num2);
-					Canvas.SetTop(ucbtntype, num3);
+					left = int.Parse(lightLayoutInfo.szLeft);
+					top = int.Parse(lightLayoutInfo.szTop);
+					ucbtntype.SetPosition(left, top);
+					Canvas.SetLeft(ucbtntype, left);
+					Canvas.SetTop(ucbtntype, top);
 					this.uc_main_canvas.Children.Add(ucbtntype);
 					if (iLinkIdx != -1)
 					{
 						// The post-increment passes the index the button was just added at, then
-						// moves num on for the next child. For example, with 4 existing children
+						// moves childIndex on for the next child. For example, with 4 existing children
 						// and a bubble added first, the bubble sits at 4 and the button at 5.
-						this.lstArea.Add(new AreaInfo(ucbtntype.mZone, num++, 1, iLinkIdx));
+						this.lstArea.Add(new AreaInfo(ucbtntype.mZone, childIndex++, 1, iLinkIdx));
 					}
 					else
 					{
-						this.lstArea.Add(new AreaInfo(ucbtntype.mZone, num++, 1));
+						this.lstArea.Add(new AreaInfo(ucbtntype.mZone, childIndex++, 1));
 					}
 					break;
 				case "2":
@@ -327,19 +327,19 @@ namespace BraleLio
 					ucbtntype2.RgbType = lightLayoutInfo.szlType;
 					ucbtntype2.PinNum = lightLayoutInfo.szPinNum;
 					ucbtntype2.bIsSelected = false;
-					num2 = int.Parse(lightLayoutInfo.szLeft);
-					num3 = int.Parse(lightLayoutInfo.szTop);
-					ucbtntype2.SetPosition(num2, num3);
-					Canvas.SetLeft(ucbtntype2, num2);
-					Canvas.SetTop(ucbtntype2, num3);
+					left = int.Parse(lightLayoutInfo.szLeft);
+					top = int.Parse(lightLayoutInfo.szTop);
+					ucbtntype2.SetPosition(left, top);
+					Canvas.SetLeft(ucbtntype2, left);
+					Canvas.SetTop(ucbtntype2, top);
 					this.uc_main_canvas.Children.Add(ucbtntype2);
 					if (iLinkIdx != -1)
 					{
-						this.lstArea.Add(new AreaInfo(ucbtntype2.mZone, num++, 2, iLinkIdx));
+						this.lstArea.Add(new AreaInfo(ucbtntype2.mZone, childIndex++, 2, iLinkIdx));
 					}
 					else
 					{
-						this.lstArea.Add(new AreaInfo(ucbtntype2.mZone, num++, 2));
+						this.lstArea.Add(new AreaInfo(ucbtntype2.mZone, childIndex++, 2));
 					}
 					break;
 				case "3":
@@ -352,19 +352,19 @@ namespace BraleLio
 					ucbtntype3.RgbType = lightLayoutInfo.szlType;
 					ucbtntype3.PinNum = lightLayoutInfo.szPinNum;
 					ucbtntype3.bIsSelected = false;
-					num2 = int.Parse(lightLayoutInfo.szLeft);
-					num3 = int.Parse(lightLayoutInfo.szTop);
-					ucbtntype3.SetPosition(num2, num3);
-					Canvas.SetLeft(ucbtntype3, num2);
-					Canvas.SetTop(ucbtntype3, num3);
+					left = int.Parse(lightLayoutInfo.szLeft);
+					top = int.Parse(lightLayoutInfo.szTop);
+					ucbtntype3.SetPosition(left, top);
+					Canvas.SetLeft(ucbtntype3, left);
+					Canvas.SetTop(ucbtntype3, top);
 					this.uc_main_canvas.Children.Add(ucbtntype3);
 					if (iLinkIdx != -1)
 					{
-						this.lstArea.Add(new AreaInfo(ucbtntype3.mZone, num++, 3, iLinkIdx));
+						this.lstArea.Add(new AreaInfo(ucbtntype3.mZone, childIndex++, 3, iLinkIdx));
 					}
 					else
 					{
-						this.lstArea.Add(new AreaInfo(ucbtntype3.mZone, num++, 3));
+						this.lstArea.Add(new AreaInfo(ucbtntype3.mZone, childIndex++, 3));
 					}
 					break;
 				case "4":
@@ -378,19 +378,19 @@ namespace BraleLio
 					ucbtntype4.RgbType = lightLayoutInfo.szlType;
 					ucbtntype4.PinNum = lightLayoutInfo.szPinNum;
 					ucbtntype4.bIsSelected = false;
-					num2 = int.Parse(lightLayoutInfo.szLeft);
-					num3 = int.Parse(lightLayoutInfo.szTop);
-					ucbtntype4.SetPosition(num2, num3);
-					Canvas.SetLeft(ucbtntype4, num2);
-					Canvas.SetTop(ucbtntype4, num3);
+					left = int.Parse(lightLayoutInfo.szLeft);
+					top = int.Parse(lightLayoutInfo.szTop);
+					ucbtntype4.SetPosition(left, top);
+					Canvas.SetLeft(ucbtntype4, left);
+					Canvas.SetTop(ucbtntype4, top);
 					this.uc_main_canvas.Children.Add(ucbtntype4);
 					if (iLinkIdx != -1)
 					{
-						this.lstArea.Add(new AreaInfo(ucbtntype4.mZone, num++, 4, iLinkIdx));
+						this.lstArea.Add(new AreaInfo(ucbtntype4.mZone, childIndex++, 4, iLinkIdx));
 					}
 					else
 					{
-						this.lstArea.Add(new AreaInfo(ucbtntype4.mZone, num++, 4));
+						this.lstArea.Add(new AreaInfo(ucbtntype4.mZone, childIndex++, 4));
 					}
 					break;
 				case "5":
@@ -402,12 +402,12 @@ namespace BraleLio
 						ucBubble4.SetBubbleData(lightLayoutInfo.szTag, new Thickness(marginSide, marginTop, marginSide, 0.0));
 						ucBubble4.HorizontalAlignment = System.Windows.HorizontalAlignment.Left;
 						ucBubble4.VerticalAlignment = System.Windows.VerticalAlignment.Top;
-						num2 = int.Parse(lightLayoutInfo.szBubLeft);
-						num3 = int.Parse(lightLayoutInfo.szBubTop);
-						Canvas.SetLeft(ucBubble4, num2);
-						Canvas.SetTop(ucBubble4, num3);
+						left = int.Parse(lightLayoutInfo.szBubLeft);
+						top = int.Parse(lightLayoutInfo.szBubTop);
+						Canvas.SetLeft(ucBubble4, left);
+						Canvas.SetTop(ucBubble4, top);
 						this.uc_main_canvas.Children.Add(ucBubble4);
-						num++;
+						childIndex++;
 					}
 					else if (lightLayoutInfo.szTag != "")
 					{
@@ -417,12 +417,12 @@ namespace BraleLio
 						ucBubble2.SetBubbleData(lightLayoutInfo.szTag, new Thickness(marginSide, marginTop, marginSide, 0.0));
 						ucBubble2.HorizontalAlignment = System.Windows.HorizontalAlignment.Left;
 						ucBubble2.VerticalAlignment = System.Windows.VerticalAlignment.Top;
-						num2 = int.Parse(lightLayoutInfo.szBubLeft);
-						num3 = int.Parse(lightLayoutInfo.szBubTop);
-						Canvas.SetLeft(ucBubble2, num2);
-						Canvas.SetTop(ucBubble2, num3);
+						left = int.Parse(lightLayoutInfo.szBubLeft);
+						top = int.Parse(lightLayoutInfo.szBubTop);
+						Canvas.SetLeft(ucBubble2, left);
+						Canvas.SetTop(ucBubble2, top);
 						this.uc_main_canvas.Children.Add(ucBubble2);
-						num++;
+						childIndex++;
 					}
 					ucbtntype5 = new ucBtnType5();
 					ucbtntype5.NotifySelectedEvent += this.ucBtn_Clicked;
@@ -442,19 +442,19 @@ namespace BraleLio
 					ucbtntype5.PinNum = lightLayoutInfo.szPinNum;
 					ucbtntype5.RgbType = lightLayoutInfo.szlType;
 					ucbtntype5.bIsSelected = false;
-					num2 = int.Parse(lightLayoutInfo.szLeft);
-					num3 = int.Parse(lightLayoutInfo.szTop);
-					ucbtntype5.SetPosition(num2, num3);
-					Canvas.SetLeft(ucbtntype5, num2);
-					Canvas.SetTop(ucbtntype5, num3);
+					left = int.Parse(lightLayoutInfo.szLeft);
+					top = int.Parse(lightLayoutInfo.szTop);
+					ucbtntype5.SetPosition(left, top);
+					Canvas.SetLeft(ucbtntype5, left);
+					Canvas.SetTop(ucbtntype5, top);
 					this.uc_main_canvas.Children.Add(ucbtntype5);
 					if (iLinkIdx != -1)
 					{
-						this.lstArea.Add(new AreaInfo(ucbtntype5.mZone, num++, 5, iLinkIdx));
+						this.lstArea.Add(new AreaInfo(ucbtntype5.mZone, childIndex++, 5, iLinkIdx));
 					}
 					else
 					{
-						this.lstArea.Add(new AreaInfo(ucbtntype5.mZone, num++, 5));
+						this.lstArea.Add(new AreaInfo(ucbtntype5.mZone, childIndex++, 5));
 					}
 					break;
 				}
