@@ -282,7 +282,7 @@ namespace BraleLio
 					ucbtntype.mZone = area_idx++;
 					System.Windows.Media.Brush brush;
 					// Zones of lType "0" or "7" are drawn with a fixed colour rather than their
-					// own ledColor0; the type 5 button at 403 applies this only to "7".
+					// own ledColor0; the type 5 button below applies this only to "7".
 					if (lightLayoutInfo.szlType == "0" || lightLayoutInfo.szlType == "7")
 					{
 						brush = this.GetBrush(1, patternType, 10526880);
