@@ -18,9 +18,8 @@ namespace Dynamic_Lighting_Fun_Lib
 
         public void Set_MB_Dynamic_Lighting_Status(int Set_Status)
         {
-            // MB_Device_ID stays empty until a device event arrives. Because an empty string is
-            // contained in every string, Set_Dynamic_Light_Reg_Status would then match every
-            // device subkey.
+            // MB_Device_ID stays empty until a device event arrives. Set_Dynamic_Light_Reg_Status
+            // writes only the device subkeys whose names the ID contains, so until then it writes none.
             Registry_Tool_Fun_Class.Set_Dynamic_Light_Reg_Status(MB_Device_ID, Set_Status, "AmbientLightingEnabled");
         }
 
