@@ -697,8 +697,7 @@ namespace BraleLio
 			for (int i = 0; i < this.lstArea.Count; i++)
 			{
 				AreaInfo areaInfo = this.lstArea[i];
-				int iBtnType = areaInfo.iBtnType;
-				switch (iBtnType)
+				switch (areaInfo.iBtnType)
 				{
 				case 1:
 				{
