@@ -6,9 +6,9 @@ using WPF.JoshSmith.Controls;
 namespace ucNotebook.Views
 {
     /// <summary>
-    /// The named elements of FanControlNb.xaml. FanControlNb.6.xaml.cs holds the page's generated
-    /// members (InitializeComponent, Connect), so the markup compiler's own copy is left out of the
-    /// build (ucNotebook.csproj) and these fields stand in for the ones it declares.
+    /// The named elements of FanControlNb.xaml. FanControlNb.HotkeysAndComponent.cs holds the page's
+    /// generated members (InitializeComponent, Connect), so the markup compiler's own copy is left out
+    /// of the build (ucNotebook.csproj) and these fields stand in for the ones it declares.
     /// </summary>
     public partial class FanControlNb
     {
