@@ -33,8 +33,7 @@ namespace ucNotebook.Views
                         int num2 = this.convertYback(item.duty);
                         int num3 = this.convertXback(item.temp);
                         double num4 = num2 * 229 / 100;
-                        bool flag = num4 > 229.0;
-                        if (flag)
+                        if (num4 > 229.0)
                         {
                             num4 = 229.0;
                         }
@@ -46,8 +45,7 @@ namespace ucNotebook.Views
                         int num5 = this.convertYback(item2.duty);
                         int num6 = this.convertXback(item2.temp);
                         double num7 = num5 * 229 / 100;
-                        bool flag2 = num7 > 229.0;
-                        if (flag2)
+                        if (num7 > 229.0)
                         {
                             num7 = 229.0;
                         }
@@ -57,16 +55,14 @@ namespace ucNotebook.Views
                 }
                 else
                 {
-                    bool flag3 = num == 6;
-                    if (flag3)
+                    if (num == 6)
                     {
                         item = item2;
                     }
                     int num8 = this.convertYback(item2.duty);
                     int num9 = this.convertXback(item2.temp);
                     double num10 = num8 * 229 / 100;
-                    bool flag4 = num10 > 229.0;
-                    if (flag4)
+                    if (num10 > 229.0)
                     {
                         num10 = 229.0;
                     }
@@ -80,8 +76,7 @@ namespace ucNotebook.Views
 
         public void runProgessbar()
         {
-            bool flag = this.barThread == null;
-            if (flag)
+            if (this.barThread == null)
             {
                 this.gridProgress.Visibility = Visibility.Visible;
                 this.gridProgress.Opacity = 1.0;
@@ -96,8 +91,7 @@ namespace ucNotebook.Views
 
         public void stopProgressbar()
         {
-            bool flag = this.barThread != null;
-            if (flag)
+            if (this.barThread != null)
             {
                 this.barThread.Abort();
                 this.barThread = null;
@@ -120,8 +114,7 @@ namespace ucNotebook.Views
                     try
                     {
                         string a = this.barCount.ToString();
-                        bool flag2 = a == "0";
-                        if (flag2)
+                        if (a == "0")
                         {
                             this.bar0.Opacity = 1.0;
                             this.bar1.Opacity = 0.0;
@@ -129,8 +122,7 @@ namespace ucNotebook.Views
                         }
                         else
                         {
-                            bool flag3 = a == "1";
-                            if (flag3)
+                            if (a == "1")
                             {
                                 this.bar0.Opacity = 0.0;
                                 this.bar1.Opacity = 1.0;
@@ -138,8 +130,7 @@ namespace ucNotebook.Views
                             }
                             else
                             {
-                                bool flag4 = a == "2";
-                                if (flag4)
+                                if (a == "2")
                                 {
                                     this.bar0.Opacity = 0.0;
                                     this.bar1.Opacity = 0.0;
@@ -148,8 +139,7 @@ namespace ucNotebook.Views
                             }
                         }
                         this.barCount++;
-                        bool flag5 = this.barCount > 2;
-                        if (flag5)
+                        if (this.barCount > 2)
                         {
                             this.barCount = 0;
                         }
@@ -172,8 +162,7 @@ namespace ucNotebook.Views
                 int num2 = 0;
                 int.TryParse(array[0], out num);
                 int.TryParse(array[1], out num2);
-                bool flag = num >= num2;
-                if (flag)
+                if (num >= num2)
                 {
                     this.txtTemp.Text = array[0];
                 }
@@ -198,11 +187,9 @@ namespace ucNotebook.Views
             {
                 for (int i = 0; i < this.lstHotKeyThread.Count; i++)
                 {
-                    bool flag2 = Thread.CurrentThread == this.lstHotKeyThread[i];
-                    if (flag2)
+                    if (Thread.CurrentThread == this.lstHotKeyThread[i])
                     {
-                        bool flag3 = i == 0;
-                        if (flag3)
+                        if (i == 0)
                         {
                             flag = true;
                             break;
@@ -211,53 +198,46 @@ namespace ucNotebook.Views
                     }
                 }
             }
-            bool flag4 = this.power == 0 || (!ComHeader.ComData.NbCapabilities.AiNexus && this.power == 1);
-            if (flag4)
+            if (this.power == 0 || (!ComHeader.ComData.NbCapabilities.AiNexus && this.power == 1))
             {
                 base.Dispatcher.Invoke(delegate ()
                 {
-                    bool flag5 = this.currentMode == FanMode.Dynamic;
-                    if (flag5)
+                    if (this.currentMode == FanMode.Dynamic)
                     {
                         this.btnGameClicked(this, new RoutedEventArgs());
                         Win32Call.SendMsgToOSDWnd(511U, 2214592516U, 2U);
                     }
                     else
                     {
-                        bool flag6 = this.currentMode == FanMode.Game;
-                        if (flag6)
+                        if (this.currentMode == FanMode.Game)
                         {
                             this.EcoFanFunction();
                             Win32Call.SendMsgToOSDWnd(511U, 2214592516U, 0U);
                         }
                         else
                         {
-                            bool flag7 = this.currentMode == FanMode.Eco;
-                            if (flag7)
+                            if (this.currentMode == FanMode.Eco)
                             {
                                 this.btnNormalClicked(this, new RoutedEventArgs());
                                 Win32Call.SendMsgToOSDWnd(511U, 2214592516U, 1U);
                             }
                             else
                             {
-                                bool flag8 = this.currentMode == FanMode.Normal;
-                                if (flag8)
+                                if (this.currentMode == FanMode.Normal)
                                 {
                                     this.btnTurboClicked(this, new RoutedEventArgs());
                                     Win32Call.SendMsgToOSDWnd(511U, 2214592516U, 5U);
                                 }
                                 else
                                 {
-                                    bool flag9 = this.currentMode == FanMode.Turbo;
-                                    if (flag9)
+                                    if (this.currentMode == FanMode.Turbo)
                                     {
                                         this.FixedBox_Click(this, new RoutedEventArgs());
                                         Win32Call.SendMsgToOSDWnd(511U, 2214592516U, 3U);
                                     }
                                     else
                                     {
-                                        bool flag10 = this.currentMode == FanMode.Fixed;
-                                        if (flag10)
+                                        if (this.currentMode == FanMode.Fixed)
                                         {
                                             this.DynamicBox_Click(this, new RoutedEventArgs());
                                             Win32Call.SendMsgToOSDWnd(511U, 2214592516U, 4U);
@@ -272,21 +252,18 @@ namespace ucNotebook.Views
             }
             else
             {
-                bool flag5 = ComHeader.ComData.NbCapabilities.AiNexus && this.power == 1;
-                if (flag5)
+                if (ComHeader.ComData.NbCapabilities.AiNexus && this.power == 1)
                 {
                     base.Dispatcher.Invoke(delegate ()
                     {
-                        bool flag6 = this.currentMode == FanMode.Normal;
-                        if (flag6)
+                        if (this.currentMode == FanMode.Normal)
                         {
                             this.EcoFanFunction();
                             Win32Call.SendMsgToOSDWnd(511U, 2214592516U, 0U);
                         }
                         else
                         {
-                            bool flag7 = this.currentMode == FanMode.Eco || this.currentMode == FanMode.Game || this.currentMode == FanMode.Turbo || this.currentMode == FanMode.Dynamic || this.currentMode == FanMode.Fixed;
-                            if (flag7)
+                            if (this.currentMode == FanMode.Eco || this.currentMode == FanMode.Game || this.currentMode == FanMode.Turbo || this.currentMode == FanMode.Dynamic || this.currentMode == FanMode.Fixed)
                             {
                                 this.btnNormalClicked(this, new RoutedEventArgs());
                                 Win32Call.SendMsgToOSDWnd(511U, 2214592516U, 1U);
@@ -302,8 +279,7 @@ namespace ucNotebook.Views
         {
             base.Dispatcher.Invoke(delegate ()
             {
-                bool aiNexus = ComHeader.ComData.NbCapabilities.AiNexus;
-                if (aiNexus)
+                if (ComHeader.ComData.NbCapabilities.AiNexus)
                 {
                     uint gpuDegree = Boost.GetGpuDegree();
                     this.GpuActive = this.FanModeGate(this.GpuActive, gpuDegree);
@@ -314,26 +290,22 @@ namespace ucNotebook.Views
 
         public void DisabledAllResource()
         {
-            bool flag = this.GpuSensor != null;
-            if (flag)
+            if (this.GpuSensor != null)
             {
                 this.GpuSensor.Stop();
                 this.GpuSensor = null;
             }
-            bool flag2 = this._timer != null;
-            if (flag2)
+            if (this._timer != null)
             {
                 this._timer.Stop();
                 this._timer = null;
             }
-            bool flag3 = this._Fantimer != null;
-            if (flag3)
+            if (this._Fantimer != null)
             {
                 this._Fantimer.Stop();
                 this._Fantimer = null;
             }
-            bool flag4 = this._timerInitDeepFan != null;
-            if (flag4)
+            if (this._timerInitDeepFan != null)
             {
                 this._timerInitDeepFan.Stop();
                 this._timerInitDeepFan = null;
@@ -362,29 +334,24 @@ namespace ucNotebook.Views
                     num = 3;
                     break;
             }
-            bool flag = !pre_acitve;
-            if (flag)
+            if (!pre_acitve)
             {
-                bool flag2 = num2 >= this.PowerGate[num];
-                if (flag2)
+                if (num2 >= this.PowerGate[num])
                 {
                     result = true;
                 }
             }
             else
             {
-                bool flag3 = pre_acitve;
-                if (flag3)
+                if (pre_acitve)
                 {
-                    bool flag4 = num2 == 0;
-                    if (flag4)
+                    if (num2 == 0)
                     {
                         result = false;
                     }
                     else
                     {
-                        bool flag5 = num2 != 0 && num2 < this.PowerGate[num];
-                        if (flag5)
+                        if (num2 != 0 && num2 < this.PowerGate[num])
                         {
                             result = false;
                         }
@@ -396,8 +363,7 @@ namespace ucNotebook.Views
 
         private void GpuActiveBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            bool flag = this.power == 0;
-            if (flag)
+            if (this.power == 0)
             {
                 this.Gen2PerformanceSetting();
             }
@@ -405,18 +371,15 @@ namespace ucNotebook.Views
 
         private void EcoActiveBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            bool flag = this.power == 1;
-            if (flag)
+            if (this.power == 1)
             {
-                bool flag2 = this.EcoActiveBox.SelectedIndex == 0;
-                if (flag2)
+                if (this.EcoActiveBox.SelectedIndex == 0)
                 {
                     CPOWERAPI.SetEcoDcExtendBattery(false);
                 }
                 else
                 {
-                    bool flag3 = this.EcoActiveBox.SelectedIndex == 1 && this.power == 1 && this.currentMode == FanMode.Eco;
-                    if (flag3)
+                    if (this.EcoActiveBox.SelectedIndex == 1 && this.power == 1 && this.currentMode == FanMode.Eco)
                     {
                         CPOWERAPI.SetEcoDcExtendBattery(true);
                     }
