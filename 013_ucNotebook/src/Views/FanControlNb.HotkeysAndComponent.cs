@@ -22,54 +22,54 @@ namespace ucNotebook.Views
     {
         private void WriteToRegistry()
         {
-            int num = 0;
-            Item item = null;
-            foreach (Item item2 in this.items)
+            int index = 0;
+            Item seventhPoint = null;
+            foreach (Item point in this.items)
             {
-                if (num > 6)
+                if (index > 6)
                 {
-                    if (item != null)
+                    if (seventhPoint != null)
                     {
-                        int num2 = this.convertYback(item.duty);
-                        int num3 = this.convertXback(item.temp);
-                        double num4 = num2 * 229 / 100;
-                        if (num4 > 229.0)
+                        int duty = this.convertYback(seventhPoint.duty);
+                        int temp = this.convertXback(seventhPoint.temp);
+                        double scaledDuty = duty * 229 / 100;
+                        if (scaledDuty > 229.0)
                         {
-                            num4 = 229.0;
+                            scaledDuty = 229.0;
                         }
-                        Helpers.fanTableValues[num * 2] = (byte)num3;
-                        Helpers.fanTableValues[num * 2 + 1] = (byte)num4;
+                        Helpers.fanTableValues[index * 2] = (byte)temp;
+                        Helpers.fanTableValues[index * 2 + 1] = (byte)scaledDuty;
                     }
                     else
                     {
-                        int num5 = this.convertYback(item2.duty);
-                        int num6 = this.convertXback(item2.temp);
-                        double num7 = num5 * 229 / 100;
-                        if (num7 > 229.0)
+                        int duty = this.convertYback(point.duty);
+                        int temp = this.convertXback(point.temp);
+                        double scaledDuty = duty * 229 / 100;
+                        if (scaledDuty > 229.0)
                         {
-                            num7 = 229.0;
+                            scaledDuty = 229.0;
                         }
-                        Helpers.fanTableValues[num * 2] = (byte)num6;
-                        Helpers.fanTableValues[num * 2 + 1] = (byte)num7;
+                        Helpers.fanTableValues[index * 2] = (byte)temp;
+                        Helpers.fanTableValues[index * 2 + 1] = (byte)scaledDuty;
                     }
                 }
                 else
                 {
-                    if (num == 6)
+                    if (index == 6)
                     {
-                        item = item2;
+                        seventhPoint = point;
                     }
-                    int num8 = this.convertYback(item2.duty);
-                    int num9 = this.convertXback(item2.temp);
-                    double num10 = num8 * 229 / 100;
-                    if (num10 > 229.0)
+                    int duty = this.convertYback(point.duty);
+                    int temp = this.convertXback(point.temp);
+                    double scaledDuty = duty * 229 / 100;
+                    if (scaledDuty > 229.0)
                     {
-                        num10 = 229.0;
+                        scaledDuty = 229.0;
                     }
-                    Helpers.fanTableValues[num * 2] = (byte)num9;
-                    Helpers.fanTableValues[num * 2 + 1] = (byte)num10;
+                    Helpers.fanTableValues[index * 2] = (byte)temp;
+                    Helpers.fanTableValues[index * 2 + 1] = (byte)scaledDuty;
                 }
-                num++;
+                index++;
             }
             Helpers.WriteFanTableRegistry();
         }
@@ -158,11 +158,11 @@ namespace ucNotebook.Views
             base.Dispatcher.Invoke(delegate ()
             {
                 var array = (string[])sender;
-                int num;
-                int num2 = 0;
-                int.TryParse(array[0], out num);
-                int.TryParse(array[1], out num2);
-                if (num >= num2)
+                int cpuTemp;
+                int gpuTemp = 0;
+                int.TryParse(array[0], out cpuTemp);
+                int.TryParse(array[1], out gpuTemp);
+                if (cpuTemp >= gpuTemp)
                 {
                     this.txtTemp.Text = array[0];
                 }
@@ -315,28 +315,28 @@ namespace ucNotebook.Views
         private bool FanModeGate(bool pre_acitve, uint val)
         {
             bool result = pre_acitve;
-            int num = 0;
-            int num2 = Convert.ToInt32(val);
+            int modeIndex = 0;
+            int gpuDegree = Convert.ToInt32(val);
             switch (this.currentMode)
             {
                 case FanMode.Eco:
-                    num = 0;
+                    modeIndex = 0;
                     break;
                 case FanMode.Normal:
                 case FanMode.Dynamic:
                 case FanMode.Fixed:
-                    num = 1;
+                    modeIndex = 1;
                     break;
                 case FanMode.Game:
-                    num = 2;
+                    modeIndex = 2;
                     break;
                 case FanMode.Turbo:
-                    num = 3;
+                    modeIndex = 3;
                     break;
             }
             if (!pre_acitve)
             {
-                if (num2 >= this.PowerGate[num])
+                if (gpuDegree >= this.PowerGate[modeIndex])
                 {
                     result = true;
                 }
@@ -345,13 +345,13 @@ namespace ucNotebook.Views
             {
                 if (pre_acitve)
                 {
-                    if (num2 == 0)
+                    if (gpuDegree == 0)
                     {
                         result = false;
                     }
                     else
                     {
-                        if (num2 != 0 && num2 < this.PowerGate[num])
+                        if (gpuDegree != 0 && gpuDegree < this.PowerGate[modeIndex])
                         {
                             result = false;
                         }
