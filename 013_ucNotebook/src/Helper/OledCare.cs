@@ -66,8 +66,8 @@ namespace ucNotebook.Helper
             {
                 APPBARDATA aPPBARDATA = default(APPBARDATA);
                 aPPBARDATA.cbSize = Marshal.SizeOf(aPPBARDATA);
-                aPPBARDATA.lParam = (val ? 1 : 2);
-                SHAppBarMessage(10, ref aPPBARDATA);
+                aPPBARDATA.lParam = (val ? ABS_AUTOHIDE : ABS_ALWAYSONTOP);
+                SHAppBarMessage(ABM_SETSTATE, ref aPPBARDATA);
             }
             catch
             {
@@ -102,7 +102,7 @@ namespace ucNotebook.Helper
                 APPBARDATA aPPBARDATA = default(APPBARDATA);
                 aPPBARDATA.cbSize = Marshal.SizeOf(aPPBARDATA);
                 aPPBARDATA.hwnd = FindWindow("Shell_traywnd", IntPtr.Zero);
-                val = (SHAppBarMessage(4, ref aPPBARDATA) == 1);
+                val = (SHAppBarMessage(ABM_GETSTATE, ref aPPBARDATA) == ABS_AUTOHIDE);
             }
             catch
             {
