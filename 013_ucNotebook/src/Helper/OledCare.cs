@@ -64,10 +64,10 @@ namespace ucNotebook.Helper
         {
             try
             {
-                APPBARDATA aPPBARDATA = default(APPBARDATA);
-                aPPBARDATA.cbSize = Marshal.SizeOf(aPPBARDATA);
-                aPPBARDATA.lParam = (val ? ABS_AUTOHIDE : ABS_ALWAYSONTOP);
-                SHAppBarMessage(ABM_SETSTATE, ref aPPBARDATA);
+                APPBARDATA appBarData = default(APPBARDATA);
+                appBarData.cbSize = Marshal.SizeOf(appBarData);
+                appBarData.lParam = (val ? ABS_AUTOHIDE : ABS_ALWAYSONTOP);
+                SHAppBarMessage(ABM_SETSTATE, ref appBarData);
             }
             catch
             {
@@ -99,10 +99,10 @@ namespace ucNotebook.Helper
             bool val = true;
             try
             {
-                APPBARDATA aPPBARDATA = default(APPBARDATA);
-                aPPBARDATA.cbSize = Marshal.SizeOf(aPPBARDATA);
-                aPPBARDATA.hwnd = FindWindow("Shell_traywnd", IntPtr.Zero);
-                val = (SHAppBarMessage(ABM_GETSTATE, ref aPPBARDATA) == ABS_AUTOHIDE);
+                APPBARDATA appBarData = default(APPBARDATA);
+                appBarData.cbSize = Marshal.SizeOf(appBarData);
+                appBarData.hwnd = FindWindow("Shell_traywnd", IntPtr.Zero);
+                val = (SHAppBarMessage(ABM_GETSTATE, ref appBarData) == ABS_AUTOHIDE);
             }
             catch
             {
@@ -155,7 +155,7 @@ namespace ucNotebook.Helper
         }
         public static bool GetDarkMode()
         {
-            bool flag = false;
+            bool dark = false;
             try
             {
                 try
@@ -163,22 +163,22 @@ namespace ucNotebook.Helper
                     RegistryKey registryKey = Registry.CurrentUser.OpenSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Themes\\Personalize", true);
                     if (registryKey != null)
                     {
-                        bool flag2 = false;
+                        bool appsLight = false;
                         object value = registryKey.GetValue("AppsUseLightTheme");
                         if (value != null)
                         {
-                            flag2 = (Convert.ToInt32(value) != 0);
+                            appsLight = (Convert.ToInt32(value) != 0);
                         }
-                        bool flag3 = false;
+                        bool systemLight = false;
                         object value2 = registryKey.GetValue("SystemUsesLightTheme");
                         if (value2 != null)
                         {
-                            flag3 = (Convert.ToInt32(value2) != 0);
+                            systemLight = (Convert.ToInt32(value2) != 0);
                         }
                         registryKey.Close();
-                        if (!flag2 && !flag3)
+                        if (!appsLight && !systemLight)
                         {
-                            flag = true;
+                            dark = true;
                         }
                     }
                 }
@@ -189,7 +189,7 @@ namespace ucNotebook.Helper
             catch
             {
             }
-            return flag;
+            return dark;
         }
 
         public static void SetTaskBarTransparency(bool val)
@@ -211,7 +211,7 @@ namespace ucNotebook.Helper
 
         public static bool GetTaskBarTransparency()
         {
-            bool flag = false;
+            bool enabled = false;
             try
             {
                 try
@@ -222,7 +222,7 @@ namespace ucNotebook.Helper
                         object value = registryKey.GetValue("EnableTransparency");
                         if (value != null)
                         {
-                            flag = (Convert.ToInt32(value) != 0);
+                            enabled = (Convert.ToInt32(value) != 0);
                         }
                         registryKey.Close();
                     }
@@ -234,7 +234,7 @@ namespace ucNotebook.Helper
             catch
             {
             }
-            return flag;
+            return enabled;
         }
 
         public static void SetListViewLocation(int left, int top)
