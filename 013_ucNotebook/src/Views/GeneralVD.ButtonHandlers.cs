@@ -813,7 +813,7 @@ namespace ucNotebook.Views
 
         private void PixelShift_Timer(object state)
         {
-            int num = 0;
+            int idleMs = 0;
             LASTINPUTINFO plii = new LASTINPUTINFO
             {
                 cbSize = Marshal.SizeOf(typeof(LASTINPUTINFO)),
@@ -822,44 +822,43 @@ namespace ucNotebook.Views
             int tickCount = Environment.TickCount;
             if (GetLastInputInfo(out plii))
             {
-                int dwTime = plii.dwTime;
-                num = tickCount - dwTime;
+                idleMs = tickCount - plii.dwTime;
             }
             // A non-positive tick difference is kept as is, so it can never exceed the idle
             // threshold.
-            int num2;
-            if (num > 0)
+            int idleSeconds;
+            if (idleMs > 0)
             {
-                num2 = num / 1000;
+                idleSeconds = idleMs / 1000;
             }
             else
             {
-                num2 = num;
+                idleSeconds = idleMs;
             }
             // Shifts happen only after more than 1800 s (30 min) without input. Offsets cycle
             // through (1,0), (1,1), (0,1), (0,0). The counter wraps before use, so it never leaves
             // 0–3 at the switch.
-            if (num2 > 1800)
+            if (idleSeconds > 1800)
             {
                 uiShiftTimes %= 4u;
                 if (uiShiftTimes == 1)
                 {
-                    Loggin.Save_to_Log("[NB]Pixelshift", "Shift 1 Idel Time = " + num);
+                    Loggin.Save_to_Log("[NB]Pixelshift", "Shift 1 Idel Time = " + idleMs);
                     OledCare.SetListViewLocation(1, 0);
                 }
                 else if (uiShiftTimes == 2)
                 {
-                    Loggin.Save_to_Log("[NB]Pixelshift", "Shift 2 Idel Time = " + num);
+                    Loggin.Save_to_Log("[NB]Pixelshift", "Shift 2 Idel Time = " + idleMs);
                     OledCare.SetListViewLocation(1, 1);
                 }
                 else if (uiShiftTimes == 3)
                 {
-                    Loggin.Save_to_Log("[NB]Pixelshift", "Shift 3 Idel Time = " + num);
+                    Loggin.Save_to_Log("[NB]Pixelshift", "Shift 3 Idel Time = " + idleMs);
                     OledCare.SetListViewLocation(0, 1);
                 }
                 else
                 {
-                    Loggin.Save_to_Log("[NB]Pixelshift", "Shift 0 Idel Time = " + num);
+                    Loggin.Save_to_Log("[NB]Pixelshift", "Shift 0 Idel Time = " + idleMs);
                     OledCare.SetListViewLocation(0, 0);
                 }
                 uiShiftTimes++;
