@@ -794,17 +794,17 @@ namespace ucNotebook.Views
         {
             if (IsShift)
             {
-                if (PixerShift_Timer == null)
+                if (PixelShiftTimer == null)
                 {
                     // The first run is immediate, then every 180000 ms (3 min), on a thread-pool
                     // thread.
-                    PixerShift_Timer = new Timer(PixelShift_Timer, null, 0, 180000);
+                    PixelShiftTimer = new Timer(PixelShift_Timer, null, 0, 180000);
                 }
             }
-            else if (PixerShift_Timer != null)
+            else if (PixelShiftTimer != null)
             {
-                PixerShift_Timer.Dispose();
-                PixerShift_Timer = null;
+                PixelShiftTimer.Dispose();
+                PixelShiftTimer = null;
                 OledCare.SetListViewLocation(0, 0);
                 // Resetting to 1 makes the next enable start the cycle at (1,0).
                 uiShiftTimes = 1u;

@@ -52,7 +52,7 @@ namespace ucNotebook.Views
         DispatcherTimer AscAdjust;
         DispatcherTimer AscAdjustBrighntness;
         DispatcherTimer DcKbLight;
-        System.Threading.Timer PixerShift_Timer;
+        System.Threading.Timer PixelShiftTimer;
         bool? preEyeOsd;
 
         bool executeCHK;

@@ -752,19 +752,19 @@ namespace ucNotebook.Views
                     IsASC = (Convert.ToInt32(IsAscAdjust) == 1) ? true : false;
                 }
                 AscAdjust.IsEnabled = IsASC;
-                object Ispixershift = sk1.GetValue("PanelShift");
-                if (Ispixershift == null)
+                object IsPixelShift = sk1.GetValue("PanelShift");
+                if (IsPixelShift == null)
                 {
                     IsShift = false;
                 }
                 else
                 {
-                    IsShift = (Convert.ToInt32(Ispixershift) == 1) ? true : false;
-                    if (IsShift && PixerShift_Timer == null)
+                    IsShift = (Convert.ToInt32(IsPixelShift) == 1) ? true : false;
+                    if (IsShift && PixelShiftTimer == null)
                     {
                         // The timer is created only once. It first fires immediately and then
                         // every 180000 ms, which is 3 minutes.
-                        PixerShift_Timer = new System.Threading.Timer(PixelShift_Timer, null, 0, (180000));
+                        PixelShiftTimer = new System.Threading.Timer(PixelShift_Timer, null, 0, (180000));
                     }
                 }
                 IsTaskBarHide = OledCare.GetTaskBarAutoHide();
