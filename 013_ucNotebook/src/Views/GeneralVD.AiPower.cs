@@ -733,10 +733,10 @@ namespace ucNotebook.Views
                 AscAdjust.Stop();
                 AscAdjust = null;
             }
-            if (AscAdjustBrighntness != null)
+            if (AscAdjustBrightness != null)
             {
-                AscAdjustBrighntness.Stop();
-                AscAdjustBrighntness = null;
+                AscAdjustBrightness.Stop();
+                AscAdjustBrightness = null;
             }
             if (DcKbLight != null)
             {

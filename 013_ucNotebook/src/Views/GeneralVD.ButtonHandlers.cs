@@ -886,9 +886,9 @@ namespace ucNotebook.Views
                 {
                     if (Convert.ToInt32(AscAdjust.Tag) == 1)
                     {
-                        if (AscAdjustBrighntness.IsEnabled)
+                        if (AscAdjustBrightness.IsEnabled)
                         {
-                            AscAdjustBrighntness.Stop();
+                            AscAdjustBrightness.Stop();
                             bri_slider.ValueChanged += new RoutedPropertyChangedEventHandler<double>(bri_slider_ValueChanged);
                             EventWatcherAsync.BrightnessMonitor(flag: true);
                         }
@@ -945,8 +945,8 @@ namespace ucNotebook.Views
                 }
                 // The ramp takes about 3 s in total. For example, 80 dimmed to 56 is 24 one-unit
                 // steps, so 3000/24 = 125 ms per tick.
-                AscAdjustBrighntness.Interval = TimeSpan.FromMilliseconds(3000 / Convert.ToInt32(BrightnessNow - AscValue));
-                AscAdjustBrighntness.Start();
+                AscAdjustBrightness.Interval = TimeSpan.FromMilliseconds(3000 / Convert.ToInt32(BrightnessNow - AscValue));
+                AscAdjustBrightness.Start();
             }
             else
             {
@@ -954,7 +954,7 @@ namespace ucNotebook.Views
             }
         }
 
-        private void AscAdjustBrighntnessTick(object sender, EventArgs e)
+        private void AscAdjustBrightnessTick(object sender, EventArgs e)
         {
             if (power == 0)
             {
@@ -975,7 +975,7 @@ namespace ucNotebook.Views
                 Thread.Sleep(500);
                 bri_slider.ValueChanged += new RoutedPropertyChangedEventHandler<double>(bri_slider_ValueChanged);
                 EventWatcherAsync.BrightnessMonitor(flag: true);
-                AscAdjustBrighntness.Stop();
+                AscAdjustBrightness.Stop();
             }
         }
 

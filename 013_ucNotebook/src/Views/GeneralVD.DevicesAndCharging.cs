@@ -306,8 +306,8 @@ namespace ucNotebook.Views
                 AscAdjust.Interval = new TimeSpan(0, 0, 1);
                 AscAdjust.Tick += AscAdjustTick;
 
-                AscAdjustBrighntness = new DispatcherTimer();
-                AscAdjustBrighntness.Tick += AscAdjustBrighntnessTick;
+                AscAdjustBrightness = new DispatcherTimer();
+                AscAdjustBrightness.Tick += AscAdjustBrightnessTick;
 
             }
 

@@ -50,7 +50,7 @@ namespace ucNotebook.Views
         int AscValue;
         int ReturnAscValue;
         DispatcherTimer AscAdjust;
-        DispatcherTimer AscAdjustBrighntness;
+        DispatcherTimer AscAdjustBrightness;
         DispatcherTimer DcKbLight;
         System.Threading.Timer PixelShiftTimer;
         bool? preEyeOsd;
