@@ -377,8 +377,7 @@ namespace ucNotebook.Views
                 }
                 else
                 {
-                    double num = Convert.ToDouble((int)value);
-                    ColorClass.SetBlueHue(num, false);
+                    ColorClass.SetBlueHue(Convert.ToDouble((int)value), false);
                 }
                 registryKey.SetValue("LowBlueLight", 1);
             }
@@ -514,26 +513,22 @@ namespace ucNotebook.Views
             {
                 if (power == 0)
                 {
-                    uint num = (BrightnessNow = BrightnessNow + 1);
-                    acBrightness = num;
+                    acBrightness = ++BrightnessNow;
                 }
                 else if (power == 1)
                 {
-                    uint num = (BrightnessNow = BrightnessNow + 1);
-                    dcBrightness = num;
+                    dcBrightness = ++BrightnessNow;
                 }
             }
             else if (eyevalue < BrightnessNow)
             {
                 if (power == 0)
                 {
-                    uint num = (BrightnessNow = BrightnessNow - 1);
-                    acBrightness = num;
+                    acBrightness = --BrightnessNow;
                 }
                 else if (power == 1)
                 {
-                    uint num = (BrightnessNow = BrightnessNow - 1);
-                    dcBrightness = num;
+                    dcBrightness = --BrightnessNow;
                 }
             }
             CPOWERAPI.SetBrightness(acBrightness, dcBrightness);
@@ -873,16 +868,12 @@ namespace ucNotebook.Views
                 dwTime = 0
             };
             int tickCount = Environment.TickCount;
-            int num;
-            int num2;
             if (GetLastInputInfo(out plii))
             {
-                int dwTime = plii.dwTime;
-                num = (tickCount - dwTime) / 1000;
-                num2 = num;
+                int idleSeconds = (tickCount - plii.dwTime) / 1000;
                 // Idle time of one second or less counts as user activity. It undoes a finished
                 // dim (Tag 1), stopping any ramp still running.
-                if (num2 <= 1)
+                if (idleSeconds <= 1)
                 {
                     if (Convert.ToInt32(AscAdjust.Tag) == 1)
                     {
@@ -897,11 +888,11 @@ namespace ucNotebook.Views
                         AscAdjust.Tag = 0;
                     }
                 }
-                else if (num2 == 300)
+                else if (idleSeconds == 300)
                 {
                     AscAdjustFunction(5);
                 }
-                else if (num2 == 600)
+                else if (idleSeconds == 600)
                 {
                     AscAdjustFunction(10);
                 }
@@ -937,7 +928,7 @@ namespace ucNotebook.Views
                 {
                     AscValue = Convert.ToInt32(BrightnessNow * 0.5);
                 }
-                if ((long)BrightnessNow == AscValue)
+                if (BrightnessNow == AscValue)
                 {
                     bri_slider.ValueChanged += new RoutedPropertyChangedEventHandler<double>(bri_slider_ValueChanged);
                     EventWatcherAsync.BrightnessMonitor(flag: true);
@@ -958,18 +949,16 @@ namespace ucNotebook.Views
         {
             if (power == 0)
             {
-                uint num = (BrightnessNow = BrightnessNow - 1);
-                acBrightness = num;
+                acBrightness = --BrightnessNow;
             }
             else if (power == 1)
             {
-                uint num = (BrightnessNow = BrightnessNow - 1);
-                dcBrightness = num;
+                dcBrightness = --BrightnessNow;
             }
             CPOWERAPI.SetBrightness(acBrightness, dcBrightness);
             bri_slider.Value = ((power == 0) ? acBrightness : dcBrightness);
             // Tag 1 marks the screen as dimmed, so the next user activity restores ReturnAscValue.
-            if ((long)BrightnessNow == AscValue)
+            if (BrightnessNow == AscValue)
             {
                 AscAdjust.Tag = 1;
                 Thread.Sleep(500);
