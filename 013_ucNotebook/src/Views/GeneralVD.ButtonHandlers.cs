@@ -123,11 +123,11 @@ namespace ucNotebook.Views
 
         private void sdVol_Changed(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
-            float num = (float)((sender as Slider).Value / 100.0);
+            float volume = (float)((sender as Slider).Value / 100.0);
             // Unhooked so the endpoint's change notification does not echo back while the value is
             // written. Slider 0–100 maps to scalar 0.0–1.0; for example, 35 becomes 0.35.
             audioEpVol.OnVolumeNotification -= new AudioEndpointVolumeNotificationDelegate(AudioEndpointVolume_OnVolumeNotification);
-            audioEpVol.MasterVolumeLevelScalar = num;
+            audioEpVol.MasterVolumeLevelScalar = volume;
             // Mute follows the level: zero mutes, and any level above zero unmutes.
             if (audioEpVol.MasterVolumeLevelScalar == 0f && !audioEpVol.Mute)
             {
@@ -181,11 +181,11 @@ namespace ucNotebook.Views
         /// </summary>
         public void wifi_thread(object obj)
         {
-            int num = (int)obj;
-            if ((num & 1) == 1)
+            int flags = (int)obj;
+            if ((flags & 1) == 1)
             {
                 rm.SetWiFiRadioState(1);
-                if ((num & 0x10) == 16)
+                if ((flags & 0x10) == 16)
                 {
                     Win32Call.SendMsgToOSDWnd(511u, 2080374788u, 1u);
                 }
@@ -196,7 +196,7 @@ namespace ucNotebook.Views
             else
             {
                 rm.SetWiFiRadioState(0);
-                if ((num & 0x10) == 16)
+                if ((flags & 0x10) == 16)
                 {
                     Win32Call.SendMsgToOSDWnd(511u, 2080374788u, 0u);
                 }
@@ -212,7 +212,7 @@ namespace ucNotebook.Views
 
         public void WiFi_HotKey()
         {
-            int num = 16;
+            int flags = 16;
             if (wifiThread == null)
             {
                 wififd_trigger.IsEnabled = false;
@@ -223,9 +223,9 @@ namespace ucNotebook.Views
                 wifiThread = new Thread(wifi_thread);
                 if (wififd_trigger.IsChecked == true)
                 {
-                    num |= 1;
+                    flags |= 1;
                 }
-                wifiThread.Start(num);
+                wifiThread.Start(flags);
             }
         }
 
@@ -737,12 +737,12 @@ namespace ucNotebook.Views
             try
             {
                 RegistryKey registryKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("SOFTWARE\\Microsoft\\Windows NT\\CurrentVersion", writable: true);
-                int num = Convert.ToInt32(registryKey.GetValue("CurrentBuild"));
+                int currentBuild = Convert.ToInt32(registryKey.GetValue("CurrentBuild"));
                 registryKey.Close();
                 // Builds above 22000 use the newer call; build 22000 itself takes the older path.
                 // Any failure, including opening this key for writing without the needed rights,
                 // leaves the setting unchanged.
-                if (num > 22000)
+                if (currentBuild > 22000)
                 {
                     OledCare.SetTaskBarAutoHideNew(IsTaskBarHide);
                 }
