@@ -368,26 +368,26 @@ namespace ucNotebook.Views
                     panelidx = 5;
                     color_box.SelectionChanged += new SelectionChangedEventHandler(color_box_SelectionChanged);
                 }
-                object value = registryKey.GetValue("BlueHue");
+                object blueHue = registryKey.GetValue("BlueHue");
                 // The first use applies dbBlueHue but stores 100 as the saved value.
-                if (value == null)
+                if (blueHue == null)
                 {
                     ColorClass.SetBlueHue(dbBlueHue, false);
                     registryKey.SetValue("BlueHue", 100);
                 }
                 else
                 {
-                    ColorClass.SetBlueHue(Convert.ToDouble((int)value), false);
+                    ColorClass.SetBlueHue(Convert.ToDouble((int)blueHue), false);
                 }
                 registryKey.SetValue("LowBlueLight", 1);
             }
             else
             {
                 ColorClass.SetBlueHue(0.0, false);
-                object value2 = registryKey.GetValue("PreColorProfile");
-                if (value2 != null && !ComData.SettingValue.Xrite)
+                object preColorProfile = registryKey.GetValue("PreColorProfile");
+                if (preColorProfile != null && !ComData.SettingValue.Xrite)
                 {
-                    panelidx = (int)value2;
+                    panelidx = (int)preColorProfile;
                 }
                 registryKey.SetValue("LowBlueLight", 0);
             }
