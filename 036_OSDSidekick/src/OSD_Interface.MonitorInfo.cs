@@ -905,8 +905,7 @@ namespace OSDSidekick
                     byteArray[j] = 0;
                     // An empty Realtek model marks the entry with HDIM_USB 99, so it matches
                     // neither the USB pass (1) nor the cable pass (0) later on.
-                    bool flag = byteArray[0] != 0;
-                    if (flag)
+                    if (byteArray[0] != 0)
                     {
                         A_MonitorDev.Soc_model = Encoding.ASCII.GetString(byteArray, 0, j);
                         Array.Clear(byArray, 0, byArray.Length);
