@@ -306,7 +306,7 @@ namespace RgbMonitor
                 LoadSpeedValFromXml();
             }
             else
-                uConnected = 0x10DD;
+                uConnected = ERROR_INVALID_OPERATION;
         }
         
         public int SetAllLedColor(UInt32 rgb_val)
@@ -326,11 +326,11 @@ namespace RgbMonitor
         }
         public int Apply(int Option)
         {
-            UInt32 result = 0x10DD;
+            UInt32 result = ERROR_INVALID_OPERATION;
             bool bDefaultApply = true;
             // A device that was not recognised keeps DevId 0 and makes every apply fail.
             if (DevId == 0)
-                return SUCCEEDED(0x10DD);
+                return SUCCEEDED(ERROR_INVALID_OPERATION);
             switch (Option)
             {
                 case (int)ModeType.Monitor_ZoneMode:
@@ -373,8 +373,8 @@ namespace RgbMonitor
                 return result;
             }            
 
-            if (uConnected == 0x10DD)
-                return 0x10DD;
+            if (uConnected == ERROR_INVALID_OPERATION)
+                return ERROR_INVALID_OPERATION;
 
             lock (lockObj3)
             {
@@ -704,7 +704,7 @@ namespace RgbMonitor
                         }
                         break;
                     default:
-                        return 0x10DD;
+                        return ERROR_INVALID_OPERATION;
                 }
             }
             return result;
@@ -713,8 +713,8 @@ namespace RgbMonitor
         public UInt32 inner_Apply(int iApplyBit)
         {
             byte[] buf = new byte[64];
-            if (uConnected == 0x10DD)
-                return 0x10DD;
+            if (uConnected == ERROR_INVALID_OPERATION)
+                return ERROR_INVALID_OPERATION;
             buf[0] = m_reportId;
             buf[1] = 0x28;
             if (iApplyBit == -1)
@@ -735,7 +735,7 @@ namespace RgbMonitor
                 Start_DLED_Effect(paramStrip0.ledstrip, paramStrip0.mode, paramStrip0.speed);
             }
             if (iRet == 0)
-                return 0x10DD;
+                return ERROR_INVALID_OPERATION;
             return 0;
         }
 
@@ -745,8 +745,8 @@ namespace RgbMonitor
             UInt32 result = 0;
             int iAppMethod = 0;
             LED_Strip datStrip = LED_Strip.Strip_0;
-            if (uConnected == 0x10DD)
-                return 0x10DD;
+            if (uConnected == ERROR_INVALID_OPERATION)
+                return ERROR_INVALID_OPERATION;
 
             lock (lockObj3)
             {
@@ -1028,7 +1028,7 @@ namespace RgbMonitor
                         Set_Digital_LED_Strip(datStrip, mode, UIntToColor((uint)iColor), Color.Black, Brightness, ColorRainTiming[speed], 0);
                         break;
                     default:
-                        return 0x10DD;
+                        return ERROR_INVALID_OPERATION;
                 }
                 if (iColor != -1 && mode != LMode_8297.MODE_MONITOR_FX1 && mode != LMode_8297.MODE_SEQUENTIAL_SELECTIVE)
                 {
@@ -1168,7 +1168,7 @@ namespace RgbMonitor
             if (!File.Exists(spXml2))
             {
                 LogFile.wrLog("[warr_173]: sp.xml is not found. Path = " + spXml2);
-                return 0x10DD;
+                return ERROR_INVALID_OPERATION;
             }
             try
             {
@@ -1235,7 +1235,7 @@ namespace RgbMonitor
             catch (Exception ex)
             {
                 LogFile.wrLog("[ex527]: LoadSpeedVal(), " + ex.Message);
-                result = 0x10DD;
+                result = ERROR_INVALID_OPERATION;
             }
             return result;
         }
@@ -1554,7 +1554,7 @@ namespace RgbMonitor
                     SetDStripParam(strip, mode, Speed);
                     break;
                 default:
-                    return 0x10DD;
+                    return ERROR_INVALID_OPERATION;
             }
             return result;
         }
@@ -1578,7 +1578,7 @@ namespace RgbMonitor
                     lstDLedScene.Clear();
             }
             else
-                return 0x10DD;
+                return ERROR_INVALID_OPERATION;
             STRIP0_MAX_DATA_BYTES = iLedCount * 3;
             bColorToMonoc = false;
             switch (_LMode)
@@ -1623,7 +1623,7 @@ namespace RgbMonitor
                     bColorToMonoc = true;
                     break;
                 default:
-                    return 0x10DD;
+                    return ERROR_INVALID_OPERATION;
             }
             try
             {
@@ -1644,7 +1644,7 @@ namespace RgbMonitor
                         resReader = new StreamReader(_assembly.GetManifestResourceStream("RgbMonitor.XmlResource.Scenario_PrisatroMonitor32.xml"));
                         break;
                     default:
-                        return 0x10DD;
+                        return ERROR_INVALID_OPERATION;
                 }
                 settings.IgnoreComments = true;
                 using (XmlReader reader = XmlReader.Create(resReader, settings))
@@ -1661,13 +1661,13 @@ namespace RgbMonitor
             }
             catch (Exception ex)
             {
-                result = 0x10DD;
+                result = ERROR_INVALID_OPERATION;
                 LogFile.wrLog("[ex542]: Get_LED_Scenario(), " + ex.Message);
             }
             // group_led_count keeps its earlier value when the scene node fails to load. The check
             // only stops a zero or negative divisor.
             if (group_led_count < 1)
-                return 0x10DD;
+                return ERROR_INVALID_OPERATION;
             // Each scene frame repeats one group pattern across the strip. Example: 40 LEDs with
             // group_led_count 7 gives out_times 5 and led_remainder 5, so five full groups are
             // followed by the first 5 LEDs of a sixth.
@@ -1868,12 +1868,12 @@ namespace RgbMonitor
                 }
                 // Only the last write's return value decides the result.
                 if (iRet != 1)
-                    result = 0x10DD;
+                    result = ERROR_INVALID_OPERATION;
             }
             catch (Exception ex)
             {
                 LogFile.wrLog("[ex258]: write_to_mcu(), " + ex.Message);
-                result = 0x10DD;
+                result = ERROR_INVALID_OPERATION;
             }
             return result;
         }
@@ -1900,7 +1900,7 @@ namespace RgbMonitor
                 }
             }
             else
-                return 0x10DD;
+                return ERROR_INVALID_OPERATION;
             return result;
         }
 
