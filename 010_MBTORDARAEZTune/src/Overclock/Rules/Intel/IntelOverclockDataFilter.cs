@@ -299,7 +299,7 @@ namespace MB.TORDARA.EZTune.Overclock.Rules.Intel
                 // is kept while 0x09 and 0x40 are dropped.
                 int iMaxConfig = 0x08;
                 //OC 2C(0x03)..8C(0x08)
-                if (targetApplicationID >= 0x03 &&
+                if (targetApplicationID >= VAL_APPID_OC_TURBO2_1C &&
                     targetApplicationID <= iMaxConfig)
                 {
                     bIgnore = false;
