@@ -506,17 +506,13 @@ namespace OSDSidekick
             i = 0;
             for (; i < vk_length; i++)
             {
-                VirtualKey glist_VK = default(VirtualKey);
-                glist_VK = vk_key[i];
-                VK_ALL.Add(glist_VK);
+                VK_ALL.Add(vk_key[i]);
             }
             int ctrl_length = ctrl_key.Length;
             i = 0;
             for(; i < ctrl_length; i++)
             {
-                ControlKey glistCTRL = default(ControlKey);
-                glistCTRL = ctrl_key[i];
-                CTRL_ALL.Add(glistCTRL);
+                CTRL_ALL.Add(ctrl_key[i]);
             }
             int num = 0;
             // Each hub family is probed in its own try block, so a failure in one family's native
