@@ -514,7 +514,7 @@ namespace OSDSidekick
             {
                 CTRL_ALL.Add(ctrl_key[i]);
             }
-            int num = 0;
+            int rtk_count = 0;
             // Each hub family is probed in its own try block, so a failure in one family's native
             // library still lets the other families be scanned. Errors are ignored.
             try
@@ -523,12 +523,12 @@ namespace OSDSidekick
                 {
                     RTK_HUB.RTK_HND_Release();
                     // Counts the Realtek HID devices with the given vendor and product IDs. Each
-                    // device is then addressed by its position 0..num-1.
-                    num = DdcNative.RTK_Get_MultiHID(3034, 4352);
-                    if (num != 0)
+                    // device is then addressed by its position 0..rtk_count-1.
+                    rtk_count = DdcNative.RTK_Get_MultiHID(3034, 4352);
+                    if (rtk_count != 0)
                     {
                         i = 0;
-                        for (; i < num; i++)
+                        for (; i < rtk_count; i++)
                         {
                             All_Monitor glist_MDev2 = default(All_Monitor);
                             glist_MDev2.realtek_handle = i;
