@@ -267,15 +267,12 @@ namespace OSDSidekick
         #region Update Progress
         public void UpdateProgress(object sender, DoWorkEventArgs e)
         {
-            Update_args args = new Update_args();
-            args = (Update_args)e.Argument;
+            Update_args args = (Update_args)e.Argument;
 
             // Counting restarts at 0 for each update, and report_event reads the counter on every
             // tick.
             global_timer_cnt = 0;
-            Update_args tag_value = new Update_args();
-            tag_value = args;
-            Update_timer.Tag = tag_value;
+            Update_timer.Tag = args;
             // The timer starts before the blocking firmware call so progress keeps reaching the UI
             // while UpdateMonitorFW runs on the worker thread.
             Update_timer.Tick += new EventHandler(report_event);
@@ -302,10 +299,9 @@ namespace OSDSidekick
             LangArray.Clear();
             // Exactly TraditionalChinese.Length entries are copied, so every table passed in must
             // hold at least that many strings.
-            for (int i0 = 0; i0 < TraditionalChinese.Length; i0++)
+            for (int i = 0; i < TraditionalChinese.Length; i++)
             {
-                string name0 = ary_lang[i0];
-                LangArray.Add(name0);
+                LangArray.Add(ary_lang[i]);
             }
         }
 
