@@ -20,7 +20,7 @@ namespace GCC
 	{
 		private void Process_Event_Fun(object Args)
 		{
-			lock (Lockojb)
+			lock (EventLock)
 			{
 				try
 				{
@@ -153,7 +153,7 @@ namespace GCC
 				{
 					// Here the lock is taken inside the invoked delegate, not around the Invoke
 					// call.
-					lock (Lockojb)
+					lock (EventLock)
 					{
 						try
 						{

@@ -9,7 +9,7 @@ namespace GCC
     public partial class MainWindow : Window
     {
         /// <summary>Serialises the handling of plug-in events (Process_Event_Fun).</summary>
-        private readonly object Lockojb = new object();
+        private readonly object EventLock = new object();
 
         /// <summary>Serialises the device rescans of hot-plug notices (USB_Change_Message).</summary>
         private readonly object UsbLock = new object();
