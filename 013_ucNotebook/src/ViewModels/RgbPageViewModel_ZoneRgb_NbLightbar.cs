@@ -361,25 +361,17 @@ namespace ucNotebook.ViewModels
                         int type = (int)KeyboardDomainLogic.FusionLightService.myLightbarTypePeripherals;
                         int color = KeyboardDomainLogic.FusionLightService.GetLightbarColor();
 
-                        if (type == (int)KeyboardModel.FusionLightbarPeripheralsEffect.PulseChange)
+                        if (_ledDirection == (int)KeyboardDomainLogic.FusionLightService.IoneDirection.Left)
                         {
-                            if (_ledDirection == (int)KeyboardDomainLogic.FusionLightService.IoneDirection.Left)
-                            {
-                                // For PulseChange the lightbar gets the opposite of the UI
-                                // direction: Left is sent as Right and Right as Left. Other
-                                // direction values, and every other lightbar effect, pass through
-                                // unchanged. Code that reads the lightbar direction back applies
-                                // the same swap when it fills _ledDirection.
-                                KeyboardDomainLogic.FusionLightService.SetLightEffect_LightBar_Peripherals_100((byte)type, (byte)_ledSpeed, (byte)_ledBrightness, (byte)color, (byte)KeyboardDomainLogic.FusionLightService.IoneDirection.Right, (byte)0);
-                            }
-                            else if (_ledDirection == (int)KeyboardDomainLogic.FusionLightService.IoneDirection.Right)
-                            {
-                                KeyboardDomainLogic.FusionLightService.SetLightEffect_LightBar_Peripherals_100((byte)type, (byte)_ledSpeed, (byte)_ledBrightness, (byte)color, (byte)KeyboardDomainLogic.FusionLightService.IoneDirection.Left, (byte)0);
-                            }
-                            else
-                            {
-                                KeyboardDomainLogic.FusionLightService.SetLightEffect_LightBar_Peripherals_100((byte)type, (byte)_ledSpeed, (byte)_ledBrightness, (byte)color, (byte)_ledDirection, (byte)0);
-                            }
+                            // The lightbar gets the opposite of the UI direction: Left is
+                            // sent as Right and Right as Left, as the direction setter does.
+                            // Other direction values pass through unchanged. Code that reads
+                            // the lightbar direction back applies the same swap.
+                            KeyboardDomainLogic.FusionLightService.SetLightEffect_LightBar_Peripherals_100((byte)type, (byte)_ledSpeed, (byte)_ledBrightness, (byte)color, (byte)KeyboardDomainLogic.FusionLightService.IoneDirection.Right, (byte)0);
+                        }
+                        else if (_ledDirection == (int)KeyboardDomainLogic.FusionLightService.IoneDirection.Right)
+                        {
+                            KeyboardDomainLogic.FusionLightService.SetLightEffect_LightBar_Peripherals_100((byte)type, (byte)_ledSpeed, (byte)_ledBrightness, (byte)color, (byte)KeyboardDomainLogic.FusionLightService.IoneDirection.Left, (byte)0);
                         }
                         else
                         {
