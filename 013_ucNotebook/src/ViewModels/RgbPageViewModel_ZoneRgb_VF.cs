@@ -2568,6 +2568,12 @@ namespace ucNotebook.ViewModels
                     case FusionLightEffect.Static:
                         myEffectType = 3;
                         break;
+                    case FusionLightEffect.Wave:
+                        myEffectType = 5;
+                        break;
+                    case FusionLightEffect.Neon:
+                        myEffectType = 6;
+                        break;
                     case FusionLightEffect.Flash:
                         myEffectType = 7;
                         break;
