@@ -102,24 +102,24 @@ namespace ucNotebook.ViewModels
 
     public ProfilePeripheralsViewModel()
     {
-      this.DeleteCommand = new RelayCommand<string>(new Action<string>(this.SetDelete), (Func<bool>) null);
+      this.DeleteCommand = new RelayCommand<string>(new Action<string>(this.SetDelete), null);
       // ProfileData.xml is a relative path, so this first-run check depends on the working
       // directory. On first run a "Profile 1" entry is written even if the keyboard cannot be
       // reached.
       if (!File.Exists("ProfileData.xml"))
       {
-        string str = Helpers.WriteProfileXml("Profile 1");
-        bool flag = false;
+        string profileId = Helpers.WriteProfileXml("Profile 1");
+        bool keyboardReady = false;
         // InitKeyboard is tried only when neither keyboard object exists yet. If it fails, the new
         // profile has no saved lighting and the registry keeps its previous current profile.
         if (FusionController.myIteKeyBoard == null && FusionController.myIoneKeyBoard == null)
         {
           if (FusionController.InitKeyboard())
-            flag = true;
+            keyboardReady = true;
         }
         else
-          flag = true;
-        if (flag)
+          keyboardReady = true;
+        if (keyboardReady)
         {
           // Called before myLightTypeZoneRgb is read on the next line. Its return value is not
           // used. GetLightBarEffect_Peripherals below follows the same order before the lightbar
@@ -128,7 +128,7 @@ namespace ucNotebook.ViewModels
           string light_type = ((int) FusionLightService.myLightTypeZoneRgb).ToString();
           int lightColor = FusionLightService.GetLightColor();
           // Rounds brightness down to a multiple of 10 by integer division, e.g. 47 becomes 40.
-          int num1 = FusionLightService.GetFusionBrightness() / 10 * 10;
+          int brightness = FusionLightService.GetFusionBrightness() / 10 * 10;
           int speed = FusionLightService.GetFusionSpeed();
           int lightbarDirection = FusionLightService.GetLightbarDirection();
           FusionLightService.GetLightBarEffect_Peripherals();
@@ -145,19 +145,19 @@ namespace ucNotebook.ViewModels
           // Each value is stored as a "keyboard|lightbar" pair, e.g. brightness 40 with lightbar
           // brightness 3 becomes "40|3". The new profile id must parse as an integer or
           // Convert.ToInt32 throws.
-          Helpers.saveCurrentProfileLightEffect_ZoneRgbLightbar(light_type + "|" + lightbarType_peripherals.ToString(), lightColor.ToString() + "|" + lightbarColor.ToString(), num1.ToString() + "|" + lightbarBrightness.ToString(), speed.ToString() + "|" + lightbarSpeed.ToString(), lightbarDirection.ToString() + "|" + lightbarDirection1.ToString(), zoneRgbColorsSetting, Convert.ToInt32(str));
-          RgbHelper.writeCurrentProfile2Registry(str);
+          Helpers.saveCurrentProfileLightEffect_ZoneRgbLightbar(light_type + "|" + lightbarType_peripherals.ToString(), lightColor.ToString() + "|" + lightbarColor.ToString(), brightness.ToString() + "|" + lightbarBrightness.ToString(), speed.ToString() + "|" + lightbarSpeed.ToString(), lightbarDirection.ToString() + "|" + lightbarDirection1.ToString(), zoneRgbColorsSetting, Convert.ToInt32(profileId));
+          RgbHelper.writeCurrentProfile2Registry(profileId);
         }
       }
       // A result of 10 caps the list at ten profiles. Any other value caps it at five. Later
       // reloads do not update this field.
       this.totalProfiles = Helpers.setupProfileData();
-      int num2 = 0;
+      int position = 0;
       if (FusionController._Profiles.Count > 0)
       {
         foreach (HotkeyMacroDateTime profile in FusionController._Profiles)
         {
-          if (num2 == 0)
+          if (position == 0)
           {
             // Only the first profile and the "add" entry get CanSee 0. All later profiles get 1.
             this._profileGroup.Add(new ProfileData()
@@ -176,7 +176,7 @@ namespace ucNotebook.ViewModels
               CanSee = 1
             });
           }
-          ++num2;
+          ++position;
         }
       }
       if (this._profileGroup.Count > 0)
@@ -190,17 +190,17 @@ namespace ucNotebook.ViewModels
         }
         else
         {
-          int num3 = 0;
+          int index = 0;
           foreach (ProfileData profileData in this._profileGroup)
           {
             // If the stored id matches no profile, _profileIndex keeps its previous value instead
             // of becoming -1.
             if (profileData.ProfileId == profileOfRegistry)
             {
-              this._profileIndex = num3;
+              this._profileIndex = index;
               break;
             }
-            ++num3;
+            ++index;
           }
         }
         Console.WriteLine("--- total profiles ----" + this.totalProfiles.ToString());
@@ -265,7 +265,7 @@ namespace ucNotebook.ViewModels
       }
       // The handler is an anonymous lambda that is not kept, so it cannot be removed later with
       // -=.
-      FusionEventAggregator.OnMessageTransmitted += (Action<string, string, string>) ((message, data, data2) => this.OnMessageReceived(message, data, data2));
+      FusionEventAggregator.OnMessageTransmitted += (message, data, data2) => this.OnMessageReceived(message, data, data2);
       this._opacity = 1;
       this.OnPropertyChange("ProfileOpacity");
       // Recorded after the registry lookup so that code 5 can go back to the startup selection.
@@ -276,8 +276,8 @@ namespace ucNotebook.ViewModels
     {
       // Messages are numeric codes. Convert.ToInt32 throws FormatException on non-numeric text and
       // returns 0 for null, so a null message acts like code 0.
-      int num = Convert.ToInt32(message);
-      if (num == 5)
+      int code = Convert.ToInt32(message);
+      if (code == 5)
       {
         this._advancedFormatProfile = Visibility.Visible;
         this.OnPropertyChange("AdvancedFormatProfile");
@@ -290,26 +290,26 @@ namespace ucNotebook.ViewModels
         }
         else
         {
-          int num5 = 0;
+          int index = 0;
           foreach (ProfileData profileData in this._profileGroup)
           {
             if (profileData.ProfileId == currentProfileId)
             {
-              this.indexBeforeCancel = num5;
+              this.indexBeforeCancel = index;
               break;
             }
-            ++num5;
+            ++index;
           }
         }
         this._profileIndex = this.indexBeforeCancel;
         this.OnPropertyChange(nameof (ProfileIndex));
       }
-      else if (num == 0)
+      else if (code == 0)
       {
         this._advancedFormatProfile = Visibility.Collapsed;
         this.OnPropertyChange("AdvancedFormatProfile");
       }
-      else if (num == 6)
+      else if (code == 6)
       {
         Console.WriteLine("------------ profile view model --------");
         this._advancedFormatProfile = Visibility.Visible;
@@ -317,12 +317,12 @@ namespace ucNotebook.ViewModels
         this._profileGroup.Clear();
         // The returned cap is not stored here, so totalProfiles keeps the value from construction.
         Helpers.setupProfileData();
-        int num1 = 0;
+        int position = 0;
         if (FusionController._Profiles.Count > 0)
         {
           foreach (HotkeyMacroDateTime profile in FusionController._Profiles)
           {
-            if (num1 == 0)
+            if (position == 0)
             {
               this._profileGroup.Add(new ProfileData()
               {
@@ -340,10 +340,10 @@ namespace ucNotebook.ViewModels
                 CanSee = 1
               });
             }
-            ++num1;
+            ++position;
           }
         }
-        bool flag = false;
+        bool listFull = false;
         if (this.totalProfiles == 10)
         {
           if (this._profileGroup.Count < 10)
@@ -365,7 +365,7 @@ namespace ucNotebook.ViewModels
             this._profileIndex = this._profileGroup.Count - 2;
           }
           else
-            flag = true;
+            listFull = true;
         }
         else if (this._profileGroup.Count < 5)
         {
@@ -386,28 +386,28 @@ namespace ucNotebook.ViewModels
           this._profileIndex = this._profileGroup.Count - 2;
         }
         else
-          flag = true;
+          listFull = true;
         // Selects the newest real profile. Below the cap the "add" entry is last, so it is Count -
         // 2 (4 profiles + add = 5 entries, index 3). At the cap there is no "add" entry, so it is
         // Count - 1 (10 entries, index 9). With no profiles it gives -1.
-        if (flag)
+        if (listFull)
           this._profileIndex = this._profileGroup.Count - 1;
         else
           this._profileIndex = this._profileGroup.Count - 2;
         this.OnPropertyChange(nameof (ProfileIndex));
       }
-      else if (num == 7)
+      else if (code == 7)
       {
         this._advancedFormatProfile = Visibility.Visible;
         this.OnPropertyChange("AdvancedFormatProfile");
         this._profileGroup.Clear();
         Helpers.setupProfileData();
-        int num2 = 0;
+        int position = 0;
         if (FusionController._Profiles.Count > 0)
         {
           foreach (HotkeyMacroDateTime profile in FusionController._Profiles)
           {
-            if (num2 == 0)
+            if (position == 0)
             {
               this._profileGroup.Add(new ProfileData()
               {
@@ -425,7 +425,7 @@ namespace ucNotebook.ViewModels
                 CanSee = 1
               });
             }
-            ++num2;
+            ++position;
           }
         }
         if (this._profileGroup.Count > 0)
@@ -437,15 +437,15 @@ namespace ucNotebook.ViewModels
           }
           else
           {
-            int num3 = 0;
+            int index = 0;
             foreach (ProfileData profileData in this._profileGroup)
             {
               if (profileData.ProfileId == profileOfRegistry)
               {
-                this._profileIndex = num3;
+                this._profileIndex = index;
                 break;
               }
-              ++num3;
+              ++index;
             }
           }
           if (this.totalProfiles == 10)
@@ -500,10 +500,10 @@ namespace ucNotebook.ViewModels
       }
       else
       {
-        if (num != 18)
+        if (code != 18)
           return;
         int profileIndex = this._profileIndex;
-        int num4 = 0;
+        int position = 0;
         // The list is rebuilt only while it holds at most ten entries. Otherwise code 18 leaves it
         // and the selection untouched.
         if (this._profileGroup.Count <= 10)
@@ -513,7 +513,7 @@ namespace ucNotebook.ViewModels
           {
             foreach (HotkeyMacroDateTime profile in FusionController._Profiles)
             {
-              if (num4 == 0)
+              if (position == 0)
               {
                 this._profileGroup.Add(new ProfileData()
                 {
@@ -531,7 +531,7 @@ namespace ucNotebook.ViewModels
                   CanSee = 1
                 });
               }
-              ++num4;
+              ++position;
             }
           }
           if (this._profileGroup.Count > 0)
@@ -592,7 +592,7 @@ namespace ucNotebook.ViewModels
               });
             this._profileIndex = -1;
           }
-          Console.WriteLine("-------- profile index----", (object) this._profileIndex.ToString());
+          Console.WriteLine("-------- profile index----", this._profileIndex.ToString());
           // The selection is restored by position, not by profile id, and overwrites the -1 set
           // when the list is empty. If the order of _Profiles changed, the same index can now
           // point at a different profile.
@@ -607,10 +607,10 @@ namespace ucNotebook.ViewModels
       Console.WriteLine("Change Profile Index");
       if (this._profileIndex <= -1)
         return;
-      int num = 0;
+      int index = 0;
       foreach (ProfileData profileData in this._profileGroup)
       {
-        if (num == this._profileIndex)
+        if (index == this._profileIndex)
         {
           if (profileData.ProfileId == "add")
           {
@@ -643,48 +643,46 @@ namespace ucNotebook.ViewModels
             this.OnPropertyChange("AdvancedFormatProfile");
             // Code 3 starts creating a new profile. The list is not changed here; code 6 rebuilds
             // it afterwards.
-            FusionEventAggregator.BroadCast(3.ToString(), (string) null, (string) null);
+            FusionEventAggregator.BroadCast(3.ToString(), null, null);
             break;
           }
           // Selecting a real profile stores it as current. "changeUI" with code 4 asks listeners
           // to apply it. An index past the end of the list does nothing.
           RgbHelper.writeCurrentProfile2Registry(profileData.ProfileId);
           FusionService.profileChange = "changeUI";
-          FusionEventAggregator.BroadCast(4.ToString(), (string) null, (string) null);
+          FusionEventAggregator.BroadCast(4.ToString(), null, null);
           break;
         }
-        ++num;
+        ++index;
       }
     }
 
     public void SetDelete(string myMsg)
     {
       Console.WriteLine("Command parameter : " + myMsg);
-      string profileId = string.Empty;
-      string str = myMsg;
       // A profile id of "1" is never deleted.
-      if (str == "1")
+      if (myMsg == "1")
         return;
-      profileId = str;
+      string profileId = myMsg;
       Helpers.DeleteProfileXml(profileId);
       Helpers.setupProfileData();
       this._profileGroup.Clear();
-      bool flag = false;
+      bool currentDeleted = false;
       // This runs after the XML delete and reload, so the fallback id is taken from the profiles
       // that remain. Only deleting the current profile moves the registry selection.
       if (RgbHelper.readCurrentProfileOfRegistry() == profileId)
       {
         RgbHelper.writeCurrentProfile2Registry(Helpers.setupProfileData_GetLastSelected_Id());
-        flag = true;
+        currentDeleted = true;
       }
       this._isDropdownOpen = false;
       this.OnPropertyChange("IsDropdownOpen");
-      int num1 = 0;
+      int position = 0;
       if (FusionController._Profiles.Count > 0)
       {
         foreach (HotkeyMacroDateTime profile in FusionController._Profiles)
         {
-          if (num1 == 0)
+          if (position == 0)
           {
             this._profileGroup.Add(new ProfileData()
             {
@@ -702,7 +700,7 @@ namespace ucNotebook.ViewModels
               CanSee = 1
             });
           }
-          ++num1;
+          ++position;
         }
       }
       if (this._profileGroup.Count > 0)
@@ -714,15 +712,15 @@ namespace ucNotebook.ViewModels
         }
         else
         {
-          int num2 = 0;
+          int index = 0;
           foreach (ProfileData profileData in this._profileGroup)
           {
             if (profileData.ProfileId == profileOfRegistry)
             {
-              this._profileIndex = num2;
+              this._profileIndex = index;
               break;
             }
-            ++num2;
+            ++index;
           }
         }
         if (this.totalProfiles == 10)
@@ -781,15 +779,15 @@ namespace ucNotebook.ViewModels
           });
         this._profileIndex = -1;
       }
-      Console.WriteLine("-------- profile index----", (object) this._profileIndex.ToString());
+      Console.WriteLine("-------- profile index----", this._profileIndex.ToString());
       this.OnPropertyChange(nameof (ProfileIndex));
       // "changeUI" tells listeners of code 4 to reload the lighting, which is needed only when the
       // current profile was replaced. Code 4 is broadcast in both cases.
-      if (flag)
+      if (currentDeleted)
         FusionService.profileChange = "changeUI";
       else
         FusionService.profileChange = string.Empty;
-      FusionEventAggregator.BroadCast(4.ToString(), (string) null, (string) null);
+      FusionEventAggregator.BroadCast(4.ToString(), null, null);
     }
 
     public event PropertyChangedEventHandler PropertyChanged;
@@ -798,7 +796,7 @@ namespace ucNotebook.ViewModels
     {
       if (this.PropertyChanged == null)
         return;
-      this.PropertyChanged((object) this, new PropertyChangedEventArgs(propertyName));
+      this.PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
     }
   }
 }
