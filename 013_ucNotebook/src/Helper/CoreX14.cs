@@ -52,15 +52,15 @@ namespace ucNotebook.Helper
             string _string = ""; ;
             if (_size > 1024 * 1024 * 1024)
             {
-                _string = ((double)(_size / 1024 / 1024 / 1024)).ToString("0.00") + "GB";
+                _string = (_size / 1024 / 1024 / 1024).ToString("0.00") + "GB";
             }
             else if (_size > 1024 * 1024)
             {
-                _string = ((double)(_size / 1024 / 1024)).ToString("0.00") + "MB";
+                _string = (_size / 1024 / 1024).ToString("0.00") + "MB";
             }
             else if (_size > 1024)
             {
-                _string = ((double)(_size / 1024)).ToString("0.00") + "KB";
+                _string = (_size / 1024).ToString("0.00") + "KB";
             }
             else
             {
@@ -329,28 +329,28 @@ namespace ucNotebook.Helper
 
         internal static bool IsTestKeyExist()
         {
-            bool flag = false;
+            bool exists = false;
             try
             {
                 Microsoft.Win32.RegistryKey registryKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("SOFTWARE\\NORRANO\\Control Center", true);
                 if (registryKey.GetValue("tHttp") == null)
                 {
-                    flag = false;
+                    exists = false;
                 }
                 else
                 {
-                    flag = true;
+                    exists = true;
                 }
                 registryKey.Close();
             }
             catch
             {
             }
-            return flag;
+            return exists;
         }
         private bool ModifyFrequency(string panel)
         {
-            bool flag = false;
+            bool listed = false;
             if (new string[]
             {
                 "BOE09B9",
@@ -361,27 +361,27 @@ namespace ucNotebook.Helper
                 "SHP155D"
             }.Contains(panel))
             {
-                flag = true;
+                listed = true;
             }
-            return flag;
+            return listed;
         }
         private string FileSize(string adress)
         {
-            int num = 0;
+            int length = 0;
             try
             {
                 WebRequest webRequest = WebRequest.Create(adress);
                 webRequest.Timeout = 1000;
                 webRequest.Method = "HEAD";
                 WebResponse response = webRequest.GetResponse();
-                num = Convert.ToInt32(response.Headers.Get("Content-Length"));
+                length = Convert.ToInt32(response.Headers.Get("Content-Length"));
                 response.Close();
                 webRequest.Abort();
             }
             catch
             {
             }
-            return SizeConvert((double)num);
+            return SizeConvert(length);
         }
 
         private void XtuExecution()
@@ -402,7 +402,7 @@ namespace ucNotebook.Helper
 
         private bool HyperV_VM_exist()
         {
-            bool flag = false;
+            bool installed = false;
             try
             {
                 ManagementObjectSearcher managementObjectSearcher = new ManagementObjectSearcher("root\\CIMV2", "SELECT * FROM Win32_OptionalFeature", new EnumerationOptions(null, TimeSpan.MaxValue, 1, true, false, true, true, false, true, true));
@@ -410,20 +410,20 @@ namespace ucNotebook.Helper
                 {
                     if (managementObject["Name"] != null)
                     {
-                        string text = managementObject["Name"].ToString().Trim();
-                        if (text == "Microsoft-Hyper-V-All")
+                        string featureName = managementObject["Name"].ToString().Trim();
+                        if (featureName == "Microsoft-Hyper-V-All")
                         {
                             if (Convert.ToInt32(managementObject["InstallState"]) == 1)
                             {
-                                flag = true;
+                                installed = true;
                             }
                             this.VM1 = managementObject["Caption"].ToString().Trim();
                         }
-                        if (text == "VirtualMachinePlatform")
+                        if (featureName == "VirtualMachinePlatform")
                         {
                             if (Convert.ToInt32(managementObject["InstallState"]) == 1)
                             {
-                                flag = true;
+                                installed = true;
                             }
                             this.VM2 = managementObject["Caption"].ToString().Trim();
                         }
@@ -433,7 +433,7 @@ namespace ucNotebook.Helper
             catch
             {
             }
-            return flag;
+            return installed;
         }
         #endregion
 
