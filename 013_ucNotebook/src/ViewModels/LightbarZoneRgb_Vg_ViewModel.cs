@@ -49,32 +49,32 @@ namespace ucNotebook.ViewModels
 
                     // Only index 5 can send 0, and only index 3 with colour 7 sends 1. Every other
                     // case, and index 5 when neither check holds, sends 2.
-                    int num = 0;
+                    int unsynchMode = 0;
                     if (_ledIndex == 5)//rgb wave
                     {
                         if (FusionService.bIsCheckedZoneRgbKb)//all on
-                            num = 0;
+                            unsynchMode = 0;
                         else if (FusionLightService.myLightTypeZoneRgb == FusionLightEffectZoneRgb.FusionLight_Wave)
                         {//keyboard on
-                            num = 0;
+                            unsynchMode = 0;
                         }
                         else
                         {//lightbar off
-                            num = 2;
+                            unsynchMode = 2;
                         }
                     }
                     else if (_ledIndex == 3)//rgb statc
                     {
                         if (FusionLightService.GetLightColor() == 7)//7:random
-                            num = 1;//do not control kb
+                            unsynchMode = 1;//do not control kb
                         else
                         {
-                            num = 2;//vg off
+                            unsynchMode = 2;//vg off
                         }
                     }
                     else//others
-                        num = 2;//vg off
-                    FusionEventAggregator.BroadCast(((int)EventMessageType.SetKbUnsynch).ToString(), num.ToString(), null);
+                        unsynchMode = 2;//vg off
+                    FusionEventAggregator.BroadCast(((int)EventMessageType.SetKbUnsynch).ToString(), unsynchMode.ToString(), null);
                 }
             }
         }
@@ -171,8 +171,8 @@ namespace ucNotebook.ViewModels
         {
             // Messages are enum values sent as decimal strings. Text that is not numeric makes
             // Convert.ToInt32 throw.
-            int num = Convert.ToInt32(message);
-            if (num == (int)EventMessageType.GetLightbarStatus)
+            int messageType = Convert.ToInt32(message);
+            if (messageType == (int)EventMessageType.GetLightbarStatus)
             {
                 int type = FusionLightService.GetLightbarTypeZoneRgb();
                 // In sync mode the light bar follows the keyboard, so the keyboard's effect type
@@ -237,7 +237,7 @@ namespace ucNotebook.ViewModels
                 _timer.Start();
                 return;
             }
-            if (num == (int)EventMessageType.GetCurrentProfileName)
+            if (messageType == (int)EventMessageType.GetCurrentProfileName)
             {
                 _ledColor = Convert.ToInt32(data);
                 // Re-applies the effect for the current index. Unlike the LedIndex setter, this
@@ -245,13 +245,13 @@ namespace ucNotebook.ViewModels
                 changeLedType();
                 return;
             }
-            if (num == (int)EventMessageType.SetLightbarUnsynch)
+            if (messageType == (int)EventMessageType.SetLightbarUnsynch)
             {
                 // The keyboard is re-sent only when the timer ticks, not here.
                 _timerKeyboardUnsynch.Start();
                 return;
             }
-            if(num== (int)EventMessageType.UpdateVgUi)
+            if(messageType== (int)EventMessageType.UpdateVgUi)
             {
                 int type = (int)FusionLightService.myLightbarTypeZoneRgb;
                 type = FusionLightService.GetLightTypeZoneRgb();
@@ -288,7 +288,7 @@ namespace ucNotebook.ViewModels
                 OnPropertyChange("LedIndex");
                 return;
             }
-            if (num == (int)EventMessageType.ResetRgb)
+            if (messageType == (int)EventMessageType.ResetRgb)
             {
                 int light_type = FusionLightService.GetLightbarType();
                 switch (light_type)
@@ -318,7 +318,7 @@ namespace ucNotebook.ViewModels
                 OnPropertyChange("LedIndex");
                 return;
             }
-            if(num == (int)EventMessageType.UpdateLightbarZonergbLightLedSpeedOrBrightNess)
+            if(messageType == (int)EventMessageType.UpdateLightbarZonergbLightLedSpeedOrBrightNess)
             {//风格同键盘
                 // Only moves the shown selection to index 2. Nothing is sent to the device and no
                 // SetKbUnsynch goes out.
@@ -353,7 +353,7 @@ namespace ucNotebook.ViewModels
                 if (FusionService.bIsCheckedZoneRgbKb)
                 {
                         FusionLightService.myLightTypeZoneRgb = (FusionLightEffectZoneRgb)myType;
-                        FusionLightService.SetLightEffect_100((byte)myType, (byte)_ledSpeed, (byte)_ledBrightness, (byte)_ledColor, (byte)_ledDirection, (byte)2);
+                        FusionLightService.SetLightEffect_100((byte)myType, (byte)_ledSpeed, (byte)_ledBrightness, (byte)_ledColor, (byte)_ledDirection, 2);
                         _timerLightbar.Start();
                     return;
                 }
@@ -402,7 +402,7 @@ namespace ucNotebook.ViewModels
         private void OnTickLightbar(object sender, EventArgs e)
         {
             _timerLightbar.Stop();
-            FusionLightService.SetLightEffect_LightBar_100((byte)myType, (byte)_ledSpeed, (byte)_ledBrightness, (byte)_ledColor, (byte)_ledDirection, (byte)2);
+            FusionLightService.SetLightEffect_LightBar_100((byte)myType, (byte)_ledSpeed, (byte)_ledBrightness, (byte)_ledColor, (byte)_ledDirection, 2);
             FusionEventAggregator.BroadCast(((int)EventMessageType.SetLightbarStatus).ToString(), myType.ToString(), myTypeName);
         }
 
