@@ -134,8 +134,7 @@ namespace ucNotebook.Views
             {
                 // The value is boxed into the sender argument, so handlers must unbox sender to
                 // read it; the event args carry nothing.
-                object obj = (object)index;
-                FanStatusNotify(obj, EventArgs.Empty);
+                FanStatusNotify(index, EventArgs.Empty);
             }
         }
         public event EventHandler TurnOffAiBoost;
@@ -143,8 +142,7 @@ namespace ucNotebook.Views
         {
             if (TurnOffAiBoost != null)
             {
-                object obj = (object)index;
-                TurnOffAiBoost(obj, EventArgs.Empty);
+                TurnOffAiBoost(index, EventArgs.Empty);
             }
         }
         public event EventHandler NotifyGeneralFan;
