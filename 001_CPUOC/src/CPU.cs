@@ -312,22 +312,22 @@ namespace CPUOC
                 if (PL1 != 0 && PL2 != 0 && TAU != 0)
                 {
                     //讀取單位數值
-                    UInt64 volt = 0;
+                    UInt64 unitRegister = 0;
                     // Nothing is written unless PL1, PL2 and TAU are all nonzero. A missing
                     // profile entry, an unmatched fan mode, or a failed parse therefore leaves the
                     // current limits as they are.
-                    ReadMSR(Convert.ToUInt32("606", 16), out volt);
+                    ReadMSR(Convert.ToUInt32("606", 16), out unitRegister);
                     // The power unit is 0.5 raised to the low 4 bits of the register. For example,
                     // a nibble of 3 gives 0.125, so a PL1 of 45 becomes 45 / 0.125 = 360 units.
-                    double unit = Math.Pow(0.5, (volt & 0xF));
+                    double unit = Math.Pow(0.5, (unitRegister & 0xF));
                     // The time unit comes the same way from bits 16 to 19 of the same register,
                     // and GetTau uses it to encode TAU.
-                    double timeunit = Math.Pow(0.5, ((volt & 0xF0000) >> 16));
+                    double timeunit = Math.Pow(0.5, ((unitRegister & 0xF0000) >> 16));
                     UInt64 PhysicalAddress = Convert.ToUInt64("FEDC0000", 16) + Convert.ToUInt64("59A0", 16);
                     IntPtr MapMemptr = IntPtr.Zero;
 
-                    int num = 0;
-                    // The loop makes up to four mapping attempts (num 0 to 3). It retries only
+                    int attempt = 0;
+                    // The loop makes up to four mapping attempts (attempt 0 to 3). It retries only
                     // when MapMemEx throws. A call that returns without throwing ends the loop,
                     // whatever pointer it returned.
                     do
@@ -370,9 +370,9 @@ namespace CPUOC
                                 bool bEasyTuneEngineServicestart = StartService("EasyTuneEngineService");
                                 Save_to_Log("[NB] Start Service_EasyTuneEngineService : ", bEasyTuneEngineServicestart.ToString());
                             }
-                            num++;
+                            attempt++;
                         }
-                    } while (num <= 3);
+                    } while (attempt <= 3);
 
                         byte[] LimitService = new byte[8];
                         // The mapped 8 bytes are read before anything is written back.
@@ -472,7 +472,7 @@ namespace CPUOC
             // 1.75, 28 / 1.75 = 16 and log2 gives 4, and the result is (0x60 | 4) << 17. A TAU of
             // 8 gives (0 | 3) << 17. The logarithm is truncated, so values between powers of two
             // round down.
-            value = (UInt64)(Math.Log(((Double)tau) / unit / ((1.00) + (0.25) * ratio), 2)) & 0x7F;
+            value = (UInt64)(Math.Log(tau / unit / ((1.00) + (0.25) * ratio), 2)) & 0x7F;
             UInt64 ret = (0x00 | sel | value) << 17;
             
 
