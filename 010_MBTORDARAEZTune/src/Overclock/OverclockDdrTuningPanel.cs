@@ -240,14 +240,13 @@ namespace MB.TORDARA.EZTune.Overclock
         /// </summary>
         public bool IsDefaultParameters()
         {
-            bool flag = true;
-            flag = CheckDefault(this.VoltageConfigs);
-            if (!flag)
+            bool isDefault = CheckDefault(this.VoltageConfigs);
+            if (!isDefault)
             {
-                return flag;
+                return isDefault;
             }
-            flag = CheckDefault(this.FrequencyConfigs);
-            return flag;
+            isDefault = CheckDefault(this.FrequencyConfigs);
+            return isDefault;
         }
 
         /// <summary>
@@ -256,14 +255,13 @@ namespace MB.TORDARA.EZTune.Overclock
         /// </summary>
         public bool IsChanged()
         {
-            bool flag = false;
-            flag = CheckChange(this.FrequencyConfigs);
-            if (flag)
+            bool changed = CheckChange(this.FrequencyConfigs);
+            if (changed)
             {
-                return flag;
+                return changed;
             }
-            flag = CheckChange(this.VoltageConfigs);
-            return flag;
+            changed = CheckChange(this.VoltageConfigs);
+            return changed;
         }
 
         internal void OnChanged(OverclockConfigChangedTypes newChangeType, CommandButtonTypes newCommandButtonType = CommandButtonTypes.None)
@@ -446,16 +444,16 @@ namespace MB.TORDARA.EZTune.Overclock
 
         private bool CheckChange(Norrano.EasyTune.Common.ControlConfigDataCollection targetConfigs)
         {
-            bool flag = false;
+            bool changed = false;
             foreach (ControlConfigData data in targetConfigs)
             {
                 if (data.IsEditable && data.IsChanged)
                 {
-                    flag = true;
+                    changed = true;
                     break;
                 }
             }
-            return flag;
+            return changed;
         }
 
         /// <summary>
@@ -463,27 +461,24 @@ namespace MB.TORDARA.EZTune.Overclock
         /// </summary>
         public bool CheckDefault(Norrano.EasyTune.Common.ControlConfigDataCollection targetConfigs)
         {
-            bool flag = true;
-            int num = 0;
+            bool isDefault = true;
             if (targetConfigs == null)
             {
-                return flag;
+                return isDefault;
             }
             if (((Collection<ControlConfigData>)targetConfigs).Count == 0)
             {
-                return flag;
+                return isDefault;
             }
-            num = ((Collection<ControlConfigData>)targetConfigs).Count;
-            flag = true;
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < ((Collection<ControlConfigData>)targetConfigs).Count; i++)
             {
                 if (((Collection<ControlConfigData>)targetConfigs)[i].DefaultIndex != ((Collection<ControlConfigData>)targetConfigs)[i].CurrentIndex)
                 {
-                    flag = false;
+                    isDefault = false;
                     break;
                 }
             }
-            return flag;
+            return isDefault;
         }
 
         /// <summary>
@@ -696,17 +691,14 @@ namespace MB.TORDARA.EZTune.Overclock
 
         private static void OnLocaleNameChanged(DependencyObject obj, DependencyPropertyChangedEventArgs args)
         {
-            OverclockDdrTuningPanel panel = null;
-            string str = string.Empty;
-            panel = obj as OverclockDdrTuningPanel;
+            OverclockDdrTuningPanel panel = obj as OverclockDdrTuningPanel;
             if (panel != null)
             {
                 // Any exception while loading texts is swallowed. LocaleName still holds the new
                 // value, and the header and titles may keep some or all of their previous text.
                 try
                 {
-                    str = (string) args.NewValue;
-                    panel.HandleOnLocaleNameChangedChanged(str);
+                    panel.HandleOnLocaleNameChangedChanged((string) args.NewValue);
                 }
                 catch (Exception)
                 {
