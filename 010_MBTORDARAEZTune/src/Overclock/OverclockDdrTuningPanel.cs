@@ -286,11 +286,11 @@ namespace MB.TORDARA.EZTune.Overclock
             this.RefreshVisibility();
             // ItemsSource is attached only once, and only when there are rows. Later loads update
             // the same collections in place.
-            if (((Collection<ControlConfigData>)this.FrequencyConfigs).Count > 0 && this.FrequencyListView.ItemsSource == null)
+            if (this.FrequencyConfigs.Count > 0 && this.FrequencyListView.ItemsSource == null)
             {
                 this.FrequencyListView.ItemsSource = this.FrequencyConfigs;
             }
-            if (((Collection<ControlConfigData>)this.VoltageConfigs).Count > 0 && this.VoltageListView.ItemsSource == null)
+            if (this.VoltageConfigs.Count > 0 && this.VoltageListView.ItemsSource == null)
             {
                 this.VoltageListView.ItemsSource = this.VoltageConfigs;
             }
@@ -320,8 +320,8 @@ namespace MB.TORDARA.EZTune.Overclock
 
         private void RefreshVisibility()
         {
-            this.FrequencyListView.Visibility = ((((Collection<ControlConfigData>)this.FrequencyConfigs).Count <= 0) ? Visibility.Collapsed : Visibility.Visible);
-            this.VoltageListView.Visibility = ((((Collection<ControlConfigData>)this.VoltageConfigs).Count <= 0) ? Visibility.Collapsed : Visibility.Visible);
+            this.FrequencyListView.Visibility = ((this.FrequencyConfigs.Count <= 0) ? Visibility.Collapsed : Visibility.Visible);
+            this.VoltageListView.Visibility = ((this.VoltageConfigs.Count <= 0) ? Visibility.Collapsed : Visibility.Visible);
         }
 
         /// <summary>
@@ -334,21 +334,21 @@ namespace MB.TORDARA.EZTune.Overclock
             CommandButtonTypes newCommandButtonType = CommandButtonTypes.Apply;
             OverclockConfigChangedTypes newChangeType = OverclockConfigChangedTypes.Original;
 
-            for (int i = 0; i < ((Collection<ControlConfigData>)this.FrequencyConfigs).Count; i++)
+            for (int i = 0; i < this.FrequencyConfigs.Count; i++)
             {
-                if (((Collection<ControlConfigData>)this.FrequencyConfigs)[i].IsEditable)
+                if (this.FrequencyConfigs[i].IsEditable)
                 {
-                    if (bSyncActive4FrequencyConfigs && ((Collection<ControlConfigData>)this.FrequencyConfigs)[i].ActiveIndex != ((Collection<ControlConfigData>)this.FrequencyConfigs)[i].CurrentIndex)
+                    if (bSyncActive4FrequencyConfigs && this.FrequencyConfigs[i].ActiveIndex != this.FrequencyConfigs[i].CurrentIndex)
                     {
-                        ((Collection<ControlConfigData>)this.FrequencyConfigs)[i].ActiveIndex = ((Collection<ControlConfigData>)this.FrequencyConfigs)[i].CurrentIndex;
+                        this.FrequencyConfigs[i].ActiveIndex = this.FrequencyConfigs[i].CurrentIndex;
                     }
                 }
             }
-            for (int j = 0; j < ((Collection<ControlConfigData>)this.VoltageConfigs).Count; j++)
+            for (int j = 0; j < this.VoltageConfigs.Count; j++)
             {
-                if (((Collection<ControlConfigData>)this.VoltageConfigs)[j].IsEditable && ((Collection<ControlConfigData>)this.VoltageConfigs)[j].ActiveIndex != ((Collection<ControlConfigData>)this.VoltageConfigs)[j].CurrentIndex)
+                if (this.VoltageConfigs[j].IsEditable && this.VoltageConfigs[j].ActiveIndex != this.VoltageConfigs[j].CurrentIndex)
                 {
-                    ((Collection<ControlConfigData>)this.VoltageConfigs)[j].ActiveIndex = ((Collection<ControlConfigData>)this.VoltageConfigs)[j].CurrentIndex;
+                    this.VoltageConfigs[j].ActiveIndex = this.VoltageConfigs[j].CurrentIndex;
                 }
             }
             if (bTriggerChangedEvent)
@@ -369,30 +369,30 @@ namespace MB.TORDARA.EZTune.Overclock
             CommandButtonTypes newCommandButtonType = CommandButtonTypes.Reset;
             OverclockConfigChangedTypes newChangeType = OverclockConfigChangedTypes.Original;
 
-            for (int i = 0; i < ((Collection<ControlConfigData>)this.FrequencyConfigs).Count; i++)
+            for (int i = 0; i < this.FrequencyConfigs.Count; i++)
             {
-                if (!bCheckIsEditable || ((Collection<ControlConfigData>)this.FrequencyConfigs)[i].IsEditable)
+                if (!bCheckIsEditable || this.FrequencyConfigs[i].IsEditable)
                 {
-                    if (this.FrequencyOriginalConfigs != null && ((Collection<ControlConfigData>)this.FrequencyOriginalConfigs).Count > 0)
+                    if (this.FrequencyOriginalConfigs != null && this.FrequencyOriginalConfigs.Count > 0)
                     {
-                        if (((Collection<ControlConfigData>)this.FrequencyConfigs)[i].CurrentIndex != ((Collection<ControlConfigData>)this.FrequencyOriginalConfigs)[i].ActiveIndex)
+                        if (this.FrequencyConfigs[i].CurrentIndex != this.FrequencyOriginalConfigs[i].ActiveIndex)
                         {
-                            ((Collection<ControlConfigData>)this.FrequencyConfigs)[i].CurrentIndex = ((Collection<ControlConfigData>)this.FrequencyOriginalConfigs)[i].ActiveIndex;
+                            this.FrequencyConfigs[i].CurrentIndex = this.FrequencyOriginalConfigs[i].ActiveIndex;
                         }
                     }
-                    else if (((Collection<ControlConfigData>)this.FrequencyConfigs)[i].CurrentIndex != ((Collection<ControlConfigData>)this.FrequencyConfigs)[i].ActiveIndex)
+                    else if (this.FrequencyConfigs[i].CurrentIndex != this.FrequencyConfigs[i].ActiveIndex)
                     {
-                        ((Collection<ControlConfigData>)this.FrequencyConfigs)[i].CurrentIndex = ((Collection<ControlConfigData>)this.FrequencyConfigs)[i].ActiveIndex;
+                        this.FrequencyConfigs[i].CurrentIndex = this.FrequencyConfigs[i].ActiveIndex;
                     }
                 }
             }
-            for (int j = 0; j < ((Collection<ControlConfigData>)this.VoltageConfigs).Count; j++)
+            for (int j = 0; j < this.VoltageConfigs.Count; j++)
             {
-                if (!bCheckIsEditable || ((Collection<ControlConfigData>)this.VoltageConfigs)[j].IsEditable)
+                if (!bCheckIsEditable || this.VoltageConfigs[j].IsEditable)
                 {
-                    if (((Collection<ControlConfigData>)this.VoltageConfigs)[j].CurrentIndex != ((Collection<ControlConfigData>)this.VoltageConfigs)[j].ActiveIndex)
+                    if (this.VoltageConfigs[j].CurrentIndex != this.VoltageConfigs[j].ActiveIndex)
                     {
-                        ((Collection<ControlConfigData>)this.VoltageConfigs)[j].CurrentIndex = ((Collection<ControlConfigData>)this.VoltageConfigs)[j].ActiveIndex;
+                        this.VoltageConfigs[j].CurrentIndex = this.VoltageConfigs[j].ActiveIndex;
                     }
                 }
             }
@@ -412,23 +412,23 @@ namespace MB.TORDARA.EZTune.Overclock
             CommandButtonTypes newCommandButtonType = CommandButtonTypes.Default;
             OverclockConfigChangedTypes newChangeType = OverclockConfigChangedTypes.Original;
 
-            for (int i = 0; i < ((Collection<ControlConfigData>)this.FrequencyConfigs).Count; i++)
+            for (int i = 0; i < this.FrequencyConfigs.Count; i++)
             {
-                if (bIgnoreEditable || ((Collection<ControlConfigData>)this.FrequencyConfigs)[i].IsEditable)
+                if (bIgnoreEditable || this.FrequencyConfigs[i].IsEditable)
                 {
-                    if (((Collection<ControlConfigData>)this.FrequencyConfigs)[i].CurrentIndex != ((Collection<ControlConfigData>)this.FrequencyConfigs)[i].DefaultIndex)
+                    if (this.FrequencyConfigs[i].CurrentIndex != this.FrequencyConfigs[i].DefaultIndex)
                     {
-                        ((Collection<ControlConfigData>)this.FrequencyConfigs)[i].CurrentIndex = ((Collection<ControlConfigData>)this.FrequencyConfigs)[i].DefaultIndex;
+                        this.FrequencyConfigs[i].CurrentIndex = this.FrequencyConfigs[i].DefaultIndex;
                     }
                 }
             }
-            for (int j = 0; j < ((Collection<ControlConfigData>)this.VoltageConfigs).Count; j++)
+            for (int j = 0; j < this.VoltageConfigs.Count; j++)
             {
-                if (bIgnoreEditable || ((Collection<ControlConfigData>)this.VoltageConfigs)[j].IsEditable)
+                if (bIgnoreEditable || this.VoltageConfigs[j].IsEditable)
                 {
-                    if (((Collection<ControlConfigData>)this.VoltageConfigs)[j].CurrentIndex != ((Collection<ControlConfigData>)this.VoltageConfigs)[j].DefaultIndex)
+                    if (this.VoltageConfigs[j].CurrentIndex != this.VoltageConfigs[j].DefaultIndex)
                     {
-                        ((Collection<ControlConfigData>)this.VoltageConfigs)[j].CurrentIndex = ((Collection<ControlConfigData>)this.VoltageConfigs)[j].DefaultIndex;
+                        this.VoltageConfigs[j].CurrentIndex = this.VoltageConfigs[j].DefaultIndex;
                     }
                 }
             }
@@ -466,13 +466,13 @@ namespace MB.TORDARA.EZTune.Overclock
             {
                 return isDefault;
             }
-            if (((Collection<ControlConfigData>)targetConfigs).Count == 0)
+            if (targetConfigs.Count == 0)
             {
                 return isDefault;
             }
-            for (int i = 0; i < ((Collection<ControlConfigData>)targetConfigs).Count; i++)
+            for (int i = 0; i < targetConfigs.Count; i++)
             {
-                if (((Collection<ControlConfigData>)targetConfigs)[i].DefaultIndex != ((Collection<ControlConfigData>)targetConfigs)[i].CurrentIndex)
+                if (targetConfigs[i].DefaultIndex != targetConfigs[i].CurrentIndex)
                 {
                     isDefault = false;
                     break;
