@@ -140,8 +140,8 @@ namespace MB.TORDARA.EZTune.Overclock
         /// </summary>
         public void InitialConfig(System.Collections.Generic.List<Norrano.EasyTune.Common.TuningConfigData> newConfigs)
         {
-            List<Norrano.EasyTune.Common.TuningConfigData> list = null;
-            List<Norrano.EasyTune.Common.TuningConfigData> list2 = null;
+            List<Norrano.EasyTune.Common.TuningConfigData> frequencyConfigs = null;
+            List<Norrano.EasyTune.Common.TuningConfigData> voltageConfigs = null;
             OverclockDataFilter instance = null;
 
             if (newConfigs.Count == 0)
@@ -149,8 +149,8 @@ namespace MB.TORDARA.EZTune.Overclock
                 return;
             }
             instance = OverclockDataFilter.Instance;
-            list = new List<Norrano.EasyTune.Common.TuningConfigData>();
-            list2 = new List<Norrano.EasyTune.Common.TuningConfigData>();
+            frequencyConfigs = new List<Norrano.EasyTune.Common.TuningConfigData>();
+            voltageConfigs = new List<Norrano.EasyTune.Common.TuningConfigData>();
             foreach (Norrano.EasyTune.Common.TuningConfigData tuningConfig in newConfigs)
             {
                 if (!instance.IsIgnoreMemoryData(tuningConfig))
@@ -158,16 +158,16 @@ namespace MB.TORDARA.EZTune.Overclock
                     switch (tuningConfig.Type)
                     {
                         case Norrano.EasyTune.Common.TuningConfigDataType.FrequencyMemory:
-                            list.Add((TuningConfigData)tuningConfig.Clone());
+                            frequencyConfigs.Add((TuningConfigData)tuningConfig.Clone());
                             break;
 
                         case Norrano.EasyTune.Common.TuningConfigDataType.FrequencyMemoryMultiplier:
-                            list.Add((TuningConfigData)tuningConfig.Clone());
+                            frequencyConfigs.Add((TuningConfigData)tuningConfig.Clone());
                             break;
                     }
                 }
             }
-            this.InitialConfig(list, list2);
+            this.InitialConfig(frequencyConfigs, voltageConfigs);
         }
 
         public void InitialConfig(System.Collections.Generic.List<Norrano.EasyTune.Common.TuningConfigData> newFrequencyConfigs, System.Collections.Generic.List<Norrano.EasyTune.Common.TuningConfigData> newVoltageConfigs)
@@ -488,8 +488,8 @@ namespace MB.TORDARA.EZTune.Overclock
         private void RefreshTitle4FrequencyTuningConfigData(ref System.Collections.Generic.List<TuningConfigData> targetConfigs)
         {
             System.Collections.Generic.Dictionary<string, string> keyValuePairs = null;
-            string str = string.Empty;
-            string str2 = string.Empty;
+            string key = string.Empty;
+            string title = string.Empty;
             if ((targetConfigs != null) && (targetConfigs.Count != 0))
             {
                 keyValuePairs = new System.Collections.Generic.Dictionary<string, string>();
@@ -498,10 +498,10 @@ namespace MB.TORDARA.EZTune.Overclock
                 {
                     foreach (TuningConfigData data in targetConfigs)
                     {
-                        str = CulturesHelper.ToOverclockMemoryKeyString(data.ApplicationId);
-                        if (((!string.IsNullOrEmpty(str) && !string.IsNullOrWhiteSpace(str)) && keyValuePairs.TryGetValue(str, out str2)))
+                        key = CulturesHelper.ToOverclockMemoryKeyString(data.ApplicationId);
+                        if (((!string.IsNullOrEmpty(key) && !string.IsNullOrWhiteSpace(key)) && keyValuePairs.TryGetValue(key, out title)))
                         {
-                            data.Title = str2;
+                            data.Title = title;
                         }
                     }
                 }
@@ -517,8 +517,8 @@ namespace MB.TORDARA.EZTune.Overclock
         /// </summary>
         private void RefreshTitle4FrequencyListView(System.Collections.Generic.Dictionary<string, string> keyValuePairs)
         {
-            string str = string.Empty;
-            string str2 = string.Empty;
+            string key = string.Empty;
+            string title = string.Empty;
             if (keyValuePairs != null)
             {
                 if (keyValuePairs.Count != 0)
@@ -529,10 +529,10 @@ namespace MB.TORDARA.EZTune.Overclock
                     }
                     foreach (ControlConfigData data in this.FrequencyConfigs)
                     {
-                        str = CulturesHelper.ToOverclockMemoryKeyString(data.ApplicationId);
-                        if (((!string.IsNullOrEmpty(str) && !string.IsNullOrWhiteSpace(str)) && keyValuePairs.TryGetValue(str, out str2)))
+                        key = CulturesHelper.ToOverclockMemoryKeyString(data.ApplicationId);
+                        if (((!string.IsNullOrEmpty(key) && !string.IsNullOrWhiteSpace(key)) && keyValuePairs.TryGetValue(key, out title)))
                         {
-                            data.Title = str2;
+                            data.Title = title;
                         }
                     }
                     this.FrequencyListView.ItemsSource = this.FrequencyConfigs;
@@ -544,7 +544,7 @@ namespace MB.TORDARA.EZTune.Overclock
         {
             System.Collections.Generic.Dictionary<string, string> keyValuePairs = null;
             string key = string.Empty;
-            string str2 = string.Empty;
+            string header = string.Empty;
 
             // A null, empty or whitespace locale leaves the header and titles unchanged. The
             // header keeps its current text when PERFORMANCE_CATEGORY_MEMORY is missing, but list
@@ -556,9 +556,9 @@ namespace MB.TORDARA.EZTune.Overclock
                 if (keyValuePairs.Count != 0)
                 {
                     key = "PERFORMANCE_CATEGORY_MEMORY";
-                    if (keyValuePairs.TryGetValue(key, out str2))
+                    if (keyValuePairs.TryGetValue(key, out header))
                     {
-                        this.Header = str2;
+                        this.Header = header;
                     }
                     this.RefreshTitle4FrequencyListView(keyValuePairs);
                 }
