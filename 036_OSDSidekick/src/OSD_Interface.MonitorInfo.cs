@@ -429,8 +429,7 @@ namespace OSDSidekick
             int i = 0;
             for(; i < MonitorDev.Count; i++)
             {
-                All_Monitor A_MonitorDev = default(All_Monitor);
-                A_MonitorDev = MonitorDev[i];
+                All_Monitor A_MonitorDev = MonitorDev[i];
                 
                 if (A_MonitorDev.via_or_realtek == 0 || A_MonitorDev.via_or_realtek == 1 || A_MonitorDev.via_or_realtek == 2 || A_MonitorDev.via_or_realtek ==3)
                 {
@@ -450,8 +449,7 @@ namespace OSDSidekick
                 }
             }
             MonitorDev.Clear();
-            List<HDMI_LIB.WindowsMonitor.A_WinMonitor> Monitor_Array = new List<HDMI_LIB.WindowsMonitor.A_WinMonitor>();
-            Monitor_Array = HDMI_LIB.WindowsMonitor.GetMonitor_Array();
+            List<HDMI_LIB.WindowsMonitor.A_WinMonitor> Monitor_Array = HDMI_LIB.WindowsMonitor.GetMonitor_Array();
             if (Monitor_Array.Count != 0)
             {
                 for (int j = 0; j < Monitor_Array.Count; j++)
@@ -679,8 +677,7 @@ namespace OSDSidekick
                 // Cable-attached ones are handled in the next pass.
                 if(MonitorDev[i].HDIM_USB == 1)
                 {
-                    All_Monitor Mon_DDC = default(All_Monitor);
-                    Mon_DDC = MonitorDev[i];
+                    All_Monitor Mon_DDC = MonitorDev[i];
                     Mon_DDC.Scaler_number = 0;
                     Mon_DDC.PRISATRO_GBT_flag = ModelMapPrisatroG(Mon_DDC.Soc_model);
                     Mon_DDC.ModelMapID = ModelMapID(Mon_DDC.Soc_model);
@@ -766,8 +763,7 @@ namespace OSDSidekick
             i = 0;
             for (; i < MonitorDev.Count; i++)
             {
-                All_Monitor Mon_DDC = default(All_Monitor);
-                Mon_DDC = MonitorDev[i];
+                All_Monitor Mon_DDC = MonitorDev[i];
                 // Cable-attached monitors use the Windows name as their map ID and the product ID
                 // for quick-switch and DDC lookups. KVM always starts disabled, and noise
                 // cancelling is never offered.
