@@ -27,8 +27,7 @@ namespace OSDSidekick
             }
             BitArray Bit_Arry = Byte72x72_Bitary(Byte_arry);
             bmpAry = BinaryTo24(Bit_Arry);
-            All_Monitor a_Monitor = default(All_Monitor);
-            a_Monitor = MonitorDev[Monitor_act_Index];
+            All_Monitor a_Monitor = MonitorDev[Monitor_act_Index];
             DdcNative.Monitor_Handle m_Handle = HandleConvert(a_Monitor);
             // The crosshair is switched off before its bitmap is rewritten. It stays off unless
             // the switch at the end matches a slot.
@@ -57,8 +56,7 @@ namespace OSDSidekick
                     {
                         bmpAry[i] = PackBoolsInByteArray2(bmpAry[i]);
                     }
-                    byte[] nByte = new byte[27];
-                    nByte = PackBoolsInByteArray(bmpAry[i]);
+                    byte[] nByte = PackBoolsInByteArray(bmpAry[i]);
                     // Each row gets its own 27-byte native buffer, matching the packed row length.
                     IntPtr ptrData = Marshal.AllocHGlobal(27);
                     Marshal.Copy(nByte, 0, ptrData, nByte.Length);
@@ -92,8 +90,7 @@ namespace OSDSidekick
         /// </summary>
         public ushort GetCurrentCrosshair()
         {
-            All_Monitor a_Monitor = default(All_Monitor);
-            a_Monitor = MonitorDev[Monitor_act_Index];
+            All_Monitor a_Monitor = MonitorDev[Monitor_act_Index];
             return DdcNative.GetCrosshair(HandleConvert(a_Monitor),a_Monitor.DDC_Type);
         }
 
@@ -103,8 +100,7 @@ namespace OSDSidekick
         /// </summary>
         public void PictureModeChange()
         {
-            All_Monitor a_Monitor = default(All_Monitor);
-            a_Monitor = MonitorDev[Monitor_act_Index];
+            All_Monitor a_Monitor = MonitorDev[Monitor_act_Index];
             
             DdcNative.UI_Value nUIV = new DdcNative.UI_Value();
             DdcNative.Monitor_Handle m_Handle = HandleConvert(a_Monitor);
@@ -133,8 +129,7 @@ namespace OSDSidekick
             nUIV.CurrentLocalDimming = DdcNative.GetLocalDimming(m_Handle, a_Monitor.DDC_Type);
             for (int i = 0; i < DDCBase.Length; i++)
             {
-                DdcCiFeature sDDCCIS = default(DdcCiFeature);
-                sDDCCIS = DDCBase[i];
+                DdcCiFeature sDDCCIS = DDCBase[i];
                 // Entries are matched by exact title text, so a renamed feature in DDCBase is
                 // silently left unchanged.
                 if (sDDCCIS.title == "Local Dimming")
@@ -247,8 +242,7 @@ namespace OSDSidekick
         /// </summary>
         public void Correct_WinMon_Handle()
         {
-            List<HDMI_LIB.WindowsMonitor.A_WinMonitor> Monitor_Array = new List<HDMI_LIB.WindowsMonitor.A_WinMonitor>();
-            Monitor_Array = HDMI_LIB.WindowsMonitor.GetMonitor_Array();
+            List<HDMI_LIB.WindowsMonitor.A_WinMonitor> Monitor_Array = HDMI_LIB.WindowsMonitor.GetMonitor_Array();
             if (Monitor_Array.Count != 0)
             {
                 for (int j = 0; j < Monitor_Array.Count; j++)
@@ -259,8 +253,7 @@ namespace OSDSidekick
                         // with the handle of the last one in Monitor_Array.
                         if(MonitorDev[i].HDIM_USB == 0 && Monitor_Array[j].ModelName == MonitorDev[i].win_name)
                         {
-                            All_Monitor mux_mon = default(All_Monitor);
-                            mux_mon = MonitorDev[i];
+                            All_Monitor mux_mon = MonitorDev[i];
                             mux_mon.MS_Handle = Monitor_Array[j].hdl;
                             // Index 5 selects the Windows handle path. The hub handles are cleared
                             // to their "none" values: zero pointers and -1.
@@ -288,8 +281,7 @@ namespace OSDSidekick
         /// </summary>
         public void Change_Select(int index)
         {
-            All_Monitor A_MonitorDev = default(All_Monitor);
-            A_MonitorDev = MonitorDev[index];
+            All_Monitor A_MonitorDev = MonitorDev[index];
             A_MonitorDev.Selected = 0;
             MonitorDev[index] = A_MonitorDev;
         }
@@ -304,8 +296,7 @@ namespace OSDSidekick
         {
             lock (syncLock)
             {
-                All_Monitor A_MonitorDev = default(All_Monitor);
-                A_MonitorDev = MonitorDev[index];
+                All_Monitor A_MonitorDev = MonitorDev[index];
                 if (A_MonitorDev.Selected == 0)
                 {
                     PictureModeCorrect(ref A_MonitorDev);
@@ -330,8 +321,7 @@ namespace OSDSidekick
                         if (freesync_hdmi != 0)
                         {
                             Correct_WinMon_Handle();
-                            All_Monitor A_MonitorDev2 = default(All_Monitor);
-                            A_MonitorDev2 = MonitorDev[index];
+                            All_Monitor A_MonitorDev2 = MonitorDev[index];
                             PictureModeCorrect(ref A_MonitorDev2);
                             FillDDCBase(ref A_MonitorDev2);
                             MonitorDev[index] = A_MonitorDev2;
