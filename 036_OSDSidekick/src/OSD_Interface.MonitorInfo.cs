@@ -18,15 +18,8 @@ namespace OSDSidekick
             // Callers pass 2, 3 or 4, which this maps to device slot 0, 1 or 2. Any other value
             // uploads to that byte slot but no crosshair is switched back on afterwards.
             current_crosshair_index -= 2;
-            List<BitArray> bmpAry = new List<BitArray>();
-            for (int i = 0; i < 24; i++)
-            {
-                // 0xD8 is 216 bits per row, which packs into the 27 bytes sent per row below.
-                BitArray zero_ary = new BitArray(0xD8, false);
-                bmpAry.Add(zero_ary);
-            }
             BitArray Bit_Arry = Byte72x72_Bitary(Byte_arry);
-            bmpAry = BinaryTo24(Bit_Arry);
+            List<BitArray> bmpAry = BinaryTo24(Bit_Arry);
             All_Monitor a_Monitor = MonitorDev[Monitor_act_Index];
             DdcNative.Monitor_Handle m_Handle = HandleConvert(a_Monitor);
             // The crosshair is switched off before its bitmap is rewritten. It stays off unless
