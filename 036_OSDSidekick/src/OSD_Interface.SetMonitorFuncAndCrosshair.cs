@@ -37,9 +37,7 @@ namespace OSDSidekick
                 return;
 			}
 		
-			All_Monitor all_Monitor = new All_Monitor();
-
-			all_Monitor = MonitorDev[Monitor_act_Index];
+			All_Monitor all_Monitor = MonitorDev[Monitor_act_Index];
 
 			DdcNative.Monitor_Handle m_handle = HandleConvert(all_Monitor);
 
@@ -47,7 +45,7 @@ namespace OSDSidekick
 			// 44. Dashboard readouts use the full value as a double. Case 38 splits the value as
 			// high byte and low byte; for example, 0x0500 gives 5 and 0.
 			byte value = (byte)cmd_value;
-			double dvalue = (double)cmd_value;
+			double dvalue = cmd_value;
 			byte value1 = (byte)((cmd_value >> 8) & 0xff);
 			byte value2 = (byte)((cmd_value) & 0xff);
 
@@ -371,8 +369,8 @@ namespace OSDSidekick
 					}
 					break;
 				case 38:			//Gaming timer Up/Down value(mm:ss)
-					game_H_value = (byte)value1;
-					game_L_value = (byte)value2;
+					game_H_value = value1;
+					game_L_value = value2;
 					// The new time is sent at once only while the timer counts down. Otherwise it
 					// is just stored for the next countdown.
 					if (game_timer_up_down == 2)
@@ -771,8 +769,7 @@ namespace OSDSidekick
 				{
 					if (all_Monitor.monitor_ddc[i].ItemID == id)
 					{
-						DdcCiFeature ddcFeature = new DdcCiFeature();
-						ddcFeature = all_Monitor.monitor_ddc[i];
+						DdcCiFeature ddcFeature = all_Monitor.monitor_ddc[i];
 						ddcFeature.current = value;
 						all_Monitor.monitor_ddc[i] = ddcFeature;
                         break;
@@ -809,10 +806,9 @@ namespace OSDSidekick
 				}
 			}
 
-			XmlNode reverseNode = node;
 			// The last child named Index wins. Without one the result is 0. Non-numeric text makes
 			// Convert.ToInt32 throw.
-			foreach (XmlNode CrossIndexnode in reverseNode.ChildNodes)
+			foreach (XmlNode CrossIndexnode in node.ChildNodes)
 			{
 				if (CrossIndexnode.Name == "Index")
 				{
@@ -833,9 +829,8 @@ namespace OSDSidekick
 			// This throws if the file is missing or malformed, since there is no catch here.
 			doc.Load(Path.Combine(appStartPath, "CrosshairIndex.XML"));
 			XmlNode root = doc.DocumentElement;
-			int loadvalue = DisplayCrosshair_Index(root);
 
-			return loadvalue;
+			return DisplayCrosshair_Index(root);
 		}
      
 		public void SaveCrosshairIndex(int Crosshair_Index)
@@ -1086,8 +1081,7 @@ namespace OSDSidekick
             #endregion
             for (i = 0; i < packLists4bits.Count; i++)
             {
-                BitArray dotNumber = new BitArray(12);
-                dotNumber = packLists4bits[i];
+                BitArray dotNumber = packLists4bits[i];
                 for (n = 0; n < 12;)
                 {
                     BitArray sort4dots = new BitArray(4);
@@ -1103,7 +1097,7 @@ namespace OSDSidekick
             //  存入每6個BitArray
             for (i = 0; i < sort4bitLists.Count; i++)
             {
-                BitArray arr1, arr2, arr3, arr4, arr5, arr6 = new BitArray(4);
+                BitArray arr1, arr2, arr3, arr4, arr5, arr6;
 
                 arr1 = sort4bitLists[i];
                 i++;
@@ -1168,8 +1162,7 @@ namespace OSDSidekick
             #endregion
             for (i = 0; i < packLists4bits.Count; i++)
             {
-                BitArray dotNumber = new BitArray(12);
-                dotNumber = packLists4bits[i];
+                BitArray dotNumber = packLists4bits[i];
                 for (n = 0; n < 12;)
                 {
                     BitArray sort4dots = new BitArray(4);
@@ -1187,7 +1180,7 @@ namespace OSDSidekick
             // stay in range.
             for (i = 0; i < sort4bitLists.Count; i++)
             {
-                BitArray arr1, arr2, arr3 = new BitArray(4);
+                BitArray arr1, arr2, arr3;
 
                 arr1 = sort4bitLists[i];
                 i++;
@@ -1200,11 +1193,9 @@ namespace OSDSidekick
             }
             for (i = 0; i < sort6bitLists.Count; i++) 
             {
-                BitArray arr01 = new BitArray(4);   //arr01=array of 4  
-                BitArray arr02 = new BitArray(4);   //arr02=array of 4  
-                arr01 = sort6bitLists[i];
+                BitArray arr01 = sort6bitLists[i];
                 i++;
-                arr02 = sort6bitLists[i];
+                BitArray arr02 = sort6bitLists[i];
                 sort12bitLists.Add(arr02);
                 sort12bitLists.Add(arr01);
             }
