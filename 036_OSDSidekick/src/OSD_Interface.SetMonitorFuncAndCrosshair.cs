@@ -876,7 +876,7 @@ namespace OSDSidekick
 			// The array is sized for 72*72 = 5184 pixels. Only the low bit of each input byte is
 			// kept, so any odd byte value counts as a set pixel. Input longer than 5184 bytes runs
 			// past the end of the array. Shorter input leaves the remaining pixels false.
-			BitArray Bool_array576 = new BitArray(5184);
+			BitArray bools_7272 = new BitArray(5184);
 			int id = 0;
 			int n = Buffer.ByteLength(Byte_arry);
 
@@ -884,15 +884,15 @@ namespace OSDSidekick
 			{
 				if ((Byte_arry[i] & 0b0000_0001) == 1)
 				{
-					Bool_array576[id] = true;
+					bools_7272[id] = true;
 				}
 				else
 				{
-					Bool_array576[id] = false;
+					bools_7272[id] = false;
 				}
 				id++;
 			}
-			return Bool_array576;
+			return bools_7272;
 		}
 
 		public List<BitArray> BinaryTo24(BitArray bools_7272)
@@ -980,71 +980,71 @@ namespace OSDSidekick
 
 			Thread.Sleep(300);
 			int totalLength;
-			int count1 = 0;
-			for (; count1 < 24; count1++)
+			int row_idx = 0;
+			for (; row_idx < 24; row_idx++)
 			{
 				bmp_temp.Clear();
 
 				// Each row holds 216 bits, read here as 54 four-bit nibbles, so bmp_temp ends with
 				// 54 entries. The loop takes four bits per pass and assumes the row length is a
 				// multiple of four; 216 is.
-				totalLength = bmp_ary[count1].Count;
-				int totalLength1 = 0;
-				for (; totalLength1 < totalLength; totalLength1++)
+				totalLength = bmp_ary[row_idx].Count;
+				int bit_idx = 0;
+				for (; bit_idx < totalLength; bit_idx++)
 				{
 					byte c = 0;
-					if (bmp_ary[count1][totalLength1])
+					if (bmp_ary[row_idx][bit_idx])
 					{
 						c = 8;
 					}//bit3
-					totalLength1++;
-					if (bmp_ary[count1][totalLength1])
+					bit_idx++;
+					if (bmp_ary[row_idx][bit_idx])
 					{
 						c += 4;
 					}//bit2
-					totalLength1++;
-					if (bmp_ary[count1][totalLength1])
+					bit_idx++;
+					if (bmp_ary[row_idx][bit_idx])
 					{
 						c += 2;
 					}//bit1
-					totalLength1++;
-					if (bmp_ary[count1][totalLength1])
+					bit_idx++;
+					if (bmp_ary[row_idx][bit_idx])
 					{
 						c += 1;
 					}//bit0
 					bmp_temp.Add(c);
 				}
-				int count2 = 0;
+				int byte_idx = 0;
 				int count = 0;
 				// Six nibbles become three bytes per pass, in the order (4,5), (2,3), (0,1), so
 				// the last pair of each group of six is sent first. For nibbles n0..n5 the bytes
 				// are n4n5, n2n3, n0n1. Nine passes fill the 27 bytes of the row.
 				while (count < 54)   //27*8=216
 				{
-					bmp_ary_bytes[count1][count2] = bmp_temp[count + 4];
-					bmp_ary_bytes[count1][count2] <<= 4;
-					bmp_ary_bytes[count1][count2] += bmp_temp[count + 5];
-					count2++;
+					bmp_ary_bytes[row_idx][byte_idx] = bmp_temp[count + 4];
+					bmp_ary_bytes[row_idx][byte_idx] <<= 4;
+					bmp_ary_bytes[row_idx][byte_idx] += bmp_temp[count + 5];
+					byte_idx++;
 
-					bmp_ary_bytes[count1][count2] = bmp_temp[count + 2];
-					bmp_ary_bytes[count1][count2] <<= 4;
-					bmp_ary_bytes[count1][count2] += bmp_temp[count + 3];
-					count2++;
+					bmp_ary_bytes[row_idx][byte_idx] = bmp_temp[count + 2];
+					bmp_ary_bytes[row_idx][byte_idx] <<= 4;
+					bmp_ary_bytes[row_idx][byte_idx] += bmp_temp[count + 3];
+					byte_idx++;
 
-					bmp_ary_bytes[count1][count2] = bmp_temp[count];
-					bmp_ary_bytes[count1][count2] <<= 4;
-					bmp_ary_bytes[count1][count2] += bmp_temp[count + 1];
+					bmp_ary_bytes[row_idx][byte_idx] = bmp_temp[count];
+					bmp_ary_bytes[row_idx][byte_idx] <<= 4;
+					bmp_ary_bytes[row_idx][byte_idx] += bmp_temp[count + 1];
 
 					count += 6;
-					count2++;
+					byte_idx++;
 				}
 
 				// The unmanaged buffer holds exactly one 27-byte row and is passed to
-				// preview_crosshair for the row numbered count1.
+				// preview_crosshair for the row numbered row_idx.
 				IntPtr ptr = Marshal.AllocHGlobal(27);
-				Marshal.Copy(bmp_ary_bytes[count1], 0, ptr, bmp_ary_bytes[count1].Length);
+				Marshal.Copy(bmp_ary_bytes[row_idx], 0, ptr, bmp_ary_bytes[row_idx].Length);
 
-				DdcNative.preview_crosshair(m_handle, style_number, (byte)count1, ptr, color_index, 350);
+				DdcNative.preview_crosshair(m_handle, style_number, (byte)row_idx, ptr, color_index, 350);
 				// The 350 ms pause matches the value passed to the native call and spaces out the
 				// 24 row transfers. One crosshair preview therefore takes at least about 8.4 s
 				// plus the 300 ms lead-in.
