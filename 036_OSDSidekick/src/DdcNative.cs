@@ -4556,15 +4556,15 @@ namespace OSDSidekick
         //------------------------------------------------------------
         //HIDDLL函数返回结构赋值
         //------------------------------------------------------------
-        private static T CopyStruct<T>(ref object s1)
+        private static T CopyStruct<T>(ref object boxed)
         {
             // Pinning holds the boxed copy still while its address is read. Boxing already copied
             // the value, so the caller's original struct is never touched.
-            GCHandle i3 = GCHandle.Alloc(s1, GCHandleType.Pinned);
-            T ret = (T)Marshal.PtrToStructure(i3.AddrOfPinnedObject(), typeof(T));
+            GCHandle pin = GCHandle.Alloc(boxed, GCHandleType.Pinned);
+            T ret = (T)Marshal.PtrToStructure(pin.AddrOfPinnedObject(), typeof(T));
             // The handle is freed right after PtrToStructure has copied the data out. Without
             // Free, the pin would stay until the process ends.
-            i3.Free();
+            pin.Free();
             return ret;
         }
 
@@ -4574,13 +4574,13 @@ namespace OSDSidekick
         /// </summary>
         public static UI_Value AssignValues5051(Monitor_Handle m_handle, int type)
         {
-            UI_Value obj = new UI_Value();
+            UI_Value values = new UI_Value();
             if (m_handle.index == 1)
             {
                 // RTK_HUB returns its own UI_Value type. Boxing it lets CopyStruct map it onto
                 // this class's UI_Value.
-                object obj1 = RTK_HUB.AssignValues5051(HandleConvertRTK(m_handle));
-                obj = CopyStruct<UI_Value>(ref obj1);
+                object boxed = RTK_HUB.AssignValues5051(HandleConvertRTK(m_handle));
+                values = CopyStruct<UI_Value>(ref boxed);
             }
             else if (m_handle.index == 0)
             {
@@ -4588,39 +4588,36 @@ namespace OSDSidekick
                 // Removing it changes how closely this read follows the previous and next
                 // commands.
                 System.Threading.Thread.Sleep(300);
-                VIA_HUB.UI_Value obj2 = VIA_HUB.AssignValues5051(HandleConvertVIA(m_handle));
+                object boxed = VIA_HUB.AssignValues5051(HandleConvertVIA(m_handle));
                 System.Threading.Thread.Sleep(300);
-                object obj1 = obj2;
-                obj = CopyStruct<UI_Value>(ref obj1);
+                values = CopyStruct<UI_Value>(ref boxed);
             }
             else if (m_handle.index == 2)
             {
-                object obj3 = Gen_HUB.AssignValues5051(HandleConvertGen(m_handle));
-                obj = CopyStruct<UI_Value>(ref obj3);
+                object boxed = Gen_HUB.AssignValues5051(HandleConvertGen(m_handle));
+                values = CopyStruct<UI_Value>(ref boxed);
             }
             else if (m_handle.index == 3)
             {
                 System.Threading.Thread.Sleep(300);
-                VIA_HUB.UI_Value obj4 = VIA_HUB.AssignValues5051(HandleConvertVIA(m_handle));
+                object boxed = VIA_HUB.AssignValues5051(HandleConvertVIA(m_handle));
                 System.Threading.Thread.Sleep(300);
-                object obj3 = obj4;
-                obj = CopyStruct<UI_Value>(ref obj3);
+                values = CopyStruct<UI_Value>(ref boxed);
             }
             else if (m_handle.index == 6)
             {
                 System.Threading.Thread.Sleep(300);
-                VIA_HUB.UI_Value obj5 = VIA_HUB.AssignValues5051(HandleConvertVIA(m_handle));
+                object boxed = VIA_HUB.AssignValues5051(HandleConvertVIA(m_handle));
                 System.Threading.Thread.Sleep(300);
-                object obj4 = obj5;
-                obj = CopyStruct<UI_Value>(ref obj4);
+                values = CopyStruct<UI_Value>(ref boxed);
             }
             else if (m_handle.index == 5)
             {
                 // The HDMI path reads each field with its own DDC request rather than from one
                 // bulk structure.
-                obj = AssignValues_HDMI(m_handle, type);
+                values = AssignValues_HDMI(m_handle, type);
             }
-            return obj;
+            return values;
         }
         /// <summary>
         /// Fills a snapshot one DDC read at a time with pauses between reads. The sleeps add up to
@@ -4629,73 +4626,72 @@ namespace OSDSidekick
         /// </summary>
         public static UI_Value AssignValues_HDMI(Monitor_Handle m_handle, int type)
         {
-            HDMI_LIB.MS_HUB.UI_Value obj = new HDMI_LIB.MS_HUB.UI_Value();
+            HDMI_LIB.MS_HUB.UI_Value values = new HDMI_LIB.MS_HUB.UI_Value();
 
             // The 200 ms gaps space out consecutive DDC requests. Taking them out sends the reads
             // back to back.
             System.Threading.Thread.Sleep(200);
-            obj.CurrentContrast = HDMI_LIB.MS_HUB.GetContrast(HandleConvertHDMI(m_handle));
+            values.CurrentContrast = HDMI_LIB.MS_HUB.GetContrast(HandleConvertHDMI(m_handle));
             System.Threading.Thread.Sleep(200);
-            obj.CurrentBrightness = HDMI_LIB.MS_HUB.GetBrightness(HandleConvertHDMI(m_handle));
+            values.CurrentBrightness = HDMI_LIB.MS_HUB.GetBrightness(HandleConvertHDMI(m_handle));
             System.Threading.Thread.Sleep(300);
             // GetInput is followed by a longer 300 ms pause. GetSharpness then runs with no pause
             // before it.
-            obj.CurrentInput = HDMI_LIB.MS_HUB.GetInput(HandleConvertHDMI(m_handle), type);
-            obj.CurrentSharpness = HDMI_LIB.MS_HUB.GetSharpness(HandleConvertHDMI(m_handle));
+            values.CurrentInput = HDMI_LIB.MS_HUB.GetInput(HandleConvertHDMI(m_handle), type);
+            values.CurrentSharpness = HDMI_LIB.MS_HUB.GetSharpness(HandleConvertHDMI(m_handle));
             System.Threading.Thread.Sleep(200);
-            obj.CurrentBlackEQ = HDMI_LIB.MS_HUB.GetBlackEQ(HandleConvertHDMI(m_handle), type);
+            values.CurrentBlackEQ = HDMI_LIB.MS_HUB.GetBlackEQ(HandleConvertHDMI(m_handle), type);
             System.Threading.Thread.Sleep(200);
-            obj.CurrentColorTemperature = HDMI_LIB.MS_HUB.GetColorTemperature(HandleConvertHDMI(m_handle), type);
+            values.CurrentColorTemperature = HDMI_LIB.MS_HUB.GetColorTemperature(HandleConvertHDMI(m_handle), type);
             System.Threading.Thread.Sleep(200);
-            obj.CurrentGamma = HDMI_LIB.MS_HUB.GetGamma(HandleConvertHDMI(m_handle), type);
+            values.CurrentGamma = HDMI_LIB.MS_HUB.GetGamma(HandleConvertHDMI(m_handle), type);
             System.Threading.Thread.Sleep(200);
-            obj.CurrentColorVibrance = HDMI_LIB.MS_HUB.GetColorVibrance(HandleConvertHDMI(m_handle), type);
+            values.CurrentColorVibrance = HDMI_LIB.MS_HUB.GetColorVibrance(HandleConvertHDMI(m_handle), type);
             System.Threading.Thread.Sleep(200);
-            obj.CurrentOverDriver = HDMI_LIB.MS_HUB.GetOverDrive(HandleConvertHDMI(m_handle), type);
+            values.CurrentOverDriver = HDMI_LIB.MS_HUB.GetOverDrive(HandleConvertHDMI(m_handle), type);
             System.Threading.Thread.Sleep(200);
-            obj.CurrentAimstabilizer = HDMI_LIB.MS_HUB.GetAIM(HandleConvertHDMI(m_handle), type);
+            values.CurrentAimstabilizer = HDMI_LIB.MS_HUB.GetAIM(HandleConvertHDMI(m_handle), type);
             System.Threading.Thread.Sleep(200);
-            obj.CurrentLowBlueLight = HDMI_LIB.MS_HUB.GetLowBlueLight(HandleConvertHDMI(m_handle), type);
+            values.CurrentLowBlueLight = HDMI_LIB.MS_HUB.GetLowBlueLight(HandleConvertHDMI(m_handle), type);
             System.Threading.Thread.Sleep(200);
-            obj.CurrentFreeSync = HDMI_LIB.MS_HUB.GetFreeSync(HandleConvertHDMI(m_handle), type);
+            values.CurrentFreeSync = HDMI_LIB.MS_HUB.GetFreeSync(HandleConvertHDMI(m_handle), type);
             System.Threading.Thread.Sleep(200);
-            obj.CurrentRefreshOn = HDMI_LIB.MS_HUB.GetRefreshOn(HandleConvertHDMI(m_handle), type);
+            values.CurrentRefreshOn = HDMI_LIB.MS_HUB.GetRefreshOn(HandleConvertHDMI(m_handle), type);
             System.Threading.Thread.Sleep(200);
-            obj.CurrentGameTimer_On = HDMI_LIB.MS_HUB.GetTimer_UP_DOWN(HandleConvertHDMI(m_handle), type);
+            values.CurrentGameTimer_On = HDMI_LIB.MS_HUB.GetTimer_UP_DOWN(HandleConvertHDMI(m_handle), type);
             System.Threading.Thread.Sleep(200);
-            obj.CurrentCounter_OnOff = HDMI_LIB.MS_HUB.GetCounter_OnOff(HandleConvertHDMI(m_handle), type);
+            values.CurrentCounter_OnOff = HDMI_LIB.MS_HUB.GetCounter_OnOff(HandleConvertHDMI(m_handle), type);
             System.Threading.Thread.Sleep(200);
-            obj.CurrentSelteviaLocation = HDMI_LIB.MS_HUB.GetSelteviaLocation(HandleConvertHDMI(m_handle), type);
+            values.CurrentSelteviaLocation = HDMI_LIB.MS_HUB.GetSelteviaLocation(HandleConvertHDMI(m_handle), type);
             System.Threading.Thread.Sleep(200);
-            obj.CurrentTrans = HDMI_LIB.MS_HUB.GetTrans(HandleConvertHDMI(m_handle), type);
+            values.CurrentTrans = HDMI_LIB.MS_HUB.GetTrans(HandleConvertHDMI(m_handle), type);
             System.Threading.Thread.Sleep(200);
-            obj.CurrentOSDDisplayTime = HDMI_LIB.MS_HUB.GetOSDDisplayTime(HandleConvertHDMI(m_handle), type);
+            values.CurrentOSDDisplayTime = HDMI_LIB.MS_HUB.GetOSDDisplayTime(HandleConvertHDMI(m_handle), type);
             System.Threading.Thread.Sleep(200);
-            obj.CurrentQuickSWUp = HDMI_LIB.MS_HUB.GetQuickSWUp(HandleConvertHDMI(m_handle), type);
+            values.CurrentQuickSWUp = HDMI_LIB.MS_HUB.GetQuickSWUp(HandleConvertHDMI(m_handle), type);
             System.Threading.Thread.Sleep(200);
-            obj.CurrentQuickSWDown = HDMI_LIB.MS_HUB.GetQuickSWDown(HandleConvertHDMI(m_handle), type);
+            values.CurrentQuickSWDown = HDMI_LIB.MS_HUB.GetQuickSWDown(HandleConvertHDMI(m_handle), type);
             System.Threading.Thread.Sleep(200);
-            obj.CurrentQuickSWRight = HDMI_LIB.MS_HUB.GetQuickSWRight(HandleConvertHDMI(m_handle), type);
+            values.CurrentQuickSWRight = HDMI_LIB.MS_HUB.GetQuickSWRight(HandleConvertHDMI(m_handle), type);
             System.Threading.Thread.Sleep(200);
-            obj.CurrentQuickSWLeft = HDMI_LIB.MS_HUB.GetQuickSWLeft(HandleConvertHDMI(m_handle), type);
+            values.CurrentQuickSWLeft = HDMI_LIB.MS_HUB.GetQuickSWLeft(HandleConvertHDMI(m_handle), type);
             System.Threading.Thread.Sleep(200);
-            obj.CurrentCrosshair = HDMI_LIB.MS_HUB.GetCrosshair(HandleConvertHDMI(m_handle), type);
+            values.CurrentCrosshair = HDMI_LIB.MS_HUB.GetCrosshair(HandleConvertHDMI(m_handle), type);
             System.Threading.Thread.Sleep(200);
-            obj.CurrentFirmwareVer = HDMI_LIB.MS_HUB.GetFirmwareVer(HandleConvertHDMI(m_handle), type);
+            values.CurrentFirmwareVer = HDMI_LIB.MS_HUB.GetFirmwareVer(HandleConvertHDMI(m_handle), type);
             System.Threading.Thread.Sleep(200);
-            obj.CurrentLocalDimming = HDMI_LIB.MS_HUB.GetLocalDimming(HandleConvertHDMI(m_handle), type);
+            values.CurrentLocalDimming = HDMI_LIB.MS_HUB.GetLocalDimming(HandleConvertHDMI(m_handle), type);
             System.Threading.Thread.Sleep(200);
-            obj.CurrentSuperResolution = HDMI_LIB.MS_HUB.GetSuperResolution(HandleConvertHDMI(m_handle), type);
+            values.CurrentSuperResolution = HDMI_LIB.MS_HUB.GetSuperResolution(HandleConvertHDMI(m_handle), type);
             System.Threading.Thread.Sleep(200);
-            obj.CurrentLEDIndicator = HDMI_LIB.MS_HUB.GetLEDIndicator(HandleConvertHDMI(m_handle), type);
+            values.CurrentLEDIndicator = HDMI_LIB.MS_HUB.GetLEDIndicator(HandleConvertHDMI(m_handle), type);
             System.Threading.Thread.Sleep(200);
-            obj.CurrentGameTimer = HDMI_LIB.MS_HUB.GetGameTimer(HandleConvertHDMI(m_handle), type);
+            values.CurrentGameTimer = HDMI_LIB.MS_HUB.GetGameTimer(HandleConvertHDMI(m_handle), type);
             System.Threading.Thread.Sleep(200);
             // MS_HUB.UI_Value has to match this class's UI_Value field for field, because
             // CopyStruct copies raw memory.
-            object obj1 = obj;
-            UI_Value test = CopyStruct<UI_Value>(ref obj1);
-            return test;
+            object boxed = values;
+            return CopyStruct<UI_Value>(ref boxed);
         }
         /// <summary>
         /// Returns a snapshot without the extra VIA delays used in AssignValues5051. An unknown
@@ -4703,37 +4699,37 @@ namespace OSDSidekick
         /// </summary>
         public static UI_Value AssignValues(Monitor_Handle m_handle, int type)
         {
-            UI_Value obj = new UI_Value();
+            UI_Value values = new UI_Value();
             if (m_handle.index == 1)
             {
-                object obj1 = RTK_HUB.AssignValues(HandleConvertRTK(m_handle));
-                obj = CopyStruct<UI_Value>(ref obj1);
+                object boxed = RTK_HUB.AssignValues(HandleConvertRTK(m_handle));
+                values = CopyStruct<UI_Value>(ref boxed);
             }
             else if (m_handle.index == 0)
             {
-                object obj1 = VIA_HUB.AssignValues(HandleConvertVIA(m_handle));
-                obj = CopyStruct<UI_Value>(ref obj1);
+                object boxed = VIA_HUB.AssignValues(HandleConvertVIA(m_handle));
+                values = CopyStruct<UI_Value>(ref boxed);
             }
             else if (m_handle.index == 2)
             {
-                object obj3 = Gen_HUB.AssignValues(HandleConvertGen(m_handle));
-                obj = CopyStruct<UI_Value>(ref obj3);
+                object boxed = Gen_HUB.AssignValues(HandleConvertGen(m_handle));
+                values = CopyStruct<UI_Value>(ref boxed);
             }
             else if (m_handle.index == 3)
             {
-                object obj4 = VIA_HUB.AssignValues(HandleConvertVIA(m_handle));
-                obj = CopyStruct<UI_Value>(ref obj4);
+                object boxed = VIA_HUB.AssignValues(HandleConvertVIA(m_handle));
+                values = CopyStruct<UI_Value>(ref boxed);
             }
             else if (m_handle.index == 5)
             {
-                obj = AssignValues_HDMI(m_handle, type);
+                values = AssignValues_HDMI(m_handle, type);
             }
             else if (m_handle.index == 6)
             {
-                object obj5 = VIA_HUB.AssignValues(HandleConvertVIA(m_handle));
-                obj = CopyStruct<UI_Value>(ref obj5);
+                object boxed = VIA_HUB.AssignValues(HandleConvertVIA(m_handle));
+                values = CopyStruct<UI_Value>(ref boxed);
             }
-            return obj;
+            return values;
         }
         //------------------------------------------------------------
         //rtk
