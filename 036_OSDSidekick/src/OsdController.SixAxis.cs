@@ -51,104 +51,92 @@ namespace OSDSidekick
                     Name = "High",
                     Id = 100
                 });
-                MonitorItem item1 = new MonitorItem()
+                // Items are appended in ID order, after anything the caller already put in
+                // allItem. Duplicate IDs are not checked.
+                allItem.Add(new MonitorItem()
                 {
                     ItemID = 115,
                     ItemValue = DdcInterface.MonitorDev[Monitor_Index].monitor_ddc[62].current,
                     ItemDateOrTemplate = JsonFunc.Serialize(list),// Min ~ Max
                     ItemEnabled = event_sw.init_en
-                };
-                // Items are appended in ID order, after anything the caller already put in
-                // allItem. Duplicate IDs are not checked.
-                allItem.Add(item1);
-                MonitorItem item2 = new MonitorItem()
+                });
+                allItem.Add(new MonitorItem()
                 {
                     ItemID = 116,
                     ItemValue = DdcInterface.MonitorDev[Monitor_Index].monitor_ddc[63].current,
                     ItemDateOrTemplate = JsonFunc.Serialize(list),// Min ~ Max
                     ItemEnabled = event_sw.init_en
-                };
-                allItem.Add(item2);
-                MonitorItem item3 = new MonitorItem()
+                });
+                allItem.Add(new MonitorItem()
                 {
                     ItemID = 117,
                     ItemValue = DdcInterface.MonitorDev[Monitor_Index].monitor_ddc[64].current,
                     ItemDateOrTemplate = JsonFunc.Serialize(list),// Min ~ Max
                     ItemEnabled = event_sw.init_en
-                };
-                allItem.Add(item3);
-                MonitorItem item4 = new MonitorItem()
+                });
+                allItem.Add(new MonitorItem()
                 {
                     ItemID = 118,
                     ItemValue = DdcInterface.MonitorDev[Monitor_Index].monitor_ddc[65].current,
                     ItemDateOrTemplate = JsonFunc.Serialize(list),// Min ~ Max
                     ItemEnabled = event_sw.init_en
-                };
-                allItem.Add(item4);
-                MonitorItem item5 = new MonitorItem()
+                });
+                allItem.Add(new MonitorItem()
                 {
                     ItemID = 119,
                     ItemValue = DdcInterface.MonitorDev[Monitor_Index].monitor_ddc[66].current,
                     ItemDateOrTemplate = JsonFunc.Serialize(list),// Min ~ Max
                     ItemEnabled = event_sw.init_en
-                };
-                allItem.Add(item5);
-                MonitorItem item6 = new MonitorItem()
+                });
+                allItem.Add(new MonitorItem()
                 {
                     ItemID = 120,
                     ItemValue = DdcInterface.MonitorDev[Monitor_Index].monitor_ddc[67].current,
                     ItemDateOrTemplate = JsonFunc.Serialize(list),// Min ~ Max
                     ItemEnabled = event_sw.init_en
-                };
-                allItem.Add(item6);
-                MonitorItem item7 = new MonitorItem()
+                });
+                allItem.Add(new MonitorItem()
                 {
                     ItemID = 121,
                     ItemValue = DdcInterface.MonitorDev[Monitor_Index].monitor_ddc[68].current,
                     ItemDateOrTemplate = JsonFunc.Serialize(list),// Min ~ Max
                     ItemEnabled = event_sw.init_en
-                };
-                allItem.Add(item7);
-                MonitorItem item8 = new MonitorItem()
+                });
+                allItem.Add(new MonitorItem()
                 {
                     ItemID = 122,
                     ItemValue = DdcInterface.MonitorDev[Monitor_Index].monitor_ddc[69].current,
                     ItemDateOrTemplate = JsonFunc.Serialize(list),// Min ~ Max
                     ItemEnabled = event_sw.init_en
-                };
-                allItem.Add(item8);
-                MonitorItem item9 = new MonitorItem()
+                });
+                allItem.Add(new MonitorItem()
                 {
                     ItemID = 123,
                     ItemValue = DdcInterface.MonitorDev[Monitor_Index].monitor_ddc[70].current,
                     ItemDateOrTemplate = JsonFunc.Serialize(list),// Min ~ Max
                     ItemEnabled = event_sw.init_en
-                };
-                allItem.Add(item9);
-                MonitorItem item10 = new MonitorItem()
+                });
+                allItem.Add(new MonitorItem()
                 {
                     ItemID = 124,
                     ItemValue = DdcInterface.MonitorDev[Monitor_Index].monitor_ddc[71].current,
                     ItemDateOrTemplate = JsonFunc.Serialize(list),// Min ~ Max
                     ItemEnabled = event_sw.init_en
-                };
-                allItem.Add(item10);
-                MonitorItem item11 = new MonitorItem()
+                });
+                allItem.Add(new MonitorItem()
                 {
                     ItemID = 125,
                     ItemValue = DdcInterface.MonitorDev[Monitor_Index].monitor_ddc[72].current,
                     ItemDateOrTemplate = JsonFunc.Serialize(list),// Min ~ Max
                     ItemEnabled = event_sw.init_en
-                };
-                allItem.Add(item11);
-                MonitorItem item12 = new MonitorItem()
+                });
+                allItem.Add(new MonitorItem()
                 {
                     ItemID = 126,
                     ItemValue = DdcInterface.MonitorDev[Monitor_Index].monitor_ddc[73].current,
                     ItemDateOrTemplate = JsonFunc.Serialize(list),// Min ~ Max
                     ItemEnabled = event_sw.init_en
-                };
-                allItem.Add(item12);
+                });
 
             }
         }
