@@ -19,15 +19,14 @@ namespace OSDSidekick
     {
         private string GetNewPictureMode(int vcp_id, int Value)
         {
-            List<MonitorItem> item = new List<MonitorItem>(); item.Clear();
+            List<MonitorItem> item = new List<MonitorItem>();
             switch (vcp_id)
             {
                 // Builds items 20 and 21, each with a translated option list, so LangArray must
                 // already be filled through index 18.
                 case 14:
                     List<GBT_Item_Name> item_name;
-                    MonitorItem new_item;
-                    item_name = new List<GBT_Item_Name>(); item_name.Clear();
+                    item_name = new List<GBT_Item_Name>();
                     item_name.Add(new GBT_Item_Name() { Name = LangArray[18], Id = 0 });
                     item_name.Add(new GBT_Item_Name() { Name = LangArray[17], Id = 1 });
                     item_name.Add(new GBT_Item_Name() { Name = LangArray[16], Id = 2 });
@@ -35,13 +34,11 @@ namespace OSDSidekick
                     // monitor_ddc[15] reads 1, and otherwise it is sent disabled.
                     if (DdcInterface.MonitorDev[Monitor_Index].monitor_ddc[15].current == 1)
                     {
-                        new_item = new MonitorItem() { ItemID = 20, ItemValue = DdcInterface.MonitorDev[Monitor_Index].monitor_ddc[19].current, ItemDateOrTemplate = JsonFunc.Serialize(item_name), ItemEnabled = event_sw.init_en };
-                        item.Add(new_item);
+                        item.Add(new MonitorItem() { ItemID = 20, ItemValue = DdcInterface.MonitorDev[Monitor_Index].monitor_ddc[19].current, ItemDateOrTemplate = JsonFunc.Serialize(item_name), ItemEnabled = event_sw.init_en });
                     }
                     else
                     {
-                        new_item = new MonitorItem() { ItemID = 20, ItemValue = DdcInterface.MonitorDev[Monitor_Index].monitor_ddc[19].current, ItemDateOrTemplate = JsonFunc.Serialize(item_name), ItemEnabled = 0 };
-                        item.Add(new_item);
+                        item.Add(new MonitorItem() { ItemID = 20, ItemValue = DdcInterface.MonitorDev[Monitor_Index].monitor_ddc[19].current, ItemDateOrTemplate = JsonFunc.Serialize(item_name), ItemEnabled = 0 });
                     }
 
                     // Clearing is safe because the earlier list was already serialized to a
@@ -53,13 +50,11 @@ namespace OSDSidekick
                     item_name.Add(new GBT_Item_Name() { Name = LangArray[15], Id = 3 });
                     if (DdcInterface.MonitorDev[Monitor_Index].monitor_ddc[15].current == 1)
                     {
-                        new_item = new MonitorItem() { ItemID = 21, ItemValue = DdcInterface.MonitorDev[Monitor_Index].monitor_ddc[20].current, ItemDateOrTemplate = JsonFunc.Serialize(item_name), ItemEnabled = event_sw.init_en };
-                        item.Add(new_item);
+                        item.Add(new MonitorItem() { ItemID = 21, ItemValue = DdcInterface.MonitorDev[Monitor_Index].monitor_ddc[20].current, ItemDateOrTemplate = JsonFunc.Serialize(item_name), ItemEnabled = event_sw.init_en });
                     }
                     else
                     {
-                        new_item = new MonitorItem() { ItemID = 21, ItemValue = DdcInterface.MonitorDev[Monitor_Index].monitor_ddc[20].current, ItemDateOrTemplate = JsonFunc.Serialize(item_name), ItemEnabled = 0 };
-                        item.Add(new_item);
+                        item.Add(new MonitorItem() { ItemID = 21, ItemValue = DdcInterface.MonitorDev[Monitor_Index].monitor_ddc[20].current, ItemDateOrTemplate = JsonFunc.Serialize(item_name), ItemEnabled = 0 });
                     }
 
                     // Only these two models also get item 105, which carries the KVM state.
