@@ -79,43 +79,43 @@ namespace BraleLio
                     switch (item.iBtnType)
                     {
                         case 1:
-                            myUserCtrl.ucBtnType1 obj1;
+                            myUserCtrl.ucBtnType1 btn1;
                         zone_btn = uc_main_canvas.Children[item.iColl_idx] as myUserCtrl.ucBtnType1;
-                        if ((obj1 = zone_btn as myUserCtrl.ucBtnType1) != null)
+                        if ((btn1 = zone_btn as myUserCtrl.ucBtnType1) != null)
                             {
-                                obj1.FillRectColor(SelectedBrush);
+                                btn1.FillRectColor(SelectedBrush);
                             }
                             break;
                         case 2:
-                            myUserCtrl.ucBtnType2 obj2;
+                            myUserCtrl.ucBtnType2 btn2;
                         zone_btn = uc_main_canvas.Children[item.iColl_idx] as myUserCtrl.ucBtnType2;
-                        if ((obj2 = zone_btn as myUserCtrl.ucBtnType2) != null)
+                        if ((btn2 = zone_btn as myUserCtrl.ucBtnType2) != null)
                             {
-                                obj2.FillRectColor(SelectedBrush);
+                                btn2.FillRectColor(SelectedBrush);
                             }
                             break;
                         case 3:
-                            myUserCtrl.ucBtnType3 obj3;
+                            myUserCtrl.ucBtnType3 btn3;
                         zone_btn = uc_main_canvas.Children[item.iColl_idx] as myUserCtrl.ucBtnType3;
-                        if ((obj3 = zone_btn as myUserCtrl.ucBtnType3) != null)
+                        if ((btn3 = zone_btn as myUserCtrl.ucBtnType3) != null)
                             {
-                                obj3.FillRectColor(SelectedBrush);
+                                btn3.FillRectColor(SelectedBrush);
                             }
                             break;
                         case 4:
-                            myUserCtrl.ucBtnType4 obj4;
+                            myUserCtrl.ucBtnType4 btn4;
                         zone_btn = uc_main_canvas.Children[item.iColl_idx] as myUserCtrl.ucBtnType4;
-                        if ((obj4 = zone_btn as myUserCtrl.ucBtnType4) != null)
+                        if ((btn4 = zone_btn as myUserCtrl.ucBtnType4) != null)
                             {
-                                obj4.FillRectColor(SelectedBrush);
+                                btn4.FillRectColor(SelectedBrush);
                             }
                             break;
                         case 5:
-                            myUserCtrl.ucBtnType5 obj5;
+                            myUserCtrl.ucBtnType5 btn5;
                         zone_btn = uc_main_canvas.Children[item.iColl_idx] as myUserCtrl.ucBtnType5;
-                        if ((obj5 = zone_btn as myUserCtrl.ucBtnType5) != null)
+                        if ((btn5 = zone_btn as myUserCtrl.ucBtnType5) != null)
                             {
-                                obj5.FillRectColor(SelectedBrush);
+                                btn5.FillRectColor(SelectedBrush);
                             }
                             break;
                     }
@@ -145,43 +145,43 @@ namespace BraleLio
                     switch (item.iBtnType)
                     {
                         case 1:
-                            myUserCtrl.ucBtnType1 obj1;
-                            if ((obj1 = uc_main_canvas.Children[item.iColl_idx] as myUserCtrl.ucBtnType1) != null)
+                            myUserCtrl.ucBtnType1 btn1;
+                            if ((btn1 = uc_main_canvas.Children[item.iColl_idx] as myUserCtrl.ucBtnType1) != null)
                             {
                                 bkgBrush = GetBrush(item.iBtnType, patt, lstLedParam[refer_zone].ledColor0);
-                                obj1.SetStatus(patt, bkgBrush);
+                                btn1.SetStatus(patt, bkgBrush);
                             }
                             break;
                         case 2:
-                            myUserCtrl.ucBtnType2 obj2;
-                            if ((obj2 = uc_main_canvas.Children[item.iColl_idx] as myUserCtrl.ucBtnType2) != null)
+                            myUserCtrl.ucBtnType2 btn2;
+                            if ((btn2 = uc_main_canvas.Children[item.iColl_idx] as myUserCtrl.ucBtnType2) != null)
                             {
                                 bkgBrush = GetBrush(item.iBtnType, patt, lstLedParam[refer_zone].ledColor0);
-                                obj2.SetStatus(patt, bkgBrush);
+                                btn2.SetStatus(patt, bkgBrush);
                             }
                             break;
                         case 3:
-                            myUserCtrl.ucBtnType3 obj3;
-                            if ((obj3 = uc_main_canvas.Children[item.iColl_idx] as myUserCtrl.ucBtnType3) != null)
+                            myUserCtrl.ucBtnType3 btn3;
+                            if ((btn3 = uc_main_canvas.Children[item.iColl_idx] as myUserCtrl.ucBtnType3) != null)
                             {
                                 bkgBrush = GetBrush(item.iBtnType, patt, lstLedParam[refer_zone].ledColor0);
-                                obj3.SetStatus(patt, bkgBrush);
+                                btn3.SetStatus(patt, bkgBrush);
                             }
                             break;
                         case 4:
-                            myUserCtrl.ucBtnType4 obj4;
-                            if ((obj4 = uc_main_canvas.Children[item.iColl_idx] as myUserCtrl.ucBtnType4) != null)
+                            myUserCtrl.ucBtnType4 btn4;
+                            if ((btn4 = uc_main_canvas.Children[item.iColl_idx] as myUserCtrl.ucBtnType4) != null)
                             {
                                 bkgBrush = GetBrush(item.iBtnType, patt, lstLedParam[refer_zone].ledColor0);
-                                obj4.SetStatus(patt, bkgBrush);
+                                btn4.SetStatus(patt, bkgBrush);
                             }
                             break;
                         case 5:
-                            myUserCtrl.ucBtnType5 obj5;
-                            if ((obj5 = uc_main_canvas.Children[item.iColl_idx] as myUserCtrl.ucBtnType5) != null)
+                            myUserCtrl.ucBtnType5 btn5;
+                            if ((btn5 = uc_main_canvas.Children[item.iColl_idx] as myUserCtrl.ucBtnType5) != null)
                             {
                                 bkgBrush = GetBrush(item.iBtnType, patt, lstLedParam[refer_zone].ledColor0);
-                                obj5.SetStatus(patt, bkgBrush);
+                                btn5.SetStatus(patt, bkgBrush);
                             }
                             break;
                     }
@@ -291,50 +291,50 @@ namespace BraleLio
                 switch (item.iBtnType)
                 {
                     case 1:
-                        myUserCtrl.ucBtnType1 obj1;
+                        myUserCtrl.ucBtnType1 btn1;
                         // The zone comes from the button's mZone, not from item.iZone. If
                         // GetAssocSetting returns false, the button keeps its current look.
-                        if (((obj1 = uc_main_canvas.Children[item.iColl_idx] as myUserCtrl.ucBtnType1) != null) &&
-                            GetAssocSetting(sel_Lst, obj1.mZone, ref _patt, ref _color))
+                        if (((btn1 = uc_main_canvas.Children[item.iColl_idx] as myUserCtrl.ucBtnType1) != null) &&
+                            GetAssocSetting(sel_Lst, btn1.mZone, ref _patt, ref _color))
                         {
                             bkgBrush = GetBrush(item.iBtnType, (RgbCommon.PatternType)_patt, _color);
-                            obj1.SetStatus((RgbCommon.PatternType)_patt, bkgBrush);
+                            btn1.SetStatus((RgbCommon.PatternType)_patt, bkgBrush);
                         }
                         break;
                     case 2:
-                        myUserCtrl.ucBtnType2 obj2;
-                        if (((obj2 = uc_main_canvas.Children[item.iColl_idx] as myUserCtrl.ucBtnType2) != null) &&
-                            GetAssocSetting(sel_Lst, obj2.mZone, ref _patt, ref _color))
+                        myUserCtrl.ucBtnType2 btn2;
+                        if (((btn2 = uc_main_canvas.Children[item.iColl_idx] as myUserCtrl.ucBtnType2) != null) &&
+                            GetAssocSetting(sel_Lst, btn2.mZone, ref _patt, ref _color))
                         {
                             bkgBrush = GetBrush(item.iBtnType, (RgbCommon.PatternType)_patt, _color);
-                            obj2.SetStatus((RgbCommon.PatternType)_patt, bkgBrush);
+                            btn2.SetStatus((RgbCommon.PatternType)_patt, bkgBrush);
                         }
                         break;
                     case 3:
-                        myUserCtrl.ucBtnType3 obj3;
-                        if (((obj3 = uc_main_canvas.Children[item.iColl_idx] as myUserCtrl.ucBtnType3) != null) &&
-                            GetAssocSetting(sel_Lst, obj3.mZone, ref _patt, ref _color))
+                        myUserCtrl.ucBtnType3 btn3;
+                        if (((btn3 = uc_main_canvas.Children[item.iColl_idx] as myUserCtrl.ucBtnType3) != null) &&
+                            GetAssocSetting(sel_Lst, btn3.mZone, ref _patt, ref _color))
                         {
                             bkgBrush = GetBrush(item.iBtnType, (RgbCommon.PatternType)_patt, _color);
-                            obj3.SetStatus((RgbCommon.PatternType)_patt, bkgBrush);
+                            btn3.SetStatus((RgbCommon.PatternType)_patt, bkgBrush);
                         }
                         break;
                     case 4:
-                        myUserCtrl.ucBtnType4 obj4;
-                        if (((obj4 = uc_main_canvas.Children[item.iColl_idx] as myUserCtrl.ucBtnType4) != null) &&
-                            GetAssocSetting(sel_Lst, obj4.mZone, ref _patt, ref _color))
+                        myUserCtrl.ucBtnType4 btn4;
+                        if (((btn4 = uc_main_canvas.Children[item.iColl_idx] as myUserCtrl.ucBtnType4) != null) &&
+                            GetAssocSetting(sel_Lst, btn4.mZone, ref _patt, ref _color))
                         {
                             bkgBrush = GetBrush(item.iBtnType, (RgbCommon.PatternType)_patt, _color);
-                            obj4.SetStatus((RgbCommon.PatternType)_patt, bkgBrush);
+                            btn4.SetStatus((RgbCommon.PatternType)_patt, bkgBrush);
                         }
                         break;
                     case 5:
-                        myUserCtrl.ucBtnType5 obj5;
-                        if (((obj5 = uc_main_canvas.Children[item.iColl_idx] as myUserCtrl.ucBtnType5) != null) &&
-                            GetAssocSetting(sel_Lst, obj5.mZone, ref _patt, ref _color))
+                        myUserCtrl.ucBtnType5 btn5;
+                        if (((btn5 = uc_main_canvas.Children[item.iColl_idx] as myUserCtrl.ucBtnType5) != null) &&
+                            GetAssocSetting(sel_Lst, btn5.mZone, ref _patt, ref _color))
                         {
                             bkgBrush = GetBrush(item.iBtnType, (RgbCommon.PatternType)_patt, _color);
-                            obj5.SetStatus((RgbCommon.PatternType)_patt, bkgBrush);
+                            btn5.SetStatus((RgbCommon.PatternType)_patt, bkgBrush);
                         }
                         break;
                 }
@@ -375,8 +375,8 @@ namespace BraleLio
                 switch (item.iBtnType)
                 {
                     case 1:
-                        myUserCtrl.ucBtnType1 obj1;
-                        if ((obj1 = uc_main_canvas.Children[item.iColl_idx] as myUserCtrl.ucBtnType1) != null)
+                        myUserCtrl.ucBtnType1 btn1;
+                        if ((btn1 = uc_main_canvas.Children[item.iColl_idx] as myUserCtrl.ucBtnType1) != null)
                         {
                             param = lstLedParam[i];
                             // B36 and B37 are shown as ColorCycle. The change is made on the
@@ -388,12 +388,12 @@ namespace BraleLio
                                 lstLedParam[i] = param;
                             }
                             bkgBrush = GetBrush(item.iBtnType, (RgbCommon.PatternType)param.ledMode, param.ledColor0);
-                            obj1.SetStatus((RgbCommon.PatternType)param.ledMode, bkgBrush);
+                            btn1.SetStatus((RgbCommon.PatternType)param.ledMode, bkgBrush);
                         }
                         break;
                     case 2:
-                        myUserCtrl.ucBtnType2 obj2;
-                        if ((obj2 = uc_main_canvas.Children[item.iColl_idx] as myUserCtrl.ucBtnType2) != null)
+                        myUserCtrl.ucBtnType2 btn2;
+                        if ((btn2 = uc_main_canvas.Children[item.iColl_idx] as myUserCtrl.ucBtnType2) != null)
                         {
                             param = lstLedParam[i];
                             if ((param.ledMode == (uint)RgbCommon.PatternType.B36) || (param.ledMode == (uint)RgbCommon.PatternType.B37))
@@ -402,12 +402,12 @@ namespace BraleLio
                                 lstLedParam[i] = param;
                             }
                             bkgBrush = GetBrush(item.iBtnType, (RgbCommon.PatternType)param.ledMode, param.ledColor0);
-                            obj2.SetStatus((RgbCommon.PatternType)param.ledMode, bkgBrush);
+                            btn2.SetStatus((RgbCommon.PatternType)param.ledMode, bkgBrush);
                         }
                         break;
                     case 3:
-                        myUserCtrl.ucBtnType3 obj3;
-                        if ((obj3 = uc_main_canvas.Children[item.iColl_idx] as myUserCtrl.ucBtnType3) != null)
+                        myUserCtrl.ucBtnType3 btn3;
+                        if ((btn3 = uc_main_canvas.Children[item.iColl_idx] as myUserCtrl.ucBtnType3) != null)
                         {
                             param = lstLedParam[i];
                             if ((param.ledMode == (uint)RgbCommon.PatternType.B36) || (param.ledMode == (uint)RgbCommon.PatternType.B37))
@@ -416,12 +416,12 @@ namespace BraleLio
                                 lstLedParam[i] = param;
                             }
                             bkgBrush = GetBrush(item.iBtnType, (RgbCommon.PatternType)param.ledMode, param.ledColor0);
-                            obj3.SetStatus((RgbCommon.PatternType)param.ledMode, bkgBrush);
+                            btn3.SetStatus((RgbCommon.PatternType)param.ledMode, bkgBrush);
                         }
                         break;
                     case 4:
-                        myUserCtrl.ucBtnType4 obj4;
-                        if ((obj4 = uc_main_canvas.Children[item.iColl_idx] as myUserCtrl.ucBtnType4) != null)
+                        myUserCtrl.ucBtnType4 btn4;
+                        if ((btn4 = uc_main_canvas.Children[item.iColl_idx] as myUserCtrl.ucBtnType4) != null)
                         {
                             param = lstLedParam[i];
                             if ((param.ledMode == (uint)RgbCommon.PatternType.B36) || (param.ledMode == (uint)RgbCommon.PatternType.B37))
@@ -430,12 +430,12 @@ namespace BraleLio
                                 lstLedParam[i] = param;
                             }
                             bkgBrush = GetBrush(item.iBtnType, (RgbCommon.PatternType)param.ledMode, param.ledColor0);
-                            obj4.SetStatus((RgbCommon.PatternType)param.ledMode, bkgBrush);
+                            btn4.SetStatus((RgbCommon.PatternType)param.ledMode, bkgBrush);
                         }
                         break;
                     case 5:
-                        myUserCtrl.ucBtnType5 obj5;
-                        if ((obj5 = uc_main_canvas.Children[item.iColl_idx] as myUserCtrl.ucBtnType5) != null)
+                        myUserCtrl.ucBtnType5 btn5;
+                        if ((btn5 = uc_main_canvas.Children[item.iColl_idx] as myUserCtrl.ucBtnType5) != null)
                         {
                             param = lstLedParam[i];
                             if ((param.ledMode == (uint)RgbCommon.PatternType.B36) || (param.ledMode == (uint)RgbCommon.PatternType.B37))
@@ -444,7 +444,7 @@ namespace BraleLio
                                 lstLedParam[i] = param;
                             }
                             bkgBrush = GetBrush(item.iBtnType, (RgbCommon.PatternType)param.ledMode, param.ledColor0);
-                            obj5.SetStatus((RgbCommon.PatternType)param.ledMode, bkgBrush);
+                            btn5.SetStatus((RgbCommon.PatternType)param.ledMode, bkgBrush);
                         }
                         break;
                 }
@@ -932,45 +932,45 @@ namespace BraleLio
                     switch (item.iBtnType)
                     {
                         case 1:
-                            myUserCtrl.ucBtnType1 obj1;
-                            if ((obj1 = uc_main_canvas.Children[item.iColl_idx] as myUserCtrl.ucBtnType1) != null)
+                            myUserCtrl.ucBtnType1 btn1;
+                            if ((btn1 = uc_main_canvas.Children[item.iColl_idx] as myUserCtrl.ucBtnType1) != null)
                             {
                                 // Types 1 and 5 use the vertical rainbow brush. Types 2 to 4 use
                                 // the horizontal one.
                                 selected_bkg = brush_v;
-                                obj1.SetStatus((RgbCommon.PatternType)patt_idx, selected_bkg);
+                                btn1.SetStatus((RgbCommon.PatternType)patt_idx, selected_bkg);
                             }
                             break;
                         case 2:
-                            myUserCtrl.ucBtnType2 obj2;
-                            if ((obj2 = uc_main_canvas.Children[item.iColl_idx] as myUserCtrl.ucBtnType2) != null)
+                            myUserCtrl.ucBtnType2 btn2;
+                            if ((btn2 = uc_main_canvas.Children[item.iColl_idx] as myUserCtrl.ucBtnType2) != null)
                             {
                                 selected_bkg = brush_h;
-                                obj2.SetStatus((RgbCommon.PatternType)patt_idx, selected_bkg);
+                                btn2.SetStatus((RgbCommon.PatternType)patt_idx, selected_bkg);
                             }
                             break;
                         case 3:
-                            myUserCtrl.ucBtnType3 obj3;
-                            if ((obj3 = uc_main_canvas.Children[item.iColl_idx] as myUserCtrl.ucBtnType3) != null)
+                            myUserCtrl.ucBtnType3 btn3;
+                            if ((btn3 = uc_main_canvas.Children[item.iColl_idx] as myUserCtrl.ucBtnType3) != null)
                             {
                                 selected_bkg = brush_h;
-                                obj3.SetStatus((RgbCommon.PatternType)patt_idx, selected_bkg);
+                                btn3.SetStatus((RgbCommon.PatternType)patt_idx, selected_bkg);
                             }
                             break;
                         case 4:
-                            myUserCtrl.ucBtnType4 obj4;
-                            if ((obj4 = uc_main_canvas.Children[item.iColl_idx] as myUserCtrl.ucBtnType4) != null)
+                            myUserCtrl.ucBtnType4 btn4;
+                            if ((btn4 = uc_main_canvas.Children[item.iColl_idx] as myUserCtrl.ucBtnType4) != null)
                             {
                                 selected_bkg = brush_h;
-                                obj4.SetStatus((RgbCommon.PatternType)patt_idx, selected_bkg);
+                                btn4.SetStatus((RgbCommon.PatternType)patt_idx, selected_bkg);
                             }
                             break;
                         case 5:
-                            myUserCtrl.ucBtnType5 obj5;
-                            if ((obj5 = uc_main_canvas.Children[item.iColl_idx] as myUserCtrl.ucBtnType5) != null)
+                            myUserCtrl.ucBtnType5 btn5;
+                            if ((btn5 = uc_main_canvas.Children[item.iColl_idx] as myUserCtrl.ucBtnType5) != null)
                             {
                                 selected_bkg = brush_v;
-                                obj5.SetStatus((RgbCommon.PatternType)patt_idx, selected_bkg);
+                                btn5.SetStatus((RgbCommon.PatternType)patt_idx, selected_bkg);
                             }
                             break;
                     }
