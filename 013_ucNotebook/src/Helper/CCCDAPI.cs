@@ -2131,7 +2131,7 @@ namespace ucNotebook.Helper
             {
                 if (GetDisplayConfigBufferSizes(QueryDisplayFlags.DatabaseCurrent, out numPathArrayElements, out numModeInfoArrayElements) == ERROR_SUCCESS)
                 {
-                    uint[] array = new uint[numPathArrayElements];
+                    uint[] targetIds = new uint[numPathArrayElements];
                     var pathInfoArray = new DisplayConfigPathInfo[numPathArrayElements];
                     var modeInfoArray = new DisplayConfigModeInfo[numModeInfoArrayElements];
                     int size = Marshal.SizeOf(default(DisplayConfigPathInfo));
@@ -2146,7 +2146,7 @@ namespace ucNotebook.Helper
                     Marshal.FreeHGlobal(intPtr);
                     for (int i = 0; i < numPathArrayElements; i++)
                     {
-                        array[i] = pathInfoArray[i].targetInfo.id;
+                        targetIds[i] = pathInfoArray[i].targetInfo.id;
                         DISPLAYCONFIG_TARGET_DEVICE_NAME deviceName = new DISPLAYCONFIG_TARGET_DEVICE_NAME
                         {
                             header =
@@ -2158,7 +2158,7 @@ namespace ucNotebook.Helper
                         }
                         };
                         _ = DisplayConfigGetDeviceInfo(ref deviceName);
-                        string[] array1 = deviceName.monitorDevicePath.Split(new char[] { '#' });
+                        string[] pathParts = deviceName.monitorDevicePath.Split(new char[] { '#' });
 
                         // The default of 60 matters only for outputs other than the panel; the
                         // panel case overwrites it.
@@ -2552,7 +2552,7 @@ namespace ucNotebook.Helper
                         }
                         };
                         _ = DisplayConfigGetDeviceInfo(ref deviceName);
-                        string[] array1 = deviceName.monitorDevicePath.Split(new char[] { '#' });
+                        string[] pathParts = deviceName.monitorDevicePath.Split(new char[] { '#' });
 
                         // The current rate in whole Hz comes from the path's target mode; for
                         // example, 60000/1001 gives 60.
@@ -2571,7 +2571,7 @@ namespace ucNotebook.Helper
                                     // Each slot is filled once because iCount advances right
                                     // after; Dictionary.Add would throw on a repeated key.
                                     DeviceName[iCount].Add("TYPE", "HDMI");
-                                    DeviceName[iCount].Add("NAME", array1[1]);
+                                    DeviceName[iCount].Add("NAME", pathParts[1]);
                                     DeviceName[iCount].Add("RATE", dwFreq.ToString());
 
                                     int PreferFreq = (int)Math.Round((double)pm.targetMode.targetVideoSignalInfo.vSyncFreq.numerator / pm.targetMode.targetVideoSignalInfo.vSyncFreq.denominator);
@@ -2603,7 +2603,7 @@ namespace ucNotebook.Helper
 
                                     DISPLAYCONFIG_TARGET_PREFERRED_MODE pm2 = MonitorPreferMode(pathInfoArray[i].targetInfo.adapterId, pathInfoArray[i].targetInfo.id);
                                     DeviceName[iCount].Add("TYPE", "DP");
-                                    DeviceName[iCount].Add("NAME", array1[1]);
+                                    DeviceName[iCount].Add("NAME", pathParts[1]);
                                     DeviceName[iCount].Add("RATE", dwFreq.ToString());
                                     int PreferFreq2 = (int)Math.Round((double)pm2.targetMode.targetVideoSignalInfo.vSyncFreq.numerator / pm2.targetMode.targetVideoSignalInfo.vSyncFreq.denominator);
                                     DeviceName[iCount].Add("PreferrRate", PreferFreq2.ToString());
@@ -2634,13 +2634,13 @@ namespace ucNotebook.Helper
 
                                     DISPLAYCONFIG_TARGET_PREFERRED_MODE pmInternal = MonitorPreferMode(pathInfoArray[i].targetInfo.adapterId, pathInfoArray[i].targetInfo.id);
                                     DeviceName[iCount].Add("TYPE", "INTERNAL");
-                                    DeviceName[iCount].Add("NAME", array1[1]);
+                                    DeviceName[iCount].Add("NAME", pathParts[1]);
                                     DeviceName[iCount].Add("RATE", dwFreq.ToString());
                                     int PreferFreq4 = (int)Math.Round((double)pmInternal.targetMode.targetVideoSignalInfo.vSyncFreq.numerator / pmInternal.targetMode.targetVideoSignalInfo.vSyncFreq.denominator);
                                     DeviceName[iCount].Add("PreferrRate", PreferFreq4.ToString());
                                     // With more than one panel path, the last one's name is
                                     // returned.
-                                    retStr = array1[1];
+                                    retStr = pathParts[1];
 
                                     if (hCloneIndexGroup[0].Count != 0 && hCloneIndexGroup[0].Contains(i))
                                     {
@@ -2720,7 +2720,7 @@ namespace ucNotebook.Helper
                                             }
                                         };
                                         _ = DisplayConfigGetDeviceInfo(ref deviceName);
-                                        string[] array1 = deviceName.monitorDevicePath.Split(new char[] { '#' });
+                                        string[] pathParts = deviceName.monitorDevicePath.Split(new char[] { '#' });
 
                                         int dwFreq = 0;
                                         // Only an in-use target has a valid modeInfoIdx into
@@ -2740,7 +2740,7 @@ namespace ucNotebook.Helper
                                         if (DeviceName.Count == 0)
                                         {
                                             DeviceName.Add("TYPE", "INTERNAL");
-                                            DeviceName.Add("NAME", array1[1]);
+                                            DeviceName.Add("NAME", pathParts[1]);
                                             DeviceName.Add("RATE", dwFreq.ToString());
                                             DeviceName.Add("ACTIVE", "0");
                                             DeviceName.Add("PreferrRate", PreferFreq3.ToString());
@@ -2751,7 +2751,7 @@ namespace ucNotebook.Helper
                                             // present.
                                             DeviceName.Clear();
                                             DeviceName.Add("TYPE", "INTERNAL");
-                                            DeviceName.Add("NAME", array1[1]);
+                                            DeviceName.Add("NAME", pathParts[1]);
                                             DeviceName.Add("RATE", dwFreq.ToString());
                                             DeviceName.Add("ACTIVE", "1");
                                             DeviceName.Add("PreferrRate", PreferFreq3.ToString());
