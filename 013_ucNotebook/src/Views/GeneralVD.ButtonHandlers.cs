@@ -660,16 +660,16 @@ namespace ucNotebook.Views
                     // carries the state. Byte 8 is a checksum: 255 minus the byte sum of bytes
                     // 1–7, which wraps modulo 256. For example, state 1 gives 10+1=11, so the
                     // checksum is 244; state 0 gives 245. Only the first 9 bytes are sent.
-                    byte[] array = new byte[70];
-                    array[1] = 10;
-                    array[2] = state;
-                    array[8] = 0;
+                    byte[] report = new byte[70];
+                    report[1] = 10;
+                    report[2] = state;
+                    report[8] = 0;
                     for (int i = 1; i <= 7; i++)
                     {
-                        array[8] += array[i];
+                        report[8] += report[i];
                     }
-                    array[8] = (byte)(255 - array[8]);
-                    Win32Hid.HidD_SetFeature(safeFileHandle, array, 9u);
+                    report[8] = (byte)(255 - report[8]);
+                    Win32Hid.HidD_SetFeature(safeFileHandle, report, 9u);
                     safeFileHandle.Close();
                     safeFileHandle = null;
                 }
