@@ -247,12 +247,12 @@ namespace GBT_rgbMonitor_UC
 		{
 			if (message == WM_POWERBROADCAST)
 			{
-				int num;
+				int retryCount;
 				int wParamInt = wParam.ToInt32();
 				switch (wParamInt)
 				{
 					case PBT_APMRESUMEAUTOMATIC:
-						num = 0;
+						retryCount = 0;
 						bResumeByStandy = true;
 						LogFile.wrLog("[msg_910]: Resume from Suspend\n");
 						// Runs on the dispatcher. Initial() is retried up to 100 times, one second
@@ -263,8 +263,8 @@ namespace GBT_rgbMonitor_UC
 							{
 								Initial();
 								await System.Threading.Tasks.Task.Delay(1000);
-								num++;
-							} while (!bSupport && num < 100);
+								retryCount++;
+							} while (!bSupport && retryCount < 100);
 							// With no sync partners, the monitor's own settings are sent again.
 							// Otherwise the colour kept by SyncRGB is replayed once and then
 							// cleared.
