@@ -501,32 +501,32 @@ namespace BraleLio
 			for (int i = 0; i < szZones.Length; i++)
 			{
 				string zone = szZones.Substring(i, 1);
-				int num = 0;
+				int zoneNum = 0;
 				switch (zone)
 				{
 				case "A":
-					num = 10;
+					zoneNum = 10;
 					break;
 				case "B":
-					num = 11;
+					zoneNum = 11;
 					break;
 				case "C":
-					num = 12;
+					zoneNum = 12;
 					break;
 				case "D":
-					num = 13;
+					zoneNum = 13;
 					break;
 				case "E":
-					num = 14;
+					zoneNum = 14;
 					break;
 				case "F":
-					num = 15;
+					zoneNum = 15;
 					break;
 				default:
-					num = int.Parse(zone);
+					zoneNum = int.Parse(zone);
 					break;
 				}
-				this.lstWZone.Add(num);
+				this.lstWZone.Add(zoneNum);
 			}
 		}
 
