@@ -1767,8 +1767,7 @@ namespace MB.TORDARA.EZTune.Overclock
             // Sets the setting default value.
             System.Windows.Window tempMainWindow = null;
             CommonMessageBox tempMessageBox = null;
-            System.Nullable<bool> dialogResult = default(System.Nullable<bool>);
-            dialogResult = false;
+            System.Nullable<bool> dialogResult = false;
 
             // Adds some content into the message instance.
             tempParagraphMeesage.Inlines.Add(messageBoxText);
