@@ -84,7 +84,7 @@ namespace ExtLIB_Loader_Lib
                     }
 
                     //Execute Register_Hotkey Fun
-                    MethodInfo Regi_Method = ((object)Temp_UserControl).GetType().GetMethod("Register_Hotkey");
+                    MethodInfo Regi_Method = Temp_UserControl.GetType().GetMethod("Register_Hotkey");
                     if (Regi_Method != null)
                     {
                         object[] paras = new object[] { Window_Handle };
