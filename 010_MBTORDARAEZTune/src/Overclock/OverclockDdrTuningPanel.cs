@@ -7,7 +7,6 @@ namespace MB.TORDARA.EZTune.Overclock
     using MB.TORDARA.EZTune.Overclock.Rules;
     using System;
     using System.Collections.Generic;
-    using System.Collections.ObjectModel;
     using System.ComponentModel;
     using System.Windows;
     using System.Windows.Controls;
