@@ -212,10 +212,7 @@ namespace OSDSidekick
         //2022.06.02 Modify NAT-19, resolve 242/244 , 342QR/CPL/CUP problem
         public void Hotkey2Moniter_Load(int index)
         {
-            All_Monitor A_MonitorDev = new All_Monitor();
-            // The freshly constructed instance is replaced at once by the stored entry.
-            // A_MonitorDev therefore starts from MonitorDev[index].
-            A_MonitorDev = MonitorDev[index];
+            All_Monitor A_MonitorDev = MonitorDev[index];
             A_MonitorDev.monitor_hotkey = Hotkey2Monitor(ref A_MonitorDev);
             // The result is written back at the index it was read from.
             MonitorDev[index] = A_MonitorDev;
