@@ -24,7 +24,7 @@ namespace ConnectLib
     }
     /// <summary>
     /// ConnectType is always passed as 0 by AsyncServer; stateObj carries the accepted socket so a
-    /// handler can reply through Send.
+    /// handler can reply through Send before it returns, after which the socket is closed.
     /// </summary>
     public delegate void SocketReceive(int ConnectType, StateObject stateObj);
     public class AsyncServer
