@@ -359,8 +359,8 @@ namespace BraleLio
             try
             {
                 ResourceDictionary resItem = Application.LoadComponent(new Uri("/BraleLio;component/Languages/StringResource" + sSuffix + ".xaml", UriKind.Relative)) as ResourceDictionary;
-                // The default dictionary is removed before the translated one is added, so only
-                // the translated strings supply the shared keys.
+                // The default dictionary is removed before the loaded one is added, so the
+                // loaded strings supply the shared keys.
                 ResourceDictionary exItem = this.Resources.MergedDictionaries.Where(item => item.Source != null && item.Source.OriginalString.Equals("Languages/StringResource.xaml", StringComparison.CurrentCultureIgnoreCase)).FirstOrDefault();
                 if (exItem != null)
                     this.Resources.MergedDictionaries.Remove(exItem);
