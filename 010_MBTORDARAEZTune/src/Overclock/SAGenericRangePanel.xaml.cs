@@ -351,10 +351,9 @@ namespace MB.TORDARA.EZTune.Overclock
 
             for (int i = 0; i < targetConfigs.Count; i++)
             {
-                // Items are matched by DeviceUUID, and only
-                // LimitValue is copied, so the bound item instances stay the same. Devices missing
-                // from newConfigs keep their limit, and devices found only in newConfigs are not
-                // added.
+                // Items are matched by DeviceUUID, and only LimitValue is copied, so the bound item
+                // instances stay the same. Devices missing from newConfigs keep their limit, and
+                // devices found only in newConfigs are not added.
                 iCompare2Index = SystemAlertControlDataConfigCollection.IndexOf(targetConfigs[i].DeviceUUID, ref compareToConfigs);
                 if (iCompare2Index != -1)
                 {
