@@ -321,9 +321,9 @@ namespace MB.TORDARA.EZTune.Overclock
 
         /// <summary>
         /// Converts the new configs into a temporary collection and matches rows by DeviceUUID.
-        /// Only MaximumValue and MinimumValue are copied, leaving DisplayItem
-        /// and EnableAudio as the user set them. Existing rows with no match are left unchanged,
-        /// and new entries with no existing row are dropped.
+        /// Only MaximumValue and MinimumValue are copied, leaving DisplayItem and EnableAudio as
+        /// the user set them. Existing rows with no match are left unchanged, and new entries with
+        /// no existing row are dropped.
         /// </summary>
         private void InitialConfigEx2(List<SystemAlertDataConfig> newConfigs)
         {
