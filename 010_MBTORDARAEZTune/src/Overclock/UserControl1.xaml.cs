@@ -1116,10 +1116,10 @@ namespace MB.TORDARA.EZTune.Overclock
                 var resetTimer = new System.Windows.Threading.DispatcherTimer();
                 resetTimer.Interval = System.TimeSpan.FromSeconds(1);
                 resetTimer.Tick += ResetTimer_Tick;
-                // The timer ticks every second until a tick finds the control visible, and only
-                // then does it stop. The control stays disabled until that tick finishes the
-                // delayed setup. DispatcherTimer ticks run on the UI thread, so the tick can touch
-                // the panels directly.
+                // The timer ticks every second until a tick finds the control visible with
+                // Configurations filled, and only then does it stop for good. The control stays
+                // disabled until that tick finishes the delayed setup. DispatcherTimer ticks run
+                // on the UI thread, so the tick can touch the panels directly.
                 resetTimer.Start();
             }
         }
@@ -1139,7 +1139,7 @@ namespace MB.TORDARA.EZTune.Overclock
             // Determines whether the panel is visible or not.
             if (this.IsVisible == true)
             {
-                // Stops the timer since it will only execute one time.
+                // Stops the timer; it is started again below while Configurations is empty.
                 tempTimer.Stop();
 
                 // Needs to set to enable for refreshed the binding settings includes the name of configurations.
