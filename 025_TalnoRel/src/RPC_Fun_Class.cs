@@ -38,8 +38,8 @@ namespace TalnoRel
                     {
                         System.Threading.Thread.Sleep(1000);
                     }
-                    // Reached with null when creation failed; the loop then waits a second and
-                    // tries to create the pipe again.
+                    // Reached with null when creation failed; after the one-second wait above, the
+                    // loop tries to create the pipe again.
                     ps?.Close();
                     ps?.Dispose();
                 }
