@@ -96,8 +96,8 @@ namespace LedUsbDongle
             double dLight = 0;
             if(bPatchBlue && Hue > 219 && Hue < 241)
             {
-                // Compound assignment: light2 changes with each call and keeps its value, so
-                // repeated calls drift the lightness.
+                // Compound assignment: light2 keeps its value between calls, rising through this
+                // band and falling through the next; it is reset to 0.5 outside both.
                 dLight = light2 += step2;
             }
             else if(bPatchBlue && Hue > 240 && Hue < 261)
