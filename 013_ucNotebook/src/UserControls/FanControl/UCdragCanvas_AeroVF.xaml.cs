@@ -75,9 +75,9 @@ public partial class UCdragCanvas_AeroVF : UserControl
     /// </summary>
     private int dragPointNo;
     /// <summary>
-    /// These are dirty flags per dot. They are set when a dot is pressed or released. The worker
-    /// sends only flagged levels to the firmware and then clears all of them. bLevel_1 maps to item
-    /// 0, and so on up to bLevel_15 for item 14.
+    /// These are dirty flags per dot. They are set when a dot is pressed or released, and all at
+    /// once by defaultClicked. The worker sends only flagged levels to the firmware and then clears
+    /// all of them. bLevel_1 maps to item 0, and so on up to bLevel_15 for item 14.
     /// </summary>
     private bool bLevel_0;
     private bool bLevel_1;
@@ -1511,9 +1511,8 @@ public partial class UCdragCanvas_AeroVF : UserControl
     }
 
     /// <summary>
-    /// Colours dot i red or orange by its position relative to its neighbours in items. It needs
-    /// items to be filled. Indices 1 to 13 need both neighbours, 0 needs the next one and 14 needs
-    /// the previous one. With an empty list, current is null.
+    /// Colours dot i red or orange by its position relative to its neighbours in items. Indices 1
+    /// to 13 need both neighbours, 0 needs the next one and 14 needs the previous one.
     /// </summary>
     private void checkPointsRule(int i)
     {
@@ -1951,7 +1950,7 @@ public partial class UCdragCanvas_AeroVF : UserControl
     /// <summary>
     /// Resets the custom table to the 7-point default, the same one used on first load. It indexes
     /// _rgbs with customIndex, so Dynamic must have been shown at least once. Every dirty flag is
-    /// set, so the write below sends all points to the firmware as well as to the registry.
+    /// set, so the next apply sends all points to the firmware as well as to the registry.
     /// </summary>
     public void defaultClicked()
     {
@@ -2235,8 +2234,8 @@ public partial class UCdragCanvas_AeroVF : UserControl
                 myDuty100 = 229;
             }
 
-            // Item i is governed by bLevel_(i + 1). Levels that were never pressed or released
-            // since the last apply are skipped.
+            // Item i is governed by bLevel_(i + 1). Levels not flagged since the last apply are
+            // skipped.
             bool bLevelOn_Dirty = false;
             switch (i)
             {
