@@ -1279,7 +1279,8 @@ public partial class UCdragCanvas_X5LX7LVF
     /// </summary>
     private void checkPointsRule(int i)
     {
-        // Only points of the shown custom table, which items mirrors, are checked.
+        // Only points of the shown custom table, which items mirrors, are checked, and only
+        // those items holds.
         if (customIndex < 0 || currentTableViewModel != _rgbs[customIndex] || i >= items.Count())
         {
             return;
@@ -1959,7 +1960,7 @@ public partial class UCdragCanvas_X5LX7LVF
             }
 
 
-            // Only points pressed or released since the last apply are sent, and slot n is paired
+            // Only points flagged since the last apply are sent, and slot n is paired
             // with bLevel_(n+1). Each send is followed by a 900 ms pause and each skipped slot by
             // 100 ms, so sending all 15 takes at least 13.5 s.
             if (bOK)
@@ -2017,8 +2018,8 @@ public partial class UCdragCanvas_X5LX7LVF
     }
 
     /// <summary>
-    /// bLevel_n is set when point Ln is pressed or released and cleared after a send. The send loop
-    /// sends slot n-1 only while bLevel_n is set.
+    /// bLevel_n is set when point Ln is pressed or released, or by defaultClicked, and cleared
+    /// after a send. The send loop sends slot n-1 only while bLevel_n is set.
     /// </summary>
     private Boolean bLevel_0 = false;
     private Boolean bLevel_1 = false;
