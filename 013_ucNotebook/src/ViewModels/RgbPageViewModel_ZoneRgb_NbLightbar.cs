@@ -570,7 +570,8 @@ namespace ucNotebook.ViewModels
 
                         // The keyboard protocol direction is the UI index plus one: UI 0 is sent
                         // as 1 and UI 1 as 2. changeLedType and afterSynch undo this with
-                        // GetLightDirection() - 1. myIteDirection above keeps the offset value.
+                        // GetLightDirection() - 1, and SetResetProfile with myIteDirection - 1.
+                        // myIteDirection above keeps the offset value.
                         if (_isCheckedKeyboard && _isCheckedLightBar)
                         {
                             // With both devices checked, keyboard and lightbar receive the same
