@@ -490,8 +490,8 @@ namespace ucNotebook.Views
                 BrightnessAdjust.Interval = 3000 / Convert.ToInt32(BrightnessNow - eyevalue);
             }
             // When a ramp is already running, only the target and interval change. When the target
-            // already matches, no ramp starts, and the slider handler detached by the caller is
-            // reattached here.
+            // already matches, no ramp starts, and the slider handler and brightness monitor
+            // detached by the caller are reattached here.
             if (!BrightnessAdjust.Enabled)
             {
                 if (eyevalue != BrightnessNow)
