@@ -320,9 +320,9 @@ namespace ucNotebook.ViewModels
                 }
 
                 bool hasReachedNotOne = false;
-                // Here the add entry is offered only while fewer than totalProfiles entries are listed. The
-                // index set in this part is a fallback. The registry lookup below replaces it when
-                // the stored id is in the list.
+                // As elsewhere, the add entry is offered only while fewer than totalProfiles
+                // entries are listed. The index set in this part is a fallback. The registry lookup
+                // below replaces it when the stored id is in the list.
                 if (_profileGroup.Count < totalProfiles)
                 {
                     _profileGroup.Add(new ProfileData()
