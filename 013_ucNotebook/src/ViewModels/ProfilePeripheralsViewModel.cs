@@ -268,7 +268,7 @@ namespace ucNotebook.ViewModels
       FusionEventAggregator.OnMessageTransmitted += (message, data, data2) => this.OnMessageReceived(message, data, data2);
       this._opacity = 1;
       this.OnPropertyChange("ProfileOpacity");
-      // Recorded after the registry lookup so that code 5 can go back to the startup selection.
+      // Recorded after the registry lookup. Code 5 keeps it when the stored id is not listed.
       this.indexBeforeCancel = this._profileIndex;
     }
 
