@@ -703,7 +703,7 @@ namespace ucNotebook.Views
                 gridProgress.Opacity = 1;
                 barThread = new Thread(new ThreadStart(barThreadMain));
                 barThread.Name = "MyGpuThread";
-                // A background thread does not keep the process running after the application exits.
+                // A background thread does not keep the process alive after the application exits.
                 barThread.IsBackground = true;
                 barThread.Start();
             }
