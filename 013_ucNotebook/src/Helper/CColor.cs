@@ -457,8 +457,8 @@ namespace ucNotebook.Helper
 
         }
         /// <summary>
-        /// Detaches the 5800K, 6000K, 6500K, 6800K, sRGB and panel Pantone profiles from the
-        /// panel's monitor, and leaves ICM on.
+        /// Detaches the 5500K, 5800K, 6000K, 6500K, 6800K, sRGB and panel Pantone profiles from
+        /// the panel's monitor, and leaves ICM on.
         /// </summary>
         public void DeleteMyProfile(SMART_COLOR ICM)
         {
@@ -596,7 +596,7 @@ namespace ucNotebook.Helper
 
                 while (CCCDAPI.EnumDisplayDevices(lpDisplayDevice.DeviceName, j, ref lpStateDevice, 0) == true)
                 {
-                    // As in DeleteMyProfile, an empty tcPanelName has already returned.
+                    // As in DeleteMyProfile, the method returns above when tcPanelName is empty.
                     if ((lpStateDevice.StateFlags == (CCCDAPI.DisplayDeviceStateFlags.AttachedToDesktop | CCCDAPI.DisplayDeviceStateFlags.MultiDriver)) && (String.Compare(tcPanelName.Substring(12, 7), lpStateDevice.DeviceID.ToString().Substring(8, 7)) == 0))
                     {
                         this.tcPanelName = lpStateDevice.DeviceID;
