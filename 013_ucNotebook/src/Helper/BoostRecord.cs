@@ -202,7 +202,8 @@ namespace ucNotebook.Helper
                         // Convert.ToInt32 with base 16 throws on a minus sign, so a value
                         // containing "-" is rebuilt instead of parsed. An empty field, as in
                         // "1__0_1" or a trailing underscore, is rebuilt too, although AryConverter
-                        // would read it as 0.
+                        // would read it as 0, and so is a value with no underscore, such as the
+                        // older four-character form.
                         if (ary.Length == 1 || ary.Contains("") || Array.Exists(ary, x => x.Contains("-")))
                         {
                             key = DefaultKeyLogicAry(true);
