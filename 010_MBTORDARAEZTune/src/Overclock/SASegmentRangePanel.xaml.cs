@@ -677,41 +677,6 @@ namespace MB.TORDARA.EZTune.Overclock
 
             return mappingIndex;
         }
-
-        /// <summary>
-        /// Uses string inequality, which is ordinal and case-sensitive, unlike the case-insensitive
-        /// title check in RefreshHardwareMonitor.
-        /// </summary>
-        private int InternalIndexOf(string deviceTitle, ref SystemAlertRangeSelectionControlDataConfigCollection pSystemAlertControlDataConfigs)
-        {
-            int mappingIndex = 0;
-            bool bFind = false;
-
-            if (pSystemAlertControlDataConfigs.Count == 0)
-            {
-                mappingIndex = -1;
-                return mappingIndex;
-            }
-
-            foreach (SystemAlertRangeSelectionControlDataConfig aItem in pSystemAlertControlDataConfigs)
-            {
-                if (aItem.Title != deviceTitle)
-                {
-                    ++mappingIndex;
-                }
-                else
-                {
-                    bFind = true;
-                    break;
-                }
-            }
-            if (!bFind)
-            {
-                mappingIndex = -1;
-            }
-
-            return mappingIndex;
-        }
         #endregion Private Methods
 
         #region Property Changed Handlers
