@@ -8,8 +8,7 @@ namespace OSDSidekick
 
         /// <summary>
         /// Works like Hotkey2Monitor, but also registers every hotkey whose selected flag is 1 with
-        /// Wnd_Handle. It runs once for each table row whose model matches Soc_model. Index 1 has
-        /// no case here, so a model mapped to it registers nothing and loads no list.
+        /// Wnd_Handle. It runs once for each table row whose model matches Soc_model.
         /// </summary>
         public void PAGE_HOTKEY_FAIL(All_Monitor A_MonitorDev)//test
         {
@@ -35,6 +34,18 @@ namespace OSDSidekick
                                 if (hotkeylist[j].selected == 1)
                                 {
                                     RegisterHotKey_SK(Wnd_Handle, hotkeylist[j].reg, (uint)hotkeylist[j].ctrl, (uint)hotkeylist[j].vk_key);
+                                }
+                            }
+                            break;
+                        case 1:
+                            A_MonitorDev.HOTKEY_Type = 1;
+                            hotkeylist1 = FillHOTKEYList(ref A_MonitorDev);
+                            LoadHotKeyXML(ref hotkeylist1, filepath + "HOTKEY_1.xml");
+                            for (var j = 0; j < hotkeylist1.Count; j++)
+                            {
+                                if (hotkeylist1[j].selected == 1)
+                                {
+                                    RegisterHotKey_SK(Wnd_Handle, hotkeylist1[j].reg, (uint)hotkeylist1[j].ctrl, (uint)hotkeylist1[j].vk_key);
                                 }
                             }
                             break;

@@ -130,6 +130,25 @@ namespace Suite.Tests
         }
 
         [Fact]
+        public void The_hotkey_page_registers_the_bound_keys_of_a_list_1_monitor()
+        {
+            var c = Controller("via:FO42U:GBT4200:9");
+            var capture = new HotKeyItem { Id = 0, Name = "Capture", Combo1Select = 1, Combo2Select = 10 };
+            Send(c, CMD_Order.Set, 145, 0, JsonFunc.Serialize(capture), CMD_Action.Add);
+            try
+            {
+                Send(c, CMD_Order.Set, 30600);
+                string pressed = Send(c, CMD_Order.Set, 179, 0, JsonFunc.Serialize(new HotKeyItem { Id = 786, Combo1Select = 8100 }));
+                Assert.NotEqual("", pressed);
+                Assert.Equal(240, JsonFunc.Deserialize<HotKeyItem>(pressed).Id);
+            }
+            finally
+            {
+                Send(c, CMD_Order.Set, 146, 0, JsonFunc.Serialize(capture), CMD_Action.Delete);
+            }
+        }
+
+        [Fact]
         public void Dashboard_titles_counter_and_logo_reach_the_monitor()
         {
             var c = Controller("via:M28U:GBT2800:11");
