@@ -552,8 +552,9 @@ namespace MB.TORDARA
             }
 
             // Setting SelectedIndex re-enters SelectionComboBox_SelectionChanged with the new real
-            // item as the added item and the dummy among the removed items, which opens the inline
-            // description editor for the new profile.
+            // item as the added item. After a dummy pick the dummy is among the removed items, which
+            // opens the inline description editor for the new profile; after the editor's Add the
+            // previous profile is removed and a normal selection event is raised.
             this.SelectionComboBox.SelectedIndex = iSelectedIndex;
             // The host receives a clone of the previously selected profile as the source, so later
             // edits to the collection item do not change the event argument.
@@ -1161,7 +1162,14 @@ namespace MB.TORDARA
 
                 if (buttonType == CustomButtonTypes.Add || buttonType == CustomButtonTypes.Edit)
                 {
-                    this.SentEditButtonClick(editableTextBox.Text);
+                    if (buttonType == CustomButtonTypes.Add)
+                    {
+                        this.SentAddButtonClick(this.SelectionComboBox.SelectedItem as ICFileInfoIndex, editableTextBox.Text);
+                    }
+                    else
+                    {
+                        this.SentEditButtonClick(editableTextBox.Text);
+                    }
                     this.ShowSelectionComboBox(Visibility.Visible);
                     // Tag is reset to None before the buttons are re-enabled, so a later LostFocus
                     // from hiding the box will not send the edit a second time.
@@ -1194,7 +1202,14 @@ namespace MB.TORDARA
                 editableTextBox.Visibility = Visibility.Collapsed;
             }
 
-            this.SentEditButtonClick(editableTextBox.Text);
+            if ((CustomButtonTypes)(editableTextBox.Tag) == CustomButtonTypes.Add)
+            {
+                this.SentAddButtonClick(this.SelectionComboBox.SelectedItem as ICFileInfoIndex, editableTextBox.Text);
+            }
+            else
+            {
+                this.SentEditButtonClick(editableTextBox.Text);
+            }
             this.ShowSelectionComboBox(Visibility.Visible);
             editableTextBox.Tag = CustomButtonTypes.None;
             this.EnableButtonStackPanel(true);
