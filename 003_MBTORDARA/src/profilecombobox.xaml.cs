@@ -1332,11 +1332,14 @@ namespace MB.TORDARA
                 return;
             }
 
-            // The cast and ToList throw when the new value is null or of another type; any such
-            // exception is swallowed, leaving the selection as it was.
+            // A binding sets the value without the Configurations setter, so the list and the
+            // combo box follow the new value here too. ToList throws when the new value is null;
+            // the exception is swallowed, leaving nothing selected.
             try
             {
                 newConfigurations = (ObservableCollection<ICFileInfoIndex>)(args.NewValue);
+                comboBox.m_fileInfoIndexTable = newConfigurations;
+                comboBox.SelectionComboBox.ItemsSource = newConfigurations;
                 comboBox.HandleOnConfigurationsChanged(newConfigurations.ToList());
             }
             catch (Exception)
