@@ -175,7 +175,7 @@ namespace GCC
                         break;
                     case "BtnInstruction":
                                                 
-                        if (Message_Area_Grid.Visibility == Visibility.Collapsed)
+                        if (Message_Area_Grid.Visibility != Visibility.Visible)
                         {
                             ShowInstructionBox();
                                               
