@@ -635,6 +635,20 @@ namespace BraleLio
                         aRGB20EffCfg_PH1 = (ARGB20EffCfg)GBT_Comm_Fun.Json_Fun.From_Json_String(lstProf[i].DPh1_Setting, typeof(ARGB20EffCfg));
                         object_to_jsonfile(aRGB20EffCfg_PH1, typeof(ARGB20EffCfg), jsFiles.ArgbG2Header1Setting);
                     }
+
+                    if (!string.IsNullOrEmpty(lstProf[i].DPh2_Cfg) && (lstProf[i].DPh2_Cfg == aRGB20Infos.szStrip2Cfg) &&
+                        !string.IsNullOrEmpty(lstProf[i].DPh2_Setting) && (lstProf[i].DPh2_Setting != "null"))
+                    {
+                        aRGB20EffCfg_PH2 = (ARGB20EffCfg)GBT_Comm_Fun.Json_Fun.From_Json_String(lstProf[i].DPh2_Setting, typeof(ARGB20EffCfg));
+                        object_to_jsonfile(aRGB20EffCfg_PH2, typeof(ARGB20EffCfg), jsFiles.ArgbG2Header2Setting);
+                    }
+
+                    if (!string.IsNullOrEmpty(lstProf[i].DPh3_Cfg) && (lstProf[i].DPh3_Cfg == aRGB20Infos.szStrip3Cfg) &&
+                        !string.IsNullOrEmpty(lstProf[i].DPh3_Setting) && (lstProf[i].DPh3_Setting != "null"))
+                    {
+                        aRGB20EffCfg_PH3 = (ARGB20EffCfg)GBT_Comm_Fun.Json_Fun.From_Json_String(lstProf[i].DPh3_Setting, typeof(ARGB20EffCfg));
+                        object_to_jsonfile(aRGB20EffCfg_PH3, typeof(ARGB20EffCfg), jsFiles.ArgbG2Header3Setting);
+                    }
                 }
             }
         }

@@ -811,7 +811,7 @@ public partial class ucRGB_Motherboard : UserControl, IGBT_Usercontrol_Interface
 			lstLedParam[i].spLv = config[i].spLv;
 			lstLedParam[i].briLv = config[i].briLv;
 
-			//Only two devices for ARGB2.0 PH.
+			//Four devices for ARGB2.0 PH, headers 0 to 3.
 			if ((i==0) && 
 				String.IsNullOrEmpty(config[i].DPh0_Cfg) == false &&
 				config[i].DPh0_Cfg == aRGB20Infos.szStrip0Cfg &&
@@ -832,6 +832,24 @@ public partial class ucRGB_Motherboard : UserControl, IGBT_Usercontrol_Interface
 			{
 				aRGB20EffCfg_PH1 = (ARGB20EffCfg)Json_Fun.From_Json_String(config[i].DPh1_Setting, typeof(ARGB20EffCfg));
 				object_to_jsonfile(aRGB20EffCfg_PH1, typeof(ARGB20EffCfg), jsFiles.ArgbG2Header1Setting);
+			}
+			if ((i==0) &&
+				String.IsNullOrEmpty(config[i].DPh2_Cfg) == false &&
+				config[i].DPh2_Cfg == aRGB20Infos.szStrip2Cfg &&
+				String.IsNullOrEmpty(config[i].DPh2_Setting) == false && 
+				config[i].DPh2_Setting != "null")
+			{
+				aRGB20EffCfg_PH2 = (ARGB20EffCfg)Json_Fun.From_Json_String(config[i].DPh2_Setting, typeof(ARGB20EffCfg));
+				object_to_jsonfile(aRGB20EffCfg_PH2, typeof(ARGB20EffCfg), jsFiles.ArgbG2Header2Setting);
+			}
+			if ((i==0) &&
+				String.IsNullOrEmpty(config[i].DPh3_Cfg) == false &&
+				config[i].DPh3_Cfg == aRGB20Infos.szStrip3Cfg &&
+				String.IsNullOrEmpty(config[i].DPh3_Setting) == false && 
+				config[i].DPh3_Setting != "null")
+			{
+				aRGB20EffCfg_PH3 = (ARGB20EffCfg)Json_Fun.From_Json_String(config[i].DPh3_Setting, typeof(ARGB20EffCfg));
+				object_to_jsonfile(aRGB20EffCfg_PH3, typeof(ARGB20EffCfg), jsFiles.ArgbG2Header3Setting);
 			}
 		}
 
