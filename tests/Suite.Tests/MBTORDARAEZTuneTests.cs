@@ -179,6 +179,17 @@ namespace Suite.Tests
         }
 
         [Fact]
+        public void ASingleFanConfigDrawsAFixedCurveThatConvertsBack()
+        {
+            List<WorkloadTemperaturePair> pairs = new List<WorkloadTemperaturePair>();
+            SmartFanDataPointSet back = new SmartFanDataPointSet() { DeltaTemperature = 3 };
+
+            WorkloadTemperaturePairConverter.To(new SmartGuardianFanConfig() { StartPWM = 102, TemperatureLimitValueOfFanStart = 60 }, ref pairs);
+            WorkloadTemperaturePairConverter.To(pairs, ref back);
+            Assert.Equal(Curve(FanConfigMode.Fixed, 0, 102, 40, 102, 50, 102, 60, 102, 60, 255), back);
+        }
+
+        [Fact]
         public void AutoFanStopStartsAtTheFirstTemperatureOfTheActiveCurve()
         {
             List<AutoFanStopConfig> configs = new List<AutoFanStopConfig>();

@@ -520,9 +520,9 @@ namespace MB.TORDARA.EZTune.Fan
             }
         }
         /// <summary>
-        /// Builds seven points from a single config. They are the default point, StartPWM's
-        /// percentage at 0, 40, 50 and the start temperature, then a jump to 100 there and (100,
-        /// 100). Seven points send it down the RPM-fixed path when converted back by point count.
+        /// Builds six points from a single config. They are StartPWM's percentage at 0, 40, 50 and
+        /// the start temperature, then a jump to 100 there and (100, 100). Six points send it down
+        /// the RPM-fixed path when converted back by point count.
         /// </summary>
         public static void To(SmartGuardianFanConfig sourceData, ref List<WorkloadTemperaturePair> destinationDatas)
         {
@@ -546,7 +546,6 @@ namespace MB.TORDARA.EZTune.Fan
                 return;
             }
 
-            destinationDatas.Add(new WorkloadTemperaturePair());
             x_temp = 0.0;
             y_Work = Math.Round(SmartFanDutyCycleConverter.ToPercetage(255, (float)sourceData.StartPWM), 0);
             destinationDatas.Add(
