@@ -422,10 +422,12 @@ namespace ucNotebook.ViewModels
                                 _advancedFormatCustomKb_uk = Visibility.Collapsed;
                                 _advancedFormatCustomKb_jp = Visibility.Visible;
                                 break;
+                            default:
+                                _advancedFormatCustomKb_us = Visibility.Collapsed;
+                                _advancedFormatCustomKb_uk = Visibility.Visible;
+                                _advancedFormatCustomKb_jp = Visibility.Collapsed;
+                                break;
                         }
-                        _advancedFormatCustomKb_us = Visibility.Collapsed;
-                        _advancedFormatCustomKb_uk = Visibility.Visible;
-                        _advancedFormatCustomKb_jp = Visibility.Collapsed;
                         OnPropertyChange("AdvancedFormatCustomKb_us");
                         OnPropertyChange("AdvancedFormatCustomKb_uk");
                         OnPropertyChange("AdvancedFormatCustomKb_jp");
