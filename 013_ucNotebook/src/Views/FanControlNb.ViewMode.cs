@@ -773,6 +773,9 @@ namespace ucNotebook.Views
                             this.Level_15.Visibility = Visibility.Hidden;
 
                             this.Level_16.Visibility = Visibility.Hidden;
+                            rgbGrid.DataContext = _rgbs[customIndex];
+                            dragCanvas.DataContext = _rgbs[customIndex];
+                            currentTableViewModel = _rgbs[customIndex];
                         }
                         else
                         {
