@@ -790,6 +790,7 @@ namespace ucNotebook.Views
                                 this.Level_13.Visibility = Visibility.Hidden;
                                 this.Level_14.Visibility = Visibility.Hidden;
                                 this.Level_15.Visibility = Visibility.Hidden;
+                                this.Level_16.Visibility = Visibility.Hidden;
                             }
                             else
                             {
