@@ -177,9 +177,9 @@ namespace LedUsbDongle
                     ret = lstUsbDongleLed[Divisions].SetLedEffect(TransferMode(mode), iColor, speed, Brightness, -1, true);
                 }
 
-                // Settings are stored and written to the file only when bApplyNow is false.
-                // lstDInfo[Divisions] must exist, so rgbcfg.xml needs an entry for this dongle.
-                if (!bApplyNow)
+                // Settings are stored and written to the file only when bApplyNow is false and
+                // rgbcfg.xml gave this dongle an entry in lstDInfo.
+                if (!bApplyNow && Divisions < lstDInfo.Count)
                 {
                     // Tells SaveCfgXml which dongles/dongle entry in the file to rewrite.
                     start_idx = Divisions;

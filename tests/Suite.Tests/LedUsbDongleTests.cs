@@ -85,6 +85,20 @@ namespace Suite.Tests
         }
 
         [Fact]
+        public void An_effect_for_one_dongle_without_a_saved_entry_is_still_set()
+        {
+            var d = Plug(out string dir);
+            try
+            {
+                File.Delete(dir + "rgbcfg.xml");
+                d.EnumrateDevices();
+                Assert.Equal(0u, d.SetLedEffect((int)PatternType.LPT_OFF_8297, 0x00FF00, 2, 4, 0));
+                Assert.Equal((byte)LMode_8297.LE_OFF, Block(0x20)[11]);
+            }
+            finally { StandIn_UnplugDevice(Vid, Pid); }
+        }
+
+        [Fact]
         public void Calibration_shows_each_colour_raw_and_stores_the_order_the_user_saw()
         {
             var d = Plug(out string dir);
