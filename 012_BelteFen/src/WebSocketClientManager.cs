@@ -121,17 +121,17 @@ namespace BelteFen
 
             try
             {
-                // 取消操作
-                cancellationTokenSource?.Cancel();
-
-                // 等待一小段時間，讓取消操作完成
-                await Task.Delay(100);
-
                 // 關閉連接
                 if (webSocket != null && (webSocket.State == WebSocketState.Open || webSocket.State == WebSocketState.CloseReceived))
                 {
                     await webSocket.CloseAsync(WebSocketCloseStatus.NormalClosure, "Client closing", CancellationToken.None);
                 }
+
+                // 取消操作
+                cancellationTokenSource?.Cancel();
+
+                // 等待一小段時間，讓取消操作完成
+                await Task.Delay(100);
 
                 OnLog("WebSocket 已斷開連接");
             }
@@ -239,9 +239,9 @@ namespace BelteFen
             // Waits at most one second for the close, then disposes either way.
             if (IsConnected)
             {
-                cancellationTokenSource?.Cancel();
                 // 等待斷開連接完成
                 webSocket?.CloseAsync(WebSocketCloseStatus.NormalClosure, "Disposing", CancellationToken.None).Wait(1000);
+                cancellationTokenSource?.Cancel();
             }
 
             webSocket?.Dispose();

@@ -1,5 +1,11 @@
 using System;
 using System.Collections.Concurrent;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Security.Cryptography;
+using System.Text;
+using System.Threading.Tasks;
 using BelteFen;
 using GBT_Comm_Fun;
 using MusicCapture;
@@ -42,6 +48,51 @@ namespace Suite.Tests
                 }
                 ws.DisconnectAsync().Wait();
                 Assert.False(ws.IsConnected);
+            }
+        }
+
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void Disconnect_or_dispose_sends_the_close_frame_while_the_receive_loop_waits(bool dispose)
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            try
+            {
+                // A bare server: the handshake, then the first byte the client sends, answered by a close frame.
+                Task<int> first = Task.Run(() =>
+                {
+                    using (TcpClient client = listener.AcceptTcpClient())
+                    {
+                        NetworkStream stream = client.GetStream();
+                        stream.ReadTimeout = 5000;
+                        var reader = new StreamReader(stream);
+                        string key = null;
+                        for (string line; (line = reader.ReadLine()) != ""; )
+                            if (line.StartsWith("Sec-WebSocket-Key:")) key = line.Substring(18).Trim();
+                        string accept = Convert.ToBase64String(SHA1.Create().ComputeHash(Encoding.ASCII.GetBytes(key + "258EAFA5-E914-47DA-95CA-C5AB0DC85B11")));
+                        byte[] answer = Encoding.ASCII.GetBytes("HTTP/1.1 101 Switching Protocols\r\nUpgrade: websocket\r\nConnection: Upgrade\r\nSec-WebSocket-Accept: " + accept + "\r\n\r\n");
+                        stream.Write(answer, 0, answer.Length);
+                        int b = stream.ReadByte();
+                        stream.Write(new byte[] { 0x88, 0 }, 0, 2);
+                        return b;
+                    }
+                });
+                using (var ws = new WebSocketClientManager(@"\SOFTWARE\GCC", "MUSIC_WEBSOCKET_PORT"))
+                {
+                    ws.ServerUrl = "ws://localhost:" + ((IPEndPoint)listener.LocalEndpoint).Port + "/ws/";
+                    Task<bool> connected = ws.ConnectAsync();
+                    Assert.True(connected.Wait(5000) && connected.Result);
+                    if (!dispose)
+                        Assert.True(ws.DisconnectAsync().Wait(5000));
+                }
+                Assert.True(first.Wait(5000));
+                Assert.Equal(0x88, first.Result);
+            }
+            finally
+            {
+                listener.Stop();
             }
         }
     }
