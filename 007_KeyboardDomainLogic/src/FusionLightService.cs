@@ -35,6 +35,7 @@ namespace KeyboardDomainLogic
         /// </summary>
         private static byte mySpeed = 5;
         public static byte myDirection = 3;
+        public static FusionLightEffectZoneRgb myLightTypeZoneRgbLogo = FusionLightEffectZoneRgb.Static;
         private static byte myBrightnessLogo = 50;
         private static byte mySpeedLogo = 5;
         public static FusionLightColor myColorLogo = FusionLightColor.Orange;
@@ -981,11 +982,11 @@ namespace KeyboardDomainLogic
             {
                 FusionController.myIteKeyBoard.GetLogoEffectZoneRgb();
                 System.Threading.Thread.Sleep(500);
-                myLightTypeZoneRgb = (FusionLightEffectZoneRgb)FusionController.myIteKeyBoard.GetByteInByteArray(3);
-                mySpeed = FusionController.myIteKeyBoard.GetByteInByteArray(4);
-                myBrightness = FusionController.myIteKeyBoard.GetByteInByteArray(5);
-                myColor = (FusionLightColor)FusionController.myIteKeyBoard.GetByteInByteArray(6);
-                myIteDirection = FusionController.myIteKeyBoard.GetByteInByteArray(7);
+                myLightTypeZoneRgbLogo = (FusionLightEffectZoneRgb)FusionController.myIteKeyBoard.GetByteInByteArray(3);
+                mySpeedLogo = FusionController.myIteKeyBoard.GetByteInByteArray(4);
+                myBrightnessLogo = FusionController.myIteKeyBoard.GetByteInByteArray(5);
+                myColorLogo = (FusionLightColor)FusionController.myIteKeyBoard.GetByteInByteArray(6);
+                myIteDirectionLogo = FusionController.myIteKeyBoard.GetByteInByteArray(7);
             }
         }
 
