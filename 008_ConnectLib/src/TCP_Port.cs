@@ -128,13 +128,16 @@ namespace ConnectLib
                 if(stream.CanRead)
                 {
                     // Reads until DataAvailable is false, so a message that arrives in pieces with
-                    // a gap between them is cut short. A UTF-8 character split across two
-                    // 1024-byte reads decodes as replacement characters.
+                    // a gap between them is cut short. The decoder keeps a UTF-8 character split
+                    // across two 1024-byte reads whole.
+                    Decoder decoder = Encoding.UTF8.GetDecoder();
                     do
                     {
                         // while 直到傳完資料
                         i = stream.Read(state.Buffer, 0, StateObject.BufferSize);
-                        state.sb.Append(Encoding.UTF8.GetString(state.Buffer, 0, i)); // 解析讀取來得資訊
+                        char[] chars = new char[decoder.GetCharCount(state.Buffer, 0, i)];
+                        decoder.GetChars(state.Buffer, 0, i, chars, 0);
+                        state.sb.Append(chars); // 解析讀取來得資訊
                     } while (stream.DataAvailable);
                 }
                 // 資料接收完成事件

@@ -1,3 +1,4 @@
+using System.Collections.Concurrent;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -79,6 +80,30 @@ namespace Suite.Tests
                 Assert.Equal("ok", Encoding.UTF8.GetString(buffer, 0, n));
             }
             Assert.Equal("溫度 42", received);
+        }
+
+        [Fact]
+        public void Async_server_decodes_a_character_split_between_two_reads()
+        {
+            int port = FreePort();
+            var server = new AsyncServer(IPAddress.Loopback, port);
+            var received = new BlockingCollection<string>();
+            server.SocketReceived += (type, state) => received.Add(state.sb.ToString());
+            new Thread(() => server.Start()) { IsBackground = true }.Start();
+
+            string message = new string('a', StateObject.BufferSize - 1) + "溫度";
+            using (var client = new TcpClient())
+            {
+                for (int i = 0; i < 50 && !client.Connected; i++)
+                {
+                    Thread.Sleep(100);
+                    try { client.Connect(IPAddress.Loopback, port); } catch (SocketException) { }
+                }
+                byte[] text = Encoding.UTF8.GetBytes(message);
+                client.GetStream().Write(text, 0, text.Length);
+                Assert.True(received.TryTake(out string got, 5000));
+                Assert.Equal(message, got);
+            }
         }
 
         [Fact]
