@@ -248,9 +248,13 @@ namespace KeyboardDomainLogic
             return Result;
         }
 
+        /// <summary>
+        /// Asks each object whether its probe found a keyboard, since InitKeyboard keeps both
+        /// objects even when neither chip answers.
+        /// </summary>
         public static Boolean ExistIteOrIoneKeyboard()
         {
-            if((myIteKeyBoard == null) && (myIoneKeyBoard == null))
+            if((myIteKeyBoard == null || !myIteKeyBoard.isExistKeyBoard()) && (myIoneKeyBoard == null || !myIoneKeyBoard.isExistKeyBoard()))
             { 
                 // false represents Ite or Ione keyboard unavailable
                 return false; }
