@@ -3119,6 +3119,7 @@ namespace ucNotebook.ViewModels
             if (deviceId.ToUpper() == "7A41" && vendorId == "0414")
             {
                 UpdateAiEffectZoneGen2(newType, newBrightness);
+                return;
             }
             if (deviceId.ToUpper() == "7A41" && vendorId == "1044")
             {
