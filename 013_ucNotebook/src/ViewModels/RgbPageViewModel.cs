@@ -3227,10 +3227,14 @@ namespace ucNotebook.ViewModels
                     Console.WriteLine("---- zone rgb --- light var -----");
                     _ledGroup = new ObservableCollection<Model.LedType>()
                     {
+                        new Model.LedType { Name="Sunset",  PictureIcon="../Assets/Rgb/default/button_merge.png", PictureIconClick="../Assets/Rgb/click/button_merge.png" ,PictureIconHover="../Assets/Rgb/hover/button_merge.png"},
+                        new Model.LedType { Name="Sunset 2",  PictureIcon="../Assets/Rgb/default/button_merge.png", PictureIconClick="../Assets/Rgb/click/button_merge.png" ,PictureIconHover="../Assets/Rgb/hover/button_merge.png"},
+                        new Model.LedType { Name="Sunset 3",  PictureIcon="../Assets/Rgb/default/button_merge.png", PictureIconClick="../Assets/Rgb/click/button_merge.png" ,PictureIconHover="../Assets/Rgb/hover/button_merge.png"},
                         new Model.LedType { Name=titles[0],  PictureIcon="../Assets/Rgb/default/button_STATIC.png", PictureIconClick="../Assets/Rgb/click/button_STATIC.png",PictureIconHover="../Assets/Rgb/hover/button_STATIC.png" },
                         new Model.LedType { Name=titles[1],  PictureIcon="../Assets/Rgb/default/button_PULSE.png", PictureIconClick="../Assets/Rgb/click/button_PULSE.png" ,PictureIconHover="../Assets/Rgb/hover/button_PULSE.png"},
                         new Model.LedType { Name=titles[2],  PictureIcon="../Assets/Rgb/default/button_WAVE.png", PictureIconClick="../Assets/Rgb/click/button_WAVE.png"  ,PictureIconHover="../Assets/Rgb/hover/button_WAVE.png"},
-                        new Model.LedType { Name=titles[3],  PictureIcon="../Assets/Rgb/default/button_CYCLE.png", PictureIconClick="../Assets/Rgb/click/button_CYCLE.png",PictureIconHover="../Assets/Rgb/hover/button_CYCLE.png" }
+                        new Model.LedType { Name=titles[8],  PictureIcon="../Assets/Rgb/default/button_CYCLE.png", PictureIconClick="../Assets/Rgb/click/button_CYCLE.png",PictureIconHover="../Assets/Rgb/hover/button_CYCLE.png" },
+                        new Model.LedType { Name="Custom",  PictureIcon="../Assets/Rgb/default/button_firework.png", PictureIconClick="../Assets/Rgb/click/button_firework.png" ,PictureIconHover="../Assets/Rgb/hover/button_firework.png"}
                     };
                 }
                 else
@@ -3245,7 +3249,7 @@ namespace ucNotebook.ViewModels
             }
             else
             {
-                // titles must hold at least 12 names here, and at least 4 or 1 in the XE branches;
+                // titles must hold at least 12 names here, and at least 9 or 1 in the XE branches;
                 // fewer throws ArgumentOutOfRangeException. The order must match the constructor's
                 // list, because the index maps elsewhere depend on it.
                 _ledGroup = new ObservableCollection<Model.LedType>()
