@@ -4509,25 +4509,33 @@ namespace ucNotebook.ViewModels
                     {
                         _ledSelectZoneIndex = 4;
                     }
-                    else if (FusionLightService.myLightType == KeyboardModel.FusionLightEffect.Ripple)
+                    else if (FusionLightService.myLightType == KeyboardModel.FusionLightEffect.CircleMarquee)
                     {
                         _ledSelectZoneIndex = 5;
                     }
-                    else if (FusionLightService.myLightType == KeyboardModel.FusionLightEffect.Neon)
+                    else if (FusionLightService.myLightType == KeyboardModel.FusionLightEffect.RainbowMarquee)
                     {
                         _ledSelectZoneIndex = 6;
                     }
-                    else if (FusionLightService.myLightType == KeyboardModel.FusionLightEffect.Raindrop)
+                    else if (FusionLightService.myLightType == KeyboardModel.FusionLightEffect.Ripple)
                     {
                         _ledSelectZoneIndex = 7;
                     }
-                    else if (FusionLightService.myLightType == KeyboardModel.FusionLightEffect.Hedge)
+                    else if (FusionLightService.myLightType == KeyboardModel.FusionLightEffect.Neon)
                     {
                         _ledSelectZoneIndex = 8;
                     }
-                    else if (FusionLightService.myLightType == KeyboardModel.FusionLightEffect.Rotate)
+                    else if (FusionLightService.myLightType == KeyboardModel.FusionLightEffect.Raindrop)
                     {
                         _ledSelectZoneIndex = 9;
+                    }
+                    else if (FusionLightService.myLightType == KeyboardModel.FusionLightEffect.Hedge)
+                    {
+                        _ledSelectZoneIndex = 10;
+                    }
+                    else if (FusionLightService.myLightType == KeyboardModel.FusionLightEffect.Rotate)
+                    {
+                        _ledSelectZoneIndex = 11;
                     }
                     else if (FusionLightService.myLightType == KeyboardModel.FusionLightEffect.Custom1)
                     {
