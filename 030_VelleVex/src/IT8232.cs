@@ -152,7 +152,7 @@ namespace VelleVex
                     cfg_8232.wTime_base1 = (ushort)LEDTiming.SSD_PluseTiming[_sp_Lv, 1];
                     cfg_8232.wTime_base2 = (ushort)LEDTiming.SSD_PluseTiming[_sp_Lv, 2];
                     cfg_8232.wTime_base3 = 0;
-                    if (_LMode == IT8232_LedMode.Pulse_ColorCycle) cfg_8232.CtrlVal0 = 7; else cfg_8232.CtrlVal0 = 0;
+                    if (_LMode == IT8232_LedMode.Pulse_ColorCycle) cfg_8232.CtrlVal0 = 7; else if (_LMode != IT8232_LedMode.KeepCurrentMode) cfg_8232.CtrlVal0 = 0;
                     cfg_8232.CtrlVal1 = 0;
                     break;
                 case IT8232_LedMode.Flash:

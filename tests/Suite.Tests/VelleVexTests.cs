@@ -126,6 +126,21 @@ namespace Suite.Tests
         }
 
         [Fact]
+        public void A_kept_mode_after_the_colour_cycling_pulse_keeps_CtrlVal0_7()
+        {
+            SMBStub_Reset();
+            AddIT8232(Card);
+            var card = new RGB_PCIeSSDCard(Dir, PLATFORM.PLATFORM_WINDOWS, MBIdentify.MBID_Unknown);
+            Assert.Equal(0u, card.SetLedEffect((int)IT8232_LedMode.Pulse_ColorCycle, 0xFF0000, 3, 9));
+            Assert.Equal(0u, card.SetLedEffect((int)IT8232_LedMode.KeepCurrentMode, 0x00FF00, 5, 9));
+            byte len = 32;
+            var b = new byte[32];
+            InvkSMBCtrl.IT8295_Block_RW(Card, 0x20, ref len, b, 1, 0);
+            Assert.Equal("7FF 2 100 00FF00 800 800 100 0", Effect(Card));
+            Assert.Equal(7, b[28]);
+        }
+
+        [Fact]
         public void Without_a_known_controller_nothing_is_found_or_written()
         {
             SMBStub_Reset();
