@@ -1374,8 +1374,8 @@ namespace ucNotebook
         {
             #region "Check Keyboard Existence"
             // When no keyboard object exists yet, one initialisation is attempted, and isChecking
-            // turns away overlapping callers while it runs. Once a keyboard has been found,
-            // isExistKeyboard stays true.
+            // turns away overlapping callers while it runs. Otherwise, until a keyboard has been
+            // found, each call asks whether one answers. Once found, isExistKeyboard stays true.
             if (KeyboardDomainLogic.FusionController.myIteKeyBoard == null && KeyboardDomainLogic.FusionController.myIoneKeyBoard == null)
             {
                 if (isChecking)
@@ -1392,9 +1392,9 @@ namespace ucNotebook
                     isChecking = false;
                 }
             }
-            else
+            else if (!isExistKeyboard)
             {
-                isExistKeyboard = true;
+                isExistKeyboard = KeyboardDomainLogic.FusionController.ExistIteOrIoneKeyboard();
             }
 
             if (!isExistKeyboard)

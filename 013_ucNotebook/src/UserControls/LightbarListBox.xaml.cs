@@ -20,8 +20,8 @@ namespace ucNotebook.UserControls
         {
             InitializeComponent();
            
-            // The keyboard is initialised only when neither keyboard object exists yet. If
-            // InitKeyboard fails, no DataContext is set here.
+            // The keyboard is initialised only when neither keyboard object exists yet; otherwise
+            // one must answer. If none is found, no DataContext is set here.
             if (KeyboardDomainLogic.FusionController.myIteKeyBoard == null && KeyboardDomainLogic.FusionController.myIoneKeyBoard == null)
             {
                 if (KeyboardDomainLogic.FusionController.InitKeyboard())
@@ -31,7 +31,7 @@ namespace ucNotebook.UserControls
             }
             else
             {
-                isExistKeyboard = true;
+                isExistKeyboard = KeyboardDomainLogic.FusionController.ExistIteOrIoneKeyboard();
             }
             if (isExistKeyboard)
             {

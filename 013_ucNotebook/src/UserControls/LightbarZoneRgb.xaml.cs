@@ -38,8 +38,8 @@ namespace ucNotebook.UserControls
             // -------------------------------------
             if (FusionController.myIteKeyBoard == null && FusionController.myIoneKeyBoard == null)
             {
-                // Init is tried only when neither keyboard object exists yet. Otherwise the
-                // existing one counts as present, so later controls reuse it.
+                // Init is tried only when neither keyboard object exists yet. Otherwise later
+                // controls reuse the existing one, and it counts as present only if it answers.
                 if (FusionController.InitKeyboard())
                 {
                     isExistKeyboard = true;
@@ -47,7 +47,7 @@ namespace ucNotebook.UserControls
             }
             else
             {
-                isExistKeyboard = true;
+                isExistKeyboard = FusionController.ExistIteOrIoneKeyboard();
             }
 
             if (isExistKeyboard == true) 

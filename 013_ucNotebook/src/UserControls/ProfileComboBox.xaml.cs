@@ -42,7 +42,7 @@ namespace ucNotebook.UserControls
             {
                 FusionController.InitKeyboard(); 
             }
-            if (FusionController.myIteKeyBoard != null || FusionController.myIoneKeyBoard != null)
+            if (FusionController.ExistIteOrIoneKeyboard())
             {
                 if (FusionController.GetDeviceId().ToUpper() == "7A5A")
                 {

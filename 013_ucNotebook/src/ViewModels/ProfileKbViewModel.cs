@@ -118,7 +118,7 @@ namespace ucNotebook.ViewModels
             if (!File.Exists("ProfileMatrixData.xml"))
             {
                 //update gamming mode
-                if (FusionController.myIteKeyBoard != null || FusionController.myIoneKeyBoard != null)
+                if (FusionController.ExistIteOrIoneKeyboard())
                 {
                     if (FusionController.myYE != FusionController.YEKeyboard.Y710P)
                     {

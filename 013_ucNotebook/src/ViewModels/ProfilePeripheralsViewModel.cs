@@ -110,15 +110,16 @@ namespace ucNotebook.ViewModels
       {
         string profileId = Helpers.WriteProfileXml("Profile 1");
         bool keyboardReady = false;
-        // InitKeyboard is tried only when neither keyboard object exists yet. If it fails, the new
-        // profile has no saved lighting and the registry keeps its previous current profile.
+        // InitKeyboard is tried only when neither keyboard object exists yet; otherwise a keyboard
+        // must answer. If none does, the new profile has no saved lighting and the registry keeps
+        // its previous current profile.
         if (FusionController.myIteKeyBoard == null && FusionController.myIoneKeyBoard == null)
         {
           if (FusionController.InitKeyboard())
             keyboardReady = true;
         }
         else
-          keyboardReady = true;
+          keyboardReady = FusionController.ExistIteOrIoneKeyboard();
         if (keyboardReady)
         {
           // Called before myLightTypeZoneRgb is read on the next line. Its return value is not

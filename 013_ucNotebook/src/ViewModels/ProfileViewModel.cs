@@ -126,8 +126,9 @@ namespace ucNotebook.ViewModels
                 string newProfile = Helpers.WriteProfileXml("Profile 1");
 
                 bool isKeyboardConnect = false;
-                // A keyboard is initialised only when neither keyboard object exists yet. If
-                // InitKeyboard fails, no lighting is saved and the registry is not written.
+                // A keyboard is initialised only when neither keyboard object exists yet; otherwise
+                // one must answer. If none is found, no lighting is saved and the registry is not
+                // written.
                 if ( FusionController.myIteKeyBoard == null &&
                      FusionController.myIoneKeyBoard == null )
                 {
@@ -138,7 +139,7 @@ namespace ucNotebook.ViewModels
                 }
                 else
                 {
-                    isKeyboardConnect = true;
+                    isKeyboardConnect = FusionController.ExistIteOrIoneKeyboard();
                 }
 
                 if ( isKeyboardConnect == true )

@@ -91,8 +91,8 @@ namespace ucNotebook.ViewModels
         /// <param name="myFront">front view data interface</param>
         public RgbPageViewModel(IGetSetData myFront)
         {
-            // An existing controller of either kind counts as a found keyboard. Otherwise the
-            // keyboard is initialised here.
+            // With a controller of either kind already there, the keyboard counts as found only if
+            // one answers. Otherwise the keyboard is initialised here.
             myFontView = myFront;
             if (FusionController.myIteKeyBoard == null && FusionController.myIoneKeyBoard == null)
             {
@@ -103,7 +103,7 @@ namespace ucNotebook.ViewModels
             }
             else
             {
-                isExistKeyboard = true;
+                isExistKeyboard = FusionController.ExistIteOrIoneKeyboard();
             }
             if (isExistKeyboard == false)
             {

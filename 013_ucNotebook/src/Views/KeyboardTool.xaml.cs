@@ -537,8 +537,9 @@ namespace ucNotebook.Views {
 
         /// <summary>
         /// Fires once, three seconds after construction. When neither keyboard handle exists,
-        /// InitKeyboard runs first, and gaming mode is set only if it returns true. A false result
-        /// is not retried because the timer has already stopped.
+        /// InitKeyboard runs first, and gaming mode is set only if it returns true; otherwise only
+        /// if a keyboard answers. A false result is not retried because the timer has already
+        /// stopped.
         /// </summary>
         void OnTickGameMode(Object sender, EventArgs e) {
             _timerGameMode.Stop();
@@ -548,7 +549,7 @@ namespace ucNotebook.Views {
                     KeyboardDomainLogic.FusionController.SetGammingMode();
                 }
             }
-            else if(KeyboardDomainLogic.FusionController.myYE != KeyboardDomainLogic.FusionController.YEKeyboard.Cool) {
+            else if(KeyboardDomainLogic.FusionController.ExistIteOrIoneKeyboard() && KeyboardDomainLogic.FusionController.myYE != KeyboardDomainLogic.FusionController.YEKeyboard.Cool) {
                 KeyboardDomainLogic.FusionController.SetGammingMode();
             }
         }
