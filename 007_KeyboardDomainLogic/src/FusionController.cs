@@ -249,8 +249,8 @@ namespace KeyboardDomainLogic
         }
 
         /// <summary>
-        /// Asks each object whether its probe found a keyboard, since InitKeyboard keeps both
-        /// objects even when neither chip answers.
+        /// Asks each object whether a keyboard answers, since InitKeyboard keeps both objects even
+        /// when neither chip answers.
         /// </summary>
         public static Boolean ExistIteOrIoneKeyboard()
         {
